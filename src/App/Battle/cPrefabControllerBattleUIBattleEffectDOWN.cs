@@ -1,0 +1,42 @@
+namespace Samurai.App.Battle
+{
+	using Samurai.UI;
+	///////////////////////////////////////////////////////////////////////////////
+	/** 
+	 * バトルエフェクト "DOWN"
+	 */
+	public class cPrefabControllerBattleUIBattleEffectDOWN : cPrefabControllerBattleUIBattleEffect
+	{
+		/// <summary>
+		/// DOWN overlay; differs from the base only by the asset name it returns.
+		/// </summary>
+		public cPrefabControllerBattleUIBattleEffectDOWN(aSceneController parentScene) : base(parentScene)
+		{
+		}
+		
+		public override void Awake()
+		{
+			ShowInit();
+		}
+		
+		public override void Start()
+		{
+			InitializeEnd();
+		}
+		
+		public override void Update()
+		{
+			if(IsInitialize == false)
+				return;
+			
+			if( IsPlaying == true )
+				return;
+		}
+		/// <summary>
+		/// Asset name for this overlay variant.
+		/// </summary>
+		public override string getAssetName(){
+			return"UIBattleEffectDOWN";
+		}
+	}
+}

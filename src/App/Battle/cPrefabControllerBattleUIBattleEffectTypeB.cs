@@ -1,0 +1,44 @@
+namespace Samurai.App.Battle
+{
+	using Samurai.UI;
+	///////////////////////////////////////////////////////////////////////////////
+	/** 
+	 * バトルエフェクト "メッセージ表示タイプB"
+	 */
+	public class cPrefabControllerBattleUIBattleEffectTypeB : cPrefabControllerBattleUIBattleEffect
+	{
+		/// <summary>
+		/// Message type B overlay; differs from the base only by the asset name it returns.
+		/// </summary>
+		public cPrefabControllerBattleUIBattleEffectTypeB(aSceneController parentScene) : base(parentScene)
+		{
+		}
+		
+		public override void Awake()
+		{
+			ShowInit();
+		}
+
+		public override void Start()
+		{
+			InitializeEnd();
+		}
+		
+		public override void Update()
+		{
+			if(IsInitialize == false)
+				return;
+			
+			if( IsPlaying == true )
+				return;
+		}
+		
+		/// <summary>
+		/// Asset name for this overlay variant.
+		/// </summary>
+		public override string getAssetName()
+		{
+			return"UIBattleEffectTypeB";
+		}
+	}
+}

@@ -1,0 +1,43 @@
+namespace Samurai.App.Battle
+{
+	using Samurai.UI;
+	///////////////////////////////////////////////////////////////////////////////
+	/** 
+	 * バトルエフェクト "UP"
+	 */
+	public class cPrefabControllerBattleUIBattleEffectUP : cPrefabControllerBattleUIBattleEffect
+	{
+		/// <summary>
+		/// UP overlay; differs from the base only by the asset name it returns.
+		/// </summary>
+		public cPrefabControllerBattleUIBattleEffectUP(aSceneController parentScene) : base(parentScene)
+		{
+		}
+
+		public override void Awake()
+		{
+			ShowInit();
+		}
+		
+		public override void Start()
+		{
+			InitializeEnd();
+		}
+		
+		public override void Update()
+		{
+			if(IsInitialize == false)
+				return;
+			
+			if( IsPlaying == true )
+				return;
+		}
+		/// <summary>
+		/// Asset name for this overlay variant.
+		/// </summary>
+		public override string getAssetName()
+		{
+			return"UIBattleEffectUP";
+		}
+	}
+}

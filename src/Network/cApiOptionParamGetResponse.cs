@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using LitJson;
+using Tenjin;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// オプション情報取得
+	/// </summary>
+	public class cApiOptionParamGetResponse : aApiResponse
+	{
+		/// <summary>
+		/// レスポンスコード
+		/// </summary>
+		public enum eCode
+		{
+			/// <summary>
+			/// OK
+			/// </summary>
+			OK,
+		}
+
+        /// <summary>
+        /// レスポンスコード
+        /// </summary>
+        private eCode m_code;
+        /// <summary>
+        /// Option settings returned by the server.
+        /// </summary>
+        private cOptionParam m_Param;
+
+        /// <summary>
+        /// レスポンスコード
+        /// </summary>
+        public eCode code { get { return this.m_code; } set { this.m_code = value; } }
+        public cOptionParam Param { get { return this.m_Param; } set { this.m_Param = value; } }
+
+        public override void Deserialize(Dictionary<string, object> familyList)
+        {
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            // A new cOptionParam is created on every call, so an earlier Param reference held
+            // elsewhere is not updated in place.
+            this.m_Param = new cOptionParam();
+            // Param is read as a nested object under the key "Param". cOptionParam parses its own
+            // fields.
+            this.m_Param.Deserialize(aParam.GetHash(familyList, "Param"));
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+        }
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+
+
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// Reply to SamuraiEquip, carrying the updated character.
+	/// </summary>
+	public class cApiSamuraiEquipResponse : aApiResponse
+	{
+		public enum eCode
+		{
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code
+		{
+			set { m_code = value; }
+			get { return m_code; }
+		}
+
+		private cSamuraiParam m_param;
+
+		public cSamuraiParam param
+		{
+			set { m_param = value; }
+			get { return m_param; }
+		}
+		
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		{
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
+			// Always given a fresh instance, so param is non-null after Deserialize.
+			m_param = new cSamuraiParam();
+			m_param.Deserialize( aParam.GetHash(familyList, "param") );
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+		}
+	}
+}

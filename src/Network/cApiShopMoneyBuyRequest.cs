@@ -1,0 +1,44 @@
+namespace Samurai.Network
+{
+    /** リクエストデータ */
+    public class cApiShopMoneyBuyRequest : aApiRequest
+    {
+        private static readonly int REQUEST_COUNT = 1;
+        public override int retryCount { get { return REQUEST_COUNT; }}
+
+        /// <summary>request</summary>
+        private static readonly string API_NAME = "ShopMoneyBuy";
+        public override string apiName { get { return API_NAME; } }
+
+        /// <summary>PATH</summary>
+        private static readonly string API_PATH = "api/v1/shop/moneybuy";
+        public override string apiPath { get { return API_PATH; } }
+
+        /// <summary>サーバー分類</summary>
+        private static readonly eServerType SERVER_TYPE = eServerType.Game;
+        public override eServerType serverType { get { return SERVER_TYPE; } }
+
+        /// <summary>認証チェック</summary>
+        private static readonly bool AUTH_CHECK = true;
+        public override bool authCheck { get { return AUTH_CHECK; } }
+
+        /// <summary>http method</summary>
+        private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+        public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+        /// <summary>レスポンスデータのインスタンスを生成</summary>
+        public override aApiResponse createResponseData() { return new cApiShopMoneyBuyResponse(); }
+        
+        private uint m_ID;
+        public uint ID { get { return m_ID; } set { m_ID = value; } }
+
+		/// <summary>POST送信するJSONを生成</summary>
+		public override string Serialize() { 
+			return "{" +
+"\"ID\":" + m_ID + "," + 
+"}";
+		}
+        /// <summary>GETパスを返す</summary>
+		public override string GetQueryString() { return null; }
+    }
+}

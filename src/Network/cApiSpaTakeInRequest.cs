@@ -1,0 +1,52 @@
+namespace Samurai.Network
+{
+    /** リクエストデータ */
+    public class cApiSpaTakeInRequest : aApiRequest
+    {
+        private static readonly int REQUEST_COUNT = 1;
+        public override int retryCount { get { return REQUEST_COUNT; }}
+
+        /// <summary>request</summary>
+        private static readonly string API_NAME = "SpaTakeIn";
+        public override string apiName { get { return API_NAME; } }
+
+        /// <summary>PATH</summary>
+        private static readonly string API_PATH = "api/v1/spa/takein";
+        public override string apiPath { get { return API_PATH; } }
+
+        /// <summary>サーバー分類</summary>
+        private static readonly eServerType SERVER_TYPE = eServerType.Game;
+        public override eServerType serverType { get { return SERVER_TYPE; } }
+
+        /// <summary>認証チェック</summary>
+        private static readonly bool AUTH_CHECK = true;
+        public override bool authCheck { get { return AUTH_CHECK; } }
+
+        /// <summary>http method</summary>
+        private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+        public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+        /// <summary>レスポンスデータのインスタンスを生成</summary>
+        public override aApiResponse createResponseData() { return new cApiSpaTakeInResponse(); }
+        
+        private int m_spa;
+        public int spa { get { return m_spa; } set { m_spa = value; } }
+        
+        private int m_kunoichi;
+        public int kunoichi { get { return m_kunoichi; } set { m_kunoichi = value; } }
+        
+        private bool m_free;
+        public bool free { get { return m_free; } set { m_free = value; } }
+
+		/// <summary>POST送信するJSONを生成</summary>
+		public override string Serialize() { 
+			return "{" +
+"\"spa\":" + m_spa + "," + 
+"\"kunoichi\":" + m_kunoichi + "," + 
+"\"free\":" + ( m_free == false ? "false" : "true") + "," + 
+"}";
+		}
+        /// <summary>GETパスを返す</summary>
+		public override string GetQueryString() { return null; }
+    }
+}

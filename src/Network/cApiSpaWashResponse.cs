@@ -1,0 +1,25 @@
+namespace Samurai.Network
+{
+    /** レスポンスデータ */
+    public class cApiSpaWashResponse : aApiResponse
+    {
+        /// <summary> 応答コード </summary>
+        public enum eCode
+        {
+            OK = 0, //!< OK
+            SpaAlreadyWashed = 10,
+        }
+        
+        private eCode m_code;
+        /// <summary>応答コードを取得/設定</summary>
+        public eCode code { get { return m_code; } set { m_code = value; } }
+
+        /// <summary>デシリアライズ</summary>
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        {
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
+			m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+		}
+		
+    }
+}

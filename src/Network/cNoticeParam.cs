@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+
+
+using LitJson;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// Notice record: a type code plus two integer lists whose meaning depends on NoticeType.
+	/// </summary>
+	public class cNoticeParam : aParam
+	{
+		// 以下を定義
+		/*
+			Name	Type	Member Number	ベースクラス
+			NoticeType	UInt32	0	
+			ValuesA	Int32[]	1	
+			ValuesB	Int32[]	2
+		*/
+		private uint m_NoticeType;
+		/// <summary>
+		/// Both lists start empty so that Serialize works on a freshly created object.
+		/// </summary>
+		private int[] m_ValuesA = new int[]{};
+		private int[] m_ValuesB = new int[]{};
+
+		public uint NoticeType { get { return m_NoticeType; } set { m_NoticeType = value; } }
+		public int[] ValuesA { get { return m_ValuesA; } set { m_ValuesA = value; } }
+		public int[] ValuesB { get { return m_ValuesB; } set { m_ValuesB = value; } }
+
+		// Serialization
+		public override string Serialize()
+		{
+			string json = "";
+			json += "{";
+			json += "\"NoticeType\":" + m_NoticeType.ToString() + ",";
+			json += "\"ValuesA\":" + Serialize_Arr(m_ValuesA, false, false) + ",";
+			json += "\"ValuesB\":" + Serialize_Arr(m_ValuesB, false, false) + ",";
+			json += "}";
+			return json;
+		}
+
+		// Deserialization
+		public override void Deserialize( Dictionary<string, object> familyList )
+		{
+			m_NoticeType = Cast<uint>(familyList, "NoticeType");
+			// ValuesA and ValuesB are read by key, so each one is filled independently of the
+			// other.
+			m_ValuesA = Deserialize_Arr<int>( GetList( familyList, "ValuesA", false ) );
+			m_ValuesB = Deserialize_Arr<int>( GetList( familyList, "ValuesB", false ) );
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Samurai.ThreeD {
+public enum eCameraTransform {
+		None,
+		Zoom,
+		Rotate,
+		ZoomForTarget,
+	}
+}
