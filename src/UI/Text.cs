@@ -1,0 +1,11 @@
+namespace Samurai.UI {
+
+//------------------------------------------------------------------------------
+/// <summary>
+/// Localised strings by key (the same table as Samurai.Text).
+/// </summary>
+public class Text : Samurai.Text
+{
+}
+
+}
