@@ -121,7 +121,7 @@ namespace UnityEngine
 
 		private static float MakePositive(float deg)
 		{
-			deg %= 360f;
+			deg = deg % 360f + 0f;
 			if (deg < 0f) deg += 360f;
 			if (deg >= 360f) deg -= 360f;
 			return deg;
