@@ -1,0 +1,10 @@
+// Stands in for UnityEngine.NetworkReachability: whether the device can reach the internet.
+namespace UnityEngine
+{
+	public enum NetworkReachability
+	{
+		NotReachable,
+		ReachableViaCarrierDataNetwork,
+		ReachableViaLocalAreaNetwork,
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for UnityEngine.TouchPhase: the stage of a finger touch.
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4,
+	}
+}
