@@ -123,7 +123,7 @@ public class cMbUIControlButton : aMbUIControl
 	//----------------------------------------------------------------------------
 	// NGUI messages
 
-	public void OnPress( bool isDown )
+	public virtual void OnPress( bool isDown )
 	{
 		if( !IsInputEnabled ) {
 			return;
@@ -145,7 +145,7 @@ public class cMbUIControlButton : aMbUIControl
 	}
 
 	//----------------------------------------------------------------------------
-	void Update()
+	protected virtual void Update()
 	{
 		// A Release or HoldRelease lasts one frame.
 		if( m_State == eBtnState.Release || m_State == eBtnState.HoldRelease ) {
@@ -190,7 +190,7 @@ public class cMbUIControlButton : aMbUIControl
 		m_EventClick = false;
 	}
 
-	void OnDisable()
+	protected virtual void OnDisable()
 	{
 		StateClear();
 	}

@@ -25,7 +25,7 @@ public class cMbUIControlButtonDrag : cMbUIControlButton
 		get { return m_DragIn; }
 	}
 
-	public new void OnPress( bool isDown )
+	public override void OnPress( bool isDown )
 	{
 		base.OnPress( isDown );
 		m_Down = isDown;
