@@ -1,0 +1,18 @@
+// Stands in for UnityEngine.Networking.UnityWebRequestAssetBundle: a GET whose body becomes an AssetBundle.
+namespace UnityEngine.Networking
+{
+	public static class UnityWebRequestAssetBundle
+	{
+		public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0u); }
+
+		public static UnityWebRequest GetAssetBundle(string uri, uint crc)
+		{
+			return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
+		}
+
+		public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
+		{
+			return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
+		}
+	}
+}
