@@ -366,8 +366,9 @@ namespace UnityEngine
 			if (m_Destroyed) return;
 			if (activeInHierarchy) Lifecycle.Deactivating(this);
 			DestroyTree();
-			if (m_Transform.m_Parent != null) m_Transform.m_Parent.m_Children.Remove(m_Transform);
-			m_Transform.m_Parent = null;
+			Transform self = m_Transform;
+			if (self.m_Parent != null) self.m_Parent.m_Children.RemoveAll(c => ReferenceEquals(c, self));
+			self.m_Parent = null;
 		}
 
 		void DestroyTree()
@@ -379,9 +380,9 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				c.DestroyNow();
 			}
+			s_All.RemoveAll(g => ReferenceEquals(g, this));
 			m_Transform.m_Destroyed = true;
 			m_Destroyed = true;
-			s_All.Remove(this);
 		}
 	}
 }
