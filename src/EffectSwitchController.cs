@@ -1,16 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Galnovo.Demo;
-using Galnovo.Demo.StringExtensions;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Demo;
-using Samurai.App.Effect;
-using Samurai.App.Sound;
-using Samurai.Asset;
-using Samurai.Effect;
-using Samurai.Lib.Utilities;
-using Samurai.Lib.SaveData;
 
 public class EffectSwitchController : Samurai.aMb
 {

@@ -1,15 +1,8 @@
 using UnityEngine;
 using Galnovo.Demo;
-using Galnovo.Demo.StringExtensions;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Demo;
-using Samurai.App.Effect;
-using Samurai.App.Sound;
-using Samurai.Asset;
-using Samurai.Effect;
-using Samurai.Lib.Utilities;
-using Samurai.Lib.SaveData;
 
 /// <summary>
 /// Free point prize layout controller.

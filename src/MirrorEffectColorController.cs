@@ -4,12 +4,6 @@ using Galnovo.Demo.StringExtensions;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Demo;
-using Samurai.App.Effect;
-using Samurai.App.Sound;
-using Samurai.Asset;
-using Samurai.Effect;
-using Samurai.Lib.Utilities;
-using Samurai.Lib.SaveData;
 
 /// <summary>
 /// 　サークルエフェクトの色指定スクリプト

@@ -1,13 +1,8 @@
 using UnityEngine;
 using Galnovo.Demo;
 using Galnovo.Demo.SamuraiAndFreeGacha;
-using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
 
 using Samurai.App;
-using Samurai.App.Effect;
-using Samurai.Effect;
-using Samurai.Lib;
-using Galnovo.Demo.StringExtensions;
 
 public class OrbController : Samurai.aMb
 {

@@ -27,7 +27,30 @@ namespace Samurai
         NoInput,
         ButtonScaleOff,
         TapBuzzer,
-        NoInput2
+        NoInput2,
+        Normal = Enable,
+        Input = Enable,
+        EnableInput = Enable,
+        Input_Both = Enable,
+        All = Enable,
+        Active = Enable,
+        OnlyModel = Enable,
+        MoveFingerSlide = Enable,
+        RELEASE = Enable,
+        eUIButton = Enable,
+        Hold = Enable,
+        MOVE = Disable,
+        NoneInput = NoInput,
+        AllNoSensor = NoInput,
+        Input_DragOnly = TapDisable,
+        SCRATCH = TapDisable,
+        PRESS = TapDisable,
+        Gray = Grayout,
+        Lock = Grayout,
+        Block = Grayout,
+        InputOff = Grayout,
+        BlackOut = Grayout,
+        eTap = TapBuzzer
     }
 
     public enum eBtnState
@@ -37,7 +60,12 @@ namespace Samurai
         Hold,
         HoldOn,
         Release,
-        HoldRelease
+        HoldRelease,
+        Normal = None,
+        Default = None,
+        Init = None,
+        Wait = None,
+        Passive = None
     }
 
     public enum eCacheType
@@ -58,7 +86,8 @@ namespace Samurai
     public enum eDisplayMode
     {
         Portrait,
-        Landscape
+        Landscape,
+        VERTICAL = Portrait
     }
 
     public enum eDownloadType

@@ -1,13 +1,9 @@
 using UnityEngine;
 using Galnovo.Demo;
 using System.Collections;
-using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
 
 using Samurai.App;
 using Samurai.App.Demo;
-using Samurai.Asset;
-using Samurai.Effect;
-using Samurai.Lib;
 
 using Galnovo.Demo.SamuraiAndFreeGacha;
 

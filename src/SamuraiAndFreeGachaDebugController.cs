@@ -6,9 +6,6 @@ using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Demo;
-using Samurai.Asset;
-using Samurai.Effect;
-using Samurai.Lib;
 
 /// <summary>
 /// ★サムライ or ★フリーポイントガチャのデバッグ用コントローラ

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using LitJson;
-using Tenjin;
 
 namespace Samurai.Network
 {

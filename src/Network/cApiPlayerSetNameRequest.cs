@@ -1,5 +1,3 @@
-using LitJson;
-using Tenjin;
 
 namespace Samurai.Network
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LitJson;
-using Tenjin;
 
 namespace Samurai.Network
 {

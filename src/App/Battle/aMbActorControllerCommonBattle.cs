@@ -5,7 +5,6 @@ using Samurai.App.ActorSettings;
 using Samurai.App.Common;
 using Samurai.Sound;
 using Samurai.ThreeD;
-using Samurai.Debug;
 
 namespace Samurai.App.Battle
 {

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Samurai.App.Battle
 {
-    public class cBattleCalc : Samurai.ThreeD.aBattleCalcBase
+    public partial class cBattleCalc : Samurai.ThreeD.aBattleCalcBase
     {
         public bool checkBattleEnd() {
             bool bRet = false;

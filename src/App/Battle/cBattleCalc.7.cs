@@ -847,13 +847,6 @@ namespace Samurai.App.Battle
 			PositiveAll,
 		}
 
-		private enum eAdvantage
-		{
-			None,
-			Player,
-			Enemy,
-		}
-
 		private class cSupportHit
 		{
 			private const int c_NotWeapon = -1;

@@ -340,29 +340,6 @@ namespace Samurai.App.Battle {
 		private int m_actorSkipIndex = -1;
 
 		/// <summary>
-		/// 入力データ構成
-		/// </summary>
-		private class cCooperationResult
-		{
-			/// <summary>
-			/// 被コマンドキャラ
-			/// </summary>
-			public int targetIndex = -1;
-			/// <summary>
-			/// 発動パターン
-			/// </summary>
-			public int utmostDamagePattern = cBattleConstantsData.UtmostDamagePattern.NORMAL;
-			/// <summary>
-			/// ハッスル表示有無
-			/// </summary>
-			public bool visibleHustle = true;
-			/// <summary>
-			/// 回復MP(Gain)を加算するかフラグ(初期値True) Ture:MP(Gain)を加算する, False:加算しない
-			/// </summary>
-			public bool flgGainAdd = true;
-		}
-
-		/// <summary>
 		/// 合技A時の入力情報
 		/// </summary>
 		private cCooperationResult m_CooperationAResult = null;

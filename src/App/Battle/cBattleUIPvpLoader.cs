@@ -1,6 +1,5 @@
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.App.Message;
 
 namespace Samurai.App.Battle
 {

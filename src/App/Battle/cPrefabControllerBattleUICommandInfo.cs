@@ -1,6 +1,5 @@
 using UnityEngine;
 using Samurai.UI;
-using Samurai.App.Protocol;
 using Samurai.App.Common;
 
 namespace Samurai.App.Battle

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Samurai.App.Common;
 using Samurai.UI;
-using Protocol.DATA.S2C;
 
 namespace Samurai.App.Battle
 {

@@ -1,9 +1,6 @@
 using System.Collections;
-using CommonAsset;
 using Samurai.App.Common;
 using Samurai.UI;
-using UI;
-using UI.Battle;
 using UnityEngine;
 
 namespace Samurai.App.Battle

@@ -1,7 +1,6 @@
 using System.Collections;
 using Samurai.App.Common;
 using Samurai.UI;
-using UI;
 using UnityEngine;
 
 namespace Samurai.App.Battle

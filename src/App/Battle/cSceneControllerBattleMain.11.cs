@@ -30,7 +30,6 @@ using eTimingEndTurn_Short = Samurai.App.Common.eTimingEndTurn_Short;
 
 namespace Samurai.App.Battle {
 	public partial class cSceneControllerBattleMain : aSceneController {
-		Samurai.App.Common.cPlayer m_Player;
 
 		#region battle multi variable
 		/// <summary>

@@ -4,12 +4,7 @@ using System.Collections.Generic;
 using Samurai.ThreeD;
 using Samurai.App.Common;
 using Samurai.App.Battle;
-using Samurai.App.Dungeon;
 using Samurai.App.Field;
-using Samurai.App.Actor;
-using Samurai.App.Camera;
-using Samurai.App.Map;
-using Samurai.App.Graphics.Blur;
 using System;
 
 

@@ -1,20 +1,8 @@
 using System;
 using UnityEngine;
-using SimpleJSON;
 using Samurai.ThreeD;
-using Samurai.ThreeD.GenericBattle;
-using Samurai.App.Scene;
 using Samurai.App.Common;
 using Samurai.App.Field;
-using Samurai.App.UI.Common;
-using Samurai.App.Movie;
-using Samurai.App.Performance;
-using Samurai.App.Shop;
-using Samurai.App.Task;
-using Samurai.App.Web;
-using Samurai.App.Network;
-using Samurai.App.ServerCommand;
-using Samurai.App.ParamEditDeliver;
 
 namespace Samurai.App.Battle
 {

@@ -1,8 +1,6 @@
 using System;
-using Gsn;
 using Samurai.App.Common;
 using Samurai.App.Field;
-using Samurai.Tile;
 using Samurai.ThreeD;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Samurai.ThreeD;
 using Samurai.App.Common;
 using Samurai.App.Field;
 using Samurai.Network;
-using PaymentKitRinne;
 using System;
 using System.Collections.Generic;
 using System.IO;

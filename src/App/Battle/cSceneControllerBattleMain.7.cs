@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App.Common;
 using Samurai.App.Field;
-using Samurai.App.Quest;
 using Samurai.SDebug;
 using Samurai.ThreeD;
 

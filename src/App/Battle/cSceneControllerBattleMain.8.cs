@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App;
 using Samurai.ThreeD;
-using Samurai.App.Mission;
 using Samurai.Network;
 
-using com.elvafen.app;
 
 namespace Samurai.App.Battle
 {

@@ -6,8 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
 using Samurai.App.Common;
 using Samurai.App.Field;
-using MultiPlay;
-using PaymentKit;
 using Debug = Samurai.Debug;
 
 namespace Samurai.App.Battle

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Samurai.UI;
 using Samurai;
-using Simple;
 
 namespace Samurai.App.Common
 {

@@ -1,4 +1,3 @@
-using Simple;
 
 namespace Samurai.App.Common
 {

@@ -4,7 +4,6 @@ namespace Samurai.App.Common
     using System.Collections;
     using System.Collections.Generic;
     using Samurai.UI;
-    using Samurai.Data;
     using Samurai.Sound;
 
     /// <summary>

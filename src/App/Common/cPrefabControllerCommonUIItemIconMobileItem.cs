@@ -1,7 +1,6 @@
 namespace Samurai.App.Common
 {
 	using Samurai.UI;
-	using Samurai.Data;
 
 	public class cPrefabControllerCommonUIItemIconMobileItem : aPrefabControllerCommonUIItemIcon
 	{

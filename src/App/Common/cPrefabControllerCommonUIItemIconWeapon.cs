@@ -2,7 +2,6 @@ namespace Samurai.App.Common
 {
 	using System.Collections;
 	using Samurai.UI;
-	using Samurai.Data;
 
 	public class cPrefabControllerCommonUIItemIconWeapon : aPrefabControllerCommonUIItemIcon
 	{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using cResources;
 using Samurai.UI;
 
 namespace Samurai.App.Common

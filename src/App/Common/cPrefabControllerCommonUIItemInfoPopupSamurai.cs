@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using cResources;
 using Samurai.UI;
 using Samurai.App.UICommon;
 using Samurai.App.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Samurai.App.TitleMenu;
 using Samurai.UI;
 
 namespace Samurai.App.Common

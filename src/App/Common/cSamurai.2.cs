@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using Bacon;
 using Samurai.Network;
 
 namespace Samurai.App.Common

@@ -15,5 +15,11 @@ namespace Samurai.App.Common {
 		Kunoichi3 = 10, 
 		Kunoichi4 = 11, 
 		Max = 12, 
+		// names read by cBattleConstantsData's chakra table, in its order, on the six weapon kinds
+		NormalSword1 = Sword, 
+		NormalSword2 = Axe, 
+		NormalSword3 = Bow, 
+		BigSword = Gun, 
+		Harisen = Staff, 
 	}
 }

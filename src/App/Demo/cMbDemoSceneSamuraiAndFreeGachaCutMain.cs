@@ -1,10 +1,7 @@
-using sEngine.AssetManagement;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using xEngine;
-using xEngine.Core;
 
 using UnityEngine;
 using Galnovo.Demo;

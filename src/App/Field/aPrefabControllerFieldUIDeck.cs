@@ -1,4 +1,3 @@
-using AllafenFramework.ResourceManagement;
 using UnityEngine;
 using Samurai.App.Battle;
 

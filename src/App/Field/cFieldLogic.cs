@@ -12,7 +12,6 @@ namespace Samurai.App.Field
 	using Samurai.Network;
 	using Samurai.Sound;
 	using Samurai.App.Field;
-	using Samurai.Database;
 
 	/// <summary>
 	/// フィールドロジック制御クラス

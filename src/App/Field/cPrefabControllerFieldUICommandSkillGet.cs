@@ -1,10 +1,7 @@
 using Samurai.App.Common;
-using AllafenFramework.Animation.Timeline;
 using System;
-using AllafenFramework.ResourceManagement;
 using System.Collections;
 using UnityEngine;
-using AllafenFramework;
 using Samurai;
 using Samurai.UI;
 using Samurai.Sound;

@@ -1,5 +1,4 @@
 using System;
-using AllafenFramework.ResourceManagement;
 using System.Collections;
 using UnityEngine;
 using Samurai.UI;

@@ -1,5 +1,4 @@
 using System;
-using AllafenFramework.ResourceManagement;
 using UnityEngine;
 using Samurai.App.Battle;
 using Samurai.UI;

@@ -1,11 +1,7 @@
 using Samurai.App.Common;
-using Samurai.App.Quest;
-using AllafenFramework.Animation.Timeline;
 using System;
-using AllafenFramework.ResourceManagement;
 using System.Collections;
 using UnityEngine;
-using AllafenFramework;
 using System.Collections.Generic;
 
 namespace Samurai.App.Field

@@ -7,7 +7,6 @@ namespace Samurai.App.Field
   using Samurai.App.Battle;
   using Samurai.UI;
   using Samurai.Sound;
-  using Samurai.App.Sound;
 
   /// <summary>
   /// Level-up result screen: old and new level in sprite digits, stat changes, animation, sound

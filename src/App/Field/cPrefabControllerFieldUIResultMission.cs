@@ -1,5 +1,4 @@
 using System.Collections;
-using Mobcast.Coffee.UI;
 
 using Samurai.App.Common;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using Mobcast.Coffee.UI;
 
 using Samurai.UI;
 using Samurai.App.Common;

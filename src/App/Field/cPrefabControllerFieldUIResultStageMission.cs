@@ -4,8 +4,6 @@ using UnityEngine;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.UI;
-using PaymentKit;
-using SendLogKit;
 
 namespace Samurai.App.Field
 {

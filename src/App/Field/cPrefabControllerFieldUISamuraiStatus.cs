@@ -5,7 +5,6 @@ using Samurai.App;
 using Samurai.App.Common;
 using Samurai.UI;
 using Samurai.App.Generic;
-using Samurai.App.Communication;
 namespace Samurai.App.Field
 {
 	/// <summary>

@@ -4,8 +4,6 @@ using UnityEngine;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.App.Generic;
-using Samurai.App.Native;
-using Samurai.WWWSupport;
 
 namespace Samurai.App.Home
 {

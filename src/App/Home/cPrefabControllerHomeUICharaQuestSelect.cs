@@ -7,7 +7,6 @@ namespace Samurai.App.Home
 	using UnityEngine;
 	using Samurai.UI;
 	using Samurai.App.Common;
-	using Samurai.App.Result;
 
 	// クエスト一覧のキャラを掲載順に並び替えて表示する
 	public class cPrefabControllerHomeUICharaQuestSelect : aPrefabController

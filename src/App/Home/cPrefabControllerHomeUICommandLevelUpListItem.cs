@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Samurai.App.Home
 {
-    public class cPrefabControllerHomeUICommandLevelUpListItem : Samurai.App.Common.aPrefabController
+    public class cPrefabControllerHomeUICommandLevelUpListItem : Samurai.App.aPrefabController
 	{
 		private UILabel m_CommandName;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using Samurai.App.Common;
 using System;
 using Samurai.App;
-using Samurai.UI.Util;
 
 namespace Samurai.App.Home
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
-using Samurai.App.Swf;
 using Samurai.App.Common;
 using Samurai.App.Battle;
 using Samurai.Sound;

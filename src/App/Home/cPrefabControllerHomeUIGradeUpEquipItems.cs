@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Samurai.App.Swf;
 using Samurai.App.Common;
 using Samurai.App.Battle;
 

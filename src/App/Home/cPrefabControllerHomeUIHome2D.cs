@@ -1,7 +1,6 @@
 using System.Collections;
 using Samurai.Network;
 using Samurai.UI;
-using Samurai.App.Swf;
 using Samurai.App.Common;
 using Samurai.Sound;
 using Samurai.App.UICommon;

@@ -10,7 +10,6 @@ using Samurai.App.Common;
 using Samurai.App.Field;
 using Samurai.App.Home.MyPageStore;
 using Samurai.UI;
-using Samurai.Service;
 using Samurai.Network;
 
 namespace Samurai.App.Home

@@ -1,17 +1,12 @@
 using UnityEngine;
 
 using Samurai.UI;
-using Samurai.Param;
 using Samurai.Network;
-using Samurai.External;
 
 using Samurai.App.Common;
 using Samurai.App.Battle;
-using Samurai.App.Camp;
 using Samurai.App.Field;
-using Samurai.App.Community.Page;
 
-using Samurai.App.Map;
 
 namespace Samurai.App.Home {
     /// <summary>

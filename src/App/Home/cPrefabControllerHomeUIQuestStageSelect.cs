@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.UI;
-using Samurai.App.ParamSchema.Helper;
 using Samurai.App.Common;
 using Samurai.App.Field;
 

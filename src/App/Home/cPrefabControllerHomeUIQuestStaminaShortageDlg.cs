@@ -5,7 +5,6 @@ using UnityEngine;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.Network;
-using TextDB;
 
 namespace Samurai.App.Home
 {

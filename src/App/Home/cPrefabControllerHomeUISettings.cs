@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Samurai.Framework;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.Sound;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.App.Sound;
 using Samurai.UI;
 
 namespace Samurai.App.Home

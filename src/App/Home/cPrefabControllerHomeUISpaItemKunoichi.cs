@@ -4,7 +4,6 @@ using UnityEngine;
 using Samurai.App.Home;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.App.Sound;
 using Samurai.UI;
 
 namespace Samurai.App.Home

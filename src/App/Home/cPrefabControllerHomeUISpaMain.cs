@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.App.Sound;
 using Samurai.UI;
 
 namespace Samurai.App.Home

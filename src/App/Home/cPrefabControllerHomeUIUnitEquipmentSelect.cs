@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Samurai.UI;
 using Samurai.App.Common;
-using Samurai.Network.API;
 
 namespace Samurai.App.Home
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Samurai.SceneController;
 using Samurai.UI;
 using System.Collections;
 using Samurai.App.Common;

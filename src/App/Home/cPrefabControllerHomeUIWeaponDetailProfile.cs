@@ -1,6 +1,5 @@
 using System.Collections;
 using Samurai.App.Common;
-using Samurai.SceneController;
 using Samurai.UI;
 using UnityEngine;
 

@@ -13,9 +13,7 @@ using Samurai.App.Generic;
 using Samurai.App.Field;
 using Samurai.App.Title;
 
-using Samurai.App.ManagementData;
 
-using Beltelio;
 
 namespace Samurai.App.Home {
     public class cSceneControllerHomeMain : aSceneController {

@@ -160,7 +160,7 @@ namespace Samurai.App.Home
 							yield return cGameManager.StartCoroutine( executePrivacyPolicy() );
 							isBreak = false;
 							break;	
-						case cPrefabControllerHomeUIOptionTop.Button.SCTLegalNoticeDlg:
+						case cPrefabControllerHomeUIOptionTop.Button.BRIVOVIALegalNoticeDlg:
 							yield return cGameManager.StartCoroutine( executeLegalSCT() );
 							isBreak = false;
 							break;	

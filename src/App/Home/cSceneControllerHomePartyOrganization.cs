@@ -1,8 +1,6 @@
 using System.Collections;
 using Samurai.App.Common;
 using Samurai.App.Generic;
-using Samurai.App.Master;
-using Samurai.App.Communication;
 
 namespace Samurai.App.Home 
 {

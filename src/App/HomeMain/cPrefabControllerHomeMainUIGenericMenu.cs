@@ -5,11 +5,9 @@ using System.Linq;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.Network;
-using Samurai.App.Quest;
 using Samurai.App.Home;
 using UnitGrowthDetail=Samurai.App.Home.cSceneControllerHomeUnitGrowthDetail;
 using WeaponList=Samurai.App.Home.cSceneControllerHomeWeaponList;
-using Samurai.App.Store;
 namespace Samurai.App.HomeMain
 {
     //Home画面共通の各画面遷移メニューコントローラー

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using GameParameter;
 using Samurai.App.Common;
 
 namespace Samurai.App.PVP

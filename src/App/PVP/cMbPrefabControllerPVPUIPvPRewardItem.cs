@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using GameParameter;
 using Samurai.App.Common;
 
 namespace Samurai.App.PVP

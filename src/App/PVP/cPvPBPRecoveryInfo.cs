@@ -1,6 +1,5 @@
 using UnityEngine;
 using Samurai;
-using Samurai.App.ItemShop;
 using Samurai.Network;
 
 namespace Samurai.App.PVP

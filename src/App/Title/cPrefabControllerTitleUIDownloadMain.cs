@@ -194,7 +194,7 @@ namespace Samurai.App.Title
 
                 if (SceneManager.GetValue("Mode") == "AfterTutorial")
                 {
-                    cResourceLoader rl = new cResourceLoader();
+                    Samurai.App.Home.cResourceLoader rl = new Samurai.App.Home.cResourceLoader();
                     // The gacha lineup is fetched on a worker thread. The coroutine polls Done so
                     // the UI keeps updating, and dlcManifests is read only after the thread
                     // finishes.

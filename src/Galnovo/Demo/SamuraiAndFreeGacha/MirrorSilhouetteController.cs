@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
 
 using Samurai.App;
-using Samurai.Asset;
-using Samurai.Effect;
-using Samurai.Lib;
 
 using Galnovo.Demo.StringExtensions;
 

@@ -1,7 +1,6 @@
 using Samurai.App.Demo;
 using Samurai.App.Common;
 using UnityEngine;
-using Galnovo.Demo.Common;
 using Samurai;
 
 namespace Galnovo.Demo.SceneWeaponGacha

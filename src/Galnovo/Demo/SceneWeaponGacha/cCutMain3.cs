@@ -1,5 +1,4 @@
 using UnityEngine;
-using Galnovo.Demo.Common;
 using Samurai;
 
 namespace Galnovo.Demo.SceneWeaponGacha
