@@ -1,9 +1,11 @@
+using System;
+
 namespace Samurai {
 
 //------------------------------------------------------------------------------
 /// <summary>
-/// Localised strings by key, from the loaded localisation table (NGUI Localization).
-/// A missing key gives the key itself.
+/// Localised strings by key, from the loaded localisation table (NGUI Localization, one
+/// column per known language). A key that is not there gives the key itself.
 /// </summary>
 public class Text
 {
@@ -12,18 +14,24 @@ public class Text
 		if( string.IsNullOrEmpty( key ) ) {
 			return string.Empty;
 		}
-		if( Localization.Exists( key ) ) {
-			return Localization.Get( key );
+		string[] values;
+		if( Localization.dictionary != null && Localization.dictionary.TryGetValue( key, out values ) && values != null && values.Length > 0 ) {
+			string[] languages = Localization.knownLanguages;
+			int index = ( languages != null ) ? Array.IndexOf( languages, Localization.language ) : -1;
+			if( index >= 0 && index < values.Length && values[index] != null ) {
+				return values[index];
+			}
+			return values[0];
 		}
 		return key;
 	}
 
 	public static bool Exists( string key )
 	{
-		if( string.IsNullOrEmpty( key ) ) {
+		if( string.IsNullOrEmpty( key ) || Localization.dictionary == null ) {
 			return false;
 		}
-		return Localization.Exists( key );
+		return Localization.dictionary.ContainsKey( key );
 	}
 }
 
