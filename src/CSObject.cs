@@ -18,7 +18,10 @@ public static class CSObject
 		if( a == null || b == null ) {
 			return a == null && b == null;
 		}
-		return string.Equals( Normalize( a ), Normalize( b.ToString() ), StringComparison.OrdinalIgnoreCase );
+		// An asset is identified by its name.
+		UnityEngine.Object asset = b as UnityEngine.Object;
+		string bs = ( asset != null ) ? asset.name : b.ToString();
+		return string.Equals( Normalize( a ), Normalize( bs ), StringComparison.OrdinalIgnoreCase );
 	}
 
 	/// <summary>
