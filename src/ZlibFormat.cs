@@ -1,0 +1,12 @@
+namespace Samurai
+{
+	/// <summary>
+	/// Compressed data formats of ZlibUtilStream.
+	/// </summary>
+	public enum ZlibFormat
+	{
+		Deflate,
+		Zlib,
+		GZip,
+	}
+}
