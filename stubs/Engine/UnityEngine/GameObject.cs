@@ -214,7 +214,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> r = new List<Component>();
-			CollectInChildren(type, includeInactive, r);
+			if (includeInactive || activeInHierarchy) CollectInChildren(type, includeInactive, r);
 			return r.ToArray();
 		}
 

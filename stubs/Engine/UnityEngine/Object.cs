@@ -174,7 +174,6 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components)
 				{
 					if (c.m_Destroyed || !type.IsInstanceOfType(c)) continue;
-					if (!includeInactiveAndAssets && c is Behaviour && !((Behaviour)c).enabled) continue;
 					result.Add(c);
 				}
 			}
