@@ -4,10 +4,6 @@ namespace UnityEngine
 	public static class Caching
 	{
 		public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
-		public static int expirationDelay { get; set; } = 150 * 24 * 60 * 60;
-		public static long spaceOccupied { get { return 0; } }
-		public static bool ready { get { return true; } }
-		public static bool enabled { get; set; } = true;
 
 		public static bool CleanCache() { return true; }
 

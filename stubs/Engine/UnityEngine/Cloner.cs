@@ -93,7 +93,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			go.layer = src.layer;
 			go.tag = src.tag;
-			go.isStatic = src.isStatic;
 			go.m_IsPlaceholder = src.m_IsPlaceholder;
 			map[src] = go;
 			map[src.m_Transform] = go.m_Transform;

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get { return true; } }
 
-		public static bool developerConsoleVisible { get; set; }
 
 		internal static void Write(LogType type, string message, string stackTrace)
 		{
@@ -47,7 +46,6 @@ namespace UnityEngine
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message), Environment.StackTrace); }
 		public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, Environment.StackTrace); }
 		public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
-		public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Assert(false, string.Format(format, args)); }
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -56,7 +54,5 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
-		public static void Break() { }
-		public static void ClearDeveloperConsole() { }
 	}
 }

@@ -57,7 +57,6 @@ namespace UnityEngine
 
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 
-		public bool isStatic { get; set; }
 
 		public Scene scene { get { return SceneManager.GetActiveScene(); } }
 
@@ -79,7 +78,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{

@@ -160,9 +160,5 @@ namespace UnityEngine
 		public static string inputString { get { return s_InputString; } }
 
 		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
 	}
 }

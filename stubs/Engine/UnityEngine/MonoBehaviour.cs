@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public bool useGUILayout { get; set; } = true;
 
-		public bool runInEditMode { get; set; }
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -54,7 +53,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(Coroutine routine)
 		{

@@ -31,15 +31,10 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float fixedTime { get { return s_FixedTime; } }
-		public static float fixedUnscaledTime { get { return s_UnscaledTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
-		public static int renderedFrameCount { get { return s_FrameCount; } }
 		public static bool inFixedTimeStep { get { return s_InFixedTimeStep; } }
-		public static int captureFramerate { get; set; }
 
 		/// <summary>Real seconds since the program started.</summary>
 		public static float realtimeSinceStartup { get { return (float)s_Realtime.Elapsed.TotalSeconds; } }
