@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Application: the running player (platform, paths, frame rate, version, quit, URLs,
-// log callback). persistentDataPath and temporaryCachePath are folders under the system temp folder
-// (SAMURAI_DATA names another); OpenURL only logs.
+// log callback). Quit sends OnApplicationQuit to the scripts. The data paths are folders under the system temp
+// folder (the setting SAMURAI_DATA names another); OpenURL only logs.
 using System;
 using System.IO;
 
@@ -85,6 +85,8 @@ namespace UnityEngine
 			if (isQuitting) return;
 			isQuitting = true;
 			Debug.Log("Application.Quit");
+			foreach (MonoBehaviour mb in Lifecycle.s_Behaviours.ToArray())
+				if (!mb.m_Destroyed) Messages.Call(mb, "OnApplicationQuit");
 			Action q = quitting;
 			if (q != null) q();
 		}
