@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.SphereCollider (a sphere-shaped Collider; keeps its centre and radius).
+namespace UnityEngine
+{
+	public class SphereCollider : Collider
+	{
+		private Vector3 m_Center = Vector3.zero;
+		private float m_Radius = 0.5f;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+	}
+}
