@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.AnimatorControllerParameter (one parameter of an Animator: name, type, defaults).
+namespace UnityEngine
+{
+	public class AnimatorControllerParameter
+	{
+		public string name { get; set; }
+		public AnimatorControllerParameterType type { get; set; }
+		public float defaultFloat { get; set; }
+		public int defaultInt { get; set; }
+		public bool defaultBool { get; set; }
+		public int nameHash { get { return Animator.StringToHash(name); } }
+	}
+}
