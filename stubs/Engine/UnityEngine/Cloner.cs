@@ -35,8 +35,15 @@ namespace UnityEngine
 			if (srcGo == null && original is Component) srcGo = ((Component)original).m_GameObject;
 			if (srcGo == null)
 			{
-				Object copy = (Object)NewInstance(original.GetType());
-				CopyFields(original, copy, new Dictionary<Object, Object>());
+				Object copy;
+				ConstructorInfo copyCtor = original.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+					null, new[] { original.GetType() }, null);
+				if (copyCtor != null) copy = (Object)copyCtor.Invoke(new object[] { original });
+				else
+				{
+					copy = (Object)NewInstance(original.GetType());
+					CopyFields(original, copy, new Dictionary<Object, Object>());
+				}
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
