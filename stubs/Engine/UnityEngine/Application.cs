@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Application: the running player (platform, paths, frame rate, version, quit, URLs,
-// log callback). persistentDataPath and temporaryCachePath are folders under the system temp folder
-// (SAMURAI_DATA names another); OpenURL only logs.
+// log callback). Quit sends OnApplicationQuit to the scripts. The data paths are folders under the system temp
+// folder (the setting SAMURAI_DATA names another); OpenURL only logs.
 using System;
 using System.IO;
 
@@ -38,13 +38,8 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isFocused { get { return true; } }
-		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get; set; } = "1.0.0";
-		public static string productName { get; set; } = "Samurai";
-		public static string companyName { get; set; } = "";
-		public static string identifier { get; set; } = "";
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -90,6 +85,8 @@ namespace UnityEngine
 			if (isQuitting) return;
 			isQuitting = true;
 			Debug.Log("Application.Quit");
+			foreach (MonoBehaviour mb in Lifecycle.s_Behaviours.ToArray())
+				if (!mb.m_Destroyed) Messages.Call(mb, "OnApplicationQuit");
 			Action q = quitting;
 			if (q != null) q();
 		}

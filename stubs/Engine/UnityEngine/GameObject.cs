@@ -57,7 +57,6 @@ namespace UnityEngine
 
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 
-		public bool isStatic { get; set; }
 
 		public Scene scene { get { return SceneManager.GetActiveScene(); } }
 
@@ -79,7 +78,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -214,7 +212,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> r = new List<Component>();
-			CollectInChildren(type, includeInactive, r);
+			if (includeInactive || activeInHierarchy) CollectInChildren(type, includeInactive, r);
 			return r.ToArray();
 		}
 
@@ -366,8 +364,9 @@ namespace UnityEngine
 			if (m_Destroyed) return;
 			if (activeInHierarchy) Lifecycle.Deactivating(this);
 			DestroyTree();
-			if (m_Transform.m_Parent != null) m_Transform.m_Parent.m_Children.Remove(m_Transform);
-			m_Transform.m_Parent = null;
+			Transform self = m_Transform;
+			if (self.m_Parent != null) self.m_Parent.m_Children.RemoveAll(c => ReferenceEquals(c, self));
+			self.m_Parent = null;
 		}
 
 		void DestroyTree()
@@ -379,9 +378,9 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				c.DestroyNow();
 			}
+			s_All.RemoveAll(g => ReferenceEquals(g, this));
 			m_Transform.m_Destroyed = true;
 			m_Destroyed = true;
-			s_All.Remove(this);
 		}
 	}
 }
