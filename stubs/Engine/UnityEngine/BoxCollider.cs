@@ -8,5 +8,7 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+
+		internal override Bounds WorldBounds() { return LocalBoxToWorld(m_Center, m_Size); }
 	}
 }
