@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// パスコードによる引き継ぎレスポンス.
+	/// </summary>
+	public class cApiAuthMigrateResponse : aApiResponse
+	{
+		private string m_old_device_id;
+		public string old_device_id { get { return m_old_device_id; } set { m_old_device_id = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_old_device_id = aParam.GetString(familyList, "old_device_id");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

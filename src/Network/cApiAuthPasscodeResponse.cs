@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 引き継ぎパスコード発行レスポンス.
+	/// </summary>
+	public class cApiAuthPasscodeResponse : aApiResponse
+	{
+		private string m_passcode;
+		public string passcode { get { return m_passcode; } set { m_passcode = value; } }
+		private long m_expires_in;
+		public long expires_in { get { return m_expires_in; } set { m_expires_in = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_passcode = aParam.GetString(familyList, "passcode");
+			m_expires_in = aParam.Cast<long>(familyList, "expires_in");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 戦闘開始レスポンス.
+	/// </summary>
+	public class cApiBattleStartResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+		private uint m_uid;
+		public uint uid { get { return m_uid; } set { m_uid = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_uid = aParam.Cast<uint>(familyList, "uid");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// スロットを回すレスポンス.
+	/// </summary>
+	public class cApiCasinoSlotPlayResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+		private cItemParam m_item;
+		public cItemParam item { get { return m_item; } set { m_item = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_item = new cItemParam();
+			m_item.Deserialize(aParam.GetHash(familyList, "item"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

@@ -1,0 +1,57 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// デッキ設定リクエスト.
+	/// </summary>
+	public class cApiDeckSetRequest : aApiRequest
+	{
+		/// <summary> リクエスト回数 </summary>
+		private static readonly int REQUEST_COUNT = 1;
+		public override int retryCount { get { return REQUEST_COUNT; } }
+
+		/// <summary> API名 </summary>
+		private static readonly string API_NAME = "DeckSet";
+		public override string apiName { get { return API_NAME; } }
+
+		/// <summary> ApiPath </summary>
+		private static readonly string API_PATH = "api/v1/deck/set";
+		public override string apiPath { get { return API_PATH; } }
+
+		/// <summary> サーバーの種別 </summary>
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		public override eServerType serverType { get { return SERVER_TYPE; } }
+
+		/// <summary> 認証チェック </summary>
+		private static readonly bool AUTH_CHECK = true;
+		public override bool authCheck { get { return AUTH_CHECK; } }
+
+		/// <summary> http method </summary>
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+		private int m_index;
+		public int index { get { return m_index; } set { m_index = value; } }
+		private cDeckParam m_deck;
+		public cDeckParam deck { get { return m_deck; } set { m_deck = value; } }
+
+		/// <summary> レスポンスデータのインスタンスを生成 </summary>
+		public override aApiResponse createResponseData() { return new cApiDeckSetResponse(); }
+
+		/// <summary> POST送信するJSONを生成 </summary>
+		public override string Serialize()
+		{
+			return null
+				+ "{"
+				+ "\"index\":" + m_index + ","
+				+ "\"deck\":" + ((m_deck != null) ? m_deck.Serialize() : "null") + ","
+				+ "}"
+				;
+		}
+
+		/// <summary> GETのクエリ文字列を返す </summary>
+		public override string GetQueryString()
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// デッキ設定レスポンス.
+	/// </summary>
+	public class cApiDeckSetResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

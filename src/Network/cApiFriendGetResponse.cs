@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// プレイヤー検索レスポンス.
+	/// </summary>
+	public class cApiFriendGetResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+		private bool m_exist;
+		public bool exist { get { return m_exist; } set { m_exist = value; } }
+		private cFriendParam m_param;
+		public cFriendParam param { get { return m_param; } set { m_param = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_exist = aParam.Cast<bool>(familyList, "exist");
+			m_param = new cFriendParam();
+			m_param.Deserialize(aParam.GetHash(familyList, "param"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

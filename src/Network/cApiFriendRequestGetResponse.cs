@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// フレンド申請数取得レスポンス.
+	/// </summary>
+	public class cApiFriendRequestGetResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+		private int m_count;
+		public int count { get { return m_count; } set { m_count = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_count = aParam.Cast<int>(familyList, "count");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 各サーバーのドメイン取得レスポンス.
+	/// </summary>
+	public class cApiHostGetResponse : aApiResponse
+	{
+		private string m_Game;
+		public string Game { get { return m_Game; } set { m_Game = value; } }
+		private string m_CDN;
+		public string CDN { get { return m_CDN; } set { m_CDN = value; } }
+		private string m_Banner;
+		public string Banner { get { return m_Banner; } set { m_Banner = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_Game = aParam.GetString(familyList, "Game");
+			m_CDN = aParam.GetString(familyList, "CDN");
+			m_Banner = aParam.GetString(familyList, "Banner");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

@@ -1,0 +1,54 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 鍵クエストを開くリクエスト.
+	/// </summary>
+	public class cApiKeyQuestOpenRequest : aApiRequest
+	{
+		/// <summary> リクエスト回数 </summary>
+		private static readonly int REQUEST_COUNT = 1;
+		public override int retryCount { get { return REQUEST_COUNT; } }
+
+		/// <summary> API名 </summary>
+		private static readonly string API_NAME = "KeyQuestOpen";
+		public override string apiName { get { return API_NAME; } }
+
+		/// <summary> ApiPath </summary>
+		private static readonly string API_PATH = "api/v1/quest/keyopen";
+		public override string apiPath { get { return API_PATH; } }
+
+		/// <summary> サーバーの種別 </summary>
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		public override eServerType serverType { get { return SERVER_TYPE; } }
+
+		/// <summary> 認証チェック </summary>
+		private static readonly bool AUTH_CHECK = true;
+		public override bool authCheck { get { return AUTH_CHECK; } }
+
+		/// <summary> http method </summary>
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+		private int m_story;
+		public int story { get { return m_story; } set { m_story = value; } }
+
+		/// <summary> レスポンスデータのインスタンスを生成 </summary>
+		public override aApiResponse createResponseData() { return new cApiKeyQuestOpenResponse(); }
+
+		/// <summary> POST送信するJSONを生成 </summary>
+		public override string Serialize()
+		{
+			return null
+				+ "{"
+				+ "\"story\":" + m_story + ","
+				+ "}"
+				;
+		}
+
+		/// <summary> GETのクエリ文字列を返す </summary>
+		public override string GetQueryString()
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,57 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// くノ一の装備リクエスト.
+	/// </summary>
+	public class cApiKunoichiEquipRequest : aApiRequest
+	{
+		/// <summary> リクエスト回数 </summary>
+		private static readonly int REQUEST_COUNT = 1;
+		public override int retryCount { get { return REQUEST_COUNT; } }
+
+		/// <summary> API名 </summary>
+		private static readonly string API_NAME = "KunoichiEquip";
+		public override string apiName { get { return API_NAME; } }
+
+		/// <summary> ApiPath </summary>
+		private static readonly string API_PATH = "api/v1/kunoichi/item";
+		public override string apiPath { get { return API_PATH; } }
+
+		/// <summary> サーバーの種別 </summary>
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		public override eServerType serverType { get { return SERVER_TYPE; } }
+
+		/// <summary> 認証チェック </summary>
+		private static readonly bool AUTH_CHECK = true;
+		public override bool authCheck { get { return AUTH_CHECK; } }
+
+		/// <summary> http method </summary>
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+		private uint m_kunoichi;
+		public uint kunoichi { get { return m_kunoichi; } set { m_kunoichi = value; } }
+		private uint m_slot;
+		public uint slot { get { return m_slot; } set { m_slot = value; } }
+
+		/// <summary> レスポンスデータのインスタンスを生成 </summary>
+		public override aApiResponse createResponseData() { return new cApiKunoichiEquipResponse(); }
+
+		/// <summary> POST送信するJSONを生成 </summary>
+		public override string Serialize()
+		{
+			return null
+				+ "{"
+				+ "\"kunoichi\":" + m_kunoichi + ","
+				+ "\"slot\":" + m_slot + ","
+				+ "}"
+				;
+		}
+
+		/// <summary> GETのクエリ文字列を返す </summary>
+		public override string GetQueryString()
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,54 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// ローカル通知の保存リクエスト.
+	/// </summary>
+	public class cApiLocalNotificationSetRequest : aApiRequest
+	{
+		/// <summary> リクエスト回数 </summary>
+		private static readonly int REQUEST_COUNT = 1;
+		public override int retryCount { get { return REQUEST_COUNT; } }
+
+		/// <summary> API名 </summary>
+		private static readonly string API_NAME = "LocalNotificationSet";
+		public override string apiName { get { return API_NAME; } }
+
+		/// <summary> ApiPath </summary>
+		private static readonly string API_PATH = "api/v1/notification/set";
+		public override string apiPath { get { return API_PATH; } }
+
+		/// <summary> サーバーの種別 </summary>
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		public override eServerType serverType { get { return SERVER_TYPE; } }
+
+		/// <summary> 認証チェック </summary>
+		private static readonly bool AUTH_CHECK = true;
+		public override bool authCheck { get { return AUTH_CHECK; } }
+
+		/// <summary> http method </summary>
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+		private cLocalNotificationParam[] m_Param = new cLocalNotificationParam[0];
+		public cLocalNotificationParam[] Param { get { return m_Param; } set { m_Param = value; } }
+
+		/// <summary> レスポンスデータのインスタンスを生成 </summary>
+		public override aApiResponse createResponseData() { return new cApiLocalNotificationSetResponse(); }
+
+		/// <summary> POST送信するJSONを生成 </summary>
+		public override string Serialize()
+		{
+			return null
+				+ "{"
+				+ "\"Param\":" + aParam.Serialize_ObjectArr(m_Param) + ","
+				+ "}"
+				;
+		}
+
+		/// <summary> GETのクエリ文字列を返す </summary>
+		public override string GetQueryString()
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 侍のパーツ追加レスポンス.
+	/// </summary>
+	public class cApiSamuraiPartsAddResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+			SamuraiPartsNotReached = 8,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+		private cSamuraiParam m_param;
+		public cSamuraiParam param { get { return m_param; } set { m_param = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_param = new cSamuraiParam();
+			m_param.Deserialize(aParam.GetHash(familyList, "param"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

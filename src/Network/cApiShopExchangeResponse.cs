@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 無料ジェムを色彩に交換レスポンス.
+	/// </summary>
+	public class cApiShopExchangeResponse : aApiResponse
+	{
+		/// <summary> レスポンスコード </summary>
+		public enum eCode
+		{
+			/// <summary> 成功 </summary>
+			OK = 0,
+		}
+
+		private eCode m_code;
+		public eCode code { get { return m_code; } set { m_code = value; } }
+		private uint m_GemFree;
+		public uint GemFree { get { return m_GemFree; } set { m_GemFree = value; } }
+		private uint m_money;
+		public uint money { get { return m_money; } set { m_money = value; } }
+
+		/// <summary> デシリアライズ </summary>
+		public override void Deserialize(Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_GemFree = aParam.Cast<uint>(familyList, "GemFree");
+			m_money = aParam.Cast<uint>(familyList, "money");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+		}
+	}
+}

@@ -1,0 +1,57 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 塔の挑戦開始リクエスト.
+	/// </summary>
+	public class cApiTowerStartRequest : aApiRequest
+	{
+		/// <summary> リクエスト回数 </summary>
+		private static readonly int REQUEST_COUNT = 1;
+		public override int retryCount { get { return REQUEST_COUNT; } }
+
+		/// <summary> API名 </summary>
+		private static readonly string API_NAME = "TowerStart";
+		public override string apiName { get { return API_NAME; } }
+
+		/// <summary> ApiPath </summary>
+		private static readonly string API_PATH = "api/v1/tower/start";
+		public override string apiPath { get { return API_PATH; } }
+
+		/// <summary> サーバーの種別 </summary>
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		public override eServerType serverType { get { return SERVER_TYPE; } }
+
+		/// <summary> 認証チェック </summary>
+		private static readonly bool AUTH_CHECK = true;
+		public override bool authCheck { get { return AUTH_CHECK; } }
+
+		/// <summary> http method </summary>
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+		private uint m_Floor;
+		public uint Floor { get { return m_Floor; } set { m_Floor = value; } }
+		private uint m_TowerId;
+		public uint TowerId { get { return m_TowerId; } set { m_TowerId = value; } }
+
+		/// <summary> レスポンスデータのインスタンスを生成 </summary>
+		public override aApiResponse createResponseData() { return new cApiTowerStartResponse(); }
+
+		/// <summary> POST送信するJSONを生成 </summary>
+		public override string Serialize()
+		{
+			return null
+				+ "{"
+				+ "\"Floor\":" + m_Floor + ","
+				+ "\"TowerId\":" + m_TowerId + ","
+				+ "}"
+				;
+		}
+
+		/// <summary> GETのクエリ文字列を返す </summary>
+		public override string GetQueryString()
+		{
+			return null;
+		}
+	}
+}
