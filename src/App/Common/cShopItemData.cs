@@ -1,0 +1,6 @@
+namespace Samurai.App.Common
+{
+	public class cShopItemData
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Samurai.App.Field
+{
+	public class cContinuousFieldData
+	{
+	}
+}

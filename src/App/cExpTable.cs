@@ -1,0 +1,6 @@
+namespace Samurai.App
+{
+	public class cExpTable
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Samurai.Network
+{
+	public class cMultiplayFieldData
+	{
+	}
+}
