@@ -24,6 +24,8 @@ namespace Samurai.App.Common
 		private int m_Part;
 		private int m_Stage;
 		private bool m_Open;
+		private int m_StartX;
+		private int m_StartY;
 		private eMultiPlayAim m_Aim;
 		private cTargetEnemy[] m_TargetEnemies = new cTargetEnemy[TargetEnemyMax];
 
@@ -37,10 +39,14 @@ namespace Samurai.App.Common
 		public int Part { get { return m_Part; } }
 		public int Stage { get { return m_Stage; } }
 		public bool Open { get { return m_Open; } }
+		public int StartX { get { return m_StartX; } }
+		public int StartY { get { return m_StartY; } }
+		public string Title { get { return Text.Get(string.Format("MultiplayQuestTitle{0:000}", m_ID)); } }
+		public string PartTitle { get { return Text.Get(string.Format("MultiplayQuestPartTitle{0:000}", m_Part)); } }
 		public eMultiPlayAim Aim { get { return m_Aim; } }
 		public cTargetEnemy[] TargetEnemies { get { return m_TargetEnemies; } }
 
-		// u16 ID, u16 QuestID, u16 FieldID, u8 Part, u8 Stage, u8 Open, u8 eMultiPlayAim,
+		// u16 ID, u16 QuestID, u16 FieldID, u8 Part, u8 Stage, u8 Open, u8 eMultiPlayAim, u8 StartX, u8 StartY,
 		// TargetEnemyMax x { u16 eEnemy, u16 count }
 		public void load(cBinaryReader reader)
 		{
@@ -51,6 +57,8 @@ namespace Samurai.App.Common
 			m_Stage = reader.getByte();
 			m_Open = reader.getByte() == 1;
 			m_Aim = (eMultiPlayAim)reader.getByte();
+			m_StartX = reader.getByte();
+			m_StartY = reader.getByte();
 			for (int i = 0; i < TargetEnemyMax; i++)
 			{
 				cTargetEnemy target = new cTargetEnemy();
