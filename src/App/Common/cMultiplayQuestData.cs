@@ -24,8 +24,8 @@ namespace Samurai.App.Common
 		private int m_Part;
 		private int m_Stage;
 		private bool m_Open;
-		private int m_StartX;
-		private int m_StartY;
+		private byte m_StartX;
+		private byte m_StartY;
 		private eMultiPlayAim m_Aim;
 		private cTargetEnemy[] m_TargetEnemies = new cTargetEnemy[TargetEnemyMax];
 
@@ -39,8 +39,8 @@ namespace Samurai.App.Common
 		public int Part { get { return m_Part; } }
 		public int Stage { get { return m_Stage; } }
 		public bool Open { get { return m_Open; } }
-		public int StartX { get { return m_StartX; } }
-		public int StartY { get { return m_StartY; } }
+		public byte StartX { get { return m_StartX; } }
+		public byte StartY { get { return m_StartY; } }
 		public string Title { get { return Text.Get(string.Format("MultiplayQuestTitle{0:000}", m_ID)); } }
 		public string PartTitle { get { return Text.Get(string.Format("MultiplayQuestPartTitle{0:000}", m_Part)); } }
 		public eMultiPlayAim Aim { get { return m_Aim; } }
