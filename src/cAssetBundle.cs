@@ -18,15 +18,6 @@ namespace Samurai
 	{
 		public const int DownloadHanderLimit = 4;
 
-		// The loader of each eLoadType, in the enum's order (CreateAssetLoader indexes it by value).
-		private static readonly Func<cAssetBundle, string, eLoadType, aAssetLoader>[] AssetLoaderFactory = {
-			(ab, p, t) => new cAssetLoaderTypeDlcManifest(ab, p, t), (ab, p, t) => new cAssetLoaderTypeDlcManifestCommon(ab, p, t),
-			(ab, p, t) => new cAssetLoaderTypeManifest(ab, p, t), (ab, p, t) => new cAssetLoaderTypeSingleObject(ab, p, t),
-			(ab, p, t) => new cAssetLoaderTypeSingleGameObject(ab, p, t), (ab, p, t) => new cAssetLoaderTypeTextAsset(ab, p, t),
-			(ab, p, t) => new cAssetLoaderTypeMultiTextAsset(ab, p, t), (ab, p, t) => new cAssetLoaderTypeMultiObjectNoLoadAsset(ab, p, t),
-			(ab, p, t) => new cAssetLoaderTypeDependencies(ab, p, t), (ab, p, t) => new cAssetLoaderTypeCpk(ab, p, t),
-			(ab, p, t) => new cAssetLoaderTypeMovie(ab, p, t) };
-
 		//DLCのzlib圧縮形式
 		public const ZlibFormat CompressZlibFormat = ZlibFormat.GZip;
 
