@@ -7,7 +7,7 @@ namespace Samurai
 	/// scenes). The resource async loaders are made its children.
 	/// </summary>
 	[AddComponentMenu("Samurai/Resource/Asset Bundle Loader")]
-	public class cMbAssetBundleLoader : MonoBehaviour
+	public class cMbAssetBundleLoader : aMb
 	{
 	}
 }
