@@ -14,7 +14,7 @@ public class Text
 		if( string.IsNullOrEmpty( key ) ) {
 			return string.Empty;
 		}
-		string[] values;
+		string[] values = null;
 		if( Localization.dictionary != null && Localization.dictionary.TryGetValue( key, out values ) && values != null && values.Length > 0 ) {
 			string[] languages = Localization.knownLanguages;
 			int index = ( languages != null ) ? Array.IndexOf( languages, Localization.language ) : -1;

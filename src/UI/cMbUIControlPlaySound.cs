@@ -10,11 +10,11 @@ namespace Samurai.UI {
 [AddComponentMenu("Samurai/UI/Control Play Sound")]
 public class cMbUIControlPlaySound : MonoBehaviour
 {
-	public ePermanentlySE m_SE = ePermanentlySE.SE_NONE;
+	public ePermanentlySE m_SE = ePermanentlySE.None;
 
 	public void OnClick()
 	{
-		if( m_SE == ePermanentlySE.SE_NONE ) {
+		if( m_SE == ePermanentlySE.None ) {
 			return;
 		}
 		cSoundManager sm = cSoundManager.GetInstance();
