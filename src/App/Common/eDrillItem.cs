@@ -1,0 +1,8 @@
+namespace Samurai.App.Common {
+	/// <summary>
+	/// ドリルアイテムID.
+	/// </summary>
+	public enum eDrillItem {
+		None = 0,
+	}
+}

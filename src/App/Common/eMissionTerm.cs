@@ -1,0 +1,41 @@
+namespace Samurai.App.Common {
+	/// <summary>
+	/// クエストミッションの条件. NoNNN is NNN.
+	/// </summary>
+	public enum eMissionTerm {
+		None = 0,
+		No001 = 1,
+		No002 = 2,
+		No003 = 3,
+		No004 = 4,
+		No005 = 5,
+		No006 = 6,
+		No007 = 7,
+		No008 = 8,
+		No009 = 9,
+		No010 = 10,
+		No011 = 11,
+		No012 = 12,
+		No013 = 13,
+		No014 = 14,
+		No015 = 15,
+		No016 = 16,
+		No017 = 17,
+		No018 = 18,
+		No019 = 19,
+		No020 = 20,
+		No021 = 21,
+		No022 = 22,
+		No023 = 23,
+		No024 = 24,
+		No025 = 25,
+		No026 = 26,
+		No027 = 27,
+		No028 = 28,
+		No029 = 29,
+		No030 = 30,
+		No031 = 31,
+		No032 = 32,
+		No033 = 33,
+	}
+}

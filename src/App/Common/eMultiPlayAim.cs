@@ -1,0 +1,10 @@
+namespace Samurai.App.Common {
+	/// <summary>
+	/// マルチプレイクエストの目的.
+	/// </summary>
+	public enum eMultiPlayAim {
+		None = 0,
+		Goal,
+		Hunt,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Samurai.App.Common {
+	/// <summary>
+	/// Named by the extern-enum using aliases of cSceneControllerBattleMain.11.cs; no member is used.
+	/// </summary>
+	public enum eOffensePower {
+		None = 0,
+	}
+}

@@ -1,0 +1,11 @@
+namespace Samurai.App.Common {
+	/// <summary>
+	/// プレイヤーのゲーム進行状態.
+	/// </summary>
+	public enum ePlayerGamePhase {
+		None = 0,
+		Home,
+		Quest,
+		QuestDemo,
+	}
+}

@@ -1,0 +1,23 @@
+namespace Galnovo.Demo.SamuraiAndFreeGacha.Enum {
+	/// <summary>
+	/// 侍ガチャ演出のシーケンス種別.
+	/// </summary>
+	public enum eSamuraiSequenceType {
+		Type1 = 0,
+		Type2,
+		Type3,
+		Type4,
+		Type5,
+		Type6,
+		Type7,
+		Type8,
+		Type9,
+		Type10,
+		Type11,
+		Type12,
+		Type13,
+		Type14,
+		Type15,
+		Type16,
+	}
+}
