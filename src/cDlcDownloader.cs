@@ -474,7 +474,7 @@ namespace Samurai
 		private IEnumerator doneSamuraiData( App.Common.cSamuraiData samurai )
 		{
 			var ResourceManager = App.cResourceManager.GetInstance();
-			if ( samurai.FeedType != eFeedType.None )
+			if ( samurai.FeedType != App.Common.eFeedType.None )
 			// サムライ以外の期待の場合
 			{
 				yield return App.cGameManager.StartCoroutine( LoadSamuraiAtlas( samurai ) );

@@ -185,7 +185,7 @@ namespace Samurai
 
 					// This is based on the whole box, including claimed presents. setFilter(0) in
 					// execute sets the mode again from the list that is shown.
-					m_OpenButton.Mode = ( (m_PresentBox.Count <= 0)? Samurai.UI.eBtnInputMode.OFF : Samurai.UI.eBtnInputMode.NORMAL );
+					m_OpenButton.Mode = ( (m_PresentBox.Count <= 0)? Samurai.eBtnInputMode.OFF : Samurai.eBtnInputMode.NORMAL );
 
 					// 表示数を表示する
 					this.SetCount();
@@ -241,13 +241,13 @@ namespace Samurai
 
 					// The press flags are refreshed every frame from Release state. While the
 					// controller is playing they keep their last value.
-					m_BackPress	= m_BackButton.State == Samurai.UI.eBtnState.Release;
-					m_MenuPress	= m_MenuButton.State == Samurai.UI.eBtnState.Release;
-					m_OpenPress	= m_OpenButton.State == Samurai.UI.eBtnState.Release;
+					m_BackPress	= m_BackButton.State == Samurai.eBtnState.Release;
+					m_MenuPress	= m_MenuButton.State == Samurai.eBtnState.Release;
+					m_OpenPress	= m_OpenButton.State == Samurai.eBtnState.Release;
 
 					for (int i = 0; i < FILTER_MAX; i++)
 					{
-						m_FilterPress[i] = m_FilterButton[i].State == Samurai.UI.eBtnState.Release;
+						m_FilterPress[i] = m_FilterButton[i].State == Samurai.eBtnState.Release;
 					}
 				}
 				
@@ -353,7 +353,7 @@ namespace Samurai
 									
 									if (gdx < 0) continue;
 									if( m_VGrid.ParamCount <= gdx) continue;
-									if( gridItem.Button.State != Samurai.UI.eBtnState.Release) continue;
+									if( gridItem.Button.State != Samurai.eBtnState.Release) continue;
 
 									// 合ってる人がいるので
 									Samurai.App.Common.cPresentItem data = (Samurai.App.Common.cPresentItem)m_VGrid.Param[gdx];
@@ -668,7 +668,7 @@ namespace Samurai
 					}
 
 					// リストがなくてもデータが入っていると表示が消えるので注意
-					m_OpenButton.Mode = ( socond ? Samurai.UI.eBtnInputMode.NORMAL : Samurai.UI.eBtnInputMode.OFF );
+					m_OpenButton.Mode = ( socond ? Samurai.eBtnInputMode.NORMAL : Samurai.eBtnInputMode.OFF );
 
 					//リストの総数を再設定する
 					m_VGrid.Clear ();

@@ -167,8 +167,8 @@ namespace Samurai
 					if (this.IsInitialize == false) return;
 					if (this.IsPlaying == true) return;
 					
-					m_ReceivePress = m_ReceiveButton.State == Samurai.UI.eBtnState.Release;
-					m_CancelPress = m_CancelButton.State == Samurai.UI.eBtnState.Release;
+					m_ReceivePress = m_ReceiveButton.State == Samurai.eBtnState.Release;
+					m_CancelPress = m_CancelButton.State == Samurai.eBtnState.Release;
 				}
 				
 				/**

@@ -191,9 +191,9 @@ namespace Samurai
 					if (this.IsInitialize == false) return;
 					if (this.IsPlaying == true) return;
 					
-					m_CancelPress = m_CancelButton.State == Samurai.UI.eBtnState.Release;
-					m_ReceivePress = m_ReceiveButton.State == Samurai.UI.eBtnState.Release;
-					m_OKPress = m_OKButton.State == Samurai.UI.eBtnState.Release;
+					m_CancelPress = m_CancelButton.State == Samurai.eBtnState.Release;
+					m_ReceivePress = m_ReceiveButton.State == Samurai.eBtnState.Release;
+					m_OKPress = m_OKButton.State == Samurai.eBtnState.Release;
 				}
 				
 				/**

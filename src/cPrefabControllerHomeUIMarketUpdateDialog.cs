@@ -90,10 +90,10 @@ namespace Samurai
 
 					// Flags are recomputed every frame, so each one is true only for the frame its
 					// button reports Release.
-					PressCancel = m_CancelButton.State == UI.eBtnState.Release;
-					PressUpdate = m_UpdateButton.State == UI.eBtnState.Release;
-					PressBuyGem = m_BuyGemButton.State == UI.eBtnState.Release;
-					PressBuyMoney = m_BuyMoneyButton.State == UI.eBtnState.Release;
+					PressCancel = m_CancelButton.State == eBtnState.Release;
+					PressUpdate = m_UpdateButton.State == eBtnState.Release;
+					PressBuyGem = m_BuyGemButton.State == eBtnState.Release;
+					PressBuyMoney = m_BuyMoneyButton.State == eBtnState.Release;
 				}
 
 				public IEnumerator Create()
@@ -217,7 +217,7 @@ namespace Samurai
 							// Medals have no buy button, so the update button stays visible and is
 							// only disabled when the balance is short.
 							CSTransform.SetSafeActive( m_UpdateButtonObj, true );
-							m_UpdateButton.Mode = ( isMedal == true ) ? UI.eBtnInputMode.Enable : UI.eBtnInputMode.Disable;
+							m_UpdateButton.Mode = ( isMedal == true ) ? eBtnInputMode.Enable : eBtnInputMode.Disable;
 							break;
 						case Common.eCurrency.Money	:
 							var isMoney = player.Money >= cost;
@@ -236,7 +236,7 @@ namespace Samurai
 					CSTransform.SetSafeActive( m_BuyGemButtonObj, false );
 					CSTransform.SetSafeActive( m_BuyMoneyButtonObj, false );
 
-					m_UpdateButton.Mode = UI.eBtnInputMode.Enable;
+					m_UpdateButton.Mode = eBtnInputMode.Enable;
 				}
 			}
 		}

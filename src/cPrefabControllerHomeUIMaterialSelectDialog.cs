@@ -269,14 +269,14 @@ namespace Samurai
 						return;
 					}
 
-					m_PressClear = m_ClearButton.State == UI.eBtnState.Release;
+					m_PressClear = m_ClearButton.State == eBtnState.Release;
 					// Dec and Inc also accept HoldOn so the count keeps moving while the button is
 					// held down.
-					m_PressDec = m_DecButton.State == UI.eBtnState.Release || m_DecButton.State == UI.eBtnState.HoldOn;
-					m_PressInc = m_IncButton.State == UI.eBtnState.Release || m_IncButton.State == UI.eBtnState.HoldOn;
-					m_PressMax = m_MaxButton.State == UI.eBtnState.Release;
-					m_PressOk = m_OkButton.State == UI.eBtnState.Release;
-					m_PressCancel = (m_CancelButton.State == UI.eBtnState.Release) || BackButton;
+					m_PressDec = m_DecButton.State == eBtnState.Release || m_DecButton.State == eBtnState.HoldOn;
+					m_PressInc = m_IncButton.State == eBtnState.Release || m_IncButton.State == eBtnState.HoldOn;
+					m_PressMax = m_MaxButton.State == eBtnState.Release;
+					m_PressOk = m_OkButton.State == eBtnState.Release;
+					m_PressCancel = (m_CancelButton.State == eBtnState.Release) || BackButton;
 				}
 
 				public override void OnDestroy()

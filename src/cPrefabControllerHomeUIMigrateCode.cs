@@ -119,11 +119,11 @@ namespace Samurai
 					// until Change clears it.
 					if( m_IssueObject.activeSelf ==  true )
 					{
-						m_IssueButtonPress = ( m_IssueButton.State == UI.eBtnState.Release );
+						m_IssueButtonPress = ( m_IssueButton.State == eBtnState.Release );
 					}
 					else if( m_ExportObject.activeSelf == true )
 					{
-						m_CopyButtonPress = ( m_CopyButton.State == UI.eBtnState.Release );
+						m_CopyButtonPress = ( m_CopyButton.State == eBtnState.Release );
 					}
 				}
 

@@ -124,16 +124,16 @@ namespace Samurai
 					CSTransform.SetSafeActive( m_Blocker, ismulti );
 					// In single play the thumbnails take no input. In multiplayer they are
 					// disabled and the blocker object is shown.
-					UI.eBtnInputMode mode = ( ismulti == false ) ?
-						UI.eBtnInputMode.NoInput :
-						UI.eBtnInputMode.Disable;
+					eBtnInputMode mode = ( ismulti == false ) ?
+						eBtnInputMode.NoInput :
+						eBtnInputMode.Disable;
 					for( int i = 0; i < m_ItemThumb.Length; ++i )
 					{
 						m_ItemThumb[ i ].setButtonMode( mode );
 					}
 
 					// 入力可能化
-					m_Button.Mode = UI.eBtnInputMode.Enable;
+					m_Button.Mode = eBtnInputMode.Enable;
 				}
 
 				public override void Awake()
@@ -193,7 +193,7 @@ namespace Samurai
 						return;
 					}
 
-					m_PressButton = ( ( m_Button.State == UI.eBtnState.Release ) );
+					m_PressButton = ( ( m_Button.State == eBtnState.Release ) );
 				}
 
 				public void cancelSelectItem()
@@ -285,7 +285,7 @@ namespace Samurai
 						{
 							yield return cGameManager.StartCoroutine( ChangeKunoichiFunc( false ) );
 						}
-						else if( ( m_BackButton != null && m_BackButton.State == UI.eBtnState.Release ) || m_Dialog.CheckCancel() )
+						else if( ( m_BackButton != null && m_BackButton.State == eBtnState.Release ) || m_Dialog.CheckCancel() )
 						{
 							//アイテムセレクト終了
 							yield return cGameManager.StartCoroutine( m_Dialog.releaseSelectThumbAtlas() );
@@ -296,7 +296,7 @@ namespace Samurai
 							}
 							break;
 						}
-						else if( m_MenuButton != null && m_MenuButton.State == UI.eBtnState.Release )
+						else if( m_MenuButton != null && m_MenuButton.State == eBtnState.Release )
 						{
 							GenericUI.ShowGenericMenu();
 						}
@@ -385,8 +385,8 @@ namespace Samurai
 				//updateItemSlotsで生成されたアイテムアイコンの入力モードを変更
 				void setItemThumbInputEnable( bool flag )
 				{
-					var mode = UI.eBtnInputMode.Enable;
-					if( flag == false ) mode = UI.eBtnInputMode.NoInput;
+					var mode = eBtnInputMode.Enable;
+					if( flag == false ) mode = eBtnInputMode.NoInput;
 
 					for( var i = 0; i < 5; ++i )
 					{

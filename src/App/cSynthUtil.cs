@@ -376,7 +376,7 @@ namespace Samurai.App
 		{
 			cGameServer server = m_manager.GameServer;
 
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS)
+			if(server.ResponseCode == eApiResponseCode.OK)
 			{
 				return server.getLastSamuraiComposited();
 			}
@@ -1038,7 +1038,7 @@ namespace Samurai.App
 			
 			yield return cGameManager.StartCoroutine(server.createEquipItem(id));
 			
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS)
+			if(server.ResponseCode == eApiResponseCode.OK)
 			{
 				m_EquipResult = true;
 			}
@@ -1328,7 +1328,7 @@ namespace Samurai.App
 			
 			yield return cGameManager.StartCoroutine(server.setSamuraiEquipItem(sam,item,slot));
 						
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS)
+			if(server.ResponseCode == eApiResponseCode.OK)
 			{
 				m_EquipResult = true;
 			}
@@ -1352,7 +1352,7 @@ namespace Samurai.App
 			
 			yield return cGameManager.StartCoroutine(server.setSamuraiEquipItemAll(sam, needMoney));
 						
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS)
+			if(server.ResponseCode == eApiResponseCode.OK)
 			{
 				m_EquipResult = true;
 			}
@@ -1436,7 +1436,7 @@ namespace Samurai.App
 			
 			yield return cGameManager.StartCoroutine(server.setKunoichiEquipItemAll(kuno, needMoney));
 			
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS)
+			if(server.ResponseCode == eApiResponseCode.OK)
 			{
 				m_EquipResult = true;
 			}
@@ -1515,7 +1515,7 @@ namespace Samurai.App
 
 			yield return cGameManager.StartCoroutine(server.gradeupSamurai(sam));
 			
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS)
+			if(server.ResponseCode == eApiResponseCode.OK)
 			{
 				m_EquipResult = true;
 			}
@@ -1555,7 +1555,7 @@ namespace Samurai.App
 			
 			yield return cGameManager.StartCoroutine(server.compositeSamurai(sam,mat,cost,successUp,costDown));
 			
-			if(server.ResponseCode == cGameServer.eResponseCode.SUCCESS )
+			if(server.ResponseCode == eApiResponseCode.OK )
 			{
 				m_PowerUpResult = true;
 			}

@@ -650,7 +650,7 @@ namespace Samurai.App.Battle
             {
                 return;
             }
-            if (this.m_ChakraKunoichiMulti == eEnemyMultiChakraKunoichi.No)
+            if (this.m_ChakraKunoichiMulti == eKunoichi.None)
             {
                 return;
             }

@@ -468,7 +468,7 @@ namespace Samurai.App.Battle
 			cPvpDeck targetDeck;
 			cSamuraiActionCondition[] conditions;
 
-			if( queue.TargetSide == eTargetSide.Player ){
+			if( queue.TargetSide == eActorSide.Player ){
 				targetDeck = playerDeck;
 				conditions = queue.PlayerCondition;
 			}else{
@@ -972,7 +972,7 @@ namespace Samurai.App.Battle
 				actor = actorT;
 			}
 			
-			if( queue.TargetSide == eTargetSide.Player )
+			if( queue.TargetSide == eActorSide.Player )
 			{
 				for( int i = 0; i < cPvpDeck.SAMURAI_MAX; i++ )
 				{
@@ -1279,7 +1279,7 @@ namespace Samurai.App.Battle
 
 			cSamuraiActionCondition condition;
 
-			if( queue.TargetSide == eTargetSide.Player ){
+			if( queue.TargetSide == eActorSide.Player ){
 				condition = queue.PlayerCondition[queue.TargetIndex];
 			}else{
 				condition = queue.RivalCondition[queue.TargetIndex];

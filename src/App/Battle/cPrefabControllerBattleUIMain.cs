@@ -445,7 +445,7 @@ namespace Samurai.App.Battle
 		/// before the prefabs are created and rooted under this object.
 		/// </summary>
 		public IEnumerator Create(bool is_multi,bool is_pvp=false) {
-            var lc = new Samurai.SDebug.cLoadCheck(Samurai.SDebug.eTTY.Battle);
+            var lc = new Samurai.SDebug.cLoadCheck(Samurai.eTTY.Battle);
             lc.TimeLog("ui create start");
 
             this.m_isPvp = is_pvp;

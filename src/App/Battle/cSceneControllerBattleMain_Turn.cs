@@ -127,7 +127,7 @@ namespace Samurai.App.Battle
 							{
 								if ( enemy.Getaway )
 								{
-									if ( enemy.Figure == eFigure.Samurai )
+									if ( enemy.Figure == eEnemyFigure.Samurai )
 									{
 										m_BattleDemo.GetawayByFearEnemyTypeSamurai();
 									}

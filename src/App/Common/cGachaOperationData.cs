@@ -719,7 +719,7 @@ namespace Samurai.App.Common
 			cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
 			yield return cGameManager.StartCoroutine(server.getGachaParam());
 			// If the server request fails, LoadOk stays false and no listing gets a Param.
-			if (server.ResponseCode != cGameServer.eResponseCode.Success) yield break;
+			if (server.ResponseCode != eApiResponseCode.OK) yield break;
 
 			cGachaParam[] paramlist = server.GachaParam;
 			foreach (var itm in this.m_GachaList)

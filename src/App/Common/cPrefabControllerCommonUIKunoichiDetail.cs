@@ -795,7 +795,7 @@ namespace Samurai.App.Common
             m_NextSceneName = string.Empty;
 
             // 吉原用
-            if (m_Kunoichi.Spa == eHomeFacility.None)
+            if (m_Kunoichi.Spa == eSpa.None)
             {
                 CSTransform.SetSafeActive(m_SpaObj, false);
             }
@@ -929,7 +929,7 @@ namespace Samurai.App.Common
 
         private void UpdateShowSpa()
         {
-            if (m_Kunoichi.Spa != eHomeFacility.None)
+            if (m_Kunoichi.Spa != eSpa.None)
             {
                 if (m_SpaObj.activeSelf)
                 {
@@ -1015,7 +1015,7 @@ namespace Samurai.App.Common
             CSTransform.SetSafeActive(m_KunoichiNameBG.gameObject, true);
 
             // The hot-spring panel is shown only when the heroine is at a spring facility.
-            if (m_Kunoichi.Spa == eHomeFacility.None)
+            if (m_Kunoichi.Spa == eSpa.None)
             {
                 CSTransform.SetSafeActive(m_SpaObj, false);
             }
@@ -1389,7 +1389,7 @@ namespace Samurai.App.Common
 
 				yield return cGameManager.StartCoroutine(server.setKunoichiEquipItem(kuno, slot, realItem));
 
-				if (server.ResponseCode == eResponseCode.Response_OK)
+				if (server.ResponseCode == eApiResponseCode.OK)
                 {
 					m_Accessory.EquipItem(kuno, slot);
 				}
@@ -1522,7 +1522,7 @@ namespace Samurai.App.Common
 				yield return cGameManager.StartCoroutine(server.gradeupKunoichi(kuno));
 				// On a failed response nothing on screen changes, and the flags at the end are
 				// still cleared.
-				if (server.ResponseCode == eResponseCode.Response_OK)
+				if (server.ResponseCode == eApiResponseCode.OK)
 				{
 					cGameManager.StartCoroutine(ChangeInfo(true));
 

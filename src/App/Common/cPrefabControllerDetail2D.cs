@@ -165,7 +165,7 @@ namespace Samurai.App.Common
 				}
 			}
 			// The standing figure is only shown for a samurai whose feed type is Turtle.
-			if( null==m_Samurai || m_Samurai.Data.FeedType != cSamuraiData.eFeedType.Turtle )
+			if( null==m_Samurai || m_Samurai.Data.FeedType != eFeedType.Turtle )
 			{
 				m_Stand.SetSafeActive( false );
 			}

@@ -193,7 +193,7 @@ namespace Samurai.App.Field
           cCoroutine.Pool(cCoroutine.IsLoading( m_AssetList[(int)eCache.Enemy1 + i],true ), corList );
 
           // Only AXE-figure enemies with a weapon get an enemy weapon bundle.
-          if(enemy.Data.Figure == eFigure.AXE && enemy.Data.Figure_weapon != eWeapon.NONE){
+          if(enemy.Data.Figure == eEnemyFigure.AXE && enemy.Data.Figure_weapon != eWeapon.NONE){
             cWeaponData         weapon_data = pm.getWeaponData(enemy.Data.Figure_weapon);
             m_AssetList[(int)eCache.EnemyWeapon1 + i] = ResourceManager.Load( weapon_data.ActorPath ,false );
             cCoroutine.Pool(cCoroutine.IsLoading( m_AssetList[(int)eCache.EnemyWeapon1 + i],true ), corList );
@@ -314,7 +314,7 @@ namespace Samurai.App.Field
           m_AssetList[(int)eCache.Enemy1 + i]     = ResourceManager.Load("Actor/"+enemy.PrefabNamePath ,false);
           cCoroutine.Pool(cCoroutine.IsLoading( m_AssetList[(int)eCache.Enemy1 + i],true ), corList );
 
-          if(enemy.Data.Figure == eFigure.AXE && enemy.Data.Figure_weapon != eWeapon.NONE){
+          if(enemy.Data.Figure == eEnemyFigure.AXE && enemy.Data.Figure_weapon != eWeapon.NONE){
             cWeaponData         weapon_data = pm.getWeaponData(enemy.Data.Figure_weapon);
             m_AssetList[(int)eCache.EnemyWeapon1 + i] = ResourceManager.Load( weapon_data.ActorPath ,false );
             cCoroutine.Pool(cCoroutine.IsLoading( m_AssetList[(int)eCache.EnemyWeapon1 + i],true ), corList );

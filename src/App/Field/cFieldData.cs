@@ -581,8 +581,8 @@ namespace Samurai.App.Field
 			// ignored even if filled. Only Normal difficulty is checked.
 			m_RandomEnemyCount = 0;
 			for (int i = RandomEnemyID; i < EnemyMax; ++i) {
-				eEnemyID id = m_EnemyParty[(int)eQuestDifficulty.Normal, i].getEnemyID(0);
-				if (id == eEnemyID.None) {
+				eEnemy id = m_EnemyParty[(int)eQuestDifficulty.Normal, i].getEnemyID(0);
+				if (id == eEnemy.None) {
 					break;
 				}
 				++m_RandomEnemyCount;
@@ -961,7 +961,7 @@ namespace Samurai.App.Field
 		
 		public cEnemyParty getEnemyPartyByID(int id) {
 			int d = (int)m_Difficulty;
-			if (id < 0 || id >= EnemyMax || m_EnemyParty[d, id].getEnemyID(0) == eEnemyID.None)
+			if (id < 0 || id >= EnemyMax || m_EnemyParty[d, id].getEnemyID(0) == eEnemy.None)
 				return null;
 			
 			return m_EnemyParty[d, id];

@@ -159,7 +159,7 @@ namespace Samurai.App.Field
 
 			// The voice cue sheet is loaded only for SAMURAI feed type, matching the PlayVoice
 			// call below and the release in Release.
-			if( this.m_Samurai.Data.FeedType == eCommandActionFeedType.SAMURAI ) {
+			if( this.m_Samurai.Data.FeedType == eFeedType.Samurai ) {
 				yield return cGameManager.StartCoroutine( SoundManager.LoadCueSheet( this.m_Samurai.Data.CueSheetName, false ) );
 			}
 
@@ -175,7 +175,7 @@ namespace Samurai.App.Field
 
 			SoundManager.PlaySE("se321");
 
-			if( this.m_Samurai.Data.FeedType == eCommandActionFeedType.SAMURAI ) {
+			if( this.m_Samurai.Data.FeedType == eFeedType.Samurai ) {
 				// The voice may be null. Every later use checks for null first.
 				this.m_Voice = SoundManager.PlayVoice( this.m_Samurai.Data.CueSheetName, "samurai_kyara_0011" );
 				if( this.m_Voice != null ) {
@@ -333,7 +333,7 @@ namespace Samurai.App.Field
 			//現在のサムライ.
 			if( this.m_Samurai != null ) {
 				//音声キューシートを解放.
-				if( this.m_Samurai.Data.FeedType == eCommandActionFeedType.SAMURAI ) {
+				if( this.m_Samurai.Data.FeedType == eFeedType.Samurai ) {
 					//SE解放はいらないのでIMMで.
 					SoundManager.ReleaseCueSheetImmediate( this.m_Samurai.Data.CueSheetName );
 				}

@@ -428,7 +428,7 @@ namespace Samurai.App.Field
 			{
 				yield return cGameManager.StartCoroutine(createUIByModeForMultiplay());
 			}
-			else if(m_Player.GamePhase != eGamePhase.cQuest || m_resumptionHandler.IsOngoing == false)
+			else if(m_Player.GamePhase != ePlayerGamePhase.Quest || m_resumptionHandler.IsOngoing == false)
 			{
                 yield return cGameManager.StartCoroutine(createUIByModeForSingleplay());
             }

@@ -309,7 +309,7 @@ namespace Samurai.App.Home
                 num5 += (baseWeapon.ID != weapon.ID) ? 0 : constantsWeapon.CompositeExpSame;
                 num5 += (baseWeapon.Type != weapon.Type) ? 0 : constantsWeapon.CompositeExpType;
                 num5 += ((baseWeapon.Effect == eWeaponEffect.Non) || (baseWeapon.Effect != weapon.Effect)) ? 0 : constantsWeapon.CompositeExpEffect;
-                num5 += ((baseWeapon.Element == eElementalType.Non) || (baseWeapon.Element != weapon.Element)) ? 0 : constantsWeapon.CompositeExpElement;
+                num5 += ((baseWeapon.Element == eElement.None) || (baseWeapon.Element != weapon.Element)) ? 0 : constantsWeapon.CompositeExpElement;
                 string src = constantsWeapon.CompositeExpEval;
                 src = src.Replace("CompositeParam", mixValue.ToString());
                 // "Exp" is replaced after "CompositeParam", so any "Exp" still left in the formula

@@ -639,7 +639,7 @@ namespace Samurai.App.Home
             GenericUI.ShowConnecting(false);
 
             // 成功したらアイテム取得演出を出してから再度ミッションをリロードする
-            if (server.ResponseCode == eGameResponseCode.ResponseSuccess)
+            if (server.ResponseCode == eApiResponseCode.OK)
             {
                 this.m_ItemGet.SetItem(new cItem(missionItem.ItemCategory, missionItem.ItemId, missionItem.Count));
                 yield return cGameManager.StartCoroutine(this.m_ItemGet.execute());

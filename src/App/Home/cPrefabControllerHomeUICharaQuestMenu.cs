@@ -89,9 +89,9 @@ namespace Samurai.App.Home
 
 			// Flags are recomputed every frame, so a press reads true only for the frame the
 			// button reports Release.
-			this.m_MenuPress = (this.m_MenuButton.State == Samurai.UI.eBtnState.Release);
-			this.m_BackPress = (this.m_BackButton.State == Samurai.UI.eBtnState.Release);
-			this.m_KunoichiPress = (this.m_KunoichiButton.State == Samurai.UI.eBtnState.Release);
+			this.m_MenuPress = (this.m_MenuButton.State == Samurai.eBtnState.Release);
+			this.m_BackPress = (this.m_BackButton.State == Samurai.eBtnState.Release);
+			this.m_KunoichiPress = (this.m_KunoichiButton.State == Samurai.eBtnState.Release);
 		}
 	}
 }

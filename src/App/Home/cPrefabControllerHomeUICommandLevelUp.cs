@@ -19,7 +19,7 @@ namespace Samurai.App.Home
 		public cPrefabControllerHomeUICommandLevelUp(Samurai.App.aSceneController parentScene) : base(parentScene)
 		{
 		}
-		public IEnumerator Create(Samurai.UI.eLayer layer, UnityEngine.GameObject rootObj)
+		public IEnumerator Create(Samurai.eLayer layer, UnityEngine.GameObject rootObj)
 		{
 			cResourceManager rm = this.ParentScene.ResourceManager;
 			cAssetBundle ab = rm.Load("UI/Home/UICommandLevelUp", false);

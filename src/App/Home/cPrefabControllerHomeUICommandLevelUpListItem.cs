@@ -21,7 +21,7 @@ namespace Samurai.App.Home
 		{
 		}
 
-		public IEnumerator Create(Samurai.UI.eLayer layer, cPrefabControllerCommonUICommandSkillButton thumb)
+		public IEnumerator Create(Samurai.eLayer layer, cPrefabControllerCommonUICommandSkillButton thumb)
 		{
 			cResourceManager rm = this.ParentScene.ResourceManager;
 			cAssetBundle ab = rm.Load("UI/Home/UICommandLevelUpListItem", false);

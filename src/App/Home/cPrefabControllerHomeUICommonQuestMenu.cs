@@ -207,14 +207,14 @@ namespace Samurai.App.Home
 				return;
 			}
 
-			this.m_MenuPress = (this.m_MenuButton.State == Samurai.UI.eBtnState.Release);
+			this.m_MenuPress = (this.m_MenuButton.State == Samurai.eBtnState.Release);
 			// The device back button counts as both Back and affection-close, so one press can set
 			// both in the same frame.
-			this.m_BackPress = (this.m_BackButton.State == Samurai.UI.eBtnState.Release || this.BackButton);
-			this.m_KunoichiPress = (this.m_KunoichiButton.State == Samurai.UI.eBtnState.Release);
-			this.m_DifficultyPress = (this.m_DifficultyButton.State == Samurai.UI.eBtnState.Release);
-			this.m_IntimacyPress = (this.m_IntimacyButton.State == Samurai.UI.eBtnState.Release);
-			this.m_IntimacyClosePress = (this.m_IntimacyCloseButton.State == Samurai.UI.eBtnState.Release || this.BackButton);
+			this.m_BackPress = (this.m_BackButton.State == Samurai.eBtnState.Release || this.BackButton);
+			this.m_KunoichiPress = (this.m_KunoichiButton.State == Samurai.eBtnState.Release);
+			this.m_DifficultyPress = (this.m_DifficultyButton.State == Samurai.eBtnState.Release);
+			this.m_IntimacyPress = (this.m_IntimacyButton.State == Samurai.eBtnState.Release);
+			this.m_IntimacyClosePress = (this.m_IntimacyCloseButton.State == Samurai.eBtnState.Release || this.BackButton);
 		}
 
 		public void setTitle(string title)

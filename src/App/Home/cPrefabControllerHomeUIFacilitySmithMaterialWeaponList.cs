@@ -356,7 +356,7 @@ namespace Samurai.App.Home
 				// that carry an effect.
 				if (isEnableSelect
 					&& param.Weapon != m_BaseWeapon && !param.Weapon.Favo && !param.Weapon.Equip
-					&& (m_BaseWeapon.CheckLevelMax()==false || param.Weapon.Effect!=eSamuraiWeaponEffect.Non))
+					&& (m_BaseWeapon.CheckLevelMax()==false || param.Weapon.Effect!=eWeaponEffect.None))
 				{
 					// Selectable and already checked shows as Grayout, marking it as picked.
 					// Checked but no longer selectable stays Enable so it can still be unselected.
@@ -682,7 +682,7 @@ namespace Samurai.App.Home
 				cSamuraiData personal_samurai = null;//専用侍
 				for (int index = 0; index < m_BaseWeapon.Data.PersonalSamurai.Length; ++index)
 				{
-					if (m_BaseWeapon.Data.PersonalSamurai[index] != eCharacterIndex.None)
+					if (m_BaseWeapon.Data.PersonalSamurai[index] != eSamurai.None)
 					{
 						personal_samurai = GameManager.ParamManager.getSamuraiData(m_BaseWeapon.Data.PersonalSamurai[index]);
 						break;
@@ -768,7 +768,7 @@ namespace Samurai.App.Home
 			bool isUseEffectWeapon = false;
 			for (int i = 0; i < m_MaterialList.Count; ++i)
 			{
-				if (m_MaterialList[i].Effect != eSamuraiWeaponEffect.Non)
+				if (m_MaterialList[i].Effect != eWeaponEffect.None)
 				{
 					isUseEffectWeapon = true;
 					break;

@@ -596,7 +596,7 @@ namespace Samurai.App.Home
             // A weapon with no effect never opens the popup, whatever the button state.
             if (weapon == null)
                 return false;
-            if (weapon.Effect == eEffect.None)
+            if (weapon.Effect == eWeaponEffect.None)
                 return false;
 
             if (button.State == eBtnState.Release)

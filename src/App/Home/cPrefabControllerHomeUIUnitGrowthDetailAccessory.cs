@@ -577,7 +577,7 @@ namespace Samurai.App.Home
 			{
 				var cmd = m_Samurai.getCommand( i );
 				if( cmd == null ) continue;
-				if( cmd.Action == eBushouAction.None ) continue;
+				if( cmd.Action == eCommandAction.None ) continue;
 				if( !cmd.isLevelMax ) return false;
 			}
 

@@ -345,7 +345,7 @@ namespace Samurai.App.Home
 				// restriction object is left unchanged.
 				for(int i=0;i<weapon.Data.PersonalSamurai.Length;i++ )
 				{
-					if( weapon.Data.PersonalSamurai[i] != eSamuraiID.NONE )
+					if( weapon.Data.PersonalSamurai[i] != eSamurai.None )
 					{
 						personal_samurai = GameManager.ParamManager.getSamuraiData(weapon.Data.PersonalSamurai[i]);
 						break;

@@ -67,7 +67,7 @@ namespace Samurai.App.Home {
 			foreach(var gacha in gachaData.GachaList){
 
 				//ガチャ種別
-				if(gacha.Category == eGA.NONE){
+				if(gacha.Category == eGachaCategory.None){
 					continue;
 				}
 

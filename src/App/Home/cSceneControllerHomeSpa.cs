@@ -417,7 +417,7 @@ namespace Samurai.App.Home
 			// The active character is switched automatically only when it is the one that was just
 			// bathed and it is still flagged as in the spa. The selection is cleared on every
 			// call, so a second call does nothing.
-			if (m_SelectedKunoichi == kunoichi.ID && kunoichi.Spa != eSpaFlags.None)
+			if (m_SelectedKunoichi == kunoichi.ID && kunoichi.Spa != eSpa.None)
 			{
 				ParamManager.Player.changeKunoichiAuto();
 			}
@@ -916,7 +916,7 @@ namespace Samurai.App.Home
 			var bathingKunoichiList = new System.Collections.Generic.List<cKunoichi>();
 			foreach (var kunoichi in GameManager.ParamManager.Player.KunoichiList)
 			{
-				if (kunoichi.Spa != eSpaFlags.None)
+				if (kunoichi.Spa != eSpa.None)
 					bathingKunoichiList.Add(kunoichi);
 			}
 

@@ -305,7 +305,7 @@ namespace Samurai.App.Tower
 					// いまからバトルがはじまるのでTowerStart.
 					cGameServer gameServer = this.GameManager.ParamManager.GameServer;
 					yield return cGameManager.StartCoroutine( gameServer.TowerStart() );
-					if( gameServer.ResponseCode == cGameServer.eResponseCode.OK ){
+					if( gameServer.ResponseCode == eApiResponseCode.OK ){
 						// その後に最終チェック.
 						ParamManager.Player.Deck.initializeParam( true );
 					}else{

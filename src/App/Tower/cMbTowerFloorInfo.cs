@@ -25,7 +25,7 @@ namespace Samurai.App.Tower {
 		public void OnClick() {
 			// Initialize must run before any click, or the centering component is null.
 			m_CenterOnChild.CenterOn( this.transform );
-			Samurai.Sound.cSoundManager.GetInstance().PlaySE( Sound.ePermanentlySE.se001_DefaultButton, false );
+			Samurai.Sound.cSoundManager.GetInstance().PlaySE( ePermanentlySE.se001_DefaultButton, false );
 		}
 	}
 }
