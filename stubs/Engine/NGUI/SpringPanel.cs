@@ -25,8 +25,8 @@ public class SpringPanel : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		mPanel = GetComponent<UIPanel>();
-		mDrag = GetComponent<UIScrollView>();
+		TryGetComponent(out mPanel);
+		TryGetComponent(out mDrag);
 	}
 
 	protected virtual void Update()
@@ -36,8 +36,8 @@ public class SpringPanel : MonoBehaviour
 
 	protected virtual void AdvanceTowardsPosition()
 	{
-		if (mPanel == null) mPanel = GetComponent<UIPanel>();
-		if (mDrag == null) mDrag = GetComponent<UIScrollView>();
+		if (mPanel == null) TryGetComponent(out mPanel);
+		if (mDrag == null) TryGetComponent(out mDrag);
 		if (!mHasTarget) target = transform.localPosition;
 
 		float delta = RealTime.deltaTime;
@@ -75,7 +75,8 @@ public class SpringPanel : MonoBehaviour
 	/// <summary>Gets (or adds) the spring on go and starts it towards pos.</summary>
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
-		SpringPanel sp = go.GetComponent<SpringPanel>();
+		SpringPanel sp;
+		go.TryGetComponent(out sp);
 		if (sp == null) sp = go.AddComponent<SpringPanel>();
 		sp.target = pos;
 		sp.strength = strength;

@@ -13,7 +13,7 @@ public class TweenAlpha : UITweener
 	void Cache()
 	{
 		mCached = true;
-		mRect = GetComponent<UIRect>();
+		TryGetComponent(out mRect);
 		if (mRect == null) mRect = GetComponentInChildren<UIRect>();
 	}
 

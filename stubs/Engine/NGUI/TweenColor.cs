@@ -13,7 +13,7 @@ public class TweenColor : UITweener
 	void Cache()
 	{
 		mCached = true;
-		mWidget = GetComponent<UIWidget>();
+		TryGetComponent(out mWidget);
 		if (mWidget == null) mWidget = GetComponentInChildren<UIWidget>();
 	}
 

@@ -199,7 +199,8 @@ public class UIPanel : UIRect
 	{
 		while (trans != null)
 		{
-			UIPanel p = trans.GetComponent<UIPanel>();
+			UIPanel p;
+			trans.TryGetComponent(out p);
 			if (p != null) return p;
 			trans = trans.parent;
 		}

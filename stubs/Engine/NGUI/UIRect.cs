@@ -69,7 +69,8 @@ public abstract class UIRect : MonoBehaviour
 			Transform t = transform.parent;
 			while (t != null)
 			{
-				UIRect r = t.GetComponent<UIRect>();
+				UIRect r;
+				t.TryGetComponent(out r);
 				if (r != null) return r;
 				t = t.parent;
 			}

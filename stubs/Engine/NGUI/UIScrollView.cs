@@ -223,7 +223,8 @@ public class UIScrollView : MonoBehaviour
 
 	public void DisableSpring()
 	{
-		SpringPanel sp = GetComponent<SpringPanel>();
+		SpringPanel sp;
+		TryGetComponent(out sp);
 		if (sp != null) sp.enabled = false;
 	}
 

@@ -228,7 +228,8 @@ public abstract class UITweener : MonoBehaviour
 	/// <summary>Gets (or adds) a T on go and starts it from its current state over duration seconds.</summary>
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
-		T comp = go.GetComponent<T>();
+		T comp;
+		go.TryGetComponent(out comp);
 		if (comp != null && comp.tweenGroup != 0)
 		{
 			comp = null;

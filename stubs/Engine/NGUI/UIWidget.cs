@@ -195,7 +195,8 @@ public class UIWidget : UIRect
 			Transform t = transform;
 			while (t != null)
 			{
-				UIPanel p = t.GetComponent<UIPanel>();
+				UIPanel p;
+				t.TryGetComponent(out p);
 				if (p != null) return p;
 				t = t.parent;
 			}
