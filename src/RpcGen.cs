@@ -118,7 +118,10 @@ namespace Samurai
         Detail3D = 0xd,
         UIEffect3D_Over = 14,
         UI_Under = 15,
-        Action3D2nd = 0x10
+        Action3D2nd = 0x10,
+        Default = 0,
+        UI_Front = UI_Over,
+        UI_Background = UI_Under
     }
 
     public enum eLoadDataType
@@ -149,6 +152,8 @@ namespace Samurai
 
     public enum ePermanentlySE
     {
+        Invalid = -1,
+        SE_NONE = Invalid,
         None,
         se001_DefaultButton = 1,
         se003_Cancel = 3,
