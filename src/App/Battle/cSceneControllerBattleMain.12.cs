@@ -1035,6 +1035,7 @@ namespace Samurai.App.Battle
 			Solo,
 			Multi,
 			PVPStandard,
+			Normal = Solo,
 		}
 
 		private enum ePvpState
