@@ -7,7 +7,7 @@ namespace Samurai.App.Battle
 	using eBattleStatus = Samurai.App.Common.eBattleStatus;
 	using eCommandAction = Samurai.App.Common.eCommandAction;
 	using eTimingSkillEffectEnd = Samurai.App.Common.eTimingSkillEffectEnd;
-	using eTTY = Samurai.TTY.eTTY;
+	using eTTY = Samurai.eTTY;
 
 	public partial class cBattleCalc : Samurai.ThreeD.aBattleCalcBase
 	{
