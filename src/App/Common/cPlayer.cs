@@ -688,11 +688,11 @@ namespace Samurai.App.Common
 			return (m_Kunoichi != null) ? Kunoichi.ID : eKunoichi.None;
 		}
 
-		public void updateSamurais(cSamuraiParam[] samurais)
+		public void updateSamurais(Samurai.Network.cSamuraiParam[] samurais)
 		{
 			if(samurais == null) return;
 
-			foreach(cSamuraiParam m in samurais) {
+			foreach(Samurai.Network.cSamuraiParam m in samurais) {
 				// The new samurai object takes the weapon over. The weapon's Equip flag is cleared
 				// first so that the old owner's setWeapon(null) can release it.
 				cWeapon wep = findWeapon(m.Weapon);

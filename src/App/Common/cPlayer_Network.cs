@@ -92,7 +92,7 @@ namespace Samurai.App.Common
 					}
 				}
 				m_SamuraiList.Clear();
-				foreach(cSamuraiParam x in param.SamuraiList) {
+				foreach(Samurai.Network.cSamuraiParam x in param.SamuraiList) {
 					cSamurai c = new cSamurai(x, false, false);
 					// 新規獲得したシリアル番号か設定する
 					c.IsNewSerial = newSerials.Contains(x.Serial);

@@ -123,7 +123,7 @@ namespace Samurai.App.Common
 			return( true );
 		}
 
-		public void update( cSamuraiParam param )
+		public void update( Samurai.Network.cSamuraiParam param )
 		{
 			// Replaces the totals with the values from param rather than adding to them.
 			m_aHP = param.aHP;

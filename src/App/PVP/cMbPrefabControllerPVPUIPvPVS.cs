@@ -362,7 +362,7 @@ namespace Samurai.App.PVP
 
 			m_OpponentSamurais = Enumerable.Range(0, info.Samurai.Length)
 				.Select(c => {
-					cSamuraiParam samuraiParam = info.Samurai[c];
+					Samurai.Network.cSamuraiParam samuraiParam = info.Samurai[c];
 					cSamurai             obj   = new cSamurai(samuraiParam, false, true);
 					foreach(cWeaponParam weaponParam in info.Weapon) {
 						if (samuraiParam.Weapon == weaponParam.Serial) {

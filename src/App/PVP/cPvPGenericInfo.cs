@@ -212,7 +212,7 @@ namespace Samurai.App.PVP
 				/// 使用した侍パラメータ
 				/// </summary>
 				/// <value>The result samurai param.</value>
-				public cSamuraiParam[] ResultSamuraiParam {
+				public Samurai.Network.cSamuraiParam[] ResultSamuraiParam {
 						get;
 						private set;
 				}
