@@ -85,7 +85,13 @@ public class UICenterOnChild : MonoBehaviour
 	/// <summary>Springs the view so that target is at the centre of the panel.</summary>
 	public void CenterOn(Transform target)
 	{
-		if (!FindScrollView()) return;
+		if (!FindScrollView())
+		{
+			// No scroll view to move (a blank prefab): the child still counts as centred.
+			mCenteredObject = target != null ? target.gameObject : null;
+			if (onCenter != null) onCenter(mCenteredObject);
+			return;
+		}
 		CenterOn(target, PanelCenter());
 	}
 

@@ -43,6 +43,7 @@ public class UIWidget : UIRect
 		get { return mColor.a; }
 		set
 		{
+			value = Mathf.Clamp01(value);
 			if (mColor.a != value)
 			{
 				mColor.a = value;
