@@ -14,7 +14,7 @@ namespace Samurai.Network {
 		public string typeString { get{ return m_typeString; } set{ m_typeString = value; } }
 
 		public override string Serialize() {
-			return "{\"typeInt\":" + m_typeInt + ",\"typeString\":\"" + m_typeString + "\" + ",}";
+			return "{\"typeInt\":" + m_typeInt + ",\"typeString\":\"" + m_typeString + "\",}";
 		}
 
 		public override void Deserialize( Dictionary<string,object> familyList ) {
