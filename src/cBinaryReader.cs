@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Text;
 
+using Samurai.App;
+
 namespace Samurai
 {
 	/// <summary>
