@@ -125,6 +125,7 @@ namespace Samurai.App.Common
 		public eKunoichi ID { get { return m_ID; } }
 		public string Name { get { return m_Name; } }
 		public string NameAlphabet { get { return m_NameAlphabet; } }
+		public string Flavor { get { return Text.Get(string.Format("CommonKunoichiFlavor{0:000}", (int)m_ID)); } }
 		public bool IsPublished { get { return m_IsPublished; } }
 		public eElement Element { get { return m_Element; } }
 		public eSex Sex { get { return m_Sex; } }
