@@ -43,6 +43,7 @@ public class UIWidget : UIRect
 		get { return mColor.a; }
 		set
 		{
+			value = Mathf.Clamp01(value);
 			if (mColor.a != value)
 			{
 				mColor.a = value;
@@ -195,7 +196,8 @@ public class UIWidget : UIRect
 			Transform t = transform;
 			while (t != null)
 			{
-				UIPanel p = t.GetComponent<UIPanel>();
+				UIPanel p;
+				t.TryGetComponent(out p);
 				if (p != null) return p;
 				t = t.parent;
 			}
