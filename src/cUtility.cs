@@ -74,7 +74,7 @@ public static class cUtility
 		if( root == null ) {
 			return null;
 		}
-		GameObject camObj = CSTransform.SearchObjectChildFromName( root, CAMERA_NAME );
+		Transform camObj = root.transform.Find( CAMERA_NAME );
 		return ( camObj != null ) ? camObj.GetComponent<Camera>() : null;
 	}
 

@@ -102,6 +102,11 @@ public abstract class aPrefabController
 				return;
 			}
 		}
+		// Latches IsInitializeEnded as soon as everything is ready, whether or not the
+		// controller polls IsInitialize itself.
+		if( !m_initializeEnded ) {
+			bool dummy = IsInitialize;
+		}
 		Update();
 	}
 
@@ -189,8 +194,11 @@ public abstract class aPrefabController
 			}
 			if( m_initialize ) {
 				if( allend ) {
+					// Ready: a prefab not shown yet stays hidden until Show.
 					m_initializeEnded = true;
-					CSTransform.SetSafeActive( m_object, false );
+					if( m_Hide ) {
+						CSTransform.SetSafeActive( m_object, false );
+					}
 					return true;
 				}
 			}

@@ -23,7 +23,7 @@ public abstract class aSceneController
 
 	//----------------------------------------------------------------------------
 	/// <summary>
-	/// Only the first scene of a session waits one frame before its first show.
+	/// Only the first scene of a session (the first to ask) waits one frame before its first show.
 	/// </summary>
 	private static bool g_firstShowWaited = false;
 
@@ -48,7 +48,6 @@ public abstract class aSceneController
 	private bool	m_execEnd;
 	private bool	m_isDestroy;
 	private bool	m_preload;
-	private bool	m_firstShowWait;
 	private string	m_sceneName = string.Empty;
 
 	//----------------------------------------------------------------------------
@@ -80,8 +79,6 @@ public abstract class aSceneController
 		m_execWait = false;
 		m_execEnd = false;
 		m_isDestroy = false;
-		m_firstShowWait = !g_firstShowWaited;
-		g_firstShowWaited = true;
 		StartCoroutine( AwakeProcess( false ) );
 	}
 
@@ -241,8 +238,8 @@ public abstract class aSceneController
 	/// </summary>
 	protected virtual bool IsFirstShowWait()
 	{
-		if( m_firstShowWait ) {
-			m_firstShowWait = false;
+		if( !g_firstShowWaited ) {
+			g_firstShowWaited = true;
 			return true;
 		}
 		return false;
