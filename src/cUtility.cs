@@ -55,7 +55,13 @@ public static class cUtility
 		CSTransform.SetParentAndResetTransform( camObj, root );
 		Camera cam = camObj.AddComponent<Camera>();
 		cam.clearFlags = CameraClearFlags.Depth;
+		cam.cullingMask = 1 << (int)layer;
+		cam.depth = cLayer.CAMERA_DEPTH[(int)layer];
 		if( cLayer.IsUILayer( layer ) ) {
+			// A 2D interface: an NGUI root with an orthographic camera that sends the touches.
+			root.AddComponent<UIRoot>();
+			cam.orthographic = true;
+			cam.orthographicSize = 1.0f;
 			camObj.AddComponent<UICamera>();
 		}
 
