@@ -71,6 +71,10 @@ public class cPrefabControllerGenericUIWebViewHeadline : aPrefabController {
 		m_Headline = headline;
 		m_InfomationID = id;
 
+		if( cUtility.GetRoot( eLayer.UI_Over ) == null ) {
+			yield return cGameManager.StartCoroutine( cUtility.CreateRoot( eLayer.UI_Over ) );
+		}
+
 		var resMng = this.ParentScene.ResourceManager;
 		var asset = resMng.Load( "UI/Generic/UIWebViewHeadline", false );
 		while( asset.IsLoading ) yield return null;
