@@ -75,8 +75,8 @@ public class cPrefabControllerCommonUIContinue : aPrefabController {
 		m_Indexer = this.Object.GetComponent<cMbUIControlIndexer>();
 		m_Cost = m_Indexer.getComponent<UILabel>( "Cost" );
 		m_Gem = m_Indexer.getComponent<UILabel>( "Gem" );
-		m_Yes = m_Indexer.getComponent<cMbUIControlButton>( "ButtonYes" );
-		m_No = m_Indexer.getComponent<cMbUIControlButton>( "ButtonNo" );
+		m_Yes = m_Indexer.getComponent<cMbUIControlButton>( "YesButton" );
+		m_No = m_Indexer.getComponent<cMbUIControlButton>( "NoButton" );
 
 		this.ShowInit();
 	}

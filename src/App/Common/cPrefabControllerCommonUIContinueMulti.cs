@@ -49,8 +49,8 @@ public class cPrefabControllerCommonUIContinueMulti : aPrefabController {
 	public override void Awake() {
 		m_Indexer = this.Object.GetComponent<cMbUIControlIndexer>();
 		m_Count = m_Indexer.getComponent<UILabel>( "Count" );
-		m_Yes = m_Indexer.getComponent<cMbUIControlButton>( "ButtonYes" );
-		m_No = m_Indexer.getComponent<cMbUIControlButton>( "ButtonNo" );
+		m_Yes = m_Indexer.getComponent<cMbUIControlButton>( "YesButton" );
+		m_No = m_Indexer.getComponent<cMbUIControlButton>( "NoButton" );
 
 		this.ShowInit();
 	}

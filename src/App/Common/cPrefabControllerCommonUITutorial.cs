@@ -120,7 +120,7 @@ public class cPrefabControllerCommonUITutorial : aPrefabController {
 		m_Message = m_Indexer.getComponent<UILabel>( "Message" );
 		m_Text = m_Indexer.getComponent<UILabel>( "Text" );
 		m_Image = m_Indexer.getComponent<UISprite>( "Image" );
-		m_NextButton = m_Indexer.getComponent<cMbUIControlButton>( "ButtonNext" );
+		m_NextButton = m_Indexer.getComponent<cMbUIControlButton>( "NextButton" );
 
 		this.ShowInit();
 	}

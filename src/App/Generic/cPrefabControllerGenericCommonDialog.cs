@@ -25,11 +25,11 @@ public class cPrefabControllerGenericCommonDialog : aPrefabController {
 	/// ボタンの名前(eType の順).
 	/// </summary>
 	private static readonly string[] ButtonNames = {
-		"ButtonOk",
-		"ButtonClose",
-		"ButtonCancel",
-		"ButtonRetry",
-		"ButtonReturn",
+		"OKButton",
+		"CloseButton",
+		"CancelButton",
+		"RetryButton",
+		"ReturnButton",
 	};
 
 	private cMbUIControlIndexer m_Indexer;

@@ -44,7 +44,7 @@ public class cPrefabControllerGenericTextDialog : aPrefabController {
 		m_Indexer = this.Object.GetComponent<cMbUIControlIndexer>();
 		m_Title = m_Indexer.getComponent<UILabel>( "Title" );
 		m_Text = m_Indexer.getComponent<UILabel>( "Text" );
-		m_CloseButton = m_Indexer.getUIController<cMbUIControlButton>( "ButtonClose" );
+		m_CloseButton = m_Indexer.getUIController<cMbUIControlButton>( "CloseButton" );
 		m_Link = m_Indexer.getComponent<cMbOnClickListener>( "Text" );
 
 		this.ShowInit();

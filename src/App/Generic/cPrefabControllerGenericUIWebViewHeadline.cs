@@ -87,7 +87,7 @@ public class cPrefabControllerGenericUIWebViewHeadline : aPrefabController {
 	/// </summary>
 	public override void Awake() {
 		m_Indexer = this.Object.GetComponent<cMbUIControlIndexer>();
-		m_CloseButton = m_Indexer.getUIController<cMbUIControlButton>( "ButtonClose" );
+		m_CloseButton = m_Indexer.getUIController<cMbUIControlButton>( "CloseButton" );
 
 		this.ShowInit();
 	}

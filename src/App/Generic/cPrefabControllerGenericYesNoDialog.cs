@@ -21,8 +21,8 @@ public class cPrefabControllerGenericYesNoDialog : aPrefabController {
 	/// <summary>
 	/// Yes 側・No 側のボタン名(eType の順).
 	/// </summary>
-	private static readonly string[] YesButtonNames = { "ButtonYes", "ButtonOk", "ButtonRetry" };
-	private static readonly string[] NoButtonNames = { "ButtonNo", "ButtonCancel", "ButtonReturn" };
+	private static readonly string[] YesButtonNames = { "YesButton", "OKButton", "RetryButton" };
+	private static readonly string[] NoButtonNames = { "NoButton", "CancelButton", "ReturnButton" };
 
 	private cMbUIControlIndexer m_Indexer;
 	private UILabel m_Title;
