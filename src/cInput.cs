@@ -12,6 +12,7 @@ namespace Samurai
 		public enum eState : int
 		{
 			None = 0,
+			INVALID = None,
 			Press = 1,
 			Hold,
 			Move,
