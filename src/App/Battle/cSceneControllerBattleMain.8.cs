@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App;
+using Samurai.App.Field;
 using Samurai.ThreeD;
 using Samurai.App.Mission;
 using Samurai.Network;
