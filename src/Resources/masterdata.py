@@ -98,6 +98,14 @@ LAYOUTS = {
     # cUIEnvironment.load: colours RGBA, powers and intensity /100, rotation in degrees
     "UIEnvironment": [("Key", "u16", 1), ("RimColor", "u8", 4), ("RimPower", "u16", 1), ("OutlineColor", "u8", 4), ("OutlinePower", "u16", 1),
                       ("LightColor", "u8", 4), ("LightIntensity", "u16", 1), ("LightRotation", "i16", 3)],
+    # cQuestTable row (ID, day-of-week mask, campaign index, no demos) then cQuestInfomation.load (no loads, events or life revisions)
+    "QuestRow": [("ID", "u16", 1), ("DayOfWeek", "u8", 1), ("Campaign", "u16", 1), ("DemoCount", "u8", 1), ("Genre", "u16", 1), ("Story", "u16", 1),
+                 ("Part", "u16", 1), ("Stage", "u16", 1), ("Flag", "u16", 1), ("TermSamurai", "u16", 1), ("SkipTicket", "u16", 1),
+                 ("ItemDropProb", "u16", 1), ("Title", "str", 1), ("PartTitle", "str", 1), ("StoryTitle", "str", 1), ("EntryText", "str", 1),
+                 ("BossBGM", "str", 1), ("SymbolBGM", "str", 1), ("ZakoBGM", "str", 1), ("LoadCount", "u8", 1)]
+              + [(n % d, t, 1) for d in range(3) for n, t in (("AP%d", "u16"), ("EntryLimit%d", "u16"), ("WaveBoss%d", "i16"),
+                 ("WaveEnemyCount%d", "u16"), ("WaveOnly%d", "u8"), ("PlayableText%d", "str"), ("Drop%d", "u16"))]
+              + [("EventCount", "u8", 1), ("ReviseCount", "u8", 1)],
     "PvPTitle": [("Title", "str", 1), ("ID", "u16", 1), ("Rank", "u16", 1), ("StartPoint", "u32", 1), ("EndPoint", "u32", 1)],
     "TowerList": [("No", "u16", 1), ("StartYear", "u16", 1), ("EndYear", "u16", 1), ("Reference", "u16", 1), ("Start", "u8", 4), ("End", "u8", 4), ("Enable", "u8", 1)],
     "TowerFloor": [("RewardID", "i32", 1), ("RewardNum", "i32", 1), ("PlayerExp", "i32", 1), ("No", "u16", 1), ("BG", "u16", 1), ("Life", "i16", 1),
