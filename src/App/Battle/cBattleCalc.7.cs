@@ -7,7 +7,7 @@ namespace Samurai.App.Battle
 	using eBattleStatus = Samurai.App.Common.eBattleStatus;
 	using eCommandAction = Samurai.App.Common.eCommandAction;
 	using eTimingSkillEffectEnd = Samurai.App.Common.eTimingSkillEffectEnd;
-	using eTTY = Samurai.TTY.eTTY;
+	using eTTY = Samurai.eTTY;
 
 	public partial class cBattleCalc : Samurai.ThreeD.aBattleCalcBase
 	{
@@ -845,13 +845,6 @@ namespace Samurai.App.Battle
 			PositiveParameter,
 			PositiveStatus,
 			PositiveAll,
-		}
-
-		private enum eAdvantage
-		{
-			None,
-			Player,
-			Enemy,
 		}
 
 		private class cSupportHit
