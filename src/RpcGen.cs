@@ -27,7 +27,30 @@ namespace Samurai
         NoInput,
         ButtonScaleOff,
         TapBuzzer,
-        NoInput2
+        NoInput2,
+        Normal = Enable,
+        Input = Enable,
+        EnableInput = Enable,
+        Input_Both = Enable,
+        All = Enable,
+        Active = Enable,
+        OnlyModel = Enable,
+        MoveFingerSlide = Enable,
+        RELEASE = Enable,
+        eUIButton = Enable,
+        Hold = Enable,
+        MOVE = Disable,
+        NoneInput = NoInput,
+        AllNoSensor = NoInput,
+        Input_DragOnly = TapDisable,
+        SCRATCH = TapDisable,
+        PRESS = TapDisable,
+        Gray = Grayout,
+        Lock = Grayout,
+        Block = Grayout,
+        InputOff = Grayout,
+        BlackOut = Grayout,
+        eTap = TapBuzzer
     }
 
     public enum eBtnState
@@ -37,7 +60,12 @@ namespace Samurai
         Hold,
         HoldOn,
         Release,
-        HoldRelease
+        HoldRelease,
+        Normal = None,
+        Default = None,
+        Init = None,
+        Wait = None,
+        Passive = None
     }
 
     public enum eCacheType
@@ -58,7 +86,8 @@ namespace Samurai
     public enum eDisplayMode
     {
         Portrait,
-        Landscape
+        Landscape,
+        VERTICAL = Portrait
     }
 
     public enum eDownloadType
@@ -89,7 +118,10 @@ namespace Samurai
         Detail3D = 0xd,
         UIEffect3D_Over = 14,
         UI_Under = 15,
-        Action3D2nd = 0x10
+        Action3D2nd = 0x10,
+        Default = 0,
+        UI_Front = UI_Over,
+        UI_Background = UI_Under
     }
 
     public enum eLoadDataType
@@ -120,6 +152,8 @@ namespace Samurai
 
     public enum ePermanentlySE
     {
+        Invalid = -1,
+        SE_NONE = Invalid,
         None,
         se001_DefaultButton = 1,
         se003_Cancel = 3,

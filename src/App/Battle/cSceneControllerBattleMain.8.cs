@@ -5,10 +5,8 @@ using UnityEngine;
 using Samurai.App;
 using Samurai.App.Field;
 using Samurai.ThreeD;
-using Samurai.App.Mission;
 using Samurai.Network;
 
-using com.elvafen.app;
 
 namespace Samurai.App.Battle
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Samurai.App.Home
 {
-    public class cPrefabControllerHomeUICommandLevelUpListItem : Samurai.App.Common.aPrefabController
+    public class cPrefabControllerHomeUICommandLevelUpListItem : Samurai.App.aPrefabController
 	{
 		private UILabel m_CommandName;
 
@@ -21,7 +21,7 @@ namespace Samurai.App.Home
 		{
 		}
 
-		public IEnumerator Create(Samurai.UI.eLayer layer, cPrefabControllerCommonUICommandSkillButton thumb)
+		public IEnumerator Create(Samurai.eLayer layer, cPrefabControllerCommonUICommandSkillButton thumb)
 		{
 			cResourceManager rm = this.ParentScene.ResourceManager;
 			cAssetBundle ab = rm.Load("UI/Home/UICommandLevelUpListItem", false);
