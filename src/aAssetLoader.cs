@@ -65,11 +65,9 @@ namespace Samurai
 		{
 			get
 			{
-				if (m_DLCManifest != null && !string.IsNullOrEmpty(m_DLCManifest.hash) && m_abname.EndsWith("_" + m_DLCManifest.hash))
-				{
-					return m_abname.Substring(0, m_abname.Length - m_DLCManifest.hash.Length - 1);
-				}
-				return m_abname;
+				// With a DLC manifest the name is "<bundle>_<hash>".
+				int index = (m_DLCManifest != null) ? m_abname.LastIndexOf('_') : -1;
+				return (index > 0) ? m_abname.Substring(0, index) : m_abname;
 			}
 		}
 
