@@ -41,8 +41,8 @@ public class cConstantsSamuraiRarityUp
 	/// </summary>
 	public string GetMaterialParam( int index )
 	{
-		if( index < 0 || index >= m_MaterialParam.Length ) {
-			return string.Empty;
+		if( index < 0 || index >= m_MaterialParam.Length || string.IsNullOrEmpty( m_MaterialParam[index] ) ) {
+			return "MaterialParam" + index;
 		}
 		return m_MaterialParam[index];
 	}
