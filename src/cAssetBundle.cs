@@ -39,7 +39,7 @@ namespace Samurai
 		private cResourceManager m_mng;
 		private int m_LoadingAssetsCounter = 0;
 
-		public cAssetBundle(cMbAssetBundleLoader loader, string path, eLoadType type, bool downloadOnly, bool background)
+		public cAssetBundle(cMbAssetBundleLoader loader, string path, eLoadType type, bool downloadOnly = false, bool background = false)
 		{
 			m_downloadOnly = downloadOnly;
 			m_background = background;
@@ -823,7 +823,7 @@ namespace Samurai
 			}
 		}
 
-		public void Unload(bool unloadAllLoadedObjects)
+		public void Unload(bool unloadAllLoadedObjects = false)
 		{
 			// Teardown happens only when the count falls to zero or below. Earlier calls only
 			// decrement.
