@@ -10,6 +10,17 @@ namespace Samurai.Network
 	/// </summary>
 	public class cNoticeParam : aParam
 	{
+		/// <summary> NoticeType の値 </summary>
+		public enum NOTICE : uint
+		{
+			/// <summary> ミッション達成. ValuesA = [ID, count, clear, acquisition, category] </summary>
+			MISSION_CLEAR = 1,
+			/// <summary> 親密度. ValuesA = [kunoichi, samurai, intimacy] </summary>
+			INTIMATE = 2,
+			/// <summary> キャンペーンフラグ更新. ValuesA[0] = ジェムキャンペーンのフラグ </summary>
+			CAMPAIGN_FLAG_UPDATE = 3,
+		}
+
 		// 以下を定義
 		/*
 			Name	Type	Member Number	ベースクラス
