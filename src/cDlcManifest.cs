@@ -8,7 +8,7 @@ namespace Samurai
 	/// DLC マニフェストの 1 件(アセットバンドル/CPK のファイル名, サイズ, 保存先, ダウンロードの種類).
 	/// マニフェストは decodeDataSize バイトの固定長レコードの並び. 1 レコードは UTF-8 の文字列で,
 	/// タブ区切りの name, fileName, baseDlcName, DlcVersion, fileSize, baseFileSize, cache, downloadType,
-	/// dataType, ignoreCategory(列挙は数値)を '\0' で詰めたもの. 空のレコードは name が空になる.
+	/// dataType, ignoreCategory(列挙は数値), hash を '\0' で詰めたもの. 空のレコードは name が空になる.
 	/// </summary>
 	public class cDlcManifest
 	{
@@ -19,6 +19,7 @@ namespace Samurai
 		private string m_fileName = string.Empty;
 		private string m_baseDlcName = string.Empty;
 		private string m_DlcVersion = string.Empty;
+		private string m_hash = string.Empty;
 		private long m_fileSize = 0;
 		private long m_baseFileSize = 0;
 		private eCacheType m_cache = eCacheType.Cache;
@@ -54,6 +55,7 @@ namespace Samurai
 			m_downloadType = (eDownloadType)ToInt(Field(f, 7));
 			m_dataType = (eDownloadDataType)ToInt(Field(f, 8));
 			m_ignoreCategory = (eIgnoreCategories)ToInt(Field(f, 9));
+			m_hash = Field(f, 10);
 		}
 
 		/// <summary> 検索名(アセットバンドル/CPK のファイル名). </summary>
@@ -64,6 +66,8 @@ namespace Samurai
 		public string baseDlcName { get { return m_baseDlcName; } }
 		/// <summary> DLC のバージョン(CDN 上のフォルダ). </summary>
 		public string DlcVersion { get { return m_DlcVersion; } }
+		/// <summary> 内容のハッシュ(アセットバンドル名の末尾 "_" + hash になる). </summary>
+		public string hash { get { return m_hash; } }
 		/// <summary> ファイルサイズ(バイト). </summary>
 		public long fileSize { get { return m_fileSize; } }
 		/// <summary> 展開前のサイズ(バイト). </summary>
