@@ -42,12 +42,17 @@ namespace Samurai.Network
 		//========================================================
 		private static List<Action<cNoticeParam[]>> g_NoticeCallbacks = new List<Action<cNoticeParam[]>>();
 		private static List<Action> g_BeforeNoticeCallbacks = new List<Action>();
+		// 登録の削除はファイナライザ(別スレッド)から来ることがあるのでロックする.
+		private static readonly object g_NoticeLock = new object();
 
 		/// <summary> お知らせのコールバックを初期化する. </summary>
 		public static void InitNoticeCallback()
 		{
-			g_NoticeCallbacks.Clear();
-			g_BeforeNoticeCallbacks.Clear();
+			lock (g_NoticeLock)
+			{
+				g_NoticeCallbacks.Clear();
+				g_BeforeNoticeCallbacks.Clear();
+			}
 		}
 
 		/// <summary> お知らせを受け取った際に呼ばれるコールバックを追加. </summary>
@@ -55,14 +60,14 @@ namespace Samurai.Network
 		{
 			if (callback != null)
 			{
-				g_NoticeCallbacks.Add(callback);
+				lock (g_NoticeLock) { g_NoticeCallbacks.Add(callback); }
 			}
 		}
 
 		/// <summary> お知らせを受け取った際に呼ばれるコールバックを削除. </summary>
 		public static void RemoveNoticeCallback(Action<cNoticeParam[]> callback)
 		{
-			g_NoticeCallbacks.Remove(callback);
+			lock (g_NoticeLock) { g_NoticeCallbacks.Remove(callback); }
 		}
 
 		/// <summary> お知らせのコールバックの直前に呼ばれるコールバックを追加. </summary>
@@ -70,14 +75,14 @@ namespace Samurai.Network
 		{
 			if (callback != null)
 			{
-				g_BeforeNoticeCallbacks.Add(callback);
+				lock (g_NoticeLock) { g_BeforeNoticeCallbacks.Add(callback); }
 			}
 		}
 
 		/// <summary> お知らせのコールバックの直前に呼ばれるコールバックを削除. </summary>
 		public static void RemoveBeforeNoticeCallback(Action callback)
 		{
-			g_BeforeNoticeCallbacks.Remove(callback);
+			lock (g_NoticeLock) { g_BeforeNoticeCallbacks.Remove(callback); }
 		}
 
 		/// <summary> お知らせを配る. </summary>
@@ -88,11 +93,18 @@ namespace Samurai.Network
 				return;
 			}
 
-			foreach (Action callback in g_BeforeNoticeCallbacks.ToArray())
+			Action[] before;
+			Action<cNoticeParam[]>[] callbacks;
+			lock (g_NoticeLock)
+			{
+				before = g_BeforeNoticeCallbacks.ToArray();
+				callbacks = g_NoticeCallbacks.ToArray();
+			}
+			foreach (Action callback in before)
 			{
 				callback();
 			}
-			foreach (Action<cNoticeParam[]> callback in g_NoticeCallbacks.ToArray())
+			foreach (Action<cNoticeParam[]> callback in callbacks)
 			{
 				callback(notices);
 			}
