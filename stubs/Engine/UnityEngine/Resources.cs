@@ -2,7 +2,8 @@
 // (Resources.rootPath; else the setting SAMURAI_RESOURCES; else a src/Resources folder found walking up from the
 // working folder): a file "<path>.<any extension>" loads as a TextAsset. A prefab or other asset that is not on
 // disk loads as a blank placeholder named after its path (a GameObject for GameObject/Object requests, else an
-// instance of the requested type).
+// instance of the requested type). A "<path>.asset" file stands for a ScriptableObject asset: its line
+// "m_Script: <full type name>" names the script, and the asset loads as a blank instance of that type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,6 +76,9 @@ namespace UnityEngine
 		{
 			if (systemTypeInstance == null) systemTypeInstance = typeof(Object);
 			string file = FindFile(path);
+			Type script = file != null && file.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) ? ScriptOf(file) : null;
+			if (script != null && systemTypeInstance.IsAssignableFrom(script))
+				return Cached(script, path, () => Placeholders.MakeAsset(path, script));
 			if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 				return Cached(typeof(TextAsset), path, () => ReadTextAsset(file));
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
@@ -86,6 +90,23 @@ namespace UnityEngine
 				return go.GetComponent(systemTypeInstance);
 			}
 			return Cached(systemTypeInstance, path, () => Placeholders.MakeAsset(path, systemTypeInstance));
+		}
+
+		/// <summary>The ScriptableObject type that an .asset file's "m_Script:" line names, or null.</summary>
+		static Type ScriptOf(string file)
+		{
+			foreach (string line in File.ReadAllLines(file))
+			{
+				string l = line.Trim();
+				if (!l.StartsWith("m_Script:")) continue;
+				string name = l.Substring("m_Script:".Length).Trim();
+				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type t = a.GetType(name);
+					if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) return t;
+				}
+			}
+			return null;
 		}
 
 		static Object Cached(Type type, string path, Func<Object> make)
