@@ -797,7 +797,7 @@ namespace Samurai.Network
             get => 
                 this.m_party;
             set => 
-                (this.m_party = value);
+                this.m_party = value;
         }
 
         public Queue<Samurai.App.Battle.cBattleRemote.cCommand> CommandQueue =>

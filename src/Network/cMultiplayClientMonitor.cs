@@ -44,7 +44,7 @@ namespace Samurai.Network
             get => 
                 this.m_Listener;
             set => 
-                (this.m_Listener = value);
+                this.m_Listener = value;
         }
     }
 }
