@@ -131,10 +131,10 @@ namespace GameServer
 			}
 		}
 
-		static void NameAndId(Session s, FieldRoom field, BattleRoom battle)
+		/// <summary> Two clients of one player (one in-memory player serves them all) get apart by a new number id. </summary>
+		static void NameAndId(Session s, List<Session> room)
 		{
-			IEnumerable<Session> others = (field != null ? field.Players : Enumerable.Empty<Session>()).Concat(battle != null ? battle.Players : Enumerable.Empty<Session>());
-			if (s.PlayerIntId == 0 || others.Any(o => o != s && o.PlayerIntId == s.PlayerIntId)) s.PlayerIntId = s_NextId++;
+			if (s.PlayerIntId == 0 || room.Any(o => o != s && o.PlayerIntId == s.PlayerIntId)) s.PlayerIntId = s_NextId++;
 			if (string.IsNullOrEmpty(s.PlayerId)) s.PlayerId = "p" + s.PlayerIntId;
 			if (string.IsNullOrEmpty(s.Name)) s.Name = "Player" + s.PlayerIntId;
 		}
@@ -156,7 +156,7 @@ namespace GameServer
 				}
 				s_Fields[key] = room;
 			}
-			NameAndId(s, room, null);
+			NameAndId(s, room.Players);
 			if (Arg<bool>(args, "ExitMulti") == false)
 			{
 				room.Players.Add(s);
@@ -238,7 +238,7 @@ namespace GameServer
 				battle = new BattleRoom { Key = key, Field = field, Unit = unit, EnemyHp = Math.Max(1, (int)unit["Hp"]), EnemyHpMax = (int)unit["HpMax"] };
 				s_Battles[key] = battle;
 			}
-			NameAndId(s, field, battle);
+			NameAndId(s, battle.Players);
 			battle.Players.Add(s);
 			s.Battle = battle;
 			Console.WriteLine("RealtimeServer: " + s.Name + " joined battle " + key + ", " + battle.Players.Count + " in the battle");
