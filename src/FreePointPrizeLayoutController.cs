@@ -1,5 +1,6 @@
 using UnityEngine;
 using Galnovo.Demo;
+using Galnovo.Demo.StringExtensions;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Demo;

@@ -10,8 +10,8 @@ using Galnovo.Demo.ImageProcessing;
 using Galnovo.Demo.SequenceData;
 using Galnovo.Demo.StringExtensions;
 using Galnovo.Demo.SceneData;
+using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.DataPoolExtention;
 
 using Samurai.Sound;
 using Samurai.App.Battle;
