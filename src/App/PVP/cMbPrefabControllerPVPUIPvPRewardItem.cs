@@ -19,15 +19,15 @@ namespace Samurai.App.PVP
         [SerializeField] private GameObject m_disableFilter = null;
 
         // 称号のデータ
-        private cPvPData.sTitleData m_titleData = null;
+        private cPvPData.sTitleData m_titleData;
 
         // 現在を表す称号
-        private cPvPData.sTitleData m_currentTitle = null;
+        private cPvPData.sTitleData m_currentTitle;
         // 最高の称号
-        private cPvPData.sTitleData m_highestTitle = null;
+        private cPvPData.sTitleData m_highestTitle;
 
         // 報酬
-        private cPvPData.sRewardData m_reward = null;
+        private cPvPData.sRewardData m_reward;
 
         // サムネイル
         private cPrefabControllerCommonItemThumb m_itemThumb = null;
