@@ -8,7 +8,7 @@ namespace Samurai.App.Common {
 /// 共通背景("UI/Common/Background"). create で作り、Show/Hide で出し入れする。
 /// Null は背景を出さない場面用の何もしない背景(create しても何も作らず、初期化済み)。
 /// </summary>
-public class cPrefabControllerCommonBackground : aPrefabController {
+public class cPrefabControllerCommonBackground : aPrefabController, IBackground {
 
 	private const string PrefabPath = "UI/Common/Background";
 
@@ -35,7 +35,7 @@ public class cPrefabControllerCommonBackground : aPrefabController {
 	/// <summary>
 	/// 生成.
 	/// </summary>
-	public IEnumerator create( eLayer layer = eLayer.UI ) {
+	public IEnumerator create() {
 		if( m_IsNull ) {
 			yield break;
 		}
@@ -44,7 +44,7 @@ public class cPrefabControllerCommonBackground : aPrefabController {
 		while( ab.IsLoading ) {
 			yield return null;
 		}
-		rm.InstantiatePrefabUI( ab.Object, this, layer );
+		rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI );
 		ab.Unload( false );
 	}
 
