@@ -1,4 +1,3 @@
-using Samurai.App.System;
 using Samurai.App.Common;
 
 namespace Samurai.App.Common
