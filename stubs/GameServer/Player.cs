@@ -134,7 +134,9 @@ namespace GameServer
 
 	public class Player
 	{
-		public static readonly Player Current = new Player();
+		/// <summary> The one player (made on first use, after the tables below). </summary>
+		public static Player Current { get { return s_Current ?? (s_Current = new Player()); } }
+		static Player s_Current;
 
 		// ---- master data the ids come from ----
 		public const uint SamuraiId = 1;

@@ -244,6 +244,12 @@ namespace GameServer
 					status = e.Status;
 					answer = new J { { "code", status }, { "message", e.Message } };
 				}
+				catch (Exception e)
+				{
+					Console.WriteLine("GameServer: " + path + ": " + e);
+					status = 500;
+					answer = new J { { "code", status }, { "message", e.Message } };
+				}
 				body = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer, s_Json));
 			}
 			else if (path.StartsWith("cdn/"))
