@@ -198,7 +198,15 @@ namespace GameServer
 
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			listener.Start();
+			try
+			{
+				listener.Start();
+			}
+			catch (HttpListenerException e)
+			{
+				Console.Error.WriteLine("GameServer: can't listen on 127.0.0.1:" + port + " (" + e.Message + ")");
+				return 1;
+			}
 			Console.WriteLine("GameServer: listening on http://127.0.0.1:" + port + "/ (" + Routes.Count + " API paths)");
 
 			// One request at a time, so that each call sees the player as the one before left it.

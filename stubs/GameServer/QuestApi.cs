@@ -278,7 +278,8 @@ namespace GameServer
 			{
 				exp = TowerPlayerExp;
 				p.AddExp(exp);
-				if (floor >= s_TowerFloor) s_TowerFloor = Math.Min(TowerFloors + 1, floor + 1);
+				// The next floor opens; the top floor stays open once cleared (Tower/Tower0001 has one floor).
+				if (floor >= s_TowerFloor) s_TowerFloor = Math.Min(TowerFloors, floor + 1);
 			}
 			return new Ok { { "Rewards", new object[0] }, { "PlayerExp", exp } };
 		}
@@ -334,9 +335,22 @@ namespace GameServer
 				{
 					for (int i = 0; i < bytes.Length; i++) bytes[i] ^= key[i % key.Length];
 				}
-				using (JsonDocument doc = JsonDocument.Parse(bytes, new JsonDocumentOptions { AllowTrailingCommas = true }))
+				string text = Encoding.UTF8.GetString(bytes);
+				try
 				{
-					return doc.RootElement.Clone();
+					using (JsonDocument doc = JsonDocument.Parse(text, new JsonDocumentOptions { AllowTrailingCommas = true }))
+					{
+						return doc.RootElement.Clone();
+					}
+				}
+				catch (JsonException)
+				{
+					// The log is sent as it is and may hold characters JSON doesn't allow: read the other fields alone.
+					int log = text.IndexOf(",\"log\":", StringComparison.Ordinal);
+					using (JsonDocument doc = JsonDocument.Parse(log < 0 ? text : text.Substring(0, log) + "}"))
+					{
+						return doc.RootElement.Clone();
+					}
 				}
 			}
 			catch (Exception e)
