@@ -122,7 +122,7 @@ namespace GameServer
 			return new Ok {
 				{ "Game", c.BaseUrl }, { "CDN", c.BaseUrl + "cdn/" }, { "Banner", c.BaseUrl + "banner/" }, { "Chat", "" },
 				{ "Exist", c.P.Exists }, { "Terms", false }, { "DlcVersion", DlcVersion }, { "Banned", false }, { "Closed", false },
-				{ "CloseUntil", "" }, { "ShortId", c.P.InviteCode.ToString() }, { "FgGstatus", 0 }, { "FgGurl", "" },
+				{ "CloseUntil", "" }, { "ShortId", c.P.InviteCode.ToString() }, { "FgGstatus", "Hide" }, { "FgGurl", "" },
 				{ "Host", "" }, { "Port", 0 }, { "RoomId", 0 }, { "QuestId", 0 },
 			};
 		}

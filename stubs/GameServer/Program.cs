@@ -299,10 +299,10 @@ namespace GameServer
 			ctx.Response.Close();
 		}
 
-		/// <summary> The fields of a request: the JSON body if there is one, else the query. </summary>
+		/// <summary> The fields of a request: the JSON body if there is one, else the form fields and the query. </summary>
 		static Fields ReadFields(HttpListenerRequest req, string body)
 		{
-			if (string.IsNullOrWhiteSpace(body) == false)
+			if (string.IsNullOrWhiteSpace(body) == false && body.TrimStart().StartsWith("{"))
 			{
 				try
 				{
@@ -318,6 +318,14 @@ namespace GameServer
 			foreach (string key in req.QueryString.AllKeys)
 			{
 				if (key != null) query[key] = req.QueryString[key];
+			}
+			if (string.IsNullOrWhiteSpace(body) == false && body.Contains('='))
+			{
+				System.Collections.Specialized.NameValueCollection form = System.Web.HttpUtility.ParseQueryString(body);
+				foreach (string key in form.AllKeys)
+				{
+					if (key != null) query[key] = form[key];
+				}
 			}
 			return new Fields(query);
 		}

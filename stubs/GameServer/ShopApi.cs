@@ -283,7 +283,7 @@ namespace GameServer
 		{
 			// Param/GachaOperation GachaList: gacha 1, paid in gems.
 			return new Ok { { "Param", new[] { new J {
-				{ "Id", 1 }, { "Bet", 1 }, { "Ticket", 0 }, { "SingleBetNum", GachaSingleGem }, { "SingleGetNum", 1 },
+				{ "Id", 1 }, { "Bet", "Gem" }, { "Ticket", "None" }, { "SingleBetNum", GachaSingleGem }, { "SingleGetNum", 1 },
 				{ "SerialBetNum", GachaSerialGem }, { "SerialGetNum", GachaSerialCount }, { "StepNum", 0 }, { "MaxStepNum", 0 },
 				{ "DetailList", new object[0] },
 			} } } };
