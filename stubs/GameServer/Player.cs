@@ -346,33 +346,50 @@ namespace GameServer
 		}
 
 		// ---- items ----
-		/// <summary> Gives an item of any category: currencies to the wallet, units to their lists, the rest to the item box. </summary>
-		public void Give(Item it)
+		/// <summary>
+		/// Gives an item of any category: currencies to the wallet, units to their lists, the rest to the item box.
+		/// Answers the items as the client is told of them: a new samurai or weapon one entry each, its Count
+		/// holding the new record's serial (the client fetches the record by it).
+		/// </summary>
+		public List<Item> Give(Item it)
 		{
+			List<Item> told = new List<Item>();
 			switch (it.Category)
 			{
-				case 0: return;
-				case Cat.Money: Money += it.Count; return;
-				case Cat.Gem: GemFree += it.Count; return;
-				case Cat.Point: GachaPoint += it.Count; return;
-				case Cat.Medal: Medal += it.Count; return;
-				case Cat.MultiContinue: MultiContinueItem += it.Count; return;
-				case Cat.PlayerExp: AddExp(it.Count); return;
-				case Cat.PlayerLife: return;
+				case 0: return told;
+				case Cat.Money: Money += it.Count; break;
+				case Cat.Gem: GemFree += it.Count; break;
+				case Cat.Point: GachaPoint += it.Count; break;
+				case Cat.Medal: Medal += it.Count; break;
+				case Cat.MultiContinue: MultiContinueItem += it.Count; break;
+				case Cat.PlayerExp: AddExp(it.Count); break;
+				case Cat.PlayerLife: break;
 				case Cat.Samurai:
-					for (uint i = 0; i < Math.Max(1u, it.Count); i++) AddSamurai(it.ID);
-					return;
+					for (uint i = 0; i < Math.Max(1u, it.Count); i++)
+					{
+						Samurai s = AddSamurai(it.ID);
+						told.Add(new Item(Cat.Samurai, s.ID, s.Serial));
+					}
+					return told;
 				case Cat.Weapon:
-					for (uint i = 0; i < Math.Max(1u, it.Count); i++) AddWeapon(it.ID);
-					return;
+					for (uint i = 0; i < Math.Max(1u, it.Count); i++)
+					{
+						Weapon w = AddWeapon(it.ID);
+						told.Add(new Item(Cat.Weapon, w.ID, w.Serial));
+					}
+					return told;
 				case Cat.Kunoichi:
 					if (KunoichiList.Any(k => k.ID == it.ID) == false) KunoichiList.Add(new Kunoichi { ID = it.ID });
-					return;
+					break;
+				default:
+					List<Item> box = it.Category == Cat.Event ? EventItems : Items;
+					Item have = box.FirstOrDefault(x => x.Category == it.Category && x.ID == it.ID);
+					if (have != null) have.Count += it.Count;
+					else box.Add(new Item(it.Category, it.ID, it.Count));
+					break;
 			}
-			List<Item> box = it.Category == Cat.Event ? EventItems : Items;
-			Item have = box.FirstOrDefault(x => x.Category == it.Category && x.ID == it.ID);
-			if (have != null) have.Count += it.Count;
-			else box.Add(new Item(it.Category, it.ID, it.Count));
+			told.Add(it);
+			return told;
 		}
 
 		/// <summary> Takes items from the item box; false (nothing taken) when there are too few. </summary>

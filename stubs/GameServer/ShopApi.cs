@@ -237,10 +237,10 @@ namespace GameServer
 			if (slot < 0 || slot >= stock.Count || stock[slot].Soldout) throw new HttpError(400, "slot " + slot + " is sold out");
 			Stock s = stock[slot];
 			Player.Require(p.Pay(s.Currency, s.Price), "money");
-			p.Give(s.Item);
+			List<Item> got = p.Give(s.Item);
 			s.Soldout = true;
 			return new Ok {
-				{ "Items", new[] { s.Item.ToJson() } }, { "kunoichi", new uint[0] }, { "money", p.Money },
+				{ "Items", got.Select(x => x.ToJson()).ToList() }, { "kunoichi", new uint[0] }, { "money", p.Money },
 				{ "gem", p.GemPaid }, { "gem_free", p.GemFree },
 			};
 		}
@@ -268,10 +268,9 @@ namespace GameServer
 			if (g.Count < count) throw new HttpError(400, "only " + g.Count + " left");
 			Player.Require(p.Pay(3, (long)g.Price * count), "medals");
 			g.Count -= count;
-			Item got = new Item(g.Item.Category, g.Item.ID, g.Item.Count * (uint)count);
-			p.Give(got);
+			List<Item> got = p.Give(new Item(g.Item.Category, g.Item.ID, g.Item.Count * (uint)count));
 			return new Ok {
-				{ "Items", new[] { got.ToJson() } }, { "Kunoichi", new uint[0] }, { "Money", p.Money }, { "Gem", p.GemPaid },
+				{ "Items", got.Select(x => x.ToJson()).ToList() }, { "Kunoichi", new uint[0] }, { "Money", p.Money }, { "Gem", p.GemPaid },
 				{ "Gem_free", p.GemFree }, { "Medal", p.Medal }, { "ItemList", s_Medal.Select(x => x.ToJson()).ToList() },
 				{ "PresentCount", p.Presents.Count },
 			};
@@ -343,8 +342,8 @@ namespace GameServer
 			J item = Item.None;
 			if (s_Random.Next(3) == 0)
 			{
-				Item won = s_Drum[s_Random.Next(s_Drum.Length)];
-				p.Give(won);
+				Item won = p.Give(s_Drum[s_Random.Next(s_Drum.Length)])[0];
+				// A prize has an id above 0.
 				item = new Item(won.Category, won.ID == 0 ? 1 : won.ID, won.Count).ToJson();
 			}
 			return new Ok { { "item", item } };
@@ -361,8 +360,7 @@ namespace GameServer
 				Present present = p.Presents.FirstOrDefault(x => x.Rid == rid);
 				if (present == null) continue;
 				p.Presents.Remove(present);
-				p.Give(present.Item);
-				got.Add(present.Item.ToJson());
+				got.AddRange(p.Give(present.Item).Select(x => x.ToJson()));
 			}
 			return new Ok {
 				{ "present", got }, { "GemFree", p.GemFree }, { "GemPaid", p.GemPaid }, { "money", p.Money },
