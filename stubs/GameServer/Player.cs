@@ -161,7 +161,7 @@ namespace GameServer
 		public int Level = 1;
 		public uint Exp;
 		public long Money = 10000, GemFree = 100, GemPaid, GachaPoint = 100, Medal = 100, MultiContinueItem;
-		public int SamuraiSlots = 100, WeaponSlots = 100, ItemSlots = 100;
+		public int SamuraiSlots = 100, WeaponSlots = 100;
 		public uint AppealSamurai;
 		public uint Kunoichi = KunoichiId;
 		public int ApBase = 50;

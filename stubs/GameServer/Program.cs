@@ -2,11 +2,14 @@
 // program serving HTTP on 127.0.0.1 with one in-memory player (Player.cs). The port is the first argument, else
 // the environment variable SAMURAI_SERVER_PORT, else 8080; the client finds it through SAMURAI_SERVER.
 // Every API path of the client (api/v1/<group>/<name>, handlers in *Api.cs) answers 200 with a JSON object holding
-// "code" 0, "Notices" [] and every key its response class reads. Request bodies are read as the client sends them:
-// JSON whose objects end in a trailing comma, GET parameters in the query (arrays as one comma list).
+// "code" 0 (or an eApiResponseCode the client branches on), "Notices" [] and every key its response class reads; a
+// call the player can't make (an unknown serial or quest, too little money) answers an HTTP error status. Request
+// bodies are read as the client sends them: JSON whose objects end in a trailing comma (or form fields), GET
+// parameters in the query (arrays as one comma list).
 // HostGet and GameStatusGet name this server as Game, <base>cdn/ as CDN and <base>banner/ as Banner. The CDN answers
 // the DLC manifests empty and the asset-bundle manifest as an empty bundle, so assets load from the local resources.
-// In-app purchases answer unpaid. Signatures, nonces and access tokens are accepted unchecked.
+// In-app purchases answer unpaid: the gem list is served, and no call here turns money into gems. Signatures,
+// nonces and access tokens are accepted unchecked.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
