@@ -203,6 +203,7 @@ namespace GameServer
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			try
 			{
+				RealtimeServer.Start(RealtimeServer.Port);
 				listener.Start();
 			}
 			catch (HttpListenerException e)

@@ -416,10 +416,10 @@ namespace GameServer
 			Kunoichi k = p.FindKunoichi((uint)c.In.Int("kunoichi"));
 			uint[] deck = p.Decks[Math.Clamp(c.In.Int("deck"), 0, Player.DeckMax - 1)];
 			List<Samurai> samurai = deck.Select(s => p.FindSamurai(s)).Where(s => s != null).ToList();
-			// The multi-play servers (TCP) have no stand-in: no host serves the room, and MultiRoomGet lists none.
+			// The room is served by the realtime stand-in (Realtime/RealtimeServer) in this process.
 			return new Ok {
 				{ "uid", uid }, { "itemlist", new int[0] }, { "moneylist", new int[0] }, { "token", Guid.NewGuid().ToString("N") },
-				{ "host", "" }, { "port", 0 },
+				{ "host", "127.0.0.1" }, { "port", RealtimeServer.Port },
 				{ "param", new J {
 					{ "Id", p.ID }, { "Name", p.Name }, { "Level", p.Level }, { "Kunoichi", k.ToJson() },
 					{ "Samurai", samurai.Select(s => s.ToJson()).ToList() },
