@@ -7,8 +7,8 @@ using UnityEngine;
 namespace Samurai.App.Field {
 	/// <summary>
 	/// Wave quest scene: a quest without a map, fought as consecutive battles (waves). It starts
-	/// (or resumes) the quest, lets cFieldWaveMain pick the first wave and goes to BattleMain in
-	/// its wave mode, which fights the following waves itself. Coming back from the battle (this
+	/// (or resumes) the quest, sets the first wave's enemy from the field data and goes to
+	/// BattleMain in its wave mode, which picks (cFieldWaveMain) and fights the following waves. Coming back from the battle (this
 	/// scene is kept additively) a win clears the quest, anything else fails it.
 	/// </summary>
 	public class cSceneControllerFieldWaveMain : aSceneController {
@@ -160,10 +160,13 @@ namespace Samurai.App.Field {
 			GenericUI.SetFadeDefaultProperty();
 
 			if(m_CurrentPhase == ePhase.Battle) {
-				// 最初のWave
-				cFieldWaveMain waveField = new cFieldWaveMain(this);
-				waveField.NextState(null);
-				if(waveField.checkEncount()) {
+				// 最初のWave (残りの敵数はそのまま, 次からは戦闘の cFieldWaveMain が決める)
+				bool encount = false;
+				if(fd.WaveEnemyCount > 0) {
+					fd.setEncount(fd.getWaveEnemyIndex());
+					encount = fd.getEncountEnemyParty() != null;
+				}
+				if(encount) {
 					yield return cGameManager.StartCoroutine(executeQuestStart());
 					SceneManager.NextScene("BattleMain", eSceneMode.Additive, "Mode=SOLO", "Wave=true");
 					yield break;
