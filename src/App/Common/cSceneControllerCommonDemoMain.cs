@@ -125,6 +125,9 @@ namespace Samurai.App.Common
             while( IsLastHideWait() ) yield return null;
 
             //----------------------
+            // The demo is over for good: this controller is not kept in the pool when the return
+            // scene is re-entered additively.
+            Destroy();
             SceneManager.NextScene( m_ReturnScene, m_ReturnMode );
         }
 

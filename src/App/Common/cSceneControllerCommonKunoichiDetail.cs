@@ -118,12 +118,13 @@ namespace Samurai.App.Common
 
             while( !m_Detail.IsInitialize ) yield return null;
 
-            // くノ一の登録 (絵の切り替えは詳細の Update で行われる)
+            // くノ一の登録 (絵の切り替えは詳細の Update で行われるので, 表示前に1フレーム待つ)
             yield return cGameManager.StartCoroutine( m_Detail.SetKunoichi( m_Kunoichi ) );
-            m_Detail.Show();
             yield return null;
+            while( m_Detail.IsPlaying ) yield return null;
             yield return null;
             m_Detail.SetInit();
+            m_Detail.Show();
 
             while( IsFirstShowWait() ) yield return null;
 
