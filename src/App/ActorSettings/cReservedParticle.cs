@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+namespace Samurai.App.ActorSettings
+{
+	public class cReservedParticle
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections;
+using UnityEngine;
+using Samurai.ThreeD;
+
+namespace Samurai.App.Battle
+{
+	public class cBattleDemoParallel
+	{
+	}
+}

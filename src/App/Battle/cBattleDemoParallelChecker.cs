@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Samurai.App.Battle
+{
+	public class cBattleDemoParallelChecker
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Samurai.App.Common;
+
+namespace Samurai.App.Battle
+{
+	public class cEnemySkill
+	{
+	}
+}

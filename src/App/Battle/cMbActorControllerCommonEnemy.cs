@@ -1,0 +1,9 @@
+using UnityEngine;
+using Samurai.App.Common;
+
+namespace Samurai.App.Battle
+{
+	public class cMbActorControllerCommonEnemy : aMbActorControllerCommonBattle
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai.App.Battle
+{
+	public class cMbStatusIcon : aMb
+	{
+	}
+}

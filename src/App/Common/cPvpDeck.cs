@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Samurai.App.Common
+{
+	public class cPvpDeck
+	{
+	}
+}

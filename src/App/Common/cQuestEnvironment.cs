@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai.App.Common
+{
+	public class cQuestEnvironment
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Samurai.App.Common;
+
+namespace Samurai.App.Field
+{
+	public class cFieldKunoichiSkill
+	{
+	}
+}

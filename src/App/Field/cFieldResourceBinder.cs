@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai.App.Field
+{
+	public class cFieldResourceBinder
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Samurai.UI;
+
+namespace Samurai.App.Field
+{
+	public class cFieldUIController
+	{
+	}
+}

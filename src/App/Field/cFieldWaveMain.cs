@@ -1,0 +1,9 @@
+using System.Collections;
+using UnityEngine;
+
+namespace Samurai.App.Field
+{
+	public class cFieldWaveMain
+	{
+	}
+}

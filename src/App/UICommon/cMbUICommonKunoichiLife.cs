@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai.App.UICommon
+{
+	public class cMbUICommonKunoichiLife : aMb
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai.App
+{
+	public class cMbActorShadow : aMb
+	{
+	}
+}

@@ -1,0 +1,7 @@
+
+namespace Samurai.SDebug
+{
+	public class cLoadCheck
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai.ThreeD
+{
+	public class cBattleEnvironmentControllerGlobalAmbient
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Samurai.ThreeD
+{
+	public class cMbBattlePointNode : aMb
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Samurai
+{
+	public class cMbParticleController : aMb
+	{
+	}
+}
