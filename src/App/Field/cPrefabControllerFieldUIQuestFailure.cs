@@ -4,10 +4,77 @@ using Samurai.UI;
 
 namespace Samurai.App.Field
 {
+	/// <summary>
+	/// クエスト失敗 (ゲームオーバー) の演出. 戦闘画面からも使う.
+	/// Finished turns true when the shown animation has run (DisplayTime seconds) or the screen is tapped.
+	/// </summary>
 	public class cPrefabControllerFieldUIQuestFailure : aPrefabController
 	{
+		private const string	PrefabPath	= "UI/Field/UIQuestFailure";
+		private const float		DisplayTime	= 3.0f;
+
+		private float	m_Time;
+		private bool	m_Finished;
+
 		public cPrefabControllerFieldUIQuestFailure( aSceneController parentScene ) : base( parentScene )
 		{
+		}
+
+		public IEnumerator create()
+		{
+			cResourceManager rm = this.ParentScene.ResourceManager;
+			cAssetBundle ab = rm.Load( PrefabPath, false );
+			while ( ab.IsLoading ) yield return null;
+			rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI_Over );
+			ab.Unload( false );
+		}
+
+		public override void Awake()
+		{
+			ShowInit();
+		}
+
+		public override void Start()
+		{
+			InitializeEnd();
+		}
+
+		public override void Show( float delay = 0.0f )
+		{
+			base.Show( delay );
+			m_Time = -delay;
+			m_Finished = false;
+		}
+
+		public override void Update()
+		{
+			if ( IsInitialize == false ) return;
+			if ( !IsShow || m_Finished ) return;
+			m_Time += Time.deltaTime;
+			if ( m_Time >= DisplayTime || ( m_Time > 0.0f && Input.GetMouseButtonDown( 0 ) ) ) {
+				m_Finished = true;
+			}
+		}
+
+		public bool Finished { get { return m_Finished; } }
+
+		/// <summary>
+		/// 表示が消えてから破棄する.
+		/// </summary>
+		public void DestroyReserved( bool used = false )
+		{
+			cGameManager.StartCoroutine( destroyReserved( used ) );
+		}
+
+		private IEnumerator destroyReserved( bool used )
+		{
+			if ( IsShow ) {
+				Hide( 0.0f );
+			}
+			while ( IsPlaying ) {
+				yield return null;
+			}
+			Destroy( used );
 		}
 	}
 }
