@@ -48,6 +48,17 @@ namespace Samurai.App.Field
 		public bool checkPortal()		{ return false; }
 		public bool checkGoal()			{ return m_FieldData.checkGoal(); }
 
+		/// <summary>
+		/// 足元のチャクラの量 (小, 中, 大).
+		/// </summary>
+		public int Chakra {
+			get {
+				int index = (int)Current - (int)eFieldObject.Chakra1;
+				if ( index < 0 || index > 2 ) return 0;
+				return cFieldData.CureMP[index];
+			}
+		}
+
 		//----------------------------------------------------------------------------
 		// 実行
 
