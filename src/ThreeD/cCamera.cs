@@ -15,7 +15,8 @@ namespace Samurai.ThreeD
         {
             private cCamera m_Owner;
             private float m_Speed;
-            private float m_Accel;
+            private AnimationCurve m_Accel;
+            private float m_Duration;
             private float m_Time;
             private Action m_OnEnd;
 
@@ -25,14 +26,15 @@ namespace Samurai.ThreeD
             }
 
             /// <summary>
-            /// Starts a zoom: speed (units a second) grows by accel each second for time seconds,
-            /// then onEnd is called.
+            /// Starts a zoom: the camera moves forward at speed (units a second) scaled by the
+            /// accel curve over the zoom's progress (0..1) for time seconds, then onEnd is called.
             /// </summary>
-            public void SetupZoom( float speed, float accel, float time, Action onEnd )
+            public void SetupZoom( float speed, AnimationCurve accel, float time, Action onEnd )
             {
                 m_Speed = speed;
                 m_Accel = accel;
                 m_Time = time;
+                m_Duration = time;
                 m_OnEnd = onEnd;
             }
 
@@ -50,12 +52,13 @@ namespace Samurai.ThreeD
                 }
                 float step = Mathf.Min( delta, m_Time );
                 m_Time -= step;
+                float progress = ( m_Duration > 0f ) ? 1f - m_Time / m_Duration : 1f;
+                float rate = ( m_Accel != null ) ? m_Accel.Evaluate( progress ) : 1f;
                 if ( m_Owner.camera != null )
                 {
                     Transform t = m_Owner.camera.transform;
-                    t.position += t.forward * ( m_Speed * step );
+                    t.position += t.forward * ( m_Speed * rate * step );
                 }
-                m_Speed += m_Accel * step;
                 if ( m_Time <= 0f && m_OnEnd != null )
                 {
                     Action end = m_OnEnd;

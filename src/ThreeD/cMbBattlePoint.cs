@@ -367,7 +367,7 @@ namespace Samurai.ThreeD
             lookAt( position, 6f );
         }
 
-        public void moveGlobalCameraTransformForDemoEventNormalAttack( Vector3 position, float speed, float accel, float secMax, float backSecMax )
+        public void moveGlobalCameraTransformForDemoEventNormalAttack( Vector3 position, float speed, AnimationCurve accel, float secMax, float backSecMax )
         {
             lookAt( position, 6f );
         }
@@ -377,7 +377,7 @@ namespace Samurai.ThreeD
             lookAt( position, 9f );
         }
 
-        public void moveGlobalCameraTransformForDemoEventNormalMagic( Vector3 position, float speed, float accel, float secMax, float backSecMax )
+        public void moveGlobalCameraTransformForDemoEventNormalMagic( Vector3 position, float speed, AnimationCurve accel, float secMax, float backSecMax )
         {
             lookAt( position, 9f );
         }

@@ -69,6 +69,27 @@ namespace Samurai.ThreeD
             transform.localScale = m_DefaultLocalScale;
         }
 
+        /// <summary>
+        /// Turns the node back to the battle point's rotation (kept position).
+        /// </summary>
+        public void ResetRotationDelay()
+        {
+            SaveDefault();
+            transform.localRotation = m_DefaultLocalRotation;
+        }
+
+        /// <summary>
+        /// Puts the node's animator back to its first state.
+        /// </summary>
+        public void ResetAnimation()
+        {
+            Animator anim = GetComponent<Animator>();
+            if ( anim != null )
+            {
+                anim.Rebind();
+            }
+        }
+
         private Transform CameraNode
         {
             get { return transform.Find( CameraNodeName ); }
