@@ -8,6 +8,5 @@ namespace Samurai.App.Battle
 	public class cMbActorKusariCollider : aMb
 	{
 		public float m_Radius = 0.5f;
-
 	}
 }
