@@ -118,6 +118,14 @@ namespace Samurai.App.Battle
 		}
 
 		/// <summary>
+		/// 部品 name の複製 (プリセットを消す前に, 外から部品の元を取るとき).
+		/// </summary>
+		public GameObject copyObject( string name )
+		{
+			return getCopyObject( name );
+		}
+
+		/// <summary>
 		/// 隊列の項目の元 (複製して使う).
 		/// </summary>
 		public void createGameObjectUIOrderItem( UnityEngine.Object obj )
