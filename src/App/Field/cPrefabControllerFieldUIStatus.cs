@@ -1,5 +1,6 @@
 using UnityEngine;
 using Samurai.UI;
+using Samurai.App.Common;
 
 namespace Samurai.App.Field {
     /// <summary>
