@@ -22,28 +22,9 @@ namespace Samurai.App.Common
 			Enemy,
 		}
 
-		/// <summary>
-		/// 敵の状態 (通常、踏破済み、助っ人).
-		/// </summary>
-		public enum eStat {
-			NORMAL,
-			LOTUSWORTH,
-			HELP,
-			HELP2,
-		}
-
-		/// <summary>
-		/// パーティの1体.
-		/// </summary>
-		public class cEnemyMember {
-			public eEnemy	id;
-			public int		level;
-		}
-
 		private bool			m_BossFlag;
 		private eAdvantage		m_Advantage	= eAdvantage.None;
 		private eEnemyMove		m_Move		= eEnemyMove.None;
-		private eStat			m_Stat		= eStat.NORMAL;
 		private eEnemy[]		m_Enemy		= new eEnemy[EnemyMax];
 		private int[]			m_Level		= new int[EnemyMax];
 		private cRewardList		m_RewardList;
@@ -132,7 +113,6 @@ namespace Samurai.App.Common
 			set { m_Advantage = value; }
 		}
 		public eEnemyMove Move { get { return m_Move; } }
-		public eStat Stat { get { return m_Stat; } }
 
 		public cRewardList RewardList {
 			get { return m_RewardList; }
