@@ -98,9 +98,9 @@ namespace Samurai.App.Field
 			}
 		}
 
-		public bool isDestroy()
+		public bool isDestroy
 		{
-			return m_Destroy;
+			get { return m_Destroy; }
 		}
 
 		public void setCallback( FieldControllerCallback callback )
