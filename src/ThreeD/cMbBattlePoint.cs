@@ -45,13 +45,15 @@ namespace Samurai.ThreeD
             return s_Instance;
         }
 
-        void Awake()
+        public override void Awake()
         {
+            base.Awake();
             s_Instance = this;
         }
 
-        void OnDestroy()
+        public override void OnDestroy()
         {
+            base.OnDestroy();
             if ( s_Instance == this )
             {
                 s_Instance = null;

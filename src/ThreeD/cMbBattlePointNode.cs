@@ -21,8 +21,9 @@ namespace Samurai.ThreeD
         private float m_DefaultCameraHeight;
         private bool m_CameraHeightSaved;
 
-        void Awake()
+        public override void Awake()
         {
+            base.Awake();
             SaveDefault();
         }
 
