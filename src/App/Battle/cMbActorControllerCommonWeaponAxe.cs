@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Samurai.App.Battle
+{
+	/// <summary>
+	/// 斧 (右手に持つ).
+	/// </summary>
+	public class cMbActorControllerCommonWeaponAxe : aMbActorControllerCommonWeapon
+	{
+		public static bool isAttachableToLeft() { return false; }
+		public static bool isAttachableToRight() { return true; }
+		public static bool isShowableLeftInit() { return false; }
+		public static bool isShowableRightInit() { return true; }
+	}
+}
