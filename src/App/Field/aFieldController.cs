@@ -7,7 +7,7 @@ namespace Samurai.App.Field
 {
 	/// <summary>
 	/// フィールド (ダンジョン) の制御. 床データ (cFieldData) の上でくノ一 (Player) を1マスずつ動かし、
-	/// 移動が終わるたびに登録されたコールバックを呼ぶ. シングルプレイとマルチプレイで派生する.
+	/// 移動が終わるたびに (update の中で) 登録されたコールバックを呼ぶ. シングルプレイとマルチプレイで派生する.
 	/// 向き (Dir) は 0=北 (y-1), 1=西 (x-1), 2=南 (y+1), 3=東 (x+1); 入力の eDir はそこからの相対.
 	/// </summary>
 	public abstract class aFieldController
@@ -79,8 +79,22 @@ namespace Samurai.App.Field
 			}
 		}
 
+		/// <summary>
+		/// 毎フレーム: プレイヤーの移動を進め、着いたら足跡を付けてコールバックを呼ぶ.
+		/// </summary>
 		public virtual void update()
 		{
+			if ( m_Player == null ) {
+				return;
+			}
+			if ( m_Player.updateMove() ) {
+				m_FieldData.setPlayerInfo( m_Player.X, m_Player.Y, m_Player.Dir );
+				m_FieldData.putStamp( m_Player.X, m_Player.Y );
+				onMoved();
+				if ( m_Callback != null ) {
+					m_Callback( this );
+				}
+			}
 		}
 
 		public virtual void destroy()
@@ -161,19 +175,11 @@ namespace Samurai.App.Field
 		}
 
 		/// <summary>
-		/// 1マス動かし、足跡を付けてコールバックを呼ぶ.
+		/// 1マスの移動を始める. 着いたときの処理は update が行う.
 		/// </summary>
 		protected virtual void movePlayer( eDir dir )
 		{
-			if ( !m_Player.move( dir ) ) {
-				return;
-			}
-			m_FieldData.setPlayerInfo( m_Player.X, m_Player.Y, m_Player.Dir );
-			m_FieldData.putStamp( m_Player.X, m_Player.Y );
-			onMoved();
-			if ( m_Callback != null ) {
-				m_Callback( this );
-			}
+			m_Player.move( dir );
 		}
 
 		/// <summary>

@@ -5,11 +5,13 @@ namespace Samurai.App.Field
 {
 	/// <summary>
 	/// フィールドのキャラクター (くノ一). マス目上の位置 (X, Y) と向き (Dir) を持ち、
-	/// 床データで通れるマスにだけ動く. 移動は1フレームで終わる.
+	/// 床データで通れるマスにだけ動く. 1マスの移動は MoveTime 秒かかり、その間 Move が
+	/// 移動の向きで checkStay は false. X, Y は移動が終わったときに次のマスになる.
 	/// </summary>
 	public class cMbFieldActor : aMbActorController
 	{
 		public const float ChipSize = 1.0f;
+		public const float MoveTime = 0.25f;
 
 		protected aFieldController	m_Controller;
 		protected cFieldData		m_FieldData;
@@ -18,6 +20,10 @@ namespace Samurai.App.Field
 		protected eDir				m_Dir	= eDir.Forward;
 		protected eDir				m_Move	= eDir.None;
 		protected bool				m_Boring;
+		protected int				m_ToX;
+		protected int				m_ToY;
+		protected float				m_MoveElapsed;
+		protected bool				m_Arrived;
 
 		public void setup( aFieldController controller, cFieldData fieldData, int x, int y, eDir dir )
 		{
@@ -32,8 +38,15 @@ namespace Samurai.App.Field
 			m_Y		= y;
 			m_Dir	= ( dir == eDir.None ) ? eDir.Forward : dir;
 			m_Move	= eDir.None;
-			transform.localPosition = new Vector3( x * ChipSize, 0.0f, -y * ChipSize );
+			m_ToX	= x;
+			m_ToY	= y;
+			transform.localPosition = toLocalPosition( x, y );
 			transform.localRotation = Quaternion.Euler( 0.0f, -(int)m_Dir * 90.0f, 0.0f );
+		}
+
+		private static Vector3 toLocalPosition( int x, int y )
+		{
+			return new Vector3( x * ChipSize, 0.0f, -y * ChipSize );
 		}
 
 		/// <summary>
@@ -114,15 +127,47 @@ namespace Samurai.App.Field
 		}
 
 		/// <summary>
-		/// 1マス動く. 動けなければ false.
+		/// 1マスの移動を始める. 動けなければ false.
 		/// </summary>
 		public bool move( eDir dir )
 		{
 			if ( !checkMove( dir ) ) return false;
 			int dx, dy;
 			offset( toAbsolute( dir ), out dx, out dy );
-			setPosition( m_X + dx, m_Y + dy, m_Dir );
+			m_ToX = m_X + dx;
+			m_ToY = m_Y + dy;
+			m_Move = dir;
+			m_MoveElapsed = 0.0f;
 			return true;
+		}
+
+		/// <summary>
+		/// 移動を進める. 着いたフレームに true (一度だけ).
+		/// </summary>
+		public bool updateMove()
+		{
+			if ( m_Move == eDir.None ) {
+				bool arrived = m_Arrived;
+				m_Arrived = false;
+				return arrived;
+			}
+			m_MoveElapsed += Time.deltaTime;
+			float rate = Mathf.Clamp01( m_MoveElapsed / MoveTime );
+			transform.localPosition = Vector3.Lerp( toLocalPosition( m_X, m_Y ), toLocalPosition( m_ToX, m_ToY ), rate );
+			if ( rate < 1.0f ) {
+				return false;
+			}
+			finishMove();
+			m_Arrived = false;
+			return true;
+		}
+
+		private void finishMove()
+		{
+			m_X = m_ToX;
+			m_Y = m_ToY;
+			m_Move = eDir.None;
+			transform.localPosition = toLocalPosition( m_X, m_Y );
 		}
 
 		public void turn( eDir dir )
@@ -130,9 +175,15 @@ namespace Samurai.App.Field
 			setPosition( m_X, m_Y, toAbsolute( dir ) );
 		}
 
+		/// <summary>
+		/// 移動中ならその場で着かせる (着いたことは次の updateMove が返す).
+		/// </summary>
 		public void stop()
 		{
-			m_Move = eDir.None;
+			if ( m_Move != eDir.None ) {
+				finishMove();
+				m_Arrived = true;
+			}
 		}
 
 		public eFieldObject getCurrentFloor()
