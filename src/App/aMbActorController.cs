@@ -7,7 +7,6 @@ using Samurai.SDebug;
 using Samurai.Network;
 using Samurai.App.Common;
 using Samurai.App.Generic;
-using Samurai.App.Communication;
 
 namespace Samurai.App {
 	// アクタ用の基本Controller

@@ -1,8 +1,6 @@
 using Samurai.UI;
 using System.Collections.Generic;
 using UnityEngine;
-using Samurai.Option;
-using Notice_Info_Fields;
 using Samurai.ErrorLog;
 
 namespace Samurai.App

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Samurai.UI;
 using Samurai.ThreeD;
-using Samurai.Battle;
 using Samurai.App.Common;
-using Samurai.App.Command;
 
 namespace Samurai.ThreeD
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Samurai.App.Common;
-using Samurai.App.Definition;
 using Samurai.App.Field;
 
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Samurai.ThreeD;
-using Samurai.ThreeD.Capability;
 using Samurai.App.Common;
 
 namespace Samurai.App.Battle

@@ -3,7 +3,7 @@ namespace Samurai.App.Battle
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using Constants = Samurai.Common.Constants;
+	using Constants = Samurai.App.Common.Constants;
 	using eBattleStatus = Samurai.App.Common.eBattleStatus;
 	using eCommandAction = Samurai.App.Common.eCommandAction;
 	using eTimingSkillEffectEnd = Samurai.App.Common.eTimingSkillEffectEnd;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Samurai.App.Common;
 using Samurai.App.Field;
-using Samurai.Content;
 using Samurai.Network;
 
 namespace Samurai.App.Battle {

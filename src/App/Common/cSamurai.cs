@@ -3,8 +3,6 @@ using System.Collections;
 using Samurai.Network;
 using System;
 using System.Collections.Generic;
-using Samurai.Accessory;
-using Samurai.App.Quest;
 using Samurai.App.Battle;
 
 namespace Samurai.App.Common {

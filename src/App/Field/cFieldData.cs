@@ -7,9 +7,7 @@ using Samurai;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Battle;
-using Samurai.Atom.XML;
 using Samurai.Security;
-using Samurai.FileIO;
 using Samurai.Network;
 
 namespace Samurai.App.Field

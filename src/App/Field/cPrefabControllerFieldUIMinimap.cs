@@ -2,7 +2,6 @@ using UnityEngine;
 using Samurai;
 using Samurai.App;
 using Samurai.App.Common;
-using Samurai.App.Collisions;
 using Samurai.UI;
 
 namespace Samurai.App.Field

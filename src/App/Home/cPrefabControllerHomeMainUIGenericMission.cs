@@ -7,9 +7,7 @@ using Samurai.App.Generic;
 using Samurai.Network;
 
 using Samurai.App.Field;
-using Samurai.App.Native;
 
-using Samurai.WWWSupport;
 
 namespace Samurai.App.Home
 {

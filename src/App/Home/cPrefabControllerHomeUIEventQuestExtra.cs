@@ -1,6 +1,5 @@
 using UnityEngine;
 using Samurai.UI;
-using Param = ParamKind.Param;
 
 namespace Samurai.App.Home
 {

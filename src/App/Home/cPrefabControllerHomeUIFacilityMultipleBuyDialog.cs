@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Samurai.App.Common;
 using Samurai.UI;
 using UnityEngine;
-using Debug = SamuraiUtility.Debug;
 
 public partial class cPrefabControllerHomeUIFacilityMultipleBuyDialog : aPrefabController
 {

@@ -7,7 +7,6 @@ namespace Samurai.App.Home
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using Debug = SamuraiUtility.Debug;
 
     public class cPrefabControllerHomeUIFacilityPharmacy : aPrefabController
     {

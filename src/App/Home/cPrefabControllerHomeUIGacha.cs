@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using Samurai.UI;
 using Samurai.Sound;
 using Samurai.ThreeD;
-using Samurai.Battle;
 using Samurai.Network;
 using Samurai.App.Battle;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.App.Menu;
 using Samurai.App.Home.MyPageStore;
-using Text = CsTxtMgr;
 using System.Linq;
 
 namespace Samurai.App.Home {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using SamuraiDefine = Samurai.App.Common.Define;
 using Samurai.Network;
 
 namespace Samurai.App.Home

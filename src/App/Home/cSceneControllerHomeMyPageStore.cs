@@ -2,7 +2,6 @@ using System.Collections;
 
 using Samurai.App.Common;
 using Samurai.App.Generic;
-using Samurai.App.Master;
 using Samurai.App.Home.MyPageStore;
 using Samurai.Network;
 using Samurai.Sound;

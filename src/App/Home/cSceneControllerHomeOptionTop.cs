@@ -2,8 +2,6 @@ using System.Collections;
 
 using Samurai.App.Common;
 using Samurai.App.Generic;
-using Samurai.App.Master;
-using Samurai.App.Extra;
 using Samurai.App.Title;
 
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MainUI = Samurai.Game.MainUI;
 using ItemInfoPopup = Samurai.App.Common.cPrefabControllerCommonUIItemInfoPopup;
 using SamuraiApp = Samurai.App.Common;
 

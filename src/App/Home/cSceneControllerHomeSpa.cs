@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using Samurai.Sound;
-using Shinobi;
 using Samurai.UI;
-using UI.Common;
 using SceneParamKey = cSceneParamaterKey;
-using Samurai.App.UI;
 using GenericUI = Samurai.UI.GenericUI;
 using Samurai.App.Common;
 using Samurai.App.Field;
