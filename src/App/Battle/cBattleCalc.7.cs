@@ -8,6 +8,7 @@ namespace Samurai.App.Battle
 	using eCommandAction = Samurai.App.Common.eCommandAction;
 	using eTimingSkillEffectEnd = Samurai.App.Common.eTimingSkillEffectEnd;
 	using eTTY = Samurai.eTTY;
+	using Debug = Samurai.Debug;
 
 	public partial class cBattleCalc : Samurai.ThreeD.aBattleCalcBase
 	{

@@ -5,6 +5,7 @@ namespace Samurai.App.Battle
 	using System.Collections.Generic;
 	using System.Collections;
 	using Samurai.App.Field;
+	using Debug = Samurai.Debug;
 
 	/// <summary>
 	/// バトル計算サムライスキル.

@@ -8,6 +8,7 @@ namespace Samurai.App.Battle
 	using Samurai;
 	using Samurai.App.Common;
 	using Samurai.ThreeD;
+	using Debug = Samurai.Debug;
 
 	public partial class cSceneControllerBattleMain : aSceneController
 	{
