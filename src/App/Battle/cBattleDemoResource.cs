@@ -92,7 +92,7 @@ namespace Samurai.App.Battle
         }
         public static string getEnemyConfuseActionName(eEnemyFigure figure, eWeaponType weapon)
         {
-            return cBattleDemo.exchangeBattleDemoConfuseActionName(ENEMY_CONFUSE_ACTION_LABEL, figure, weapon, false);
+            return cBattleDemo.exchangeBattleDemoConfuseActionName(ENEMY_CONFUSE_ACTION_LABEL, figure, weapon);
         }
         #endregion // 技コマンド演出デモ
 

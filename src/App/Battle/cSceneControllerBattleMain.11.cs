@@ -666,7 +666,7 @@ namespace Samurai.App.Battle {
 					else if (item.QueueType == cPvpActionQueue.eQueueType.AnnounceTurn) {
 						// 2ターン目以降はターン終了時のステータスを更新
 						if (item.Num > 1) {
-							m_PvpMain.UpdateBattleStatusAll (Samurai.App.Common.eTimingSkillEffectEnd.EndTurn, null);
+							m_PvpMain.UpdateBattleStatusAll (Samurai.App.Common.eTimingSkillEffectEnd.EndTurn);
 						}
 
 						// ターン表示を進行
