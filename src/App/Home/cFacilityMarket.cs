@@ -124,9 +124,18 @@ namespace Samurai.App.Home
         }
 
         /// <summary>Currency of the paid refresh.</summary>
-        public eShopCurrency GetCurrency()
+        public eCurrency GetCurrency()
         {
-            return (this.m_UpdateParam != null) ? (eShopCurrency)this.m_UpdateParam.Currency : eShopCurrency.Money;
+            if (this.m_UpdateParam == null)
+            {
+                return eCurrency.Money;
+            }
+            switch ((eShopCurrency)this.m_UpdateParam.Currency)
+            {
+                case eShopCurrency.Gem: return eCurrency.Gem;
+                case eShopCurrency.Medal: return eCurrency.Medal;
+            }
+            return eCurrency.Money;
         }
 
         /// <summary>Cost of the paid refresh.</summary>
