@@ -2,11 +2,14 @@
 // program serving HTTP on 127.0.0.1 with one in-memory player (Player.cs). The port is the first argument, else
 // the environment variable SAMURAI_SERVER_PORT, else 8080; the client finds it through SAMURAI_SERVER.
 // Every API path of the client (api/v1/<group>/<name>, handlers in *Api.cs) answers 200 with a JSON object holding
-// "code" 0, "Notices" [] and every key its response class reads. Request bodies are read as the client sends them:
-// JSON whose objects end in a trailing comma, GET parameters in the query (arrays as one comma list).
+// "code" 0 (or an eApiResponseCode the client branches on), "Notices" [] and every key its response class reads; a
+// call the player can't make (an unknown serial or quest, too little money) answers an HTTP error status. Request
+// bodies are read as the client sends them: JSON whose objects end in a trailing comma (or form fields), GET
+// parameters in the query (arrays as one comma list).
 // HostGet and GameStatusGet name this server as Game, <base>cdn/ as CDN and <base>banner/ as Banner. The CDN answers
 // the DLC manifests empty and the asset-bundle manifest as an empty bundle, so assets load from the local resources.
-// In-app purchases answer unpaid. Signatures, nonces and access tokens are accepted unchecked.
+// In-app purchases answer unpaid: the gem list is served, and no call here turns money into gems. Signatures,
+// nonces and access tokens are accepted unchecked.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -198,7 +201,16 @@ namespace GameServer
 
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			listener.Start();
+			try
+			{
+				RealtimeServer.Start(RealtimeServer.Port);
+				listener.Start();
+			}
+			catch (HttpListenerException e)
+			{
+				Console.Error.WriteLine("GameServer: can't listen on 127.0.0.1:" + port + " (" + e.Message + ")");
+				return 1;
+			}
 			Console.WriteLine("GameServer: listening on http://127.0.0.1:" + port + "/ (" + Routes.Count + " API paths)");
 
 			// One request at a time, so that each call sees the player as the one before left it.
@@ -244,6 +256,12 @@ namespace GameServer
 					status = e.Status;
 					answer = new J { { "code", status }, { "message", e.Message } };
 				}
+				catch (Exception e)
+				{
+					Console.WriteLine("GameServer: " + path + ": " + e);
+					status = 500;
+					answer = new J { { "code", status }, { "message", e.Message } };
+				}
 				body = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer, s_Json));
 			}
 			else if (path.StartsWith("cdn/"))
@@ -285,10 +303,10 @@ namespace GameServer
 			ctx.Response.Close();
 		}
 
-		/// <summary> The fields of a request: the JSON body if there is one, else the query. </summary>
+		/// <summary> The fields of a request: the JSON body if there is one, else the form fields and the query. </summary>
 		static Fields ReadFields(HttpListenerRequest req, string body)
 		{
-			if (string.IsNullOrWhiteSpace(body) == false)
+			if (string.IsNullOrWhiteSpace(body) == false && body.TrimStart().StartsWith("{"))
 			{
 				try
 				{
@@ -304,6 +322,14 @@ namespace GameServer
 			foreach (string key in req.QueryString.AllKeys)
 			{
 				if (key != null) query[key] = req.QueryString[key];
+			}
+			if (string.IsNullOrWhiteSpace(body) == false && body.Contains('='))
+			{
+				System.Collections.Specialized.NameValueCollection form = System.Web.HttpUtility.ParseQueryString(body);
+				foreach (string key in form.AllKeys)
+				{
+					if (key != null) query[key] = form[key];
+				}
 			}
 			return new Fields(query);
 		}
