@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Samurai.App.Field;
 
 namespace Samurai.App.Common
 {
