@@ -21,6 +21,16 @@ namespace Samurai.App.Common {
 		public const int				SpecialSkillIdx = 2;
 		public const int				Guard = 0;
 		public const int				NormalAttack = 1;
+		public const int				COMMAND_MAX = 7;
+		
+		// command slots (index of m_Command)
+		public enum eCommandSlot {
+			Guard = cSamurai.Guard,
+			NormalAttack = cSamurai.NormalAttack,
+			Typical = cSamurai.SpecialSkillIdx,
+			SpecialAttack1 = cSamurai.Special4,
+			SpecialAttack2 = cSamurai.Special5,
+		}
 		
 		//---------------------------------------.
 		public static int				XorMask;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 
 namespace Samurai.App.Common
 {
@@ -439,6 +440,75 @@ namespace Samurai.App.Common
         public bool isShowableRightInit()
         {
             return (bool)callStaticMethodActorController("isShowableRightInit", new object[] { });
+        }
+
+        private cUIAtlas m_AtlasAsset;          //  武器のAtlas（ロード済みの場合のみ有効）
+        private int m_AtlasRefer;               //  武器のAtlasの参照数
+
+        /// <summary>
+        /// 武器の画像のAtlasを読む（読み込み済みなら参照を増やす）. releaseAtlas() と対にする.
+        /// </summary>
+        public IEnumerator loadAtlas(bool DLCDownloadMode = false)
+        {
+            m_AtlasRefer++;
+            if (m_AtlasAsset == null)
+            {
+                if (!DLCDownloadMode)
+                {
+                    cGlobalAssetBundleBinder gabb = cGameManager.GetInstance().GlobalAssetBundleBinder;
+                    if (gabb.HighSpecMode)
+                    {
+                        if (!gabb.hasItem(this))
+                        {
+                            yield return cGameManager.StartCoroutine(gabb.loadItem(this));
+                        }
+                    }
+                }
+
+                cResourceManager rm = cGameManager.GetInstance().ResourceManager;
+                cMbResourceAsyncLoader sync = rm.LoadUIAtlasAsync(GetAtlasPath(), DLCDownloadMode);
+                while (sync.IsLoading)
+                {
+                    yield return null;
+                }
+                m_AtlasAsset = sync.UIAtlas;
+                sync.Release();
+            }
+            else
+            {
+                m_AtlasAsset.AddReference();
+            }
+        }
+
+        public void releaseAtlas()
+        {
+            if (m_AtlasAsset != null)
+            {
+                if (m_AtlasAsset.Release() == 0)
+                {
+                    m_AtlasAsset = null;
+                    m_AtlasRefer = 0;
+                }
+            }
+            if (m_AtlasRefer > 0)
+            {
+                m_AtlasRefer--;
+                if (m_AtlasRefer == 0)
+                {
+                    m_AtlasAsset = null;
+                }
+            }
+        }
+
+        public UIAtlas getAtlas()
+        {
+            return m_AtlasAsset != null ? m_AtlasAsset.UIAtlas : null;
+        }
+
+        // アトラスに指定したスプライトの大きさ
+        public Vector2 getAtlasSize(string key)
+        {
+            return m_AtlasAsset != null ? m_AtlasAsset.GetSize(key) : Vector2.zero;
         }
 
 

@@ -198,7 +198,7 @@ namespace Samurai.App.Home
 			// If both characters are set, the samurai is used.
 			if (m_Samurai != null)
 			{
-				return m_Samurai.getEquipItem(slot);
+				return m_Samurai.getEquipItem(slot, equipCheck);
 			}
 			if (m_Kunoichi != null)
 			{

@@ -842,7 +842,7 @@ namespace Samurai.App.Home
             StopVoice();
 
             // Only Samurai-type units load a voice cue sheet, so only those release one.
-            if (m_Samurai.Data.FeedType == cSamurai.Type.Samurai)
+            if (m_Samurai.Data.FeedType == eFeedType.Samurai)
             {
                 // 音声キューシートが開放可能であれば開放
                 SoundManager.ReleaseCueSheetImmediate(m_Samurai.Data.CueSheetName);
@@ -1182,8 +1182,8 @@ namespace Samurai.App.Home
                 //武装時はスキル効果が発動しない措置がされているため常にCMD_1を取得
                 m_Skill.SetSamurai(this.m_Samurai);
             }
-            else if ((cSamurai.eSkill.None != this.m_Samurai.getSamuraiSkill(1, false)) &&
-                    (cSamurai.eSkill.None == samurai_old.getSamuraiSkill(1, false)))
+            else if ((eSamuraiSkill.None != this.m_Samurai.getSamuraiSkill(1, false)) &&
+                    (eSamuraiSkill.None == samurai_old.getSamuraiSkill(1, false)))
             {
                 //侍スキル比較対象は配下1枠目(cSamurai.ePosition.CMD_2) で None → None以外 の場合
                 m_Skill.SetSamurai(this.m_Samurai);
@@ -1527,7 +1527,7 @@ namespace Samurai.App.Home
 				// 抜いたり刺したりしたので、古いサムライを設定する
 				SetSamuraiOld( this.m_Samurai );
 				// Marks which of the 6 position slots were filled before equip-all.
-				bool[] beforeEquip = Enumerable.Range(0, 6).Select( (x) => m_Samurai.getEquipItem(x, is_position: true) != eEquipItem.None).ToArray();
+				bool[] beforeEquip = Enumerable.Range(0, 6).Select( (x) => m_Samurai.getEquipItem(x, equip_check: true) != eEquipItem.None).ToArray();
 
 	            // SynthUtil.setEquipItemAll所属のm_ResultフィールドはAPIを投げていないので、ダイアログ表示は行わず行われなくてもOKなものとする
 				yield return cGameManager.StartCoroutine( m_GrowthDetailScene.SynthUtil.setEquipItemAll(
@@ -1717,7 +1717,7 @@ namespace Samurai.App.Home
 
 
             // ボイスキューシートの読み込み
-            if (m_Samurai.Data.FeedType == cSamurai.Type.Samurai)
+            if (m_Samurai.Data.FeedType == eFeedType.Samurai)
             {
                 yield return cGameManager.StartCoroutine(SoundManager.LoadCueSheet(m_Samurai.Data.CueSheetName, false));
             }
@@ -1791,7 +1791,7 @@ namespace Samurai.App.Home
         /// </summary>
         private void PlayVoice()
         {
-            if (m_Samurai.Data.FeedType == cSamurai.Type.Samurai)
+            if (m_Samurai.Data.FeedType == eFeedType.Samurai)
             {
                 // 時刻で挨拶をかえる
                 int h = GameManager.ParamManager.GameServer.Time.Hour;
