@@ -50,7 +50,9 @@ namespace Samurai
         Block = Grayout,
         InputOff = Grayout,
         BlackOut = Grayout,
-        eTap = TapBuzzer
+        eTap = TapBuzzer,
+        NORMAL = Enable,
+        OFF = Disable
     }
 
     public enum eBtnState

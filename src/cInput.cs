@@ -16,6 +16,7 @@ namespace Samurai
 			Hold,
 			Move,
 			Release,
+			INVALID = None,
 		}
 
 		private static float m_MouseTouchTime = 0f;	// マウス押し続け時間

@@ -15,6 +15,7 @@ namespace Samurai {
 				No2,	// 夕規理の湯
 				No3,	// エステティックサロン
                 Max,
+                Non = None,
             }
         }
     }

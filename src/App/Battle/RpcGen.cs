@@ -7,7 +7,12 @@ namespace Samurai.App.Battle
     {
         Player,
         Enemy,
-        Max
+        Max,
+        Actor = Player,
+        Player1 = Player,
+        Samurai = Player,
+        ePLAYER_SIDE = Player,
+        eENEMY_SIDE = Enemy
     }
 
     /// <summary>

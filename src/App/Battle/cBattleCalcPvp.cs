@@ -1226,7 +1226,7 @@ namespace Samurai.App.Battle
 		{
 			if( samurai == null ) return;
 			
-			samurai.UpdateBattleStatus(eTimingSkillEffectEnd.Self);
+			samurai.UpdateBattleStatus();
 			updateBattleStatus(eTimingSkillEffectEnd.EndActorTurn, samurai);
 			
 			int percentPoison = samurai.UpdateBattleStatusPoison( 0 );

@@ -399,7 +399,7 @@ namespace Samurai.App.Battle
 				return;
 			}
 
-			actor.UpdateBattleStatus( eTimingSkillEffectEnd.EndActorTurn );
+			actor.UpdateBattleStatus();
 			actor.UpdateBattleStatus( eTimingSkillEffectEnd.EndActorTurn, actor );
 			
 			actor.UpdateBattleStatusPoison();

@@ -208,7 +208,11 @@ namespace Samurai.App.Common
         Reserve97,
         Reserve98,
         Reserve99,
-        Max
+        Max,
+        No_0000 = None,
+        // 除去要求(Clear系)の範囲
+        Up_Attack = ClearNegativeParameter,
+        Down_Magic = ClearPositiveAll
     }
 
     public enum eBattleStatusIcon
@@ -278,7 +282,8 @@ namespace Samurai.App.Common
         No028,
         No029,
         No030,
-        Max
+        Max,
+        NON = None
     }
 
     public enum eBoostItemEffect

@@ -16,5 +16,20 @@ namespace Samurai.App.Common {
 		No011 = 11, 
 		No012 = 12, 
 		Max = 13, 
+		// 効果名 (cBattleCalcCommon.getCommandAction の表の順)
+		NONE = None, 
+		Non = None, 
+		TurnUp = No001, 
+		HpRecovery = No002, 
+		SpAtkUp = No003, 
+		SpMAtkUp = No004, 
+		CriticalUp = No005, 
+		AvoidanceUp = No006, 
+		FireAtkUp = No007, 
+		WaterAtkUp = No008, 
+		ThunderAtkUp = No009, 
+		WindAtkUp = No010, 
+		LightAtkUp = No011, 
+		DarkAtkUp = No012, 
 	}
 }

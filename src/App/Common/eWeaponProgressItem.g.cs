@@ -19,5 +19,7 @@ namespace Samurai.App.Common {
 		No014 = 14, 
 		No015 = 15, 
 		Max = 16, 
+		Non = None, 
+		End = Max, 
 	}
 }

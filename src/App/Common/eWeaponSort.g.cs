@@ -23,5 +23,7 @@ namespace Samurai.App.Common {
 		Favorite = 18,
 		Serial = 19,
 		Max = 20,
+		Non = None,
+		Invalid = None,
 	}
 }

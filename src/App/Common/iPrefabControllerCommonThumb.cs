@@ -20,6 +20,27 @@ namespace Samurai.App.Common
 		public const int	State_RequestRelease	= (1 <<  5);
 		public const int	State_RequestForceRelease=(1 <<  6);
 
+		// 上のフラグの別名 (checkState/onState/offState に渡す)
+		public static class eState {
+			public const int	LoadRequest			= State_RequestLoad;
+			public const int	ReleaseRequest		= State_RequestRelease;
+			public const int	ExtraRelease		= State_RequestForceRelease;
+			public const int	LoadAtlasState		= State_Lock;
+			public const int	LoadedState			= State_Load;
+			public const int	PauseState			= State_RequestLoad;
+			public const int	ReleaseWaitState	= State_RequestRelease;
+		}
+		public static class eTState {
+			public const int	thumb_ini			= State_Lock;
+			public const int	thumb_init_done		= State_Load;
+			public const int	thumb_ini_req		= State_RequestRelease;
+			public const int	thumb_load_req		= State_RequestLoad;
+		}
+		public static class eAtlasFlag {
+			public const int	LOADING				= State_Lock;
+			public const int	UNLOAD				= State_Release;
+		}
+
 		protected bool				m_Unknown;
 		private cMbUIViewColliderEvent	m_ViewEvent;
 		private bool					m_Enabled = true;

@@ -23,5 +23,9 @@ public enum eDetailMode {
     /// 敵専用の図鑑モード
     /// </summary>
     StatusCatalogEnemy,
+    /// <summary>
+    /// 共通のステータス詳細モード
+    /// </summary>
+    StatusCommon,
 } // eDetailMode
 }

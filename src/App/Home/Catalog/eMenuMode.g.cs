@@ -17,5 +17,6 @@ namespace Samurai.App.Home.Catalog {
 		EventQuestStage = 13,// MISSION -> EventQuerst+mission
 		StoryQuestStage = 14,
 		Exit = 15,
+		Num = 14,	// 一覧の項目数 (cPrefabControllerHomeUICatalogListItem の表)
 	}
 }
