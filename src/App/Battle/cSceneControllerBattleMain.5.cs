@@ -226,13 +226,13 @@ namespace Samurai.App.Battle
 			this.m_EscapeDialogResult = false;
 			string title = Text.Get("BattleMainEscapeDialogTitle");
 			string text = Text.Get("BattleMainEscapeDisable");
-			GenericUI.ShowCloseDialog(title, text, null);
+			GenericUI.ShowCloseDialog(title, text);
 		}
 		private void showDialogFailedEscape()
 		{
 			string title = Text.Get("BattleMainEscapeDialogTitle");
 			string text = Text.Get("BattleMainEscapeFailed");
-			GenericUI.ShowCloseDialog(title, text, null);
+			GenericUI.ShowCloseDialog(title, text);
 		}
 		/// <summary>
 		/// Fields cycle through the four seasons by number: 1, 5, 9 and so on give Spring, 2, 6, 10

@@ -16,6 +16,7 @@ namespace Samurai.App.Common
       NONE  ,
       LEFT  , // 左
       RIGHT , // 右
+      OFF = NONE,
     }
     private UICenterOnChild     m_Center;
     private UI.cMbUIControlButton m_EvoluButton;

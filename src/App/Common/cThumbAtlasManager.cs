@@ -48,7 +48,7 @@ namespace Samurai.App.Common
             }
         }
 
-        public void add(iPrefabControllerCommonThumb[] array, Collider collider)
+        public void add(iPrefabControllerCommonThumb[] array, Collider collider = null)
         {
             if ( array == null )
             {

@@ -151,7 +151,7 @@ namespace Samurai.App.Field
       this.m_CommandDetail = new cPrefabControllerFieldUICommandDetail(this.ParentScene);
       cCoroutine.Pool(this.m_CommandDetail.create(eLayer.UI), corList);
 
-      while (corList.Run()) { yield return null; }
+      while (cCoroutine.Run(corList)) { yield return null; }
 
       // Instantiating triggers Awake, which needs m_UICommandIcon and m_SamuraiThumb already
       // built, so this must stay after the pooled loads finish.
@@ -201,7 +201,7 @@ namespace Samurai.App.Field
       }
 
       // Thumbs are shown only after every atlas load completes, so none appears half loaded.
-      while (colList.Run()) { yield return null;}
+      while (cCoroutine.Run(colList)) { yield return null;}
 
       {
         for (int index = 0; index < 4; index++)
@@ -231,7 +231,7 @@ namespace Samurai.App.Field
         cCoroutine.Pool(this.m_SamuraiThumb[i].releaseAtlas(), colList);
       }
 
-      while (colList.Run()) { yield return null; }
+      while (cCoroutine.Run(colList)) { yield return null; }
 
     }
 

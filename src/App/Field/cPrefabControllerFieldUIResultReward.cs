@@ -231,6 +231,79 @@ namespace Samurai.App.Field
 			
 		}
 
+		/// <summary>
+		/// 報酬を1つずつ表示し、タップ後にリンク(スパ・リトライ・次へ)の選択で次のシーンを決める.
+		/// </summary>
+		public IEnumerator execute(bool isMultiplay)
+		{
+			m_NextScene = "HomeMain";
+
+			Show(0);
+			while( IsPlaying ) {
+				yield return null;
+			}
+
+			// 報酬アイテム. タップで待ちを飛ばす.
+			m_Skip = false;
+			for( int i = 0; i < m_ItemList.Count; i++ )
+			{
+				cPrefabControllerCommonItemThumb thumb = m_Thumbs[ i ];
+				yield return cGameManager.StartCoroutine( thumb.loadAtlas() );
+				thumb.Object.transform.parent = m_Icons[ i ].transform;
+				thumb.Object.transform.localPosition = UnityEngine.Vector3.zero;
+				thumb.Object.transform.localScale = UnityEngine.Vector3.one;
+
+				for( float t = 0f; t < WaitTime && !m_Skip; ) {
+					t += Time.deltaTime;
+					yield return null;
+				}
+			}
+
+			// 1行に収まらない時はスクロールできるようにする
+			if( m_Icons.Length > MaxRewardWidth ) {
+				foreach( UnityEngine.GameObject icon in m_Icons ) {
+					icon.transform.parent.parent.GetComponent<UIDragScrollView>().enabled = true;
+				}
+			}
+
+			// タップ待ち.
+			CSTransform.SetSafeActive( m_TapToNext, true );
+			m_Skip = false;
+			while( !m_Skip ) {
+				yield return null;
+			}
+			CSTransform.SetSafeActive( m_TapToNext, false );
+
+			newSamuraiFlagOff();
+			newWeaponFlagOff();
+
+			// リンク.
+			m_Link.Show(0);
+			while( m_Link.IsPlaying ) {
+				yield return null;
+			}
+			yield return cGameManager.StartCoroutine( m_Link.execute() );
+
+			switch( m_Link.Result )
+			{
+			case cPrefabControllerFieldUIResultLink.eResult.Spa:
+				m_NextScene = "HomeSpa";
+				break;
+			case cPrefabControllerFieldUIResultLink.eResult.Retry:
+				m_NextScene = isMultiplay ? "HomeMultiPlay" : "HomeQuestSelect?Retry=1";
+				break;
+			case cPrefabControllerFieldUIResultLink.eResult.Next:
+				if( isMultiplay ) {
+					m_NextScene = "HomeMultiPlay";
+				} else if( Samurai.App.Home.cSceneControllerHomeUnitGrowthDetail.CheckFromGrowthDetail() ) {
+					m_NextScene = "HomeUnitGrowthDetail";
+				} else {
+					m_NextScene = "HomeQuestSelect";
+				}
+				break;
+			}
+		}
+
 		private bool CheckRarity(List<cItem> rares, cItem item)
 		{
 			foreach (cItem rare in rares)

@@ -631,7 +631,7 @@ namespace Samurai.App.Generic {
 
     private cPrefabControllerGenericLoading m_Loading = null;
     //--------------------------------
-    public void ShowLoading( bool flag ) {
+    public void ShowLoading( bool flag = true ) {
       if( !this.m_initialize ) return;
 
       // Tips takes priority over Loading. A show request while Tips is visible falls through to

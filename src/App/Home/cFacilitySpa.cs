@@ -248,6 +248,51 @@ namespace Samurai.App.Home
             return time2;
         }
 
+        /// <summary>
+        /// サーバー時刻が無料時間内なら true で、start/end はその時間帯.
+        /// 外なら false で、start/end は次の無料時間帯.
+        /// </summary>
+        public bool CheckFreeTime(out DateTime start, out DateTime end)
+        {
+            cTime time = cGameManager.GetInstance().ParamManager.GameServer.Time;
+            time.update();
+            DateTime now = time.Time;
+            start = DateTime.MaxValue;
+            end = DateTime.MaxValue;
+            // 日をまたぐ時間帯があるので前日から翌日まで見る
+            for (int day = -1; day <= 1; day++)
+            {
+                for (int i = 0; i < FREETIME_KIND_NUM; i++)
+                {
+                    DateTime s = this.getFreeTime(now, true, i, day);
+                    DateTime e = this.getFreeTime(now, false, i, day);
+                    if (s <= now && now < e)
+                    {
+                        start = s;
+                        end = e;
+                        return true;
+                    }
+                    if (now < s && s < start)
+                    {
+                        start = s;
+                        end = e;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 直前のサーバー通信の結果.
+        /// </summary>
+        public eApiResponseCode ServerResponse
+        {
+            get
+            {
+                return cGameManager.GetInstance().ParamManager.GameServer.ResponseCode;
+            }
+        }
+
         public int getCapacity(eSpa id)
         {
             // Facility level 1..20 maps to rows 0..19; level 0 or a value above 20 throws.

@@ -516,7 +516,7 @@ namespace Samurai.App.Home {
 						for(int i = 0; i < MissionMax; i++) {
 							// A mission slot shows an icon only if it has a valid term and a real
 							// reward item. Otherwise its "None" marker is shown.
-							if(stage.FieldData.QuestData.getMissionParam((int)m_Difficulty, i).Term != cQuestData.sMissionTermParam.eType.INVALID) {
+							if(stage.FieldData.QuestData.getMissionParam((int)m_Difficulty, i).Term != eMissionTerm.None) {
 								cItem	item = stage.FieldData.QuestData.getMissionReward((int)m_Difficulty, i);
 								if(item != null && item.Category != eItemCategory.INVALID && item.ID != 0) {
 									if(stage.Quest.checkMissionClear(m_Difficulty, i)) {
