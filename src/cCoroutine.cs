@@ -41,12 +41,15 @@ namespace Samurai
 			cGameManager.GetInstance().removeCoroutine( this );
 		}
 
+		// 同時に読み込むコルーチンの数(指定なしの時)
+		public const int DefaultLimit = 10;
+
 		/// <summary>
 		/// Only pools until the list reaches the limit. At that point a driver starts that keeps
 		/// launching entries until all have finished. Below the limit it returns null and nothing
 		/// runs yet.
 		/// </summary>
-		static public Coroutine PoolOrStartByLimit( IEnumerator rutine, ArrayList corList, int limit )
+		static public Coroutine PoolOrStartByLimit( IEnumerator rutine, ArrayList corList, int limit = DefaultLimit )
 		{
 			Pool( rutine, corList );
 

@@ -1199,7 +1199,7 @@ namespace Samurai.App
             modelObj.transform.localScale = new Vector3(scale, scale, scale);
             cMemoryUsedChecker memCheck = new cMemoryUsedChecker();
 			UnityEngine.Object cloneObj = UnityEngine.Object.Instantiate(modelObj);
-            memCheck.check(modelObj.name + "(instance)", isprint: true);
+            memCheck.check(modelObj.name + "(instance)", print: true);
             modelObj.transform.localScale = backup;
            
 

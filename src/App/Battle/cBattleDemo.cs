@@ -581,7 +581,7 @@ namespace Samurai.App.Battle
         /// "EnemyConfuseAction007", with the prefix "M" in multi mode. Otherwise the weapon type
         /// picks the demo directly.
         /// </summary>
-        public static String exchangeBattleDemoConfuseActionName(String src, eEnemyFigure figure, eWeaponType weapon, bool isMulti)
+        public static String exchangeBattleDemoConfuseActionName(String src, eEnemyFigure figure, eWeaponType weapon, bool isMulti = false)
         {
             if (src == "EnemyAttackConfuse")
             {

@@ -89,7 +89,7 @@ namespace Samurai.App.Battle
 		}
 
 		/// <summary>状態の蓄積</summary>
-		public void requestStatus( string key, aMbActorControllerCommonBattle actor, cBattleStatus status, eKind kind, int level, bool isenemy, string quename )
+		public void requestStatus( string key, aMbActorControllerCommonBattle actor, cBattleStatus status, eKind kind, int level, bool isenemy = true, string quename = "" )
 		{
 			// Requests without an actor are dropped with a warning, since playback needs the
 			// actor's body node.

@@ -1712,7 +1712,7 @@ namespace Samurai.App.Battle
 		/// <summary>
 		/// ステータスを更新
 		/// </summary>
-		public void UpdateBattleStatusAll( eTimingSkillEffectEnd timing, cSamurai samurai )
+		public void UpdateBattleStatusAll( eTimingSkillEffectEnd timing, cSamurai samurai = null )
 		{
 			m_PlayerDeck.UpdateBattleStatusAll( timing, samurai );
 			m_RivalDeck.UpdateBattleStatusAll( timing, samurai );

@@ -157,7 +157,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
                     m_UIMain.SetActionCommand(actor);
                 }
 
-                m_UIMain.ShowCommand();
+                m_UIMain.ShowCommand(true);
                 m_UIMain.ShowOrderCursor(true);
 
                 m_CommandSelectState++;

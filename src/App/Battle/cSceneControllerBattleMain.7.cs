@@ -217,7 +217,7 @@ namespace Samurai.App.Battle
 			SetupSceneParam();
 			InitializeBattleFlags();
 			InitializeBattleStates();
-			InstantiateBattleObjects();
+			InstantiateBattleObjects(false);
 
 			yield return cGameManager.StartCoroutine(Load_Common());
 

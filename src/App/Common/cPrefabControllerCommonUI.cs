@@ -91,7 +91,7 @@ namespace Samurai.App.Common
 		/// Null data hides the name, the value and both arrows. The drill icon follows isDrill
 		/// either way.
 		/// </summary>
-		public void SetParameter(ParameterItemData data, bool isDrill)
+		public void SetParameter(ParameterItemData data, bool isDrill = false)
 		{
 			m_Data = data;
 

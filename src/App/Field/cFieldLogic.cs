@@ -2214,7 +2214,7 @@ namespace Samurai.App.Field
 			// field, so revisited stages keep their state.
 			ParamManager.ContinuousFieldData.Load( prev_info.Stage, next_data );
 			cFieldCharaInfo np = next_data.getPlayerInfo();
-			next_data.SaveLocalStrage( np.X, np.Y, np.Dir );
+			next_data.SaveLocalStrage( np.X, np.Y, np.Dir, true, null );
 
 			cDataCache.Save();
 

@@ -669,7 +669,7 @@ namespace Samurai.App.Field
 				UnitMulti.setRootObject(DeckMulti.GetOrderPosition(0));
 				UnitMulti.Object.transform.localPosition = Vector3.zero;
 				
-				UnitMulti.SetKunoichi(m_Player.Kunoichi, ParamManager.MultiplayFieldData.hp, m_Player.HPMax);
+				UnitMulti.SetKunoichi(m_Player.Kunoichi, ParamManager.MultiplayFieldData.hp, m_Player.HPMax, null);
 			}
 			
 			chatManager = new Common.cChatManager();

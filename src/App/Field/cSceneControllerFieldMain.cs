@@ -131,7 +131,7 @@ namespace Samurai.App.Field {
 			case ePhase.Battle:
 				break;
 			default:
-				m_Main = new cPrefabControllerFieldUIMain(this);
+				m_Main = new cPrefabControllerFieldUIMain(this, cFieldLogic.eViewer.None);
 				break;
 			}
 			if (m_Main != null) {

@@ -842,7 +842,7 @@ namespace Samurai.App.Home {
                         yield break;
                     }
 
-                    yield return GameManager.Mb.StartCoroutine(m_SamuraiLoader.Load(samurai, i));
+                    yield return GameManager.Mb.StartCoroutine(m_SamuraiLoader.Load(samurai, i, null));
                     cMbActorControllerCommonSamurai act = m_SamuraiLoader.getLastLoadSamuraiActor();
                     act.OnDemoShowEtc();
                     act.OnDemoHideHiddenItemAll();
@@ -1216,7 +1216,7 @@ namespace Samurai.App.Home {
                             var samurai = deckTmp.getSamurai(samuraiIndex);
                             m_SkillLastIndex = index;
                             SoundManager.PlaySE("se002");
-                            m_SkillPopup.SetCommandCatalog(samurai, m_SamuraiCommand[index], skillIndex);
+                            m_SkillPopup.SetCommandCatalog(samurai, m_SamuraiCommand[index], skillIndex, -1, null);
                             Transform parentTransform = m_CommandIconParent[samuraiIndex, 0].transform;
                             m_SkillPopup.Object.transform.parent = parentTransform;
                             // The popup is placed at a fixed offset from the first skill parent of

@@ -372,8 +372,8 @@ namespace Samurai.App.Home
             
             while (cCoroutine.Run(corList)) yield return null;
 
-            m_Profile = new cPrefabControllerHomeUIUnitGrowthDetailProfile(this.ParentScene, update_member: false);
-            m_Skill = new cPrefabControllerHomeUIUnitGrowthDetailSkill(this.ParentScene, update_member: false);
+            m_Profile = new cPrefabControllerHomeUIUnitGrowthDetailProfile(this.ParentScene, isEasy: false);
+            m_Skill = new cPrefabControllerHomeUIUnitGrowthDetailSkill(this.ParentScene, isEasy: false);
             m_Status = new cPrefabControllerHomeUIUnitGrowthDetailStatus(this.ParentScene, m_isSimple);
             m_Accessory = new cPrefabControllerHomeUIUnitGrowthDetailAccessory(this.ParentScene);
             m_UIOver = new cPrefabControllerHomeUIUnitGrowthDetailOver(this.ParentScene);
@@ -1737,7 +1737,7 @@ namespace Samurai.App.Home
 			cSamuraiResourceLoader loader = new cSamuraiResourceLoader( this.ParentScene, eLayer.Detail3D );
 			loader.Position = new Vector3( 0.0f, 100f, 0.0f );
 			float sc = (samurai.Scale + 0.5f ) * 0.5f;
-			yield return cGameManager.StartCoroutine( loader.Load( samurai, initial_animation_index: 0, initial_animation_fullpath_state: null, scale: sc * ActorScale / samurai.Scale ) );
+			yield return cGameManager.StartCoroutine( loader.Load( samurai, 0, null, sc * ActorScale / samurai.Scale ) );
 			
 			this.m_SamuraiActor_GradeUp = loader.getLastLoadSamuraiActor();
 
