@@ -1760,7 +1760,7 @@ namespace Samurai.App.Battle
 
             List<eSamuraiSkill> assignedSkillList = new List<eSamuraiSkill>();
 
-            foreach (var eSkill in condition.SamuraiSkillList)
+            foreach (eSamuraiSkill eSkill in condition.SamuraiSkillList)
             {
 
                 eSamuraiSkill checkSkill = eSkill;

@@ -571,7 +571,7 @@ namespace Samurai.App.Battle
 				case eLeaderSkillState.Feedback:
 				{
 					sActiveSamuraiSkillData skillData = getActiveSamuraiSkillData( 0 );
-					cLeaderSkill skill = new cLeaderSkill( skillData.Data );
+					cLeaderSkill skill = new cLeaderSkill( (cLeaderSkillData)skillData.Data );
 					sActiveSamuraiSkillData aActiveSamuraiSkillData = getActiveSamuraiSkillData( 0 );
 					switch ( aActiveSamuraiSkillData.Data.Range )
 					{

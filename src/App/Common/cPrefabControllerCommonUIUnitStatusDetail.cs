@@ -246,7 +246,7 @@ namespace Samurai.App.Common
 					for(int i = 0; i < m_RareVariation.Length; i ++) {
 						cSamuraiData ss   = m_variation.get<cSamuraiData>(i);
 						bool         flag = false;
-						if(ss != null && m_ID == ss.ID) {
+						if(ss != null && m_ID == (uint)ss.ID) {
 							flag           = true;
 							m_variationindex = i;
 						}
@@ -257,7 +257,7 @@ namespace Samurai.App.Common
 					for(int i = 0; i < m_RareVariation.Length; i ++) {
 						cWeaponData ss   = m_variation.get<cWeaponData>(i);
 						bool        flag = false;
-						if(ss != null && m_ID == ss.ID) {
+						if(ss != null && m_ID == (uint)ss.ID) {
 							flag           = true;
 							m_variationindex = i;
 						}
@@ -272,7 +272,7 @@ namespace Samurai.App.Common
 					// cEnemyData in enemy mode.
 					cEnemyData ss   = m_variation.get<cEnemyData>(i);
 					bool       flag = false;
-					if(ss != null && m_ID == ss.ID) {
+					if(ss != null && m_ID == (uint)ss.ID) {
 						flag           = true;
 						m_variationindex = i;
 					}
@@ -1160,7 +1160,7 @@ namespace Samurai.App.Common
 				if(actor_samurai != null) {
 					// Rarity 4 and above shows the rotating special effect; lower rarities hide it
 					// so it does not carry over from the previous variation.
-					if(m_Samurai.Rare >= 4) {
+					if((int)m_Samurai.Rare >= 4) {
 						// 回転エフェクト.
 						actor_samurai.DisplaySpecialEffectEffect();
 						actor_samurai.showSpecialEffect(true);

@@ -171,6 +171,30 @@ namespace Samurai.App.Common
 			}
 		}
 
+		/// <summary>
+		/// サーバーのフラグ一覧 (start_id から end_id まで).
+		/// </summary>
+		public void updateQuestFlag(uint[] flag, int start_id, int end_id)
+		{
+			if (flag == null) return;
+			for (int i = 0; i < flag.Length && start_id + i <= end_id; i++)
+			{
+				m_QuestFlag[start_id + i] = flag[i];
+			}
+		}
+
+		/// <summary>
+		/// サーバーのフラグ一覧 (idlist の順).
+		/// </summary>
+		public void updateQuestFlag(uint[] flag, int[] idlist)
+		{
+			if (flag == null || idlist == null) return;
+			for (int i = 0; i < flag.Length && i < idlist.Length; i++)
+			{
+				m_QuestFlag[idlist[i]] = flag[i];
+			}
+		}
+
 		public IEnumerator syncQuestFlag(eQuestGenre genre)
 		{
 			yield return cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.getQuestFlag());
@@ -190,6 +214,23 @@ namespace Samurai.App.Common
 			for (int i = 0; i < id.Length && i < count.Length; i++)
 			{
 				m_PlayCount[id[i]] = count[i];
+			}
+		}
+
+		/// <summary>
+		/// 難易度ごとの挑戦回数 (cPlayCountParam.PlayCount) の合計を持つ.
+		/// </summary>
+		public void setPlayCount(int[] id, Samurai.Network.cPlayCountParam[] count)
+		{
+			if (id == null || count == null) return;
+			for (int i = 0; i < id.Length && i < count.Length; i++)
+			{
+				int sum = 0;
+				if (count[i] != null)
+				{
+					foreach (int c in count[i].PlayCount) sum += c;
+				}
+				m_PlayCount[id[i]] = sum;
 			}
 		}
 

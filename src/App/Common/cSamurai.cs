@@ -177,7 +177,7 @@ namespace Samurai.App.Common {
 		}
 		
 		//---------------------------------------.
-		public cSamurai( cSamuraiData data , uint serial ) {
+		public cSamurai( cSamuraiData data , uint serial = 0 ) {
 			m_Serial				= serial;
 			m_Count					= 1;
 			

@@ -254,7 +254,7 @@ namespace Samurai.App.Home
 
 				// Text keys use the ID padded to four digits, e.g. ID 12 gives
 				// "SamuraiProfileHeight0012".
-				UInt32 id = m_Samurai.ID;
+				UInt32 id = (UInt32)m_Samurai.ID;
 				string h = Text.Get("SamuraiProfileHeight" + id.ToString("0000"));
 				string w = Text.Get("SamuraiProfileWeight" + id.ToString("0000"));
 				string bm = Text.Get("SamuraiProfileBirthMonth" + id.ToString("0000"));
@@ -314,7 +314,7 @@ namespace Samurai.App.Home
 				this.m_Possess.text = Count.ToString();
 			}
 
-			UInt32 Id = m_Samurai.ID;
+			UInt32 Id = (UInt32)m_Samurai.ID;
 			m_IntroInfo.text=string.Format(Text.Get("SamuraiProfileExplanation" + Id.ToString("0000")));
 		}
 

@@ -795,7 +795,7 @@ namespace Samurai.App.Home
             Light light = lightGameObject.AddComponent<Light>();
 
             lightGameObject.name = "light";
-            lightGameObject.transform.SetParentNoChangeLocalTransform(detailRoot, true);
+            lightGameObject.SetParentNoChangeLocalTransform(detailRoot, true);
 
             light.type = LightType.Directional;
             // The light only affects objects on the Detail3D layer, so home UI and other layers
