@@ -17,7 +17,6 @@ namespace Samurai
 			Hold,
 			Move,
 			Release,
-			INVALID = None,
 		}
 
 		private static float m_MouseTouchTime = 0f;	// マウス押し続け時間
