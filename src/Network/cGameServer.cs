@@ -296,7 +296,7 @@ namespace Samurai.Network
 					{
 						break;
 					}
-					if (samurai_data.FeedType == eSamuraiFeedType.Apply)
+					if (samurai_data.FeedType == eFeedType.Samurai)
 					{
 						cApiSamuraiParamsGetRequest api = new cApiSamuraiParamsGetRequest();
 						// For Apply feed samurai, p.Count holds the serial to fetch, not a
@@ -3533,7 +3533,7 @@ namespace Samurai.Network
 							continue;
 						}
 						//Serialから取得はすでに表示されてるアイテムをさらに表示することになるため、直接取得する
-						if (samurai_data.FeedType != eSamuraiFeedType.Apply)
+						if (samurai_data.FeedType != eFeedType.Samurai)
 						{
 							cSamurai samurai = new cSamurai(samurai_data, cSamurai.MatrialSirialBase + (uint)samurai_data.ID);
 							samurai.IsNew = true;

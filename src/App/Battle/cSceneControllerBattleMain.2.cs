@@ -739,7 +739,7 @@ namespace Samurai.App.Battle
 							continue;
 						}
 
-						cSamuraiSkill skillData = new cSamuraiSkill( activeSamuraiSkillData.Data );
+						cSamuraiSkill skillData = new cSamuraiSkill( (cSamuraiSkillData)activeSamuraiSkillData.Data );
 						
 						switch ( activeSamuraiSkillData.Data.Range )
 						{
@@ -914,7 +914,7 @@ namespace Samurai.App.Battle
 							continue;
 						}
 						
-						cEnemySkill skillData = new cEnemySkill( activeEnemySkillData.Data );
+						cEnemySkill skillData = new cEnemySkill( (cEnemySkillData)activeEnemySkillData.Data );
 						switch ( activeEnemySkillData.Data.Range )
 						{
 							// 味方1人

@@ -926,14 +926,14 @@ namespace Samurai.App.Battle
                 // Only occupied slots get target marks; the samurai at that index is assumed to be
                 // loaded.
                 GameObject target = cUtility.SearchObjectFromName(CenterNodeName, m_BattleDemo.Samurai[idx].Object);
-                m_UIMain.TargetOne(idx, target, m_BattleDemo.Samurai[idx].getTargetMark());
+                m_UIMain.TargetOne(idx, target, m_BattleDemo.Samurai[idx].getTargetMark(), false, false);
             }
         }
         void ShowKunoichiTargetMulti(int i)
         {
              GameObject target = cUtility.SearchObjectFromName(CenterNodeName, m_BattleDemo.Samurai[i].Object);
             m_UIMain.HideTarget(m_BattleDemo);
-            m_UIMain.TargetOne(i, target, m_BattleDemo.Samurai[i].getTargetMark());
+            m_UIMain.TargetOne(i, target, m_BattleDemo.Samurai[i].getTargetMark(), false, false);
         }
 
         #endregion

@@ -947,7 +947,7 @@ namespace Samurai.App.Common
                     setCount(1);
                     break;
                 case eItemCategory.Samurai:
-                    if (m_Item.SamuraiData.FeedType == eSamuraiFeedType.SAMURAI_AKMA) {
+                    if (m_Item.SamuraiData.FeedType == eFeedType.Samurai) {
                         setCount(1);
                     } else {
                         setCount(m_Item.Count);

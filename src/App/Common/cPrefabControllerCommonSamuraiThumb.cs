@@ -597,7 +597,7 @@ namespace Samurai.App.Common
                 return;
             }
             // 通常以外は表示しない.
-            if( m_Samurai.Data.FeedType != eSamuraiFeedType.None )
+            if( m_Samurai.Data.FeedType != eFeedType.None )
             {
                 CSTransform.SetSafeActive( m_Grade, false );
                 return;

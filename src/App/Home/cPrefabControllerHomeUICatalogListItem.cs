@@ -616,7 +616,7 @@ namespace Samurai.App.Home {
 						cGameManager.StartCoroutine( thumb.releaseAtlas() );
 					}
 					foreach( iPrefabControllerCommonThumb thumb in m_Thumbs ) {
-						while( thumb.checkState( eCellItemState.RELEASE ) ) {
+						while( thumb.checkState( iPrefabControllerCommonThumb.State_Lock ) ) {
 							yield return null;
 						}
 						thumb.Destroy( true );

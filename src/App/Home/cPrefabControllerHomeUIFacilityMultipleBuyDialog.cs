@@ -509,6 +509,43 @@ public partial class cPrefabControllerHomeUIFacilityMultipleBuyDialog : aPrefabC
 
 
 	/// <summary>
+	/// 家紋Ver.: 装備品を必要とするサムライをリストに出す
+	/// </summary>
+	private IEnumerator SetBadgeGoods(cItem item, int price)
+	{
+		// 前に出したサムライを消す
+		yield return cGameManager.StartCoroutine(m_ThumbManager.finish());
+		foreach (cPrefabControllerCommonSamuraiThumb thumb in m_SamuraiList)
+		{
+			m_ThumbManager.remove(thumb);
+			thumb.Destroy(true);
+		}
+		m_SamuraiList.Clear();
+
+		List<cSamurai> list = GameManager.ParamManager.Player.SamuraiList.FindAll(x => x.isNeedEquipItem((eEquipItem)item.ID));
+
+		cPrefabControllerCommonSamuraiThumb[] samuraiThumbs = new cPrefabControllerCommonSamuraiThumb[list.Count];
+		yield return cGameManager.StartCoroutine(cPrefabControllerCommonSamuraiThumb.createArray(ParentScene, samuraiThumbs, eLayer.UI, 1.0f));
+
+		m_ThumbManager.add(samuraiThumbs, m_Indexer.getGameObject("ScrollCollider").GetComponent<BoxCollider>());
+
+		for (int i = 0; i < samuraiThumbs.Length; i++)
+		{
+			AddChildPrefabController(samuraiThumbs[i]);
+			samuraiThumbs[i].Object.transform.parent = m_Grid.transform;
+			samuraiThumbs[i].Object.transform.localPosition = Vector3.zero;
+			samuraiThumbs[i].Object.transform.localScale = Vector3.one;
+			samuraiThumbs[i].setSamurai(list[i], eSamuraiThumbType.Simple);
+			samuraiThumbs[i].setButtonMode(eBtnInputMode.NoInput2);
+			m_SamuraiList.Add(samuraiThumbs[i]);
+		}
+
+		RepositionItem();
+
+		cGameManager.StartCoroutine(m_ThumbManager.execute());
+	}
+
+	/// <summary>
 	/// SE再生
 	/// </summary>
 	public void PlaySeSettlement()

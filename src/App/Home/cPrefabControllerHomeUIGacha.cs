@@ -928,7 +928,7 @@ namespace Samurai.App.Home {
 					continue;
 
 				cSamuraiData data = ParamManager.getSamuraiData((eSamurai)v.ID);
-				if (data == null || data.FeedType == ePartType.Parts)
+				if (data == null || data.FeedType == eFeedType.Samurai)
 					continue;
 
 				v.Count = cSamurai.MatrialSirialBase + (uint)data.ID;
@@ -1270,6 +1270,25 @@ namespace Samurai.App.Home {
 			// Set after the load so that the next timer tick reloads only when the banner changes.
 			m_ModeIndexOld = modeindex;
 			yield return null;
+		}
+
+		/// <summary>
+		/// 演出から戻った時: 結果を出し、閉じたらトップに戻す.
+		/// </summary>
+		private IEnumerator PhaseResult() {
+			if (m_ParentScene.Result != null) {
+				yield return cGameManager.StartCoroutine(m_Dialog.ExecuteResult(m_ParentScene.Result, m_Back));
+			}
+			m_ParentScene.Result = null;
+			m_ParentScene.ResultBonus = null;
+			m_Front.DesableBannerSelect = false;
+
+			CSTransform.SetSafeActive(m_TopRoot,true);
+			CSTransform.SetSafeActive(m_CntRoot,true);
+			CSTransform.SetSafeActive(m_BtmRoot,true);
+			SetFont();
+			yield return cGameManager.StartCoroutine(UpdateInit());
+			m_Phase = ePhase.Update;
 		}
 
 		private IEnumerator UpdateInit() {

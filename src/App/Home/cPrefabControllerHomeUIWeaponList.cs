@@ -957,7 +957,7 @@ namespace Samurai.App.Home
 				if( sell_dlg.PressYes == true ) {
 					yield return cGameManager.StartCoroutine( server.sellWeapon( m_SellList ) );
 
-					if( server.ResponseCode == ResultCode.SUCCESS ) {
+					if( server.ResponseCode == eApiResponseCode.OK ) {
 						if( server.KunoichiSkill != null ) {
 							yield return cGameManager.StartCoroutine( cPrefabControllerHomeUIKunoichiSkillCutIn.Execute( this.ParentScene, server.KunoichiSkill, eKunoichiSkill.No005 ) );
 						}

@@ -32,7 +32,7 @@ namespace Samurai.App.Home {
 			while(ab.IsLoading){
 				yield return null;
 			}
-			rm.InstantiatePrefabUI(ab.Object, this, SceneCanvas.eLayer.UI);
+			rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI);
 			ab.Unload(false);
 
 			//awake処理
@@ -48,7 +48,7 @@ namespace Samurai.App.Home {
 			m_ThumbList = new cPrefabControllerCommonItemThumb[list.Count];
 			// One thumbnail per weapon is created, but only the first SelectMax of them are
 			// parented to the grid below.
-			yield return cGameManager.StartCoroutine(cPrefabControllerCommonItemThumb.createArray(ParentScene, m_ThumbList, SceneCanvas.eLayer.UI));
+			yield return cGameManager.StartCoroutine(cPrefabControllerCommonItemThumb.createArray(ParentScene, m_ThumbList, eLayer.UI));
 
 			var collider = m_Indexer.getGameObject("ScrollDrag").GetComponent<BoxCollider>();
 			m_ThumbManager = new cThumbAtlasManager();

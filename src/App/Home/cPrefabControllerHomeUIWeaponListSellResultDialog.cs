@@ -29,7 +29,7 @@ namespace Samurai.App.Home {
 			while(ab.IsLoading){
 				yield return null;
 			}
-			rm.InstantiatePrefabUI(ab.Object, this, SceneCanvas.eLayer.UI);
+			rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI);
 			ab.Unload(false);
 		}
 
