@@ -11,7 +11,7 @@ namespace Samurai.App.Battle
         /// <summary>
         /// The parameter manager is fetched again on each access.
         /// </summary>
-        private static cGameParamManager ParamManager { get { return Samurai.App.Common.cGameManager.GetInstance().ParamManager; } }
+        private static cGameParamManager ParamManager { get { return Samurai.App.cGameManager.GetInstance().ParamManager; } }
 
         /**
         * @brief  リーダースキルの適用

@@ -189,7 +189,7 @@ namespace Samurai.App.Battle{
 					}
 					// Looked up even when CommandAction is None; a name is added only if data
 					// comes back.
-					Samurai.App.Common.cCommandActionData cad = Samurai.App.Common.cGameManager.GetInstance().ParamManager.getCommandActionData( m_CommandAction );
+					Samurai.App.Common.cCommandActionData cad = Samurai.App.cGameManager.GetInstance().ParamManager.getCommandActionData( m_CommandAction );
 					if( cad != null ){
 						str += string.Format(":{0}", cad.Name );
 					}
@@ -226,7 +226,7 @@ namespace Samurai.App.Battle{
 					}
 					if( m_CommandAction != Samurai.App.Common.eCommandAction.None ){
 						str += string.Format(",CommandAction:{0}", m_CommandAction );
-						Samurai.App.Common.cCommandActionData cad = Samurai.App.Common.cGameManager.GetInstance().ParamManager.getCommandActionData( m_CommandAction );
+						Samurai.App.Common.cCommandActionData cad = Samurai.App.cGameManager.GetInstance().ParamManager.getCommandActionData( m_CommandAction );
 						if( cad != null ){
 							str += string.Format(":{0}", cad.Name );
 						}
@@ -318,7 +318,7 @@ namespace Samurai.App.Battle{
 					{
 						foreach( Samurai.App.Common.eSamuraiSkill skill in condition.SamuraiSkillList ){
 							str += playerOrRival;
-							Samurai.App.Common.cSamuraiSkillData data = Samurai.App.Common.cGameManager.GetInstance().ParamManager.getSamuraiSkillData( skill );
+							Samurai.App.Common.cSamuraiSkillData data = Samurai.App.cGameManager.GetInstance().ParamManager.getSamuraiSkillData( skill );
 							// Skill data is used without a null check, unlike in
 							// cSamuraiActionCondition.ToString.
 							str += string.Format( "{0}:{1},", skill, data.Name );
@@ -365,7 +365,7 @@ namespace Samurai.App.Battle{
 
 		public override string ToString(){
 			string str = "SupportSkill:";
-			Samurai.App.Common.cSamuraiSkillData data = Samurai.App.Common.cGameManager.GetInstance().ParamManager.getSamuraiSkillData( m_SamuraiSkill );
+			Samurai.App.Common.cSamuraiSkillData data = Samurai.App.cGameManager.GetInstance().ParamManager.getSamuraiSkillData( m_SamuraiSkill );
 			str += string.Format("id:{0},",m_SamuraiSkill);
 			// Data is used without a null check, so the skill must have skill data.
 			str += string.Format("name:{0},",data.Name);
@@ -582,7 +582,7 @@ namespace Samurai.App.Battle{
 			str += ".";
 			foreach( Samurai.App.Common.eSamuraiSkill skill in m_SamuraiSkillList ){
 				str += string.Format("SamuraiSkill! {0}",skill);
-				Samurai.App.Common.cSamuraiSkillData data = Samurai.App.Common.cGameManager.GetInstance().ParamManager.getSamuraiSkillData( skill );
+				Samurai.App.Common.cSamuraiSkillData data = Samurai.App.cGameManager.GetInstance().ParamManager.getSamuraiSkillData( skill );
 				if( data != null ){
 					str += string.Format(":{0}",data.Name);
 				}

@@ -782,12 +782,12 @@ namespace Samurai.App.Home
 			int max_possession = m_player.WeaponSlotCount;
 			// Below the slot limit the normal numerator text is used, otherwise the Over variant.
 			if( possession < max_possession ) { 	// 所持数は カンストになれば赤表示をやめる.
-				m_Count.text = string.Format( Samurai.UI.Text.Get( "CommonNumerator" ), possession );
+				m_Count.text = string.Format( Text.Get( "CommonNumerator" ), possession );
 			}
 			else {
-				m_Count.text = string.Format( Samurai.UI.Text.Get( "CommonNumeratorOver" ), possession );
+				m_Count.text = string.Format( Text.Get( "CommonNumeratorOver" ), possession );
 			}
-			m_CountMax.text = string.Format( Samurai.UI.Text.Get( "CommonDenominator" ), max_possession );
+			m_CountMax.text = string.Format( Text.Get( "CommonDenominator" ), max_possession );
 			m_Money.text = m_player.Money.ToString();
 		}
 
@@ -845,7 +845,7 @@ namespace Samurai.App.Home
 		private void applySellInfoText()
 		{
 			m_SelectCount.text = m_SellList.Count.ToString();
-			m_SelectCountMax.text = string.Format( Samurai.UI.Text.Get( "CommonDenominator" ), SellItemMax );
+			m_SelectCountMax.text = string.Format( Text.Get( "CommonDenominator" ), SellItemMax );
 			m_GetMoney.text = m_SumSellMoney.ToString();
 		}
 		private void refreshSellButtonMode()

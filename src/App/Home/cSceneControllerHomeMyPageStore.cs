@@ -85,7 +85,7 @@ namespace Samurai.App.Home
         private string GetTimeSignalVoice()
         {
             cGameManager m = cGameManager.GetInstance();
-            cParamManager p = m.ParamManager;
+            cGameParamManager p = m.ParamManager;
             cGameServer s = p.GameServer;
             cTime t = s.Time;
 

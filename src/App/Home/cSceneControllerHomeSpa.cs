@@ -1092,7 +1092,7 @@ namespace Samurai.App.Home
 					yield return null;
 			}
 
-			cMbActorControllerOnsenKunoichi actor = ResourceManager.InstantiatePrefabActor(ab.Object, Samurai.App.Common.cResourceManager.eActorScene.Home, (ab2 == null) ? null : ab2.Object, "Home.cMbActorControllerOnsenKunoichi", this, eLayer.Action3D, "Kunoichi", scale) as cMbActorControllerOnsenKunoichi;
+			cMbActorControllerOnsenKunoichi actor = ResourceManager.InstantiatePrefabActor(ab.Object, Samurai.App.cResourceManager.eActorScene.Home, (ab2 == null) ? null : ab2.Object, "Home.cMbActorControllerOnsenKunoichi", this, eLayer.Action3D, "Kunoichi", scale) as cMbActorControllerOnsenKunoichi;
 			
 			actor.Hide();
 			actor.LoadRelatedResource(eActorCommonSetting.Home);
