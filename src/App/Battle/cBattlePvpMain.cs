@@ -26,6 +26,26 @@ namespace Samurai.App.Battle
 
 		#endregion
 
+		/// <summary>
+		/// 陣営の戦闘者 (演出の読み込みがその侍を見る).
+		/// </summary>
+		public class cTeamBattler
+		{
+			public class cBattlerStatus
+			{
+				public cSamurai samurai;
+			}
+
+			private cBattlerStatus m_Status = new cBattlerStatus();
+
+			public cTeamBattler( cSamurai samurai )
+			{
+				m_Status.samurai = samurai;
+			}
+
+			public cBattlerStatus Status { get { return m_Status; } }
+		}
+
 		#region Contstructor
 
 		/// <summary>
@@ -64,6 +84,16 @@ namespace Samurai.App.Battle
 
 		public cPvpActionQueue Queue { get { return m_Queue; } }		// 現在の行動キュー
 
+		/// <summary>
+		/// 自分側リーダーの必殺技(特殊技5)の演出名. 無ければ空.
+		/// </summary>
+		public string MySpecialAttackDemoName { get { return getSpecialAttackDemoName( m_PlayerDeck, true ); } }
+
+		/// <summary>
+		/// 相手側リーダーの必殺技(特殊技5)の演出名. 無ければ空.
+		/// </summary>
+		public string EnemySpecialAttackDemoName { get { return getSpecialAttackDemoName( m_RivalDeck, false ); } }
+
 		public cPrefabControllerBattleUIMain UIMain {
 			get {
 				return m_UIMain;
@@ -81,6 +111,26 @@ namespace Samurai.App.Battle
 		/// 行動キューを取得し先頭から削除
 		/// </summary>
 		/// <returns>先頭から取り出した行動キュー</returns>
+		/// <summary>
+		/// 陣営の index 番目の戦闘者. 侍のいない枠は侍が null. option はPvPのデッキでは使わない.
+		/// </summary>
+		public cTeamBattler getTeamBattlerObject( eActorSide side, int index, int option )
+		{
+			cPvpDeck deck = ( side == eActorSide.Player ) ? m_PlayerDeck : m_RivalDeck;
+			return new cTeamBattler( ( deck != null ) ? deck.getSamurai( index ) : null );
+		}
+
+		private string getSpecialAttackDemoName( cPvpDeck deck, bool player )
+		{
+			cSamurai leader = ( deck != null ) ? deck.getLeaderSamurai() : null;
+			if( leader == null ) return string.Empty;
+
+			eCommandAction ca = leader.getCommandAction( cSamurai.Special5, false );
+			if( ca == eCommandAction.None ) return string.Empty;
+
+			return player ? leader.getCommandDemoNamePvpPlayer( ca ) : leader.getCommandDemoNamePvpRival( ca );
+		}
+
 		public cPvpActionQueue Dequeue()
 		{
 			if( m_DstInfo == null )

@@ -1902,6 +1902,8 @@ namespace Samurai.App.Common {
 		#region ■ アセットパス取得
 		//---------------------------------------.
 		public string					ActorPath { get { return Data.getActorPath( this ); } }
+		// 演出のキーに入れる侍の名 (samurai_0001 など)
+		public string					DataID { get { return Data.ActorNameBase; } }
 		#endregion
 		
 		#region ■ 経験値相当の関数
