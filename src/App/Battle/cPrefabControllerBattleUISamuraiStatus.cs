@@ -145,7 +145,7 @@ namespace Samurai.App.Battle
                                 
                                 break;
                             case SendPopupStatus.Command:
-                                m_UICommandSkillPopUp.set(m_Samurai, m_OpenCommandDetail, cPrefabControllerCommonUIItemInfoPopupSamurai.DialogOffset);
+                                m_UICommandSkillPopUp.set(m_Samurai, m_OpenCommandDetail, cPrefabControllerCommonUIItemInfoPopupSamurai.DialogOffset, false);
                                 
                                 break;
                         }

@@ -518,6 +518,7 @@ public partial class cPrefabControllerHomeUIFacilityMultipleBuyDialog : aPrefabC
 		foreach (cPrefabControllerCommonSamuraiThumb thumb in m_SamuraiList)
 		{
 			m_ThumbManager.remove(thumb);
+			RemoveChildPrefabController(thumb);
 			thumb.Destroy(true);
 		}
 		m_SamuraiList.Clear();
