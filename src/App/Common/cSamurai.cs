@@ -19,6 +19,16 @@ namespace Samurai.App.Common {
 		public const int				SpecialSkillIdx = 2;
 		public const int				Guard = 0;
 		public const int				NormalAttack = 1;
+		public const int				COMMAND_MAX = 7;
+		
+		// command slots (index of m_Command)
+		public enum eCommandSlot {
+			Guard = cSamurai.Guard,
+			NormalAttack = cSamurai.NormalAttack,
+			Typical = cSamurai.SpecialSkillIdx,
+			SpecialAttack1 = cSamurai.Special4,
+			SpecialAttack2 = cSamurai.Special5,
+		}
 		
 		//---------------------------------------.
 		public static int				XorMask;
@@ -165,7 +175,7 @@ namespace Samurai.App.Common {
 		}
 		
 		//---------------------------------------.
-		public cSamurai( cSamuraiData data , uint serial ) {
+		public cSamurai( cSamuraiData data , uint serial = 0 ) {
 			m_Serial				= serial;
 			m_Count					= 1;
 			
@@ -1892,6 +1902,8 @@ namespace Samurai.App.Common {
 		#region ■ アセットパス取得
 		//---------------------------------------.
 		public string					ActorPath { get { return Data.getActorPath( this ); } }
+		// 演出のキーに入れる侍の名 (samurai_0001 など)
+		public string					DataID { get { return Data.ActorNameBase; } }
 		#endregion
 		
 		#region ■ 経験値相当の関数
