@@ -1,4 +1,5 @@
 using UnityEngine;
+using Samurai.App.Common;
 
 namespace Samurai.App.UICommon
 {
