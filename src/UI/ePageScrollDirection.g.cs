@@ -6,6 +6,7 @@ namespace Samurai.UI {
 	/// <summary>
 	/// スクロールの向き
 	/// </summary>
+	[AddComponentMenu("Samurai/UI/PageScroll")]
 	public enum ePageScrollDirection {
 		TopToBottom = 0,
 		LeftToRight = 1,
