@@ -27,6 +27,11 @@ namespace Samurai.App
 
 		public const string COMMON_SETTINGS_PATH = "Actor/CommonSettings/";
 
+		// 揺れ (Shake): 幅, 周期(秒), 時間(秒)
+		private const float ShakeWidth = 0.05f;
+		private const float ShakeCycle = 0.1f;
+		private const float ShakeTime = 0.5f;
+
 		[SerializeField] private List<cRenderer> m_RendererList = new List<cRenderer>();
 		[SerializeField] private List<cReservedParticle> m_ReservedParticleList = new List<cReservedParticle>();
 		[SerializeField] private cSoundQueSheetNames[] m_SoundQueSheetNames = MakeSoundQueSheetNames();
@@ -40,6 +45,9 @@ namespace Samurai.App
 		private cSoCommonSettings m_CommonSettings;
 		private cAssetBundle m_CommonSettingsBundle;
 		private bool m_IsLoading;
+		private bool m_Shaking;
+		private float m_ShakeCount;
+		private float m_ShakeOffset;
 
 		private static cSoundQueSheetNames[] MakeSoundQueSheetNames()
 		{
@@ -176,6 +184,40 @@ namespace Samurai.App
 				CSTransform.SetParentAndResetTransform(particle.gameObject, obj);
 			}
 			return particle;
+		}
+
+		//----------------------------------------------------------------------
+		/// <summary>
+		/// Shakes the actor sideways (its local X) for ShakeTime seconds, then puts it back.
+		/// A shake started during another starts over.
+		/// </summary>
+		public void Shake()
+		{
+			m_Shaking = true;
+			m_ShakeCount = 0.0f;
+		}
+
+		void Update()
+		{
+			if (!m_Shaking)
+			{
+				return;
+			}
+			m_ShakeCount += Time.deltaTime;
+			float x = 0.0f;
+			if (m_ShakeCount >= ShakeTime)
+			{
+				m_Shaking = false;
+			}
+			else
+			{
+				x = ShakeWidth * Mathf.Sin(2.0f * Mathf.PI * m_ShakeCount / ShakeCycle);
+			}
+			// Only the offset's change is applied, so moves made by others meanwhile stay.
+			Vector3 pos = transform.localPosition;
+			pos.x += x - m_ShakeOffset;
+			transform.localPosition = pos;
+			m_ShakeOffset = x;
 		}
 
 		void OnDestroy()

@@ -1042,7 +1042,7 @@ namespace Samurai.App.Field
 		private void stopTrapD1LoopSE()
 		{
 			if ( m_TrapD1LoopSE != null ) {
-				m_TrapD1LoopSE.Destroy();
+				m_TrapD1LoopSE.StopImmediate();
 				m_TrapD1LoopSE = null;
 				}
 			}
@@ -1209,7 +1209,7 @@ namespace Samurai.App.Field
 			// Time.deltaFrame is summed until it passes 10, so the chakra message stays up for a
 			// set span before the map refreshes and walking resumes.
 			while ( t < 10.0f ) {
-				t += Time.deltaFrame;
+				t += Samurai.Time.deltaFrame;
 				yield return null;
 				}
 
