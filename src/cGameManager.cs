@@ -59,6 +59,10 @@ namespace Samurai{ namespace App
         private int m_DefaultWidth = 0;
         private int m_DefaultHeight = 0;
 
+        // フィールドの読み込み (Field.cResourceLoader) で使う敵データとキャラアイコン
+        private List<cEnemyData> m_CacheLoadingPool = new List<cEnemyData>();
+        private cCharacterIconManager m_CharacterIconManager = new cCharacterIconManager();
+
         /// <summary>
         /// Created in the constructor. HighSpecMode and the static GC helpers read it without a
         /// null check.
@@ -209,6 +213,39 @@ namespace Samurai{ namespace App
             }
         }
         
+        /// <summary>
+        /// <para>前もって読み込む敵データ (フィールドの読み込みで貯まる)</para>
+        /// </summary>
+        public List<cEnemyData> CacheLoadingPool
+        {
+            get
+            {
+                return m_CacheLoadingPool;
+            }
+        }
+
+        /// <summary>
+        /// <para>キャラクターのアイコン画像</para>
+        /// </summary>
+        public cCharacterIconManager CharacterIconManager
+        {
+            get
+            {
+                return m_CharacterIconManager;
+            }
+        }
+
+        /// <summary>
+        /// <para>今のフィールドのクエストデータの DLC マニフェスト (無ければ null)</para>
+        /// </summary>
+        public cDlcManifest DlcManifest
+        {
+            get
+            {
+                return m_resourceManager.getDlcManifest(m_ParamManager.FieldData.getFilename(), eDLCManifestGetMode.PrefabName);
+            }
+        }
+
         public bool IsInitialize
         {
             get

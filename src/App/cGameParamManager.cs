@@ -445,6 +445,31 @@ namespace Samurai.App
         {
             return m_EnemyData[(int)id];
         }
+
+        /// <summary>
+        /// フィールドの読み込み用に敵データを用意する: アイコンの id を入れ、読み込み用プール
+        /// (cGameManager.CacheLoadingPool) に無ければ slot の位置 (プールに無い slot なら末尾) に入れて返す.
+        /// slot に null を渡すとプールの空き (null) に入る.
+        /// </summary>
+        public Common.cEnemyData initEnemyData( Common.eEnemy id, int[] nations, int level, Common.cEnemyData slot )
+        {
+            Common.cEnemyData data = getEnemyData( id );
+            data.Nations = nations;
+            List<Common.cEnemyData> pool = cGameManager.GetInstance().CacheLoadingPool;
+            if ( !pool.Contains( data ) )
+            {
+                int index = pool.IndexOf( slot );
+                if ( index >= 0 )
+                {
+                    pool[index] = data;
+                }
+                else
+                {
+                    pool.Add( data );
+                }
+            }
+            return data;
+        }
 	
 	    /// <summary>
         /// 敵アクションデータを取得

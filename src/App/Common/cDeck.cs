@@ -353,6 +353,33 @@ namespace Samurai.App.Common
 		}
 
 		/// <summary>
+		/// リーダーサムライ.
+		/// </summary>
+		public cSamurai Leader
+		{
+			get { return getLeaderSamurai(); }
+		}
+
+		/// <summary>
+		/// デッキのサムライが装備している武器のデータ (空きと武器なしを除く).
+		/// </summary>
+		public System.Collections.Generic.List<cWeaponData> AllWeaponData
+		{
+			get
+			{
+				System.Collections.Generic.List<cWeaponData> list = new System.Collections.Generic.List<cWeaponData>();
+				foreach ( cSamurai s in m_Samurai )
+				{
+					if ( s != null && s.getWeapon() != null )
+					{
+						list.Add( s.getWeapon().Data );
+					}
+				}
+				return list;
+			}
+		}
+
+		/// <summary>
 		/// 予備枠に入っているサムライを取得する.
 		/// </summary>
 		public cSamurai getReservedSamurai()

@@ -725,6 +725,68 @@ namespace Samurai.App.Common
 			}
 		}
 
+		// ====
+		//
+		// フィールドの読み込み (Field.cResourceLoader)
+		//
+		//===
+		private int[] m_Nations = new int[] { 0 };
+		private Texture m_ThumbTexture;
+		private cEnemyParty.eStat m_Stat = cEnemyParty.eStat.NORMAL;
+
+		// アイコンの id (先頭が本人). cGameParamManager.initEnemyData が入れる
+		public int[] Nations {
+			get {
+				return m_Nations;
+			}
+			set {
+				m_Nations = value;
+			}
+		}
+
+		// フィールドでの状態
+		public cEnemyParty.eStat stat {
+			get {
+				return m_Stat;
+			}
+			set {
+				m_Stat = value;
+			}
+		}
+
+		// 一覧に使う画像
+		public Texture ThumbTexture {
+			get {
+				return m_ThumbTexture;
+			}
+		}
+
+		public void setThumbTexture(Texture tex)
+		{
+			m_ThumbTexture = tex;
+		}
+
+		// バトルで使う3Dのアクターのパス
+		public string DeckCpk {
+			get {
+				return "Actor/" + PrefabNamePath;
+			}
+		}
+
+		// 2Dのアクター (アトラス) のパス
+		public string ConverogisouLoadPath {
+			get {
+				return "Actor2D/" + PrefabNameActor2DPath;
+			}
+		}
+
+		// 前もって読む音の CPK のパス (プレハブ名の CPK)
+		public string cacheLoadPath {
+			get {
+				return "ADX2/" + PrefabName;
+			}
+		}
+
 		public void AddReferenceThumbAtlas()
 		{
 			// アトラスは手動で解除をしなければならない

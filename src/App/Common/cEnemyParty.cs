@@ -22,9 +22,35 @@ namespace Samurai.App.Common
 			Enemy,
 		}
 
+		/// <summary>
+		/// 敵の状態 (通常、踏破済み、助っ人).
+		/// </summary>
+		public enum eStat {
+			NORMAL,
+			LOTUSWORTH,
+			HELP,
+			HELP2,
+		}
+
+		/// <summary>
+		/// パーティの1体 (フィールドの読み込み cResourceLoader が使う). nations はアイコンの id
+		/// (先頭が本人), nationLv1 はレベル, fortressCpk / deckResourcePath は読み込むパス.
+		/// converogisoupath は cResourceLoader が決める2Dのパス.
+		/// </summary>
+		public class cEnemyMember {
+			public eEnemy	id;
+			public int[]	nations;
+			public int		nationLv1;
+			public string	fortressCpk;
+			public string	deckResourcePath;
+			public string	converogisoupath;
+		}
+
 		private bool			m_BossFlag;
 		private eAdvantage		m_Advantage	= eAdvantage.None;
 		private eEnemyMove		m_Move		= eEnemyMove.None;
+		private eStat			m_Stat		= eStat.NORMAL;
+		private cEnemyMember[]	m_Members;
 		private eEnemy[]		m_Enemy		= new eEnemy[EnemyMax];
 		private int[]			m_Level		= new int[EnemyMax];
 		private cRewardList		m_RewardList;
@@ -101,6 +127,36 @@ namespace Samurai.App.Common
 			return total;
 		}
 
+		/// <summary>
+		/// 主の敵 (空きを除く). 初めて求められたときに作り、以後は同じものを返す.
+		/// </summary>
+		public cEnemyMember[] IENEMY4 {
+			get {
+				if ( m_Members == null ) {
+					List<cEnemyMember> list = new List<cEnemyMember>();
+					for ( int i = 0; i < EnemyMax; i++ ) {
+						cEnemyData data = getData( i );
+						if ( data == null ) continue;
+						cEnemyMember em = new cEnemyMember();
+						em.id				= m_Enemy[i];
+						em.nations			= new int[] { (int)m_Enemy[i] };
+						em.nationLv1		= m_Level[i];
+						em.fortressCpk		= data.DeckCpk;
+						em.deckResourcePath	= "Actor2D/" + data.PrefabNameActor2DThumbPath;
+						list.Add( em );
+					}
+					m_Members = list.ToArray();
+				}
+				return m_Members;
+			}
+		}
+
+		/// <summary>
+		/// 助っ人 (クエストのデータに無いので空).
+		/// </summary>
+		public cEnemyMember[] EHELP1 { get { return new cEnemyMember[0]; } }
+		public cEnemyMember[] EHELP2 { get { return new cEnemyMember[0]; } }
+
 		private cEnemyData getData( int index )
 		{
 			if ( m_Enemy[index] == eEnemy.None ) return null;
@@ -113,6 +169,7 @@ namespace Samurai.App.Common
 			set { m_Advantage = value; }
 		}
 		public eEnemyMove Move { get { return m_Move; } }
+		public eStat Stat { get { return m_Stat; } }
 
 		public cRewardList RewardList {
 			get { return m_RewardList; }

@@ -1902,6 +1902,8 @@ namespace Samurai.App.Common {
 		#region ■ アセットパス取得
 		//---------------------------------------.
 		public string					ActorPath { get { return Data.getActorPath( this ); } }
+		// フィールドの読み込み (Field.cResourceLoader) で前もって読むパス (アクター)
+		public string					Cpk { get { return ActorPath; } }
 		// 演出のキーに入れる侍の名 (samurai_0001 など)
 		public string					DataID { get { return Data.ActorNameBase; } }
 		#endregion

@@ -376,6 +376,14 @@ namespace Samurai.App.Common
         }
 
         /// <summary>
+        /// フィールドの読み込み (Field.cResourceLoader) で前もって読むパス (アクター)
+        /// </summary>
+        public string Cpk
+        {
+            get { return ActorPath; }
+        }
+
+        /// <summary>
         /// アクタパス
         /// </summary>
         public string ActorPath

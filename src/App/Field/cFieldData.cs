@@ -965,6 +965,38 @@ namespace Samurai.App.Field
 			return m_EnemyParty[d, id];
 		}
 
+		/// <summary>
+		/// 今の難易度の敵パーティ (空きを除く).
+		/// </summary>
+		public List<cEnemyParty> EnemyParties {
+			get {
+				List<cEnemyParty> list = new List<cEnemyParty>();
+				for (int i = 0; i < EnemyMax; ++i) {
+					cEnemyParty party = getEnemyPartyByID(i);
+					if (party != null) {
+						list.Add(party);
+					}
+				}
+				return list;
+			}
+		}
+
+		/// <summary>
+		/// クエストを踏破しているか (cFieldLogic.CheckTraversed と同じ).
+		/// </summary>
+		public bool Traversed {
+			get {
+				cGameParamManager param = cGameManager.GetInstance().ParamManager;
+				cQuestInfomation info = param.QuestTable.get(m_ID);
+				if (info.Continuous && !info.isLast) {
+					cContinuousFieldData data = param.ContinuousFieldData;
+					if (data == null) return false;
+					return data.checkInitialized(info.Stage);
+				}
+				return info.checkQuestClear();
+			}
+		}
+
 		public void setEncount(int index) {
 			m_EncountEnemyIndex = index;
 		}
