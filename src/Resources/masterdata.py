@@ -31,6 +31,12 @@ LAYOUTS = {
                                 ("CommandExpExpression", "s1024", 1), ("Bonus", "i32", 10), ("LevelupFeedBonus", "i32", 10),
                                 ("CommandLevelupFeedBonus", "i32", 10)],
     "ConstantsEquipItem": [("CreateCostExpression", "s1024", 1)],
+    # cConstantsSamuraiTypeMag (with an i32 count first: one row per eSamuraiType) and cConstantsSamuraiSell
+    "SamuraiTypeMag": [("Param", "i32", 14)],
+    "ConstantsSamuraiSell": [("SellPriceExpression", "s1024", 1), ("LevelParamExpression", "s1024", 1), ("GrowParamExpression", "s1024", 1),
+                             ("EquipCompParamExpression", "s1024", 1), ("LuckParamExpression", "s1024", 1), ("RareFactor", "i32", 8)],
+    # cConstantsSamuraiRarityUp
+    "ConstantsSamuraiRarityUp": [("RarityUpCostEval", "str", 1), ("MaterialParamCount", "i32", 1)],
     # cSamuraiExpData / cWeaponExpData / cGrowParam and the cExpTable rows
     "SamuraiExp": [("Level", "i16", 1), ("Limit", "i16", 1), ("Exp", "i32", 1), ("Growth", "i16", 15), ("AgiGrowth", "i16", 5), ("CareGrowth", "i16", 5)],
     "WeaponExp": [("Level", "i16", 1), ("Limit", "i16", 1), ("Exp", "i32", 1)],

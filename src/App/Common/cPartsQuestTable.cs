@@ -55,7 +55,6 @@ namespace Samurai.App.Common {
 							if ( 0.1 < percent ) {
 								decimal per = (decimal)percent;
 								per = per * data.Num * qsInfo.ItemDropProb / 100.0m;
-								data.QuestPer = (double)per;
 								m_Infos.Add( new Info { quest_id=t.first, item=data.Item, difficulty=difficulty } );
 							}
 						}

@@ -332,6 +332,11 @@ namespace Samurai.App.Common
 			}
 		}
 
+		/// <summary>
+		/// The field data that LoadSenariolFieldDataLists loaded (null before, and after release).
+		/// </summary>
+		public List<cFieldData> SenarioFieldDataList { get { return m_SenarioFieldDataList; } }
+
 		public void ReleaseSenarioFieldDataLists()
 		{
 			m_SenarioFieldDataList = null;

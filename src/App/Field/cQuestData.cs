@@ -16,6 +16,10 @@ namespace Samurai.App.Field {
             public int Exp;
             public sMissionParam[] Mission;
             public uint Power;
+            // The trophy as the parts index reads it, and the difficulty that the entry's index stands for.
+            public cItem Item { get { return Trophy; } }
+            public int Num { get { return Trophy.Count; } }
+            public eQuestDifficulty Difficulty;
         }
         public struct sMissionParam {
             public eMissionTerm Term;
@@ -145,6 +149,7 @@ namespace Samurai.App.Field {
                 this.m_DifficultyParam[i] = new sDifficultyParam();
 
                 this.m_DifficultyParam[i].Level = Reader.getShort();
+                this.m_DifficultyParam[i].Difficulty = (eQuestDifficulty)i;
 
                 itemCategory = (eItemCategory)Reader.getShort();
                 // The ID is read as a signed short and then cast, so values above 32767 become
