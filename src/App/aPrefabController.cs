@@ -309,6 +309,17 @@ public abstract class aPrefabController
 		m_childList.Add( child );
 	}
 
+	/// <summary>
+	/// Adds a child; with parent the child's object is also put under this object.
+	/// </summary>
+	public void AddChildPrefabController( aPrefabController child, bool parent )
+	{
+		AddChildPrefabController( child );
+		if( parent && child.Object != null && m_object != null ) {
+			child.Object.transform.parent = m_object.transform;
+		}
+	}
+
 	public void RemoveChildPrefabController( aPrefabController child )
 	{
 		for( int i = 0; i < m_childList.Count; ++i ) {

@@ -1,5 +1,6 @@
 namespace Samurai.App.Home {
 	using UnityEngine;
+	using Debug = Samurai.Debug;
 	using Samurai.App.Common;
 	using Samurai.App.UICommon;
 	using Samurai.UI;
