@@ -8,7 +8,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void TheBootReachesTheTitle()
 		{
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.Contains("TitleMain")), "scene: " + GameFixture.Scene);
+			Assert.Equal(new[] { "TitleEntryPoint", "TitleMain" }, GameFixture.Loaded.GetRange(0, 2));
 		}
 	}
 }

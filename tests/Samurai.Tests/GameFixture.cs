@@ -26,8 +26,12 @@ namespace Samurai.Tests
 
 			SceneManager.RegisterSceneBuilder(cSceneFactory.BOOT_SCENE_NAME,
 				() => new GameObject("Supervisor").AddComponent<cMbSupervisor>());
+			SceneManager.sceneLoaded += (scene, mode) => Loaded.Add(scene.name);
 			SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
 		}
+
+		/// <summary>Every scene the engine has loaded, in order.</summary>
+		public static readonly System.Collections.Generic.List<string> Loaded = new System.Collections.Generic.List<string>();
 
 		public static string Scene
 		{
@@ -45,6 +49,51 @@ namespace Samurai.Tests
 				Thread.Sleep(1);
 			}
 			return true;
+		}
+
+		/// <summary>Taps the active object of that name or path ending, as a finger on the UI camera would.</summary>
+		public static void Tap(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Assert.True(go != null, "no active object " + path + " in " + Scene);
+			UICamera.Tap(go);
+		}
+
+		/// <summary>Taps the object once it is active and the frames have let the screen take the tap.</summary>
+		public static void TapWhenShown(string path, int seconds = 30)
+		{
+			Assert.True(RunUntil(() => GameObject.Find(path) != null, seconds), "never shown: " + path + " in " + Scene);
+			EngineLoop.RunFrames(5);
+			Tap(path);
+			EngineLoop.RunFrames(5);
+		}
+
+		/// <summary>
+		/// From the title, as a new player does: start, agree to the terms, take a random name and sign up.
+		/// Does nothing once the game has left the title.
+		/// </summary>
+		public static void SignUp()
+		{
+			Assert.True(RunUntil(() => !string.IsNullOrEmpty(Scene) && Scene != cSceneFactory.BOOT_SCENE_NAME), "scene: " + Scene);
+			if (Scene != "TitleMain") return;
+			RunUntil(() => false, 3);
+			while (Scene == "TitleMain" && GameObject.Find("UIDialog/YesButton") == null)
+			{
+				Tap("UIMain/StartButton");
+				RunUntil(() => false, 1);
+			}
+			Tap("UIDialog/YesButton");
+			TapWhenShown("UINameInput/Random");
+			Tap("UINameInput/SignUp");
+			Assert.True(RunUntil(() => Scene != "TitleMain"), "scene: " + Scene);
+		}
+
+		/// <summary>Moves the game to the scene as its menus do, and runs it until it is the current one.</summary>
+		public static void GoTo(string scene)
+		{
+			cSceneManager.GetInstance().NextScene(scene);
+			string name = scene.Split('?')[0];
+			Assert.True(RunUntil(() => Scene == name), "scene: " + Scene);
 		}
 
 		static int FreePort()
