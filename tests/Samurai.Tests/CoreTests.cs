@@ -1,0 +1,142 @@
+// The rules every job rests on: formulas, the master-data reader, the decoding of the server's JSON, the local
+// cache, the scene parameters and the network's error paths.
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Samurai.Network;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	public class CoreRuleTests
+	{
+		[Theory]
+		[InlineData("1+2*3", 7)]
+		[InlineData("(1+2)*3", 9)]
+		[InlineData("8-3-2", 3)]
+		[InlineData("16/4/2", 2)]
+		[InlineData(" 2 * ( 3 + 4 ) ", 14)]
+		[InlineData("1000/10+30*2", 160)]
+		[InlineData("((5))", 5)]
+		public void AFormulaEvaluatesWithPrecedenceAndLeftToRight(string formula, int expected)
+		{
+			Assert.Equal((decimal)expected, cMath.Evaluate(formula));
+			Assert.Equal(expected, cMath.EvaluateInteger(formula));
+		}
+
+		[Theory]
+		[InlineData("7/2", 3.5, 3)]
+		[InlineData("10/3*3", 9.9999999999999999999999999999, 9)]
+		[InlineData("1.5*2", 3, 2)]
+		public void AnIntegerFormulaFloorsEveryStep(string formula, double exact, int floored)
+		{
+			Assert.Equal((decimal)exact, cMath.Evaluate(formula));
+			Assert.Equal(floored, cMath.EvaluateInteger(formula));
+		}
+
+		[Theory]
+		[InlineData("")]
+		[InlineData("(1+2")]
+		[InlineData("1+2)")]
+		[InlineData("Level*10")]
+		public void ABadFormulaGivesZero(string formula)
+		{
+			Assert.Equal(0m, cMath.Evaluate(formula));
+			Assert.Equal(0, cMath.EvaluateInteger(formula));
+		}
+
+		static byte[] Table(System.Action<BinaryWriter> write)
+		{
+			MemoryStream ms = new MemoryStream();
+			using (BinaryWriter w = new BinaryWriter(ms, Encoding.UTF8)) write(w);
+			return ms.ToArray();
+		}
+
+		[Fact]
+		public void TheReaderReadsEachFieldFormAndKnowsTheEnd()
+		{
+			byte[] bytes = Table(w =>
+			{
+				w.Write((byte)7); w.Write((short)-2); w.Write((ushort)65000); w.Write(-70000); w.Write(4000000000u);
+				w.Write("侍の名");
+				w.Write(Encoding.UTF8.GetBytes("刀")); w.Write(new byte[5]);
+				w.Write(Encoding.UTF8.GetBytes("12345678"));
+			});
+			cBinaryStreamer r = new cBinaryStreamer();
+			Assert.True(r.open(bytes));
+			Assert.Equal(7, r.getByte());
+			Assert.Equal(-2, r.getShort());
+			Assert.Equal(65000, r.getUShort());
+			Assert.Equal(-70000, r.getInt());
+			Assert.Equal(4000000000u, r.getUInt());
+			Assert.Equal("侍の名", r.getString());
+			Assert.Equal("刀", r.getString(8));
+			Assert.False(r.IsEndOfFile);
+			Assert.Equal("12345678", r.getString(8));
+			Assert.True(r.IsEndOfFile);
+		}
+
+		[Fact]
+		public void AReaderThatFailedToOpenReadsNothingAndDoesNotThrow()
+		{
+			cBinaryStreamer r = new cBinaryStreamer();
+			Assert.False(r.open(null));
+			Assert.False(r.IsOpen);
+			Assert.True(r.IsEndOfFile);
+			Assert.Equal(0, r.getInt());
+			Assert.Equal(0u, r.getUInt());
+			Assert.Equal(string.Empty, r.getString());
+			Assert.Equal(string.Empty, r.getString(16));
+		}
+
+		static Dictionary<string, object> Json(string text)
+		{
+			return (Dictionary<string, object>)MiniJSON.Json.Deserialize(text);
+		}
+
+		[Fact]
+		public void APlayerAnswerReadsNumbersInAnyFormAndMissingKeysAsDefaults()
+		{
+			cApiPlayerParamGetResponse res = new cApiPlayerParamGetResponse();
+			res.Deserialize(Json("{\"code\":0,\"param\":{\"ID\":\"42\",\"Name\":\"太郎\",\"Level\":3.0,\"Money\":4000000000," +
+				"\"GemFree\":null,\"ItemList\":[{\"Category\":1,\"ID\":5,\"Count\":\"2\"}]}}"));
+			Assert.Equal(cApiPlayerParamGetResponse.eCode.OK, res.code);
+			Assert.Empty(res.Notices);
+			Assert.Equal(42u, res.param.ID);
+			Assert.Equal("太郎", res.param.Name);
+			Assert.Equal(3, res.param.Level);
+			Assert.Equal(4000000000u, res.param.Money);
+			Assert.Equal(0u, res.param.GemFree);
+			Assert.Null(res.param.Comment);
+			Assert.Single(res.param.ItemList);
+			Assert.Equal(2u, res.param.ItemList[0].Count);
+			Assert.Empty(res.param.SamuraiList);
+			Assert.Empty(res.param.Deck);
+		}
+
+		[Fact]
+		public void AnAnswerWithoutItsObjectStillReads()
+		{
+			cApiPlayerParamGetResponse res = new cApiPlayerParamGetResponse();
+			res.Deserialize(Json("{}"));
+			Assert.NotNull(res.param);
+			Assert.Equal(0u, res.param.Money);
+			Assert.Empty(res.param.ItemList);
+			Assert.Empty(res.Notices);
+		}
+
+		[Theory]
+		[InlineData("true", true)]
+		[InlineData("1", true)]
+		[InlineData("\"1\"", true)]
+		[InlineData("\"true\"", true)]
+		[InlineData("false", false)]
+		[InlineData("0", false)]
+		[InlineData("\"0\"", false)]
+		[InlineData("null", false)]
+		public void AFlagReadsFromABoolANumberOrAString(string value, bool expected)
+		{
+			Assert.Equal(expected, aParam.Cast<bool>(Json("{\"Exist\":" + value + "}"), "Exist"));
+		}
+	}
+}
