@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Samurai.Network;
+using UnityEngine;
 using Xunit;
 
 namespace Samurai.Tests
@@ -137,6 +138,75 @@ namespace Samurai.Tests
 		public void AFlagReadsFromABoolANumberOrAString(string value, bool expected)
 		{
 			Assert.Equal(expected, aParam.Cast<bool>(Json("{\"Exist\":" + value + "}"), "Exist"));
+		}
+	}
+}
+
+namespace Samurai.Tests
+{
+	[Collection("game")]
+	public class CoreGameTests
+	{
+		const string PlayerParam = "api/v1/player/param";
+
+		/// <summary> Runs the request as the game's Request* coroutines do and counts the server's answers. </summary>
+		static cNetworkRequest Send(aApiRequest api, System.Func<GameServer.Call, object> answer, ref int calls, bool notAbort, System.Func<cNetworkRequest, bool> until)
+		{
+			int[] count = { 0 };
+			System.Func<GameServer.Call, object> real = GameServer.Program.Routes[PlayerParam];
+			GameServer.Program.Routes[PlayerParam] = c => { count[0]++; return answer(c) ?? real(c); };
+			try
+			{
+				cNetworkRequest req = cNetworkManager.GetInstance().request(api, true);
+				req.NotAbort = notAbort;
+				Samurai.App.cGameManager.StartCoroutine(req.request(null));
+				Assert.True(GameFixture.RunUntil(() => until(req), 30), "no end of " + api.apiName + " in " + GameFixture.Scene);
+				calls = count[0];
+				return req;
+			}
+			finally
+			{
+				GameServer.Program.Routes[PlayerParam] = real;
+			}
+		}
+
+		static object Fail(int status) { throw new GameServer.HttpError(status, "test"); }
+
+		[Theory]
+		[InlineData(500)]
+		[InlineData(404)]
+		public void WithNotAbortAFailedRequestEndsInErrorWithoutADialog(int status)
+		{
+			GameFixture.SignUp();
+			int calls = 0;
+			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => Fail(status), ref calls, true, r => r.isDone);
+			Assert.True(req.isError);
+			Assert.Equal(status, req.statusCode);
+			Assert.Null(req.getResponseData());
+			Assert.Equal(1, calls);
+			Assert.False(Samurai.App.cGameManager.GetInstance().GenericUI.IsShowDialog);
+		}
+
+		[Theory]
+		[InlineData(500)]
+		[InlineData(200)]
+		public void AFailedRequestAsksToRetryAndTheRetryGetsTheAnswer(int status)
+		{
+			GameFixture.SignUp();
+			int calls = 0;
+			// 500: a server error; 200 with a JSON string instead of an object: an answer the client can't read.
+			// The server fails until the dialog is up, and answers as usual after.
+			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => status == 200 ? (object)"maintenance" : Fail(status),
+				ref calls, false, r => r.isDone || GameObject.Find("RetryButton") != null);
+			Assert.False(req.isDone);
+			Assert.Equal(1, calls);
+			Assert.True(Samurai.App.cGameManager.GetInstance().GenericUI.IsShowDialog);
+			GameFixture.TapWhenShown("RetryButton");
+			Assert.True(GameFixture.RunUntil(() => req.isDone, 30), "no retry in " + GameFixture.Scene);
+			Assert.False(req.isError);
+			cApiPlayerParamGetResponse res = (cApiPlayerParamGetResponse)req.getResponseData();
+			Assert.Equal((uint)GameServer.Player.Current.Money, res.param.Money);
+			Assert.False(Samurai.App.cGameManager.GetInstance().GenericUI.IsShowDialog);
 		}
 	}
 }
