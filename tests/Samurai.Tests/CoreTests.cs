@@ -208,5 +208,48 @@ namespace Samurai.Tests
 			Assert.Equal((uint)GameServer.Player.Current.Money, res.param.Money);
 			Assert.False(Samurai.App.cGameManager.GetInstance().GenericUI.IsShowDialog);
 		}
+
+		[Fact]
+		public void AnExpiredTokenIsFetchedAgainBeforeTheRequest()
+		{
+			GameFixture.SignUp();
+			cNetworkManager nm = cNetworkManager.GetInstance();
+			nm.isAccessTokenValid = false;
+			Assert.False(nm.isAccessTokenValid);
+			int calls = 0;
+			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => null, ref calls, false, r => r.isDone);
+			Assert.False(req.isError);
+			Assert.True(nm.isAccessTokenValid);
+			Assert.Equal(GameServer.Player.Current.AccessToken, nm.accessToken);
+			Assert.True(nm.expiresIn > 0);
+		}
+
+		[Fact]
+		public void ARefusedConnectionWithNotAbortEndsInError()
+		{
+			GameFixture.SignUp();
+			System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			string server = System.Environment.GetEnvironmentVariable(cServerSettings.ENV_SERVER);
+			cNetworkRequest req;
+			System.Environment.SetEnvironmentVariable(cServerSettings.ENV_SERVER, "http://127.0.0.1:" + port + "/");
+			try
+			{
+				req = cNetworkManager.GetInstance().request(new cApiAuthAccessTokenRequest(), true);
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable(cServerSettings.ENV_SERVER, server);
+			}
+			req.NotAbort = true;
+			Samurai.App.cGameManager.StartCoroutine(req.request(null));
+			Assert.True(GameFixture.RunUntil(() => req.isDone, 60), "no end in " + GameFixture.Scene);
+			Assert.True(req.isError);
+			Assert.Equal(0, req.statusCode);
+			Assert.Null(req.getResponseData());
+			System.Console.WriteLine("SCENE " + GameFixture.Scene + " " + string.Join(",", GameFixture.Loaded));
+		}
 	}
 }
