@@ -170,6 +170,26 @@ namespace Samurai.Tests
 			}
 		}
 
+
+		/// <summary> Gets to HomeMain as a player does from the title's data download (until the fixture offers Home()). </summary>
+		static void Home()
+		{
+			GameFixture.SignUp();
+			System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+			string last = null;
+			while (GameFixture.Scene != "HomeMain" || !Samurai.App.cSceneManager.GetInstance().CurrentSceneController.ExecWait)
+			{
+				Assert.True(sw.Elapsed.TotalSeconds < 120, "never reached HomeMain: " + GameFixture.Scene);
+				if (GameFixture.Scene != last) { last = GameFixture.Scene; System.Console.WriteLine("[core] " + last); }
+				foreach (string path in new[] { "UIDownloadMain/Button", "TouchFullscreen" })
+				{
+					GameObject go = GameObject.Find(path);
+					if (go != null) { UICamera.Tap(go); EngineLoop.RunFrames(5); }
+				}
+				GameFixture.RunUntil(() => false, 1);
+			}
+		}
+
 		static object Fail(int status) { throw new GameServer.HttpError(status, "test"); }
 
 		[Theory]
@@ -249,7 +269,50 @@ namespace Samurai.Tests
 			Assert.True(req.isError);
 			Assert.Equal(0, req.statusCode);
 			Assert.Null(req.getResponseData());
-			System.Console.WriteLine("SCENE " + GameFixture.Scene + " " + string.Join(",", GameFixture.Loaded));
+		}
+
+		[Theory]
+		[InlineData(0, 1)]
+		[InlineData(99, 1)]
+		[InlineData(100, 2)]
+		[InlineData(299, 2)]
+		[InlineData(300, 3)]
+		[InlineData(4500, 10)]
+		[InlineData(999999, 10)]
+		public void TheShippedExpTableGivesTheLevelOfAnExp(int exp, int level)
+		{
+			GameFixture.SignUp();
+			Samurai.App.cExpTable table = Samurai.App.cGameManager.GetInstance().ParamManager.ExpTable;
+			Assert.Equal(level, table.getSamuraiLevelFromExp(exp, (Samurai.App.Common.eRare)1, 0));
+			Assert.Equal(System.Math.Min(level, 5), table.getCommandLevelFromExp(exp));
+			Assert.True(table.getSamuraiExpFromLevel(level, (Samurai.App.Common.eRare)1, 0) <= exp);
+		}
+
+		[Fact]
+		public void TheLocalCacheKeepsTextAndBytesAndForgetsWhatItCannotRead()
+		{
+			GameFixture.SignUp();
+			cDataCache text = new cDataCache("CoreTestsText");
+			cDataCache bytes = new cDataCache("CoreTestsBytes", "salt");
+			try
+			{
+				Assert.True(text.SaveText("ログイン 2026-12-13"));
+				Assert.True(bytes.SaveBinary(new byte[] { 0, 1, 2, 250, 255 }));
+				Assert.True(text.Exists());
+				Assert.Equal("ログイン 2026-12-13", new cDataCache("CoreTestsText").LoadText());
+				Assert.Equal(new byte[] { 0, 1, 2, 250, 255 }, new cDataCache("CoreTestsBytes", "salt").LoadBinary());
+				// Another secret key gives another mask: the data can't be read and is dropped.
+				Assert.Null(new cDataCache("CoreTestsBytes", "other").LoadBinary());
+				Assert.False(bytes.Exists());
+				text.Delete();
+				Assert.False(text.Exists());
+				Assert.Null(text.LoadText());
+			}
+			finally
+			{
+				text.Delete();
+				bytes.Delete();
+			}
 		}
 	}
 }
