@@ -150,14 +150,15 @@ namespace Samurai.Tests
 		const string PlayerParam = "api/v1/player/param";
 
 		/// <summary> Runs the request as the game's Request* coroutines do and counts the server's answers. </summary>
-		static cNetworkRequest Send(aApiRequest api, System.Func<GameServer.Call, object> answer, ref int calls, bool notAbort, System.Func<cNetworkRequest, bool> until)
+		static cNetworkRequest Send(aApiRequest api, System.Func<GameServer.Call, object> answer, ref int calls, bool notAbort, System.Func<cNetworkRequest, bool> until,
+			System.Action<cApiErrorHandler> abortCallback = null)
 		{
 			int[] count = { 0 };
 			System.Func<GameServer.Call, object> real = GameServer.Program.Routes[PlayerParam];
 			GameServer.Program.Routes[PlayerParam] = c => { count[0]++; return answer(c) ?? real(c); };
 			try
 			{
-				cNetworkRequest req = cNetworkManager.GetInstance().request(api, true);
+				cNetworkRequest req = cNetworkManager.GetInstance().request(api, true, abortCallback);
 				req.NotAbort = notAbort;
 				Samurai.App.cGameManager.StartCoroutine(req.request(null));
 				Assert.True(GameFixture.RunUntil(() => until(req), 30), "no end of " + api.apiName + " in " + GameFixture.Scene);
@@ -313,6 +314,34 @@ namespace Samurai.Tests
 				text.Delete();
 				bytes.Delete();
 			}
+		}
+
+		[Fact]
+		public void MaintenanceOffersOnlyReturnAndReturnAbortsToTheTitle()
+		{
+			GameFixture.SignUp();
+			int calls = 0;
+			cApiErrorHandler aborted = null;
+			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => Fail(503), ref calls, false,
+				r => r.isDone || GameObject.Find("ReturnButton") != null, h => aborted = h);
+			Assert.Equal(1, calls);
+			Assert.Null(GameObject.Find("RetryButton"));
+			int titles = GameFixture.Loaded.FindAll(n => n == "TitleMain").Count;
+			GameFixture.TapWhenShown("ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.FindAll(n => n == "TitleMain").Count > titles && GameFixture.Scene == "TitleMain"),
+				"scene: " + GameFixture.Scene);
+			Assert.True(req.isError);
+			Assert.False(req.isDone);
+			Assert.Equal(cApiErrorHandler.eErrorCode.Maintenance, aborted.ErrorCode);
+
+			// Back in as a returning player.
+			Assert.True(GameFixture.RunUntil(() =>
+			{
+				GameObject start = GameObject.Find("UIMain/StartButton");
+				if (start != null) UICamera.Tap(start);
+				GameFixture.RunUntil(() => false, 1);
+				return GameFixture.Scene != "TitleMain";
+			}, 60), "scene: " + GameFixture.Scene);
 		}
 	}
 }
