@@ -176,7 +176,9 @@ public static class CSTransform
 				return found;
 			}
 		}
-		return null;
+		// Not below: a direct child by Find (null as well in Unity; a placeholder prefab makes the child).
+		Transform direct = t.Find( name );
+		return ( direct != null ) ? direct.gameObject : null;
 	}
 
 	/// <summary>

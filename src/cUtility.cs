@@ -64,6 +64,10 @@ public static class cUtility
 			cam.orthographicSize = 1.0f;
 			camObj.AddComponent<UICamera>();
 		}
+		else {
+			// A 3D layer: its camera keeps the horizontal view on tall screens (the scenes set its base field of view).
+			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
+		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
 			GameObject.DontDestroyOnLoad( root );
