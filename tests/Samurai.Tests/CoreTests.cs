@@ -46,6 +46,31 @@ namespace Samurai.Tests
 			Assert.Equal(0, cMath.EvaluateInteger(formula));
 		}
 
+		[Fact]
+		public void SceneParametersComeFromTheNameAndTheExtraStrings()
+		{
+			// A manager of its own (not the game's): a name no factory entry has changes the parameters only.
+			Samurai.App.cSceneManager sm = new Samurai.App.cSceneManager();
+			sm.NextScene("NoSuchScene?Argument=2&Tab=x=1&Flag", "Count=12", "Tab=y");
+			Assert.True(sm.IsReserved);
+			sm.Update();
+			Assert.False(sm.IsReserved);
+			Assert.Equal("NoSuchScene", sm.CurrentSceneName);
+			Assert.Equal(2, sm.Argument);
+			Assert.Equal(12, sm.GetValueInt("Count"));
+			Assert.Equal("y", sm.GetValue("Tab"));
+			Assert.True(sm.HasValue("Flag"));
+			Assert.Equal(string.Empty, sm.GetValue("Flag"));
+			Assert.Equal(string.Empty, sm.GetValue("Missing", false));
+			Assert.Equal(0, sm.GetValueInt("Tab", false));
+
+			sm.NextScene("Other", "Tab=x=1");
+			sm.Update();
+			Assert.Equal("x=1", sm.GetValue("Tab"));
+			Assert.False(sm.HasValue("Count"));
+			Assert.Equal("NoSuchScene", sm.PreviousSceneName);
+		}
+
 		static byte[] Table(System.Action<BinaryWriter> write)
 		{
 			MemoryStream ms = new MemoryStream();
@@ -342,6 +367,30 @@ namespace Samurai.Tests
 				GameFixture.RunUntil(() => false, 1);
 				return GameFixture.Scene != "TitleMain";
 			}, 60), "scene: " + GameFixture.Scene);
+		}
+
+		[Fact]
+		public void AnAdditiveSceneReturnsToTheKeptSceneWhichReloads()
+		{
+			Home();
+			Samurai.App.cSceneManager sm = Samurai.App.cSceneManager.GetInstance();
+			GameFixture.TapWhenShown("OptionButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop" && sm.CurrentSceneController.ExecWait), "scene: " + GameFixture.Scene);
+			Samurai.App.aSceneController top = sm.CurrentSceneController;
+			GameFixture.TapWhenShown("UIOptionTop/Button05");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeSettings" && sm.CurrentSceneController.ExecWait), "scene: " + GameFixture.Scene);
+			Assert.Same(top, sm.GetPoolSceneController("HomeOptionTop"));
+
+			GameFixture.TapWhenShown("UIOptionTopCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop" && top.ExecWait), "scene: " + GameFixture.Scene);
+			Assert.Same(top, sm.CurrentSceneController);
+			Assert.Equal("HomeSettings", sm.PreviousSceneName);
+			Assert.Null(sm.GetPoolSceneController("HomeOptionTop"));
+
+			GameFixture.TapWhenShown("UIOptionTopCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain" && sm.CurrentSceneController.ExecWait), "scene: " + GameFixture.Scene);
+			Assert.Null(sm.GetPoolSceneController("HomeSettings"));
+			Assert.Null(sm.GetPoolSceneController("HomeOptionTop"));
 		}
 	}
 }
