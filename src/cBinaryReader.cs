@@ -110,7 +110,8 @@ namespace Samurai
 		protected bool openBytes(byte[] bytes)
 		{
 			close();
-			if (bytes == null) return false;
+			// An empty asset is the engine's blank stand-in for a file that isn't there: nothing to open.
+			if (bytes == null || bytes.Length == 0) return false;
 			m_Reader = new BinaryReader(new MemoryStream(bytes, false));
 			return true;
 		}

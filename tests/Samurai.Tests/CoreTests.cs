@@ -113,6 +113,9 @@ namespace Samurai.Tests
 			Assert.Equal(0u, r.getUInt());
 			Assert.Equal(string.Empty, r.getString());
 			Assert.Equal(string.Empty, r.getString(16));
+			// An empty asset (the engine's stand-in for a missing file) opens as nothing, too.
+			Assert.False(r.open(new byte[0]));
+			Assert.Equal(0, r.getInt());
 		}
 
 		static Dictionary<string, object> Json(string text)
@@ -391,6 +394,32 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain" && sm.CurrentSceneController.ExecWait), "scene: " + GameFixture.Scene);
 			Assert.Null(sm.GetPoolSceneController("HomeSettings"));
 			Assert.Null(sm.GetPoolSceneController("HomeOptionTop"));
+		}
+
+		[Fact]
+		public void AMissingTableOpensAsClosedAndAShippedOneReadsToItsEnd()
+		{
+			GameFixture.SignUp();
+			cBinaryReader missing = new cBinaryReader();
+			missing.loadAndOpen("Param/NoSuchTable");
+			Assert.True(GameFixture.RunUntil(() => !missing.IsLoading, 10));
+			Assert.False(missing.IsOpen);
+			Assert.True(missing.IsEndOfFile);
+			Assert.Equal(0, missing.getInt());
+			missing.unload();
+
+			cBinaryReader all = new cBinaryReader();
+			all.loadAll("Param/");
+			Assert.True(GameFixture.RunUntil(() => !all.IsLoading, 10));
+			Assert.False(all.open("NoSuchTable"));
+			Assert.True(all.open("Exp"));
+			new Samurai.App.cExpTable().loadExpData(all);
+			Assert.False(all.IsOpen);
+			Assert.True(all.open("QuestTable"));
+			int quests = all.getInt();
+			Assert.Equal(GameServer.Player.QuestIds.Length, quests);
+			all.close();
+			all.unload();
 		}
 	}
 }
