@@ -421,5 +421,25 @@ namespace Samurai.Tests
 			all.close();
 			all.unload();
 		}
+
+		[Fact]
+		public void NoticesInAnAnswerReachTheGame()
+		{
+			Home();
+			Samurai.App.cGameParamManager pm = Samurai.App.cGameManager.GetInstance().ParamManager;
+			Samurai.App.Common.cKunoichi kuno = pm.Player.findKunoichi((Samurai.App.Common.eKunoichi)GameServer.Player.KunoichiId);
+			Samurai.App.Common.eSamurai samurai = (Samurai.App.Common.eSamurai)1;
+			Assert.Equal(-1, kuno.GetIntimacy(samurai));
+			int calls = 0;
+			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c =>
+			{
+				GameServer.Ok ok = new GameServer.Ok { { "param", c.P.ToParam() } };
+				ok["Notices"] = new object[] {
+					new GameServer.J { { "NoticeType", 2 }, { "ValuesA", new[] { (int)GameServer.Player.KunoichiId, 1, 5 } }, { "ValuesB", new int[0] } } };
+				return ok;
+			}, ref calls, false, r => r.isDone);
+			Assert.Single(req.getResponseData().Notices);
+			Assert.Equal(5, kuno.GetIntimacy(samurai));
+		}
 	}
 }
