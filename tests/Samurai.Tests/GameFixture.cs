@@ -88,6 +88,79 @@ namespace Samurai.Tests
 			Assert.True(RunUntil(() => Scene != "TitleMain"), "scene: " + Scene);
 		}
 
+		/// <summary>
+		/// Gets the game to HomeMain as a player does, from wherever it is: through the title (sign-up for a new player,
+		/// start and sign-in for a returning one), the data download's tap, the first tutorial and the login bonus.
+		/// A game that gets stuck on the way is reset with cGameManager.Abort() (back to the boot scene) and tried again.
+		/// </summary>
+		public static void Home()
+		{
+			for (int attempt = 0; attempt < 3; attempt++)
+			{
+				if (TryHome(60)) return;
+				Console.WriteLine("[fixture] stuck in " + Scene + "; abort to the title");
+				cGameManager.Abort();
+			}
+			Assert.Fail("never reached HomeMain: " + Scene);
+		}
+
+		static bool TryHome(int seconds)
+		{
+			Stopwatch sw = Stopwatch.StartNew();
+			Stopwatch inScene = Stopwatch.StartNew();
+			string was = Scene;
+			while (sw.Elapsed.TotalSeconds < seconds)
+			{
+				string scene = Scene;
+				if (scene != was) { was = scene; inScene.Restart(); }
+				if (scene == "HomeMain" && IsRunning()) return true;
+				switch (scene)
+				{
+					case null:
+					case "":
+					case "TitleEntryPoint":
+					case "TitleTutorial":
+						break;
+					case "TitleMain":
+						if (!IsRunning()) break;
+						if (Tapped("UIDialog/YesButton") || Tapped("UINameInput/Random") && Tapped("UINameInput/SignUp")) break;
+						Tapped("UIMain/StartButton");
+						break;
+					case "TitleDataDownloadMain":
+						Tapped("UIDownloadMain/Button");
+						break;
+					case "TitleLoginBonus":
+						Tapped("TouchFullscreen");
+						break;
+					default:
+						// Elsewhere the global menu's home button, as a player goes home; a scene without it is left by an abort.
+						if (IsRunning() && Tapped("UIGenericMenu/Btn_Home")) break;
+						if (inScene.Elapsed.TotalSeconds > 15) return false;
+						break;
+				}
+				RunUntil(() => false, 1);
+				if (Scene != scene) Console.WriteLine("[fixture] " + Scene);
+			}
+			return false;
+		}
+
+		/// <summary>True when the current scene's controller has loaded and runs its flow.</summary>
+		static bool IsRunning()
+		{
+			cSceneManager sm = cSceneManager.GetInstance();
+			return sm != null && sm.CurrentSceneController != null && sm.CurrentSceneController.ExecWait;
+		}
+
+		/// <summary>Taps the object if it is active now.</summary>
+		static bool Tapped(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go == null) return false;
+			UICamera.Tap(go);
+			EngineLoop.RunFrames(5);
+			return true;
+		}
+
 		/// <summary>Moves the game to the scene as its menus do, and runs it until it is the current one.</summary>
 		public static void GoTo(string scene)
 		{
