@@ -164,9 +164,51 @@ namespace Samurai.Tests
 		/// <summary>Moves the game to the scene as its menus do, and runs it until it is the current one.</summary>
 		public static void GoTo(string scene)
 		{
-			cSceneManager.GetInstance().NextScene(scene);
 			string name = scene.Split('?')[0];
+			string button = Scene == "HomeMain" ? MenuButton(scene) : null;
+			if (button != null)
+			{
+				// HomeMain runs its loop until one of its buttons or the global menu names the next scene.
+				TapWhenShown("UIGenericMenu/" + button);
+			}
+			else
+			{
+				cSceneManager.GetInstance().NextScene(scene);
+			}
 			Assert.True(RunUntil(() => Scene == name), "scene: " + Scene);
+		}
+
+		/// <summary>The global menu's button for the scene (as cPrefabControllerHomeMainUIGenericMenu lists them), or null.</summary>
+		static string MenuButton(string scene)
+		{
+			string name = scene.Split('?')[0];
+			if (name == "HomeQuestSelect")
+			{
+				if (scene.Contains("Argument=1")) return "Btn_Chara";
+				if (scene.Contains("Argument=2")) return "Btn_Event";
+				return "Btn_Story";
+			}
+			switch (name)
+			{
+				case "HomeMain": return "Btn_Home";
+				case "HomeOptionTop": return "Btn_Option";
+				case "HomeGacha": return "Btn_Gacha";
+				case "HomeMyPageStore": return "Btn_Shop";
+				case "HomeGiftBox": return "Btn_Present";
+				case "HomeMultiPlay": return "Btn_Multi";
+				case "PVPMain": return "Btn_PVP";
+				case "TowerMain": return "Btn_Yomotu";
+				case "HomeUnitGrowthDetail": return "Btn_UnitList";
+				case "HomePartyOrganization": return "Btn_DeckEdit";
+				case "HomeWeaponList": return "Btn_EquipmentList";
+				case "HomeInventry": return "Btn_Items";
+				case "HomeSmith": return "Btn_Smith";
+				case "HomeStore": return "Btn_Store";
+				case "HomeMarket": return "Btn_Market";
+				case "HomeSpa": return "Btn_Spa";
+				case "HomeMedalStore": return "Btn_MedalShop";
+			}
+			return null;
 		}
 
 		static int FreePort()
