@@ -134,7 +134,7 @@ namespace Samurai.Tests
 						break;
 					default:
 						// Elsewhere the global menu's home button, as a player goes home; a scene without it is left by an abort.
-						if (IsRunning() && Tapped("UIGenericMenu/Btn_Home")) break;
+						if (IsRunning() && (Tapped("UIGenericMenu/Btn_Home") || Tapped("Menu") && RunUntil(() => false, 1) | Tapped("UIGenericMenu/Btn_Home"))) break;
 						if (inScene.Elapsed.TotalSeconds > 15) return false;
 						break;
 				}
