@@ -200,25 +200,6 @@ namespace Samurai.Tests
 		}
 
 
-		/// <summary> Gets to HomeMain as a player does from the title's data download (until the fixture offers Home()). </summary>
-		static void Home()
-		{
-			GameFixture.SignUp();
-			System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
-			string last = null;
-			while (GameFixture.Scene != "HomeMain" || !Samurai.App.cSceneManager.GetInstance().CurrentSceneController.ExecWait)
-			{
-				Assert.True(sw.Elapsed.TotalSeconds < 120, "never reached HomeMain: " + GameFixture.Scene);
-				if (GameFixture.Scene != last) { last = GameFixture.Scene; System.Console.WriteLine("[core] " + last); }
-				foreach (string path in new[] { "UIDownloadMain/Button", "TouchFullscreen" })
-				{
-					GameObject go = GameObject.Find(path);
-					if (go != null) { UICamera.Tap(go); EngineLoop.RunFrames(5); }
-				}
-				GameFixture.RunUntil(() => false, 1);
-			}
-		}
-
 		static object Fail(int status) { throw new GameServer.HttpError(status, "test"); }
 
 		[Theory]
@@ -226,7 +207,7 @@ namespace Samurai.Tests
 		[InlineData(404)]
 		public void WithNotAbortAFailedRequestEndsInErrorWithoutADialog(int status)
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			int calls = 0;
 			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => Fail(status), ref calls, true, r => r.isDone);
 			Assert.True(req.isError);
@@ -241,7 +222,7 @@ namespace Samurai.Tests
 		[InlineData(200)]
 		public void AFailedRequestAsksToRetryAndTheRetryGetsTheAnswer(int status)
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			int calls = 0;
 			// 500: a server error; 200 with a JSON string instead of an object: an answer the client can't read.
 			// The server fails until the dialog is up, and answers as usual after.
@@ -261,7 +242,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void AnExpiredTokenIsFetchedAgainBeforeTheRequest()
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			cNetworkManager nm = cNetworkManager.GetInstance();
 			nm.isAccessTokenValid = false;
 			Assert.False(nm.isAccessTokenValid);
@@ -276,7 +257,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void ARefusedConnectionWithNotAbortEndsInError()
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			l.Start();
 			int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
@@ -310,7 +291,7 @@ namespace Samurai.Tests
 		[InlineData(999999, 10)]
 		public void TheShippedExpTableGivesTheLevelOfAnExp(int exp, int level)
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			Samurai.App.cExpTable table = Samurai.App.cGameManager.GetInstance().ParamManager.ExpTable;
 			Assert.Equal(level, table.getSamuraiLevelFromExp(exp, (Samurai.App.Common.eRare)1, 0));
 			Assert.Equal(System.Math.Min(level, 5), table.getCommandLevelFromExp(exp));
@@ -320,7 +301,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void TheLocalCacheKeepsTextAndBytesAndForgetsWhatItCannotRead()
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			cDataCache text = new cDataCache("CoreTestsText");
 			cDataCache bytes = new cDataCache("CoreTestsBytes", "salt");
 			try
@@ -347,35 +328,28 @@ namespace Samurai.Tests
 		[Fact]
 		public void MaintenanceOffersOnlyReturnAndReturnAbortsToTheTitle()
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			int calls = 0;
 			cApiErrorHandler aborted = null;
 			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => Fail(503), ref calls, false,
-				r => r.isDone || GameObject.Find("ReturnButton") != null, h => aborted = h);
+				r => r.isDone || GameObject.Find("CommonDialog/ReturnButton") != null, h => aborted = h);
 			Assert.Equal(1, calls);
 			Assert.Null(GameObject.Find("RetryButton"));
 			int titles = GameFixture.Loaded.FindAll(n => n == "TitleMain").Count;
-			GameFixture.TapWhenShown("ReturnButton");
+			GameFixture.TapWhenShown("CommonDialog/ReturnButton");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.FindAll(n => n == "TitleMain").Count > titles && GameFixture.Scene == "TitleMain"),
 				"scene: " + GameFixture.Scene);
 			Assert.True(req.isError);
 			Assert.False(req.isDone);
 			Assert.Equal(cApiErrorHandler.eErrorCode.Maintenance, aborted.ErrorCode);
 
-			// Back in as a returning player.
-			Assert.True(GameFixture.RunUntil(() =>
-			{
-				GameObject start = GameObject.Find("UIMain/StartButton");
-				if (start != null) UICamera.Tap(start);
-				GameFixture.RunUntil(() => false, 1);
-				return GameFixture.Scene != "TitleMain";
-			}, 60), "scene: " + GameFixture.Scene);
+			GameFixture.Home();
 		}
 
 		[Fact]
 		public void AnAdditiveSceneReturnsToTheKeptSceneWhichReloads()
 		{
-			Home();
+			GameFixture.Home();
 			Samurai.App.cSceneManager sm = Samurai.App.cSceneManager.GetInstance();
 			GameFixture.TapWhenShown("OptionButton");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop" && sm.CurrentSceneController.ExecWait), "scene: " + GameFixture.Scene);
@@ -399,7 +373,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void AMissingTableOpensAsClosedAndAShippedOneReadsToItsEnd()
 		{
-			GameFixture.SignUp();
+			GameFixture.Home();
 			cBinaryReader missing = new cBinaryReader();
 			missing.loadAndOpen("Param/NoSuchTable");
 			Assert.True(GameFixture.RunUntil(() => !missing.IsLoading, 10));
@@ -425,7 +399,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void NoticesInAnAnswerReachTheGame()
 		{
-			Home();
+			GameFixture.Home();
 			Samurai.App.cGameParamManager pm = Samurai.App.cGameManager.GetInstance().ParamManager;
 			Samurai.App.Common.cKunoichi kuno = pm.Player.findKunoichi((Samurai.App.Common.eKunoichi)GameServer.Player.KunoichiId);
 			Samurai.App.Common.eSamurai samurai = (Samurai.App.Common.eSamurai)1;
