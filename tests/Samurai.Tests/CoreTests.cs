@@ -415,5 +415,24 @@ namespace Samurai.Tests
 			Assert.Single(req.getResponseData().Notices);
 			Assert.Equal(5, kuno.GetIntimacy(samurai));
 		}
+
+		[Fact]
+		public void ASyncThroughTheRequestQueueBringsTheServersPlayer()
+		{
+			GameFixture.Home();
+			Samurai.App.cGameParamManager pm = Samurai.App.cGameManager.GetInstance().ParamManager;
+			GameServer.Player.Current.Money += 1234;
+			bool done = false;
+			Samurai.App.cGameManager.StartCoroutine(Run(pm.GameServer.syncPlayer(), () => done = true));
+			Assert.True(GameFixture.RunUntil(() => done, 30), "no sync in " + GameFixture.Scene);
+			Assert.Equal(eApiResponseCode.OK, pm.GameServer.ResponseCode);
+			Assert.Equal(GameServer.Player.Current.Money, pm.Player.Money);
+		}
+
+		static System.Collections.IEnumerator Run(System.Collections.IEnumerator routine, System.Action done)
+		{
+			yield return Samurai.App.cGameManager.StartCoroutine(routine);
+			done();
+		}
 	}
 }
