@@ -434,5 +434,24 @@ namespace Samurai.Tests
 			yield return Samurai.App.cGameManager.StartCoroutine(routine);
 			done();
 		}
+
+		[Fact]
+		public void TheLocalCacheSavedOnThreadsLoadsBack()
+		{
+			GameFixture.Home();
+			cDataCache cache = new cDataCache("CoreTestsAsync", string.Empty);
+			string saved = null;
+			try
+			{
+				cache.SerializeAsync(new[] { "クエスト", "5" }, key => saved = key);
+				Assert.True(GameFixture.RunUntil(() => saved != null, 10), "never saved");
+				Assert.Equal(string.Empty, saved);
+				Assert.Equal(new[] { "クエスト", "5" }, new cDataCache("CoreTestsAsync", string.Empty).Deserialize<string[]>());
+			}
+			finally
+			{
+				cache.Delete();
+			}
+		}
 	}
 }
