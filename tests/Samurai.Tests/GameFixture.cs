@@ -20,7 +20,9 @@ namespace Samurai.Tests
 		{
 			int port = FreePort();
 			Environment.SetEnvironmentVariable("SAMURAI_SERVER", "http://127.0.0.1:" + port + "/");
-			Environment.SetEnvironmentVariable("SAMURAI_REALTIME_PORT", FreePort().ToString());
+			int realtime = FreePort();
+			while (realtime == port) realtime = FreePort();	// both were only free a moment ago
+			Environment.SetEnvironmentVariable("SAMURAI_REALTIME_PORT", realtime.ToString());
 			Environment.SetEnvironmentVariable("SAMURAI_DATA", Path.Combine(Path.GetTempPath(), "samurai-tests-" + port));
 			new Thread(() => global::GameServer.Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
 

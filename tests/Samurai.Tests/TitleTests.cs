@@ -1,3 +1,6 @@
+using System;
+using Samurai.App;
+using UnityEngine;
 using Xunit;
 
 namespace Samurai.Tests
@@ -10,6 +13,76 @@ namespace Samurai.Tests
 		{
 			GameFixture.SignUp();
 			Assert.True(Samurai.App.cGameManager.GetInstance().ParamManager.IsLoadFinished);
+		}
+
+		[Fact]
+		public void AReturningPlayerSignsInAfterARestartAndReachesHome()
+		{
+			GameFixture.Home();
+			DateTimeOffset before = global::GameServer.Player.Current.LastSignIn;
+			int loaded = GameFixture.Loaded.Count;
+			cGameManager.Abort();
+			GameFixture.Home();
+
+			Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "HomeMain" },
+				GameFixture.Loaded.GetRange(loaded, GameFixture.Loaded.Count - loaded));
+			Assert.True(global::GameServer.Player.Current.LastSignIn > before);
+			Assert.Equal(global::GameServer.Player.Current.Name, cGameManager.GetInstance().ParamManager.Player.Name);
+		}
+
+		// A code of the wrong length is refused before any request; an unknown code of the right length by the server.
+		[Theory]
+		[InlineData("1234")]
+		[InlineData("99999999")]
+		public void AWrongTakeOverCodeIsRefused(string code)
+		{
+			global::GameServer.Player.Current.Passcode = "12345678";
+			TakeOver(code);
+			string device = global::GameServer.Player.Current.DeviceId;
+			Assert.True(ShownText(Text.Get("TitleInheritFailure")), "no failure dialog");
+			GameFixture.Tap("CommonDialog/OKButton");
+			Assert.Equal("12345678", global::GameServer.Player.Current.Passcode);
+			GameFixture.Home();
+			Assert.Equal(device, global::GameServer.Player.Current.DeviceId);
+		}
+
+		[Fact]
+		public void TheTakeOverCodeRestoresTheAccount()
+		{
+			global::GameServer.Player.Current.Passcode = "24681357";
+			TakeOver("24681357");
+			Assert.True(ShownText(Text.Get("TitleInheritSuccess")), "no success dialog");
+			GameFixture.Tap("CommonDialog/OKButton");
+			Assert.Equal("", global::GameServer.Player.Current.Passcode);
+			GameFixture.Home();
+			Assert.Equal(global::GameServer.Player.Current.Name, cGameManager.GetInstance().ParamManager.Player.Name);
+		}
+
+		/// <summary>From a fresh title: Inherit, agree, by code, type the code, OK; runs until the result dialog.</summary>
+		static void TakeOver(string code)
+		{
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.Contains("TitleMain")), "scene: " + GameFixture.Scene);
+			cGameManager.Abort();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain" && cSceneManager.GetInstance().CurrentSceneController.ExecWait), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 3);
+			while (GameObject.Find("UIDialog/YesButton") == null)
+			{
+				GameFixture.Tap("UIMain/InheritButton");
+				GameFixture.RunUntil(() => false, 1);
+			}
+			GameFixture.Tap("UIDialog/YesButton");
+			GameFixture.TapWhenShown("UIDialog/CodeInheritButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIDialog/Code") != null), "no code input");
+			GameObject.Find("UIDialog/Code").GetComponent<UIInput>().value = code;
+			GameFixture.TapWhenShown("UIDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("CommonDialog/OKButton") != null), "no result dialog");
+		}
+
+		static bool ShownText(string text)
+		{
+			foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>())
+				if (l.gameObject.activeInHierarchy && l.text == text) return true;
+			return false;
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Part of the UnityEngine stand-in (no Unity counterpart): steps the running coroutines. A coroutine runs at once
 // up to its first yield; then null/numbers wait a frame, WaitForSeconds waits scaled time, WaitForEndOfFrame and
 // WaitForFixedUpdate wait for those points, a nested IEnumerator runs inside, a Coroutine/AsyncOperation/
-// CustomYieldInstruction is waited for.
+// CustomYieldInstruction is waited for (a
+// coroutine waiting on another goes on in the frame the other ends).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -55,6 +56,11 @@ namespace UnityEngine
 				return;
 			}
 			if (!co.m_Done) co.Stop();
+			// As in Unity, a coroutine waiting on this one goes on in the same frame it ends.
+			foreach (Coroutine waiter in s_Running.ToArray())
+			{
+				if (!waiter.m_Done && waiter.m_Waiting == co) Step(waiter);
+			}
 		}
 
 		static bool Ready(Coroutine co, Phase phase)
