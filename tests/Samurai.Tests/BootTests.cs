@@ -25,6 +25,20 @@ namespace Samurai.Tests
 			Assert.Equal(p.Gem.ToString(), Label("UIHome2D", "MoneyB"));
 		}
 
+		// The mission data holds no mission: the dialog fetches the list, says there is none, and closes back to the home.
+		[Fact]
+		public void TheMissionDialogListsNoMissionAndCloses()
+		{
+			GameFixture.Home();
+			GameFixture.TapWhenShown("UIMain/Mission");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIGenericMission/Close") != null, 10), "no mission dialog");
+			GameFixture.RunUntil(() => false, 1);
+			Assert.NotNull(GameObject.Find("UIGenericMission/NoItem"));
+			GameFixture.Tap("UIGenericMission/Close");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIGenericMission/Close") == null, 10), "the dialog stays");
+			Assert.Equal("HomeMain", GameFixture.Scene);
+		}
+
 		static string Label(string root, string name)
 		{
 			foreach (UILabel l in Object.FindObjectsOfType<UILabel>())

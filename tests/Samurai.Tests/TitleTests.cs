@@ -58,8 +58,17 @@ namespace Samurai.Tests
 			Assert.Equal(global::GameServer.Player.Current.Name, cGameManager.GetInstance().ParamManager.Player.Name);
 		}
 
+		[Fact]
+		public void AnFgGIdTakeOverIsRefusedByTheSignInService()
+		{
+			TakeOver(null, "player@example.com", "secret");
+			Assert.True(ShownText(Text.Get("TitleInheritFailure")), "no failure dialog");
+			GameFixture.Tap("CommonDialog/OKButton");
+			GameFixture.Home();
+		}
+
 		/// <summary>From a fresh title: Inherit, agree, by code, type the code, OK; runs until the result dialog.</summary>
-		static void TakeOver(string code)
+		static void TakeOver(string code, string mail = null, string password = null)
 		{
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.Contains("TitleMain")), "scene: " + GameFixture.Scene);
 			cGameManager.Abort();
@@ -71,9 +80,19 @@ namespace Samurai.Tests
 				GameFixture.RunUntil(() => false, 1);
 			}
 			GameFixture.Tap("UIDialog/YesButton");
-			GameFixture.TapWhenShown("UIDialog/CodeInheritButton");
-			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIDialog/Code") != null), "no code input");
-			GameObject.Find("UIDialog/Code").GetComponent<UIInput>().value = code;
+			if (code == null)
+			{
+				GameFixture.TapWhenShown("UIDialog/FgGInheritButton");
+				Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIDialog/Password") != null), "no FgG ID input");
+				GameObject.Find("UIDialog/MailAddress").GetComponent<UIInput>().value = mail;
+				GameObject.Find("UIDialog/Password").GetComponent<UIInput>().value = password;
+			}
+			else
+			{
+				GameFixture.TapWhenShown("UIDialog/CodeInheritButton");
+				Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIDialog/Code") != null), "no code input");
+				GameObject.Find("UIDialog/Code").GetComponent<UIInput>().value = code;
+			}
 			GameFixture.TapWhenShown("UIDialog/YesButton");
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("CommonDialog/OKButton") != null), "no result dialog");
 		}
