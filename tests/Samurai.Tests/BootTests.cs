@@ -39,6 +39,41 @@ namespace Samurai.Tests
 			Assert.Equal("HomeMain", GameFixture.Scene);
 		}
 
+		// The master data holds one kunoichi, so the list offers only the current partner: choosing her closes the list
+		// and asks the server nothing (the game sets a partner only when another one is picked).
+		[Fact]
+		public void ThePartnerListOfTheGlobalMenuKeepsTheCurrentKunoichi()
+		{
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			GameFixture.Home();
+			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
+			Samurai.App.Common.eKunoichi current = pm.Player.Kunoichi.ID;
+			uint onServer = p.Kunoichi;
+
+			GameFixture.TapWhenShown("UIGenericMenu/Btn_Kunoichi");
+			Assert.True(GameFixture.RunUntil(() => Thumbnails().Count == pm.Player.KunoichiList.Count, 10), "no kunoichi list");
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(Thumbnails()[pm.Player.KunoichiList.IndexOf(pm.Player.Kunoichi)]);
+
+			Assert.True(GameFixture.RunUntil(() => Thumbnails().Count == 0, 10), "the list stays");
+			Assert.Equal(current, pm.Player.Kunoichi.ID);
+			Assert.Equal(onServer, p.Kunoichi);
+			Assert.Equal("HomeMain", GameFixture.Scene);
+		}
+
+		static System.Collections.Generic.List<GameObject> Thumbnails()
+		{
+			System.Collections.Generic.List<GameObject> list = new System.Collections.Generic.List<GameObject>();
+			GameObject grid = GameObject.Find("UIKunoichiList/Grid");
+			if (grid == null) return list;
+			foreach (Transform t in grid.transform)
+			{
+				Transform b = t.Find("Btn_Thumbnail");
+				if (t.gameObject.activeInHierarchy && b != null) list.Add(b.gameObject);
+			}
+			return list;
+		}
+
 		static string Label(string root, string name)
 		{
 			foreach (UILabel l in Object.FindObjectsOfType<UILabel>())
