@@ -217,7 +217,7 @@ namespace GameServer
 		{
 			for (int id = c.In.Int("start_id"); id <= c.In.Int("end_id"); id++)
 			{
-				if (c.P.QuestFlag(id) == 0) c.P.QuestFlags[id] = 1;
+				c.P.QuestFlags[id] = c.P.QuestFlag(id) | QuestApi.FlagUnlock;
 			}
 			return new Ok();
 		}

@@ -180,7 +180,7 @@ namespace GameServer
 		public readonly int[] FacilityLevel = new int[FacilityMax + 1];
 		public readonly uint[] FacilityAmount = new uint[FacilityMax + 1];
 		public readonly List<Other> Others = new List<Other>();
-		/// <summary> Quest flags by quest id (eQuestClearFlag: 1 Unlock, 2 Played, 3 ClearLv1, ...). </summary>
+		/// <summary> Quest flags by quest id (bits 1 << eQuestClearFlag: 1 Unlock, 2 Played, 3 ClearLv1, ...). </summary>
 		public readonly Dictionary<int, uint> QuestFlags = new Dictionary<int, uint>();
 		public readonly Dictionary<int, int> PlayCounts = new Dictionary<int, int>();
 
@@ -205,8 +205,8 @@ namespace GameServer
 			for (int i = 0; i < DeckMax; i++) Decks[i] = new uint[DeckSamuraiMax];
 			Decks[0][0] = s.Serial;
 			for (int i = 1; i <= FacilityMax; i++) FacilityLevel[i] = 1;
-			QuestFlags[QuestIds[0]] = 1;
-			QuestFlags[QuestIds[1]] = 1;
+			QuestFlags[QuestIds[0]] = QuestApi.FlagUnlock;
+			QuestFlags[QuestIds[1]] = QuestApi.FlagUnlock;
 
 			AddPresent(new Item(Cat.Money, 0, 5000), "Welcome");
 			AddPresent(new Item(Cat.Gem, 0, 50), "Welcome");

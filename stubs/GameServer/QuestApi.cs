@@ -18,8 +18,9 @@ namespace GameServer
 		const long ContinueGem = 1;
 		/// <summary> What a won quest gives: player exp, exp for each samurai of the deck, money. </summary>
 		const uint QuestPlayerExp = 10, QuestSamuraiExp = 10, QuestMoney = 100;
-		/// <summary> eQuestClearFlag: Unlock 1, Played 2, ClearLv1 3 (+ difficulty). </summary>
-		const uint FlagUnlock = 1, FlagPlayed = 2, FlagClear = 3;
+		/// <summary> Bits of a quest's flag, 1 &lt;&lt; eQuestClearFlag (Unlock 1, Played 2, ClearLv1 3 + difficulty), as the client reads them. </summary>
+		public const uint FlagUnlock = 1u << 1, FlagPlayed = 1u << 2;
+		public static uint FlagClear(int difficulty) { return 1u << (3 + Math.Max(0, difficulty)); }
 		/// <summary> PvP battle points (Constants PvP: 5, one back each 600 s). </summary>
 		const int BpMax = 5;
 		const int BpRecoverSec = 600;
@@ -95,9 +96,9 @@ namespace GameServer
 		{
 			Player p = c.P;
 			int id = c.In.Int("id");
-			if (p.QuestFlag(id) < FlagUnlock) throw new HttpError(400, "quest " + id + " is locked");
+			if ((p.QuestFlag(id) & FlagUnlock) == 0) throw new HttpError(400, "quest " + id + " is locked");
 			SpendAp(p, QuestAp);
-			if (p.QuestFlag(id) < FlagPlayed) p.QuestFlags[id] = FlagPlayed;
+			p.QuestFlags[id] = p.QuestFlag(id) | FlagPlayed;
 			uint uid = p.NextUid();
 			s_Quests[uid] = new Session { QuestId = id, Difficulty = c.In.Int("difficulty"), Deck = c.In.Int("deck") };
 			Kunoichi k = p.FindKunoichi(c.In.UInt("kunoichi"));
@@ -118,7 +119,7 @@ namespace GameServer
 		/// <summary> Marks a won quest cleared and unlocks the next quest of the table. </summary>
 		static uint Clear(Player p, int id, int difficulty)
 		{
-			uint flag = Math.Max(p.QuestFlag(id), FlagClear + (uint)Math.Max(0, difficulty));
+			uint flag = p.QuestFlag(id) | FlagClear(difficulty);
 			p.QuestFlags[id] = flag;
 			int at = Array.IndexOf(Player.QuestIds, id);
 			if (at >= 0 && at + 1 < Player.QuestIds.Length && p.QuestFlag(Player.QuestIds[at + 1]) == 0)
@@ -157,7 +158,7 @@ namespace GameServer
 			uint money = 0, exp = 0;
 			if (win)
 			{
-				bool first = flag < FlagClear;
+				bool first = (flag & FlagClear(q.Difficulty)) == 0;
 				flag = Clear(p, q.QuestId, q.Difficulty);
 				exp = QuestPlayerExp;
 				money = QuestMoney;
@@ -214,7 +215,7 @@ namespace GameServer
 		{
 			Player p = c.P;
 			int id = c.In.Int("id");
-			if (p.QuestFlag(id) < FlagClear) throw new HttpError(400, "quest " + id + " is not cleared");
+			if ((p.QuestFlag(id) & FlagClear(0)) == 0) throw new HttpError(400, "quest " + id + " is not cleared");
 			SpendAp(p, QuestAp);
 			// eItemCategory.SkipTicket = 24
 			p.Take(new Item(24, (uint)c.In.Int("ticket"), 1));
