@@ -112,6 +112,16 @@ LAYOUTS = {
               + [(n % d, t, 1) for d in range(3) for n, t in (("AP%d", "u16"), ("EntryLimit%d", "u16"), ("WaveBoss%d", "i16"),
                  ("WaveEnemyCount%d", "u16"), ("WaveOnly%d", "u8"), ("PlayableText%d", "str"), ("Drop%d", "u16"))]
               + [("EventCount", "u8", 1), ("ReviseCount", "u8", 1)],
+    # Quest/QuestNNNN (cFieldData.loadProc): cQuestData.load, then per difficulty its trophy, missions and power
+    "QuestData": [("Clear", "u16", 1), ("TimeLimit", "u16", 1), ("LifeDecrease", "u16", 1), ("EnemyAppear", "u16", 1)],
+    "QuestLevel": [("Level", "i16", 1), ("TrophyCategory", "i16", 1), ("TrophyID", "i16", 1), ("TrophyNum", "u16", 1), ("Ratio", "i16", 1),
+                   ("Exp", "i32", 1)] + [(n % m, t, 1) for m in range(3) for n, t in (("MissionTerm%d", "u16"), ("MissionX%d", "i16"),
+                   ("MissionCategory%d", "i16"), ("MissionID%d", "i16"), ("MissionNum%d", "u16"))] + [("Power", "u32", 1)],
+    # cRewardList.loadItem record
+    "Reward": [("Rare", "u8", 1), ("Category", "u8", 1), ("ID", "u16", 1), ("Count", "u16", 1)],
+    # cEnemyParty.load: advantage, move, then 5 x (enemy, level)
+    "FieldEnemyParty": [("Advantage", "u8", 1), ("Move", "u8", 1), ("EnemyLevel", "u16", 10)],
+    "FieldType": [("Fore", "i16", 1), ("Back", "i16", 1), ("Sky", "i16", 1), ("Plane", "i16", 1), ("Bgm", "i16", 1)],
     "PvPTitle": [("Title", "str", 1), ("ID", "u16", 1), ("Rank", "u16", 1), ("StartPoint", "u32", 1), ("EndPoint", "u32", 1)],
     "TowerList": [("No", "u16", 1), ("StartYear", "u16", 1), ("EndYear", "u16", 1), ("Reference", "u16", 1), ("Start", "u8", 4), ("End", "u8", 4), ("Enable", "u8", 1)],
     "TowerFloor": [("RewardID", "i32", 1), ("RewardNum", "i32", 1), ("PlayerExp", "i32", 1), ("No", "u16", 1), ("BG", "u16", 1), ("Life", "i16", 1),
@@ -173,6 +183,12 @@ def parts(items):
         elif "raw" in p:
             for t, *vs in p["raw"]:
                 out += bytes(vs[0]) if t == "zeros" else b"".join(value(t, x) for x in vs)
+        elif "grid" in p:
+            # a map of 32 x 32 tiles, one letter a tile: (rot, obj1, obj2, height) from "tiles"
+            lines = p["grid"] + ["." * 32] * (32 - len(p["grid"]))
+            for line in lines:
+                for ch in line.ljust(32, "."):
+                    out += bytes(p["tiles"][ch])
         elif "repeat" in p:
             out += parts(p["parts"]) * p["repeat"]
     return out
