@@ -207,10 +207,14 @@ public static class cUtility
 			Transform t = obj.transform.Find( name );
 			return ( t != null ) ? t.gameObject : null;
 		}
-		if( recursive ) {
-			return CSTransform.SearchObjectFromName( obj, name );
+		GameObject found = recursive ? CSTransform.SearchObjectFromName( obj, name ) : CSTransform.SearchObjectChildFromName( obj, name );
+		if( found == null ) {
+			// Not below it: ask the object for a direct child by that name (null in Unity; a blank
+			// prefab makes the child it lacks, as it does for every path).
+			Transform t = obj.transform.Find( name );
+			found = ( t != null ) ? t.gameObject : null;
 		}
-		return CSTransform.SearchObjectChildFromName( obj, name );
+		return found;
 	}
 
 	/// <summary>

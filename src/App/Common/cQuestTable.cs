@@ -391,6 +391,8 @@ namespace Samurai.App.Common
 			m_Sequence.Add(wave ? "FieldWaveMain" : "FieldMain");
 			m_SequenceDemo.Add(0);
 			if (resume) m_SequenceIndex = m_Sequence.Count;
+			// 新しいクエストはまだ始まっていない: フィールドが開始通信をする
+			else cGameManager.GetInstance().ParamManager.Player.GamePhase = ePlayerGamePhase.None;
 			addDemo(id, eTiming.After);
 			m_Sequence.Add("FieldResult");
 			m_SequenceDemo.Add(0);

@@ -94,7 +94,7 @@ namespace Samurai.App.Field {
 			pm = GameManager.ParamManager;
 
 			// Field data and battle resources are loaded only in quest phases or in debug mode.
-			if( m_debugMode || pm.Player.GamePhase == ePlayerGamePhase.Quest || pm.Player.GamePhase == ePlayerGamePhase.QuestDemo ) {
+			if( m_debugMode || pm.Player.GamePhase == ePlayerGamePhase.None || pm.Player.GamePhase == ePlayerGamePhase.Quest || pm.Player.GamePhase == ePlayerGamePhase.QuestDemo ) {
 				if( !pm.checkFieldData() ) {
 					yield return cGameManager.StartCoroutine( pm.loadFieldData(pm.FieldID) );
 				}
