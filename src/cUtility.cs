@@ -67,6 +67,10 @@ public static class cUtility
 			// A 3D layer's camera keeps its view across screen aspects, as the scenes' cameras do.
 			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
 		}
+		if( layer == eLayer.Action3D ) {
+			// The 3D action root holds the field ambient colour for the renderers below it.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
+		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
 			GameObject.DontDestroyOnLoad( root );

@@ -122,6 +122,10 @@ LAYOUTS = {
     # cEnemyParty.load: advantage, move, then 5 x (enemy, level)
     "FieldEnemyParty": [("Advantage", "u8", 1), ("Move", "u8", 1), ("EnemyLevel", "u16", 10)],
     "FieldType": [("Fore", "i16", 1), ("Back", "i16", 1), ("Sky", "i16", 1), ("Plane", "i16", 1), ("Bgm", "i16", 1)],
+    # cQuestEnvironmentTable row: field type, difficulty, then cQuestEnvironment.load (colours RGBA, powers /100, angles in degrees)
+    "QuestEnvironment": [("Field", "u16", 1), ("Difficulty", "u8", 1), ("AmbientColor", "u8", 4), ("BattleFieldAmbientColor", "u8", 4),
+                         ("LightColor", "u8", 4), ("LightIntensity", "i16", 1), ("LightAngle", "i16", 3), ("RimColor", "u8", 4),
+                         ("RimPower", "i16", 1), ("OutlineColor", "u8", 4), ("OutlinePower", "i16", 1)],
     "PvPTitle": [("Title", "str", 1), ("ID", "u16", 1), ("Rank", "u16", 1), ("StartPoint", "u32", 1), ("EndPoint", "u32", 1)],
     "TowerList": [("No", "u16", 1), ("StartYear", "u16", 1), ("EndYear", "u16", 1), ("Reference", "u16", 1), ("Start", "u8", 4), ("End", "u8", 4), ("Enable", "u8", 1)],
     "TowerFloor": [("RewardID", "i32", 1), ("RewardNum", "i32", 1), ("PlayerExp", "i32", 1), ("No", "u16", 1), ("BG", "u16", 1), ("Life", "i16", 1),
