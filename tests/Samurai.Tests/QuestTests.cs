@@ -1,27 +1,29 @@
-using System;
+// Quests: the quest select (story part, stage list, entry), the field it starts, and the rules behind them.
 using System.Reflection;
 using Samurai.App;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Samurai.Tests
 {
 	[Collection("game")]
 	public class QuestTests
 	{
-		readonly ITestOutputHelper m_out;
-		public QuestTests(ITestOutputHelper o) { m_out = o; }
-
-		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
-
-		/// <summary>From the title to the scene: signs up, taps through the download, and goes there where the game heads home.</summary>
+		/// <summary>
+		/// Gets the game to the scene: from the title as a new player (sign-up, the download's tap), going there where the
+		/// game would head home; from elsewhere as the game's menus move.
+		/// </summary>
 		static void Reach(string scene)
 		{
+			string name = scene.Split('?')[0];
 			GameFixture.SignUp();
+			if (GameFixture.Scene != "TitleDataDownloadMain" && GameFixture.Scene != "TitleTutorial")
+			{
+				GameFixture.GoTo(scene);
+				return;
+			}
 			FieldInfo next = typeof(cSceneManager).GetField("m_nextName", BindingFlags.NonPublic | BindingFlags.Instance);
 			int frame = 0;
-			string name = scene.Split('?')[0];
 			Assert.True(GameFixture.RunUntil(() =>
 			{
 				cSceneManager sm = cSceneManager.GetInstance();
@@ -35,34 +37,44 @@ namespace Samurai.Tests
 		/// <summary>A swipe on the list under the object that ends with its first item at the centre (the list's centring reports it).</summary>
 		static void Swipe(string path)
 		{
-			GameObject go = GameObject.Find(path);
-			Assert.True(go != null, "no list " + path);
-			UICenterOnChild center = go.GetComponentInChildren<UICenterOnChild>();
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path);
+			UICenterOnChild center = GameObject.Find(path).GetComponentInChildren<UICenterOnChild>();
 			Assert.True(center != null, "no centring list under " + path);
 			center.CenterOn(center.transform.GetChild(0));
-			GameFixture.RunUntil(() => false, 1);
+			EngineLoop.RunFrames(2);
 		}
 
-		void Dump()
+		/// <summary>Taps the object (once shown) again each second, as a player whose tap came too early does, until the next screen shows.</summary>
+		static void TapUntil(string path, System.Func<bool> shown, System.Action before = null)
 		{
-			m_out.WriteLine("scene " + GameFixture.Scene);
-			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
-				if (b.gameObject.activeInHierarchy) m_out.WriteLine("  " + Path(b.transform));
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path + " in " + GameFixture.Scene);
+			for (int i = 0; i < 10 && !shown(); i++)
+			{
+				if (before != null) before();
+				if (GameObject.Find(path) != null) GameFixture.Tap(path);
+				GameFixture.RunUntil(shown, 1);
+			}
+			Assert.True(shown(), "nothing came of tapping " + path + " in " + GameFixture.Scene);
+		}
+
+		/// <summary>Story quest select: part, stage, entry; the field opens and the server spends the stamina.</summary>
+		static void EnterStoryQuest()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
 		}
 
 		[Fact]
-		public void Explore()
+		public void AStoryQuestChosenInTheQuestSelectOpensItsFieldAndSpendsStamina()
 		{
-			Reach("HomeQuestSelect?Argument=0");
-			foreach (string tap in (Environment.GetEnvironmentVariable("QTAPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
-			{
-				GameFixture.RunUntil(() => false, 3);
-				Dump();
-				m_out.WriteLine("TAP " + tap);
-				if (tap.StartsWith("swipe ")) Swipe(tap.Substring(6)); else GameFixture.TapWhenShown(tap, 10);
-			}
-			GameFixture.RunUntil(() => false, 5);
-			Dump();
+			int ap = GameServer.Player.Current.Ap;
+			EnterStoryQuest();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Ap == ap - 1, 20), "stamina " + GameServer.Player.Current.Ap + " of " + ap);
+			int quest = cGameManager.GetInstance().ParamManager.FieldID;
+			Assert.Equal(GameServer.QuestApi.FlagUnlock | GameServer.QuestApi.FlagPlayed, GameServer.Player.Current.QuestFlag(quest));
 		}
 	}
 }
