@@ -225,8 +225,24 @@ public abstract class aPrefabController
 		}
 	}
 
+	/// <summary>
+	/// Shown: active, and not hidden or still playing its hide animation.
+	/// </summary>
 	public virtual bool IsShow {
-		get { return m_object != null && m_object.activeSelf; }
+		get {
+			if( m_object == null || !m_object.activeSelf ) {
+				return false;
+			}
+			if( !m_Hide ) {
+				return true;
+			}
+			foreach( aMbUIInOutAnimation controller in m_inOutAnimeList ) {
+				if( (bool)controller && ( controller.IsPlaying || controller.IsShow ) ) {
+					return true;
+				}
+			}
+			return false;
+		}
 	}
 
 	public bool IsHide {
