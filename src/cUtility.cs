@@ -63,8 +63,9 @@ public static class cUtility
 			cam.orthographic = true;
 			cam.orthographicSize = 1.0f;
 			camObj.AddComponent<UICamera>();
-		} else {
-			// A 3D layer's camera keeps its view across screen aspects, as the scenes' cameras do.
+		}
+		else {
+			// A 3D layer: its camera keeps the horizontal view on tall screens (the scenes set its base field of view).
 			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
 		}
 		if( layer == eLayer.Action3D ) {
@@ -211,14 +212,10 @@ public static class cUtility
 			Transform t = obj.transform.Find( name );
 			return ( t != null ) ? t.gameObject : null;
 		}
-		GameObject found = recursive ? CSTransform.SearchObjectFromName( obj, name ) : CSTransform.SearchObjectChildFromName( obj, name );
-		if( found == null ) {
-			// Not below it: ask the object for a direct child by that name (null in Unity; a blank
-			// prefab makes the child it lacks, as it does for every path).
-			Transform t = obj.transform.Find( name );
-			found = ( t != null ) ? t.gameObject : null;
+		if( recursive ) {
+			return CSTransform.SearchObjectFromName( obj, name );
 		}
-		return found;
+		return CSTransform.SearchObjectChildFromName( obj, name );
 	}
 
 	/// <summary>
