@@ -9,29 +9,11 @@ namespace Samurai.Tests
 	[Collection("game")]
 	public class QuestTests
 	{
-		/// <summary>
-		/// Gets the game to the scene: from the title as a new player (sign-up, the download's tap), going there where the
-		/// game would head home; from elsewhere as the game's menus move.
-		/// </summary>
+		/// <summary>From wherever the game is, home and on to the scene through the global menu, as a player goes.</summary>
 		static void Reach(string scene)
 		{
-			string name = scene.Split('?')[0];
-			GameFixture.SignUp();
-			if (GameFixture.Scene != "TitleDataDownloadMain" && GameFixture.Scene != "TitleTutorial")
-			{
-				GameFixture.GoTo(scene);
-				return;
-			}
-			FieldInfo next = typeof(cSceneManager).GetField("m_nextName", BindingFlags.NonPublic | BindingFlags.Instance);
-			int frame = 0;
-			Assert.True(GameFixture.RunUntil(() =>
-			{
-				cSceneManager sm = cSceneManager.GetInstance();
-				if (GameFixture.Scene == "TitleDataDownloadMain" && ++frame % 30 == 0 && GameObject.Find("UIDownloadMain/Button") != null)
-					GameFixture.Tap("UIDownloadMain/Button");
-				if (sm.IsReserved && (string)next.GetValue(sm) == "HomeMain") sm.NextScene(scene);
-				return GameFixture.Scene == name;
-			}, 60), "scene " + GameFixture.Scene);
+			GameFixture.Home();
+			GameFixture.GoTo(scene);
 		}
 
 		/// <summary>A swipe on the list under the object that ends with its first item at the centre (the list's centring reports it).</summary>
@@ -64,6 +46,42 @@ namespace Samurai.Tests
 			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
 			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
 			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
+		}
+
+		static readonly BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+		/// <summary>The field's player actor while FieldMain runs its quest, else null.</summary>
+		static Samurai.App.Field.cMbFieldActor FieldPlayer()
+		{
+			object scene = cSceneManager.GetInstance().CurrentSceneController;
+			if (!(scene is Samurai.App.Field.cSceneControllerFieldMain)) return null;
+			var main = (Samurai.App.Field.cPrefabControllerFieldUIMain)scene.GetType().GetField("m_Main", Private).GetValue(scene);
+			object logic = main != null ? main.FieldLogic : null;
+			if (logic == null) return null;
+			var fc = (Samurai.App.Field.aFieldController)logic.GetType().GetField("m_FieldController", Private).GetValue(logic);
+			return fc != null ? fc.Player : null;
+		}
+
+		/// <summary>Holds a finger on the field's touch area for a moment (forward), as a player walks a step.</summary>
+		static void Step()
+		{
+			GameObject touch = GameObject.Find("UIMain/Touch");
+			if (touch != null)
+			{
+				touch.SendMessage("OnPress", true);
+				EngineLoop.RunFrames(3);
+				touch.SendMessage("OnPress", false);
+			}
+			GameFixture.RunUntil(() => false, 1);
+		}
+
+		[Fact]
+		public void WalkingTheFieldForwardMeetsTheBossAndOpensTheBattle()
+		{
+			EnterStoryQuest();
+			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
+			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 		}
 
 		[Fact]

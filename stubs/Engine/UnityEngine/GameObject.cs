@@ -133,12 +133,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = FindComponent(type);
-			if (c == null && m_IsPlaceholder)
-			{
-				// An abstract component that has one concrete kind: the blank prefab carries that kind.
-				Type made = type != null && type.IsAbstract ? Placeholders.OnlyConcrete(type) : type;
-				if (Placeholders.CanMakeUp(made)) c = AddComponent(made);
-			}
+			if (c == null && m_IsPlaceholder && Placeholders.CanMakeUp(type)) c = AddComponent(type);
 			return c;
 		}
 

@@ -41,29 +41,6 @@ namespace UnityEngine
 			return filter == null || filter(t);
 		}
 
-		static readonly System.Collections.Generic.Dictionary<Type, Type> s_Concrete = new System.Collections.Generic.Dictionary<Type, Type>();
-
-		/// <summary>The one concrete class deriving from the abstract type in its assembly, or null (none or several).</summary>
-		internal static Type OnlyConcrete(Type t)
-		{
-			lock (s_Concrete)
-			{
-				Type found;
-				if (s_Concrete.TryGetValue(t, out found)) return found;
-				Type[] types;
-				try { types = t.Assembly.GetTypes(); }
-				catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type x in types)
-				{
-					if (x == null || x.IsAbstract || x.IsInterface || !t.IsAssignableFrom(x)) continue;
-					if (found != null) { found = null; break; }
-					found = x;
-				}
-				s_Concrete[t] = found;
-				return found;
-			}
-		}
-
 		/// <summary>A blank placeholder child of the parent (an asset child if the parent is one).</summary>
 		internal static Transform MakeChild(Transform parent, string name)
 		{
