@@ -68,6 +68,10 @@ public static class cUtility
 			// A 3D layer: its camera keeps the horizontal view on tall screens (the scenes set its base field of view).
 			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
 		}
+		if( layer == eLayer.Action3D ) {
+			// The 3D action root holds the field ambient colour for the renderers below it.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
+		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
 			GameObject.DontDestroyOnLoad( root );
