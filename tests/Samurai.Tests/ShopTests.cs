@@ -1,0 +1,110 @@
+using System;
+using System.Collections;
+using Samurai.App;
+using Samurai.App.Common;
+using UnityEngine;
+using Xunit;
+using Server = global::GameServer.Player;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// Shops and facilities as a player uses them: premium shop, general store, casino.
+	/// Until HomeMain runs, a shop is entered the way the menus enter it (cSceneManager.NextScene) as the
+	/// previous screen leaves: the title's download screen, or the shop's own back button.
+	/// </summary>
+	[Collection("game")]
+	public class ShopTests
+	{
+		static string s_Back;
+
+		[Fact]
+		public void PremiumShopExtendsTheSamuraiSlotsForGems()
+		{
+			Enter("HomeMyPageStore", "UIMyPageStore/BackButton");
+			Server p = Server.Current;
+			int slots = p.SamuraiSlots;
+			long gems = p.GemFree + p.GemPaid;
+			GameFixture.TapWhenShown("UIMyPageStore/Grid/0");
+			GameFixture.TapWhenShown("UIMyPageStoreConfirm/BtnYes");
+			GameFixture.TapWhenShown("UIMyPageStoreResult/BtnOK");
+			Assert.Equal(slots + 10, p.SamuraiSlots);
+			Assert.Equal(gems - 10, p.GemFree + p.GemPaid);
+			Assert.Equal(p.SamuraiSlots, cGameManager.GetInstance().ParamManager.Player.SamuraiSlotCount);
+		}
+
+		[Fact]
+		public void PremiumShopInAppPurchaseIsUnpaidAndGrantsNoGems()
+		{
+			Enter("HomeMyPageStore", "UIMyPageStore/BackButton");
+			Server p = Server.Current;
+			long free = p.GemFree, paid = p.GemPaid;
+			int clientGem = cGameManager.GetInstance().ParamManager.Player.Gem;
+			GameFixture.TapWhenShown("UIMyPageStore/GemButton");
+			GameFixture.TapWhenShown("UIGemShopItem/Btn");
+			GameFixture.TapWhenShown("UIGemShopConfirm/yes");
+			GameFixture.RunUntil(() => false, 3);
+			Assert.Equal(free, p.GemFree);
+			Assert.Equal(paid, p.GemPaid);
+			Assert.Equal(clientGem, cGameManager.GetInstance().ParamManager.Player.Gem);
+		}
+
+		[Fact]
+		public void GeneralStoreSellsAStockItemForMoney()
+		{
+			Enter("HomeStore", "UIFacilityStoreCommon/BackButton");
+			Server p = Server.Current;
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIFacilityStore/Grid/0");
+			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == money - 500, 10));
+			Assert.Equal(money - 500, p.Money);
+		}
+
+		[Fact]
+		public void CasinoSlotPlayIsPaidInMoney()
+		{
+			Enter("HomeCasino", "UIFacilityCasinoCommon/BackButton");
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long money = player.Money;
+			GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
+			Assert.True(GameFixture.RunUntil(() => player.Money != money, 10));
+			Assert.Equal(Server.Current.Money, player.Money);
+		}
+
+		/// <summary>
+		/// Moves to the shop as the previous screen leaves (the title's download screen after sign-up, or the
+		/// last shop's back button), with the player's state read first as HomeMain reads it.
+		/// </summary>
+		static void Enter(string scene, string back)
+		{
+			GameFixture.SignUp();
+			cSceneManager sm = cSceneManager.GetInstance();
+			if (GameFixture.Scene == "TitleDataDownloadMain")
+			{
+				bool synced = false;
+				cGameManager.StartCoroutine(SyncPlayer(() => synced = true));
+				Assert.True(GameFixture.RunUntil(() => synced, 10));
+				GameFixture.RunUntil(() => GameObject.Find("UIWebViewHeadline/CloseButton") != null, 5);
+				if (GameObject.Find("UIWebViewHeadline/CloseButton") != null) GameFixture.Tap("UIWebViewHeadline/CloseButton");
+				GameFixture.RunUntil(() => false, 2);
+				UICamera.Tap(GameObject.Find("UIDownloadMain/Button"));
+			}
+			else if (s_Back != null)
+			{
+				GameFixture.TapWhenShown(s_Back);
+			}
+			Assert.True(GameFixture.RunUntil(() => sm.IsReserved, 10), "not leaving " + GameFixture.Scene);
+			sm.NextScene(scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
+			s_Back = back;
+			GameFixture.RunUntil(() => false, 2);
+		}
+
+		static IEnumerator SyncPlayer(Action end)
+		{
+			yield return cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.syncPlayer());
+			end();
+		}
+	}
+}
