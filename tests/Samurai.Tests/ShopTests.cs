@@ -16,12 +16,10 @@ namespace Samurai.Tests
 	[Collection("game")]
 	public class ShopTests
 	{
-		static string s_Back;
-
 		[Fact]
 		public void PremiumShopExtendsTheSamuraiSlotsForGems()
 		{
-			Enter("HomeMyPageStore", "UIMyPageStore/BackButton");
+			Enter("HomeMyPageStore");
 			Server p = Server.Current;
 			int slots = p.SamuraiSlots;
 			long gems = p.GemFree + p.GemPaid;
@@ -36,7 +34,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void PremiumShopInAppPurchaseIsUnpaidAndGrantsNoGems()
 		{
-			Enter("HomeMyPageStore", "UIMyPageStore/BackButton");
+			Enter("HomeMyPageStore");
 			Server p = Server.Current;
 			long free = p.GemFree, paid = p.GemPaid;
 			int clientGem = cGameManager.GetInstance().ParamManager.Player.Gem;
@@ -52,7 +50,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void GeneralStoreSellsAStockItemForMoney()
 		{
-			Enter("HomeStore", "UIFacilityStoreCommon/BackButton");
+			Enter("HomeStore");
 			Server p = Server.Current;
 			long money = p.Money;
 			GameFixture.TapWhenShown("UIFacilityStore/Grid/0");
@@ -64,7 +62,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void CasinoSlotPlayIsPaidInMoney()
 		{
-			Enter("HomeCasino", "UIFacilityCasinoCommon/BackButton");
+			Enter("HomeCasino");
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
 			long money = player.Money;
 			GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
@@ -73,31 +71,36 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// Moves to the shop as the previous screen leaves (the title's download screen after sign-up, or the
-		/// last shop's back button), with the player's state read first as HomeMain reads it.
+		/// Moves to the shop as the title's download screen leaves for home (cSceneManager.NextScene, as the
+		/// home menus call it), with the player's state read first as HomeMain reads it. From anywhere else
+		/// the game is first aborted back to the title and signed in again, as a returning player does.
 		/// </summary>
-		static void Enter(string scene, string back)
+		static void Enter(string scene)
 		{
 			GameFixture.SignUp();
+			if (GameFixture.Scene != "TitleDataDownloadMain" && GameFixture.Scene != "TitleMain")
+			{
+				cGameManager.Abort();
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
+			}
+			while (GameFixture.Scene == "TitleMain")
+			{
+				if (GameObject.Find("UIMain/StartButton") != null) GameFixture.Tap("UIMain/StartButton");
+				GameFixture.RunUntil(() => GameFixture.Scene != "TitleMain", 2);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleDataDownloadMain"), "scene: " + GameFixture.Scene);
+			bool synced = false;
+			cGameManager.StartCoroutine(SyncPlayer(() => synced = true));
+			Assert.True(GameFixture.RunUntil(() => synced, 10));
+			GameFixture.RunUntil(() => GameObject.Find("UIWebViewHeadline/CloseButton") != null, 5);
+			if (GameObject.Find("UIWebViewHeadline/CloseButton") != null) GameFixture.Tap("UIWebViewHeadline/CloseButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIDownloadMain/Button") != null, 10));
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(GameObject.Find("UIDownloadMain/Button"));
 			cSceneManager sm = cSceneManager.GetInstance();
-			if (GameFixture.Scene == "TitleDataDownloadMain")
-			{
-				bool synced = false;
-				cGameManager.StartCoroutine(SyncPlayer(() => synced = true));
-				Assert.True(GameFixture.RunUntil(() => synced, 10));
-				GameFixture.RunUntil(() => GameObject.Find("UIWebViewHeadline/CloseButton") != null, 5);
-				if (GameObject.Find("UIWebViewHeadline/CloseButton") != null) GameFixture.Tap("UIWebViewHeadline/CloseButton");
-				GameFixture.RunUntil(() => false, 2);
-				UICamera.Tap(GameObject.Find("UIDownloadMain/Button"));
-			}
-			else if (s_Back != null)
-			{
-				GameFixture.TapWhenShown(s_Back);
-			}
 			Assert.True(GameFixture.RunUntil(() => sm.IsReserved, 10), "not leaving " + GameFixture.Scene);
 			sm.NextScene(scene);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
-			s_Back = back;
 			GameFixture.RunUntil(() => false, 2);
 		}
 
