@@ -162,6 +162,16 @@ public static class CSTransform
 	/// </summary>
 	public static GameObject SearchObjectFromName( GameObject obj, string name )
 	{
+		GameObject found = SearchDescendant( obj, name );
+		// A placeholder (an asset that is not on disk) makes the missing child, as its transform.Find does.
+		if( found == null && obj != null && obj.isPlaceholder ) {
+			found = obj.transform.Find( name ).gameObject;
+		}
+		return found;
+	}
+
+	static GameObject SearchDescendant( GameObject obj, string name )
+	{
 		if( obj == null ) {
 			return null;
 		}
@@ -171,7 +181,7 @@ public static class CSTransform
 			if( child.name == name ) {
 				return child.gameObject;
 			}
-			GameObject found = SearchObjectFromName( child.gameObject, name );
+			GameObject found = SearchDescendant( child.gameObject, name );
 			if( found != null ) {
 				return found;
 			}
