@@ -423,8 +423,10 @@ namespace GameServer
 
 		static object MobileItemCreate(Call c)
 		{
-			// eItemCategory.Mobile = 5
-			c.P.Give(new Item(5, c.In.UInt("id"), 1));
+			// eItemCategory.Mobile = 5; the cost is Param/Facility's pharmacy cost by eMobileItem (item 1: 100).
+			uint id = c.In.UInt("id");
+			Player.Require(c.P.PayMoney(id == 1 ? 100 : 0), "money");
+			c.P.Give(new Item(5, id, 1));
 			s_PharmacyCount++;
 			return new Ok();
 		}

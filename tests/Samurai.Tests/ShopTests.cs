@@ -70,6 +70,40 @@ namespace Samurai.Tests
 			Assert.Equal(Server.Current.Money, player.Money);
 		}
 
+		[Fact]
+		public void BlackMarketSellsAStockItemForMoney()
+		{
+			Enter("HomeMarket");
+			Server p = Server.Current;
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIFacilityMarket/Grid/0");
+			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == money - 500, 10));
+			Assert.Equal(money - 500, p.Money);
+		}
+
+		[Fact]
+		public void PharmacyMakesACarryItemForItsCost()
+		{
+			Enter("HomePharmacy");
+			Server p = Server.Current;
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			int money = player.Money;
+			uint had = Count(p, 5, 1);
+			GameFixture.TapWhenShown("UIFacilityPharmacyGoods/Button");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			Assert.Equal(money - 100, player.Money);
+			Assert.Equal(player.Money, p.Money);
+			Assert.Equal(had + 1, Count(p, 5, 1));
+		}
+
+		static uint Count(Server p, int category, uint id)
+		{
+			foreach (var it in p.Items) if (it.Category == category && it.ID == id) return it.Count;
+			return 0;
+		}
+
 		/// <summary>
 		/// Moves to the shop as the title's download screen leaves for home (cSceneManager.NextScene, as the
 		/// home menus call it), with the player's state read first as HomeMain reads it. From anywhere else
