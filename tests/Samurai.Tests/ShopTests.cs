@@ -83,6 +83,21 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
+		public void MedalStoreExchangesMedalsForGoods()
+		{
+			Enter("HomeMedalStore");
+			Server p = Server.Current;
+			long medal = p.Medal;
+			int weapons = p.WeaponList.Count;
+			GameFixture.TapWhenShown("UIFacilityMedalStore/BannerGrid/0");
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFacilityMedalStore/GoodsGrid/0/Button");
+			GameFixture.TapWhenShown("UIFacilityMultiplePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => p.WeaponList.Count == weapons + 1, 10), "weapons " + p.WeaponList.Count);
+			Assert.Equal(medal - 10, p.Medal);
+		}
+
+		[Fact]
 		public void PharmacyMakesACarryItemForItsCost()
 		{
 			Enter("HomePharmacy");
