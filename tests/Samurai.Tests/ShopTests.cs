@@ -113,6 +113,54 @@ namespace Samurai.Tests
 			Assert.Equal(had + 1, Count(p, 5, 1));
 		}
 
+		[Fact]
+		public void GeneralStoreRefreshesItsStockForGems()
+		{
+			Enter("HomeStore");
+			Server p = Server.Current;
+			long gems = p.GemFree + p.GemPaid;
+			GameFixture.TapWhenShown("UIFacilityStore/UpdateButton");
+			GameFixture.TapWhenShown("UIMarketUpdateDialog/UpdateButton");
+			Assert.True(GameFixture.RunUntil(() => p.GemFree + p.GemPaid == gems - 5, 10), "gems " + (p.GemFree + p.GemPaid));
+		}
+
+		/// <summary> Short of money, the casino and the pharmacy say so and ask the server nothing. </summary>
+		[Fact]
+		public void CasinoWithTooLittleMoneyShowsANoticeAndPlaysNothing()
+		{
+			Server p = Server.Current;
+			long money = p.Money;
+			p.Money = 50;
+			try
+			{
+				Enter("HomeCasino");
+				GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
+				GameFixture.TapWhenShown("CommonDialog/OKButton");
+				Assert.Equal(50, p.Money);
+			}
+			finally { p.Money = money; }
+		}
+
+		[Fact]
+		public void PharmacyWithTooLittleMoneyShowsTheShortageAndMakesNothing()
+		{
+			Server p = Server.Current;
+			long money = p.Money;
+			uint had = Count(p, 5, 1);
+			p.Money = 50;
+			try
+			{
+				Enter("HomePharmacy");
+				GameFixture.TapWhenShown("UIFacilityPharmacyGoods/Button");
+				GameFixture.TapWhenShown("YesNoDialog/YesButton");
+				GameFixture.TapWhenShown("CommonDialog/OKButton");
+				Assert.Equal(50, p.Money);
+				Assert.Equal(had, Count(p, 5, 1));
+				Assert.Equal(50, cGameManager.GetInstance().ParamManager.Player.Money);
+			}
+			finally { p.Money = money; }
+		}
+
 		static uint Count(Server p, int category, uint id)
 		{
 			foreach (var it in p.Items) if (it.Category == category && it.ID == id) return it.Count;

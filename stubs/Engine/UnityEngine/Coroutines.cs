@@ -77,9 +77,21 @@ namespace UnityEngine
 			{
 				if (co.m_Done) continue;
 				if (co.m_Owner != null && (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy)) { co.Stop(); continue; }
-				if (Ready(co, phase)) Step(co);
+				if (Ready(co, phase)) { Step(co); if (co.m_Done) ResumeWaiters(co); }
 			}
 			s_Running.RemoveAll(c => c.m_Done);
+		}
+
+		/// <summary>As in Unity, a coroutine waiting for one that has just ended goes on in the same frame.</summary>
+		static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine co in s_Running.ToArray())
+			{
+				if (co.m_Done || co.m_Waiting != done) continue;
+				if (co.m_Owner != null && (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy)) continue;
+				Step(co);
+				if (co.m_Done) ResumeWaiters(co);
+			}
 		}
 	}
 }
