@@ -362,7 +362,10 @@ namespace GameServer
 		static object TrainingStart(Call c)
 		{
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
-			s.Training = Math.Max(1u, c.In.UInt("id"));
+			// Param/Facility training cost by eTraining, times the samurai's level (Beginner: 50).
+			uint course = Math.Max(1u, c.In.UInt("id"));
+			Player.Require(c.P.PayMoney((course == 1 ? 50 : 0) * s.Level), "money");
+			s.Training = course;
 			s.TrainingFinish = Program.Time(DateTimeOffset.Now + TrainingTime);
 			return new Ok { { "finish", s.TrainingFinish } };
 		}

@@ -124,6 +124,30 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => p.GemFree + p.GemPaid == gems - 5, 10), "gems " + (p.GemFree + p.GemPaid));
 		}
 
+		[Fact]
+		public void TrainingDojoTakesASpareSamuraiIntoTheBeginnerCourse()
+		{
+			// A samurai outside the party, bought at the store (stock slot 3).
+			Enter("HomeStore");
+			Server p = Server.Current;
+			int samurais = p.SamuraiList.Count;
+			GameFixture.TapWhenShown("UIFacilityStore/Grid/3");
+			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Count == samurais + 1, 10), "samurai " + p.SamuraiList.Count);
+			GameFixture.RunUntil(() => false, 2);
+
+			Enter("HomeTraining");
+			long money = p.Money;
+			GameFixture.TapWhenShown("TouchFullscreen");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");	// the beginner course is empty: choose samurai
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");	// the chosen samurai and the cost
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			var trained = p.SamuraiList.Find(s => s.Training == 1);
+			Assert.NotNull(trained);
+			Assert.Equal(money - 50 * trained.Level, p.Money);
+			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+		}
+
 		/// <summary> Short of money, the casino and the pharmacy say so and ask the server nothing. </summary>
 		[Fact]
 		public void CasinoWithTooLittleMoneyShowsANoticeAndPlaysNothing()
