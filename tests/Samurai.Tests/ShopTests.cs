@@ -125,6 +125,23 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
+		public void CasinoInvestmentPaysTheRestOfTheLevelAndRaisesIt()
+		{
+			Enter("HomeCasino");
+			Server p = Server.Current;
+			var casino = cGameManager.GetInstance().ParamManager.Casino;
+			int level = casino.Level;
+			int rest = casino.getNextLevelAmount();
+			long money = p.Money;
+			Assert.True(rest > 0);
+			GameFixture.TapWhenShown("UIFacilityCasinoTop/InvestButton");
+			GameFixture.TapWhenShown("UITownInvestDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => casino.Level == level + 1, 10), "level " + casino.Level);
+			Assert.Equal(money - rest, p.Money);
+			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+		}
+
+		[Fact]
 		public void TrainingDojoTakesASpareSamuraiIntoTheBeginnerCourse()
 		{
 			// A samurai outside the party, bought at the store (stock slot 3).
