@@ -429,6 +429,7 @@ namespace Samurai.App.Home
             // Waits for the first display and the background before anything is shown, so the
             // screen does not appear half built.
             while(IsFirstShowWait() == true) { yield return null; }
+			while(ExecWait == false) { yield return null; }
 
 			// 背景ロード
 			while(m_UIBackground.IsInitialize == false) { yield return null; }
