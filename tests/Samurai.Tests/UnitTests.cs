@@ -10,44 +10,37 @@ namespace Samurai.Tests
 	{
 		static void Buttons()
 		{
+			Console.WriteLine("=== in " + GameFixture.Scene);
 			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
-				if (b.gameObject.activeInHierarchy) Console.WriteLine("  btn " + Path(b.transform));
+				if (b.gameObject.activeInHierarchy && !b.name.StartsWith("Btn_") && !b.name.StartsWith("UICommandButton")) Console.WriteLine("  btn " + Path(b.transform));
 		}
 		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
-
-		[Fact]
-		public void Explore()
+		static void Step(string tap)
 		{
-			GameFixture.SignUp();
-			Console.WriteLine("=== now " + GameFixture.Scene);
-			GameFixture.RunUntil(() => GameObject.Find("UIDownloadMain/Button") != null, 20);
+			Console.WriteLine("=== tap " + tap);
+			if (GameObject.Find(tap) == null) { Console.WriteLine("=== missing " + tap); return; }
+			GameFixture.Tap(tap);
+			GameFixture.RunUntil(() => false, 2);
 			Buttons();
-			for (int i = 0; i < 10 && GameFixture.Scene == "TitleDataDownloadMain"; i++)
-			{
-				GameFixture.RunUntil(() => false, 1);
-				if (GameObject.Find("UIDownloadMain/Button") != null) GameFixture.Tap("UIDownloadMain/Button");
-			}
-			for (int i = 0; i < 30 && GameFixture.Scene != "HomeMain"; i++)
-			{
-				GameFixture.RunUntil(() => false, 1);
-				Console.WriteLine("=== at " + GameFixture.Scene);
-				Buttons();
-			}
-			Console.WriteLine("=== now " + GameFixture.Scene);
-			GameFixture.RunUntil(() => false, 5);
-			Console.WriteLine("=== now " + GameFixture.Scene);
+		}
+
+		[Theory]
+		[InlineData("HomeUnitGrowthDetail", "SamuraiThumb(Clone)")]
+		[InlineData("HomePartyOrganization", "")]
+		[InlineData("HomeWeaponList", "UIWeaponList/SellButton")]
+		[InlineData("HomeSmith", "UIFacilitySmithTop/CompositeButton")]
+		[InlineData("HomeInventry", "UIInventry/Filter2")]
+		[InlineData("HomeMain", "UIHome2D/CurrentKunoichi")]
+		public void Explore(string scene, string tap)
+		{
+			GameFixture.Home();
+			Console.WriteLine("=== go " + scene);
+			if (scene != "HomeMain") GameFixture.GoTo(scene);
+			GameFixture.RunUntil(() => false, 2);
 			Buttons();
-			foreach (string btn in new[] { "Btn_UnitList", "Btn_DeckEdit", "Btn_EquipmentList", "Btn_Items", "Btn_Kunoichi", "Btn_Smith" })
-			{
-				if (GameFixture.Scene != "HomeMain") { Console.WriteLine("=== home"); if (GameObject.Find("UIGenericMenu/Btn_Home") != null) GameFixture.Tap("UIGenericMenu/Btn_Home"); GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 15); }
-				Console.WriteLine("=== tap " + btn + " in " + GameFixture.Scene);
-				if (GameObject.Find("UIGenericMenu/" + btn) == null) { Console.WriteLine("=== no " + btn); continue; }
-				GameFixture.Tap("UIGenericMenu/" + btn);
-				GameFixture.RunUntil(() => GameFixture.Scene != "HomeMain", 15);
-				GameFixture.RunUntil(() => false, 3);
-				Console.WriteLine("=== now " + GameFixture.Scene);
-				Buttons();
-			}
+			if (tap != "") Step(tap);
+			foreach (string n in new[] { "UIWeaponList/Grid/WeaponThumb(Clone)", "WeaponThumb(Clone)", "ItemThumb(Clone)", "UIWeaponList/OKButton", "YesButton", "SamuraiThumb(Clone)" })
+				if (GameObject.Find(n) != null) { Step(n); break; }
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UISprite: a widget that shows a named sprite of an atlas. It keeps the atlas, the
-// sprite name and how it is drawn; MakePixelPerfect takes the size of the atlas sprite.
+// sprite name and how it is drawn; MakePixelPerfect takes the size of the atlas sprite. A sprite on a placeholder
+// has a blank atlas.
 using UnityEngine;
 
 public class UISprite : UIWidget
@@ -20,7 +21,13 @@ public class UISprite : UIWidget
 
 	public UIAtlas atlas
 	{
-		get { return mAtlas; }
+		get
+		{
+			// A sprite of a prefab carries its atlas: on a placeholder that is a blank atlas.
+			if (mAtlas == null && gameObject.isPlaceholder)
+				mAtlas = transform.Find("Atlas").gameObject.AddComponent<UIAtlas>();
+			return mAtlas;
+		}
 		set
 		{
 			if (mAtlas != value)
