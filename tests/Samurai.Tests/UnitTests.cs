@@ -5,9 +5,25 @@ using Xunit;
 
 namespace Samurai.Tests
 {
+	/// <summary>Units, weapons, items, party and kunoichi: the samurai list and growth, the party, the weapon list, the smith and the inventory.</summary>
 	[Collection("game")]
 	public class UnitTests
 	{
+		static bool Shown(string path) { return GameObject.Find(path) != null; }
+
+		static bool Running()
+		{
+			cSceneManager sm = cSceneManager.GetInstance();
+			return sm.CurrentSceneController != null && sm.CurrentSceneController.ExecWait;
+		}
+
+		static void Open(string scene)
+		{
+			GameFixture.Home();
+			GameFixture.GoTo(scene);
+			Assert.True(GameFixture.RunUntil(Running, 30), "not running: " + scene);
+		}
+
 		static void Buttons()
 		{
 			Console.WriteLine("=== in " + GameFixture.Scene);
@@ -15,32 +31,50 @@ namespace Samurai.Tests
 				if (b.gameObject.activeInHierarchy && !b.name.StartsWith("Btn_") && !b.name.StartsWith("UICommandButton")) Console.WriteLine("  btn " + Path(b.transform));
 		}
 		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
-		static void Step(string tap)
+
+		[Fact]
+		public void TheSamuraiListOpensTheDetailOfTheSamurai()
 		{
-			Console.WriteLine("=== tap " + tap);
-			if (GameObject.Find(tap) == null) { Console.WriteLine("=== missing " + tap); return; }
-			GameFixture.Tap(tap);
-			GameFixture.RunUntil(() => false, 2);
-			Buttons();
+			Open("HomeUnitGrowthDetail");
+			GameFixture.TapWhenShown("UIUnitList/Grid/SamuraiThumb(Clone)");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIUnitGrowthDetailAccessory/BtnGradeUp") && Shown("UIUnitGrowthDetailOver/LockBtn"), 10));
+		}
+
+		[Fact]
+		public void ThePartyScreenShowsTheDecks()
+		{
+			Open("HomePartyOrganization");
+			Assert.True(Shown("UIPartyOrganization"));
+		}
+
+		[Fact]
+		public void TheWeaponListListsTheSamuraiWeaponsButNotTheKunoichiOnes()
+		{
+			Open("HomeWeaponList");
+			int samuraiWeapons = global::GameServer.Player.Current.WeaponList.FindAll(w => w.ID < global::GameServer.Player.KunoichiWeaponId).Count;
+			Assert.Equal(samuraiWeapons, cGameManager.GetInstance().ParamManager.Player.WeaponList.Count);
+			Assert.True(Shown("UIWeaponList/SortButton"));
+		}
+
+		[Fact]
+		public void TheSmithOpensTheListOfWeaponsToStrengthen()
+		{
+			Open("HomeSmith");
+			GameFixture.TapWhenShown("UIFacilitySmithTop/CompositeButton");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFacilitySmithBaseWeaponList/SortButton"), 10));
+			GameFixture.Tap("UIFacilitySmithCommon/BackButton");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFacilitySmithTop/EvolButton"), 10));
 		}
 
 		[Theory]
-		[InlineData("HomeUnitGrowthDetail", "SamuraiThumb(Clone)")]
-		[InlineData("HomePartyOrganization", "")]
-		[InlineData("HomeWeaponList", "UIWeaponList/SellButton")]
-		[InlineData("HomeSmith", "UIFacilitySmithTop/CompositeButton")]
-		[InlineData("HomeInventry", "UIInventry/Filter2")]
-		[InlineData("HomeMain", "UIHome2D/CurrentKunoichi")]
-		public void Explore(string scene, string tap)
+		[InlineData("UIInventry/Filter1")]
+		[InlineData("UIInventry/Filter5")]
+		public void TheInventoryShowsEachTab(string tab)
 		{
-			GameFixture.Home();
-			Console.WriteLine("=== go " + scene);
-			if (scene != "HomeMain") GameFixture.GoTo(scene);
-			GameFixture.RunUntil(() => false, 2);
-			Buttons();
-			if (tap != "") Step(tap);
-			foreach (string n in new[] { "UIWeaponList/Grid/WeaponThumb(Clone)", "WeaponThumb(Clone)", "ItemThumb(Clone)", "UIWeaponList/OKButton", "YesButton", "SamuraiThumb(Clone)" })
-				if (GameObject.Find(n) != null) { Step(n); break; }
+			Open("HomeInventry");
+			GameFixture.TapWhenShown(tab);
+			Assert.Equal("HomeInventry", GameFixture.Scene);
+			Assert.True(Shown("UIInventry/Sort"));
 		}
 	}
 }

@@ -102,6 +102,9 @@ namespace UnityEngine
 							f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 							f.SetValue(c, Activator.CreateInstance(ft));
+						// Unity's serializer never leaves a field of a [Serializable] plain class null.
+						else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+							f.SetValue(c, Activator.CreateInstance(ft, true));
 					}
 				}
 			}
