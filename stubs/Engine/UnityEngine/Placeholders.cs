@@ -92,6 +92,10 @@ namespace UnityEngine
 							f.SetValue(c, FindOrMakeChild(c.transform, FieldPartName(f.Name)));
 						else if (typeof(Component).IsAssignableFrom(ft))
 						{
+							// A reference to a part the object itself already carries (e.g. a list row's grid item) is
+							// that part, as a prefab wires it; otherwise a blank child made up for the field.
+							Component own = c.gameObject.FindComponent(ft);
+							if (own != null && own != c) { f.SetValue(c, own); continue; }
 							if (!CanMakeUp(ft)) continue;
 							GameObject child = FindOrMakeChild(c.transform, FieldPartName(f.Name)).m_GameObject;
 							f.SetValue(c, child.GetComponent(ft));

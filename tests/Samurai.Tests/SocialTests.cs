@@ -1,0 +1,148 @@
+// The social and menu jobs (gift box, friends, options, settings, migration code, catalog, help, profile, gacha,
+// movie, 2D demo), driven as a player does from HomeMain.
+using System.Linq;
+using Samurai.App;
+using Samurai.App.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	[Collection("game")]
+	public class SocialTests
+	{
+		[Fact]
+		public void TheGiftBoxHandsOverOnePresentAndTheRestAtOnce()
+		{
+			GameFixture.Home();
+			GameFixture.GoTo("HomeGiftBox");
+			int before = GameServer.Player.Current.Presents.Count;
+			Assert.True(before >= 2, "presents: " + before);
+
+			// One present: its row, then Receive in the dialog.
+			GameFixture.TapWhenShown("UIGiftBox/VGrid/Item/Button");
+			GameFixture.TapWhenShown("UIGiftGet/Receive");
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Presents.Count == before - 1, 20),
+				"presents left: " + GameServer.Player.Current.Presents.Count);
+			LeaveDialog("UIGiftGet/Ok");
+
+			// All the rest: Open, then Receive in the category dialog.
+			GameFixture.TapWhenShown("UIGiftBox/Open");
+			GameFixture.TapWhenShown("UIGiftCategoryGet/Receive");
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Presents.Count == 0, 20),
+				"presents left: " + GameServer.Player.Current.Presents.Count);
+
+			BackHome("UIGiftBox/Back");
+		}
+
+		[Fact]
+		public void SettingsKeepTheSliderAndSwitchThePlayerChanged()
+		{
+			OpenOption("Button05", "HomeSettings");
+			cPlayerOption option = cGameManager.GetInstance().ParamManager.Option;
+			bool auto = option.GetFlag(ePlayerOptionFlag.AutoBattle);
+
+			// Drag the BGM slider to 3 of 10, and flip the auto-battle switch.
+			GameObject bgm = GameObject.Find("SliderRootBGM");
+			UIProgressBar bar = bgm.GetComponentsInChildren<UIProgressBar>(true).First();
+			bar.value = 0.3f;
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.Tap("ToggleSwitchRoot05/" + GameObject.Find("ToggleSwitchRoot05").transform.GetChild(0).name + "/Button");
+			GameFixture.RunUntil(() => false, 1);
+
+			// Return saves them on the device and goes back to the options.
+			GameFixture.Tap("UIOptionTopCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			Assert.Equal(3, PlayerPrefs.GetInt("PLAYERPREFS_OPTION_BGM", -1));
+			cPlayerOption saved = new cPlayerOption();
+			Assert.Equal(3, saved.BgmVolume);
+			Assert.Equal(!auto, saved.GetFlag(ePlayerOptionFlag.AutoBattle));
+			LeaveOption();
+		}
+
+		[Fact]
+		public void ThePlayerChangesHisNameFromTheProfile()
+		{
+			OpenOption("Button01", "HomePlayerProfile");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			GameFixture.TapWhenShown("UINameInput/Random");
+			string name = GameObject.Find("UINameInput/Input").GetComponent<UIInput>().value;
+			Assert.False(string.IsNullOrEmpty(name));
+			GameFixture.Tap("UINameInput/SignUp");
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Name == name, 20), "server name: " + GameServer.Player.Current.Name);
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Name == name, 5));
+
+			// The profile asks again; no ends it, and Back returns to the options.
+			LeaveDialog("CommonDialog/OKButton");
+			LeaveDialog("CommonDialog/CloseButton");
+			GameFixture.TapWhenShown("YesNoDialog/NoButton");
+			GameFixture.TapWhenShown("UIHelp/BackButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		[Fact]
+		public void HelpListsItsTopicsAndReturnsToTheOptions()
+		{
+			OpenOption("Button02", "CommonHelp");
+			TapButton("UIHelpItem");
+			GameFixture.TapWhenShown("UIHelpDialog/BackBtn");
+			GameFixture.TapWhenShown("UIHelp/BackButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		/// <summary>From HomeMain to the options, then one of its buttons (Button01 profile .. Button06 migration).</summary>
+		static void OpenOption(string button, string scene)
+		{
+			GameFixture.Home();
+			GameFixture.GoTo("HomeOptionTop");
+			GameFixture.TapWhenShown("UIOptionTop/" + button);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene, 30), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);
+		}
+
+		/// <summary>Back from the options to HomeMain.</summary>
+		static void LeaveOption()
+		{
+			GameFixture.TapWhenShown("UIOptionTopCommon/ReturnButton");
+			GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20);
+		}
+
+		/// <summary>Taps the first active button whose path holds the part (rows named after their prefab's clone).</summary>
+		static void TapButton(string part)
+		{
+			GameObject found = null;
+			GameFixture.RunUntil(() => (found = Button(part)) != null, 20);
+			Assert.True(found != null, "no button under " + part + " in " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(found);
+			EngineLoop.RunFrames(5);
+		}
+
+		static GameObject Button(string part)
+		{
+			foreach (Samurai.UI.cMbUIControlButton b in Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				if (b.gameObject.activeInHierarchy && PathOf(b.transform).Contains(part)) return b.gameObject;
+			return null;
+		}
+
+		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+		/// <summary>Taps the dialog's button while it is still shown.</summary>
+		static void LeaveDialog(string path)
+		{
+			GameFixture.RunUntil(() => false, 1);
+			if (GameObject.Find(path) != null) GameFixture.Tap(path);
+			GameFixture.RunUntil(() => false, 1);
+		}
+
+		/// <summary>Leaves the screen by its back button and waits for HomeMain.</summary>
+		static void BackHome(string back)
+		{
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.TapWhenShown(back);
+			GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20);
+		}
+	}
+}
