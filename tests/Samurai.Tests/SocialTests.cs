@@ -92,6 +92,94 @@ namespace Samurai.Tests
 			LeaveOption();
 		}
 
+		[Fact]
+		public void FriendsAreFoundByIdRequestedAcceptedAndRemoved()
+		{
+			OpenOption("Button03", "HomeFriendList");
+			GameServer.Player server = GameServer.Player.Current;
+
+			// Search by ID and apply.
+			GameFixture.TapWhenShown("UIFriendList/SearchButton");
+			GameFixture.RunUntil(() => false, 1);
+			GameObject.Find("UIFriendListSearchDlg/Input").GetComponent<UIInput>().value = "200003";
+			GameFixture.Tap("UIFriendListSearchDlg/SearchButton");
+			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => server.FindOther(200003).State == GameServer.FriendState.Request, 20),
+				"Goemon: " + server.FindOther(200003).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			// Accept the one who asked.
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendList/RequestedButton");
+			TapRowButton("AgreeButton", "Kotaro");
+			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => server.FindOther(200002).State == GameServer.FriendState.Normal, 20),
+				"Kotaro: " + server.FindOther(200002).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			// And remove him again from the friend list.
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendList/FriendListButton");
+			TapRowButton("RemoveButton", "Kotaro");
+			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => server.FindOther(200002).State == GameServer.FriendState.None, 20),
+				"Kotaro: " + server.FindOther(200002).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendListCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		/// <summary>Taps the button of the list row that shows the name.</summary>
+		static void TapRowButton(string button, string name)
+		{
+			GameObject found = null;
+			GameFixture.RunUntil(() =>
+			{
+				foreach (Samurai.UI.cMbUIControlButton b in Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				{
+					if (!b.gameObject.activeInHierarchy || b.name != button) continue;
+					for (Transform t = b.transform.parent; t != null; t = t.parent)
+						if (t.GetComponentsInChildren<UILabel>(true).Any(l => l.text == name)) { found = b.gameObject; return true; }
+						else if (t.name.StartsWith("UIFriendListItem")) break;
+				}
+				return false;
+			}, 20);
+			Assert.True(found != null, "no " + button + " for " + name + ": " + string.Join(" | ",
+				Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.name == button).Select(b => PathOf(b.transform) + (b.gameObject.activeInHierarchy ? "" : "(off)") + " "
+					+ string.Join(",", b.transform.parent.parent.GetComponentsInChildren<UILabel>(true).Select(l => l.text)))));
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(found);
+			EngineLoop.RunFrames(5);
+		}
+
+		[Fact]
+		public void AMigrationCodeIsIssuedAndShown()
+		{
+			OpenOption("Button06", "HomeMigrate");
+			GameFixture.TapWhenShown("UIMigrateCode/IssueButton");
+			Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameServer.Player.Current.Passcode), 20), "no passcode issued");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIMigrateCode/PassCode").GetComponent<UILabel>().text == GameServer.Player.Current.Passcode, 10),
+				"shown: " + GameObject.Find("UIMigrateCode/PassCode").GetComponent<UILabel>().text);
+
+			// With a code issued only the menu leaves the screen.
+			GameFixture.TapWhenShown("UIOptionTopCommon/MenuButton");
+			GameFixture.Home();
+		}
+
+		[Fact]
+		public void ProbeCatalog()
+		{
+			System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+			Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) log.Add(m + " @ " + st.Split('\n').FirstOrDefault(l => l.Contains("Samurai"))); };
+			OpenOption("Button04", "HomeCatalog");
+			GameFixture.RunUntil(() => false, 4);
+			Assert.Fail(string.Join("\n", log));
+			Assert.Fail("buttons: " + string.Join(" | ", Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.gameObject.activeInHierarchy).Select(b => PathOf(b.transform))));
+		}
+
 		/// <summary>From HomeMain to the options, then one of its buttons (Button01 profile .. Button06 migration).</summary>
 		static void OpenOption(string button, string scene)
 		{
