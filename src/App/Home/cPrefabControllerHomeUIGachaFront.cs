@@ -224,7 +224,12 @@ namespace Samurai.App.Home
         {
             cResourceManager rm = ParentScene.ResourceManager;
          
-            cAssetBundle ab = rm.Load("UI/Home/UIGachaBannerItem", false);
+            cAssetBundle ab = rm.Load("UI/Home/UIGachaFront", false);
+            while (ab.IsLoading) yield return null;
+            rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI, string.Empty);
+            ab.Unload(false);
+
+            ab = rm.Load("UI/Home/UIGachaBannerItem", false);
             while (ab.IsLoading)
             {
                 yield return null;

@@ -9,7 +9,13 @@ public class UI2DSprite : UIWidget
 
 	public Sprite sprite2D
 	{
-		get { return mSprite; }
+		get
+		{
+			// On a placeholder the sprite the prefab would reference is a blank one.
+			if (mSprite == null && gameObject != null && gameObject.isPlaceholder)
+				mSprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+			return mSprite;
+		}
 		set
 		{
 			if (mSprite != value)

@@ -20,7 +20,12 @@ public class UISprite : UIWidget
 
 	public UIAtlas atlas
 	{
-		get { return mAtlas; }
+		get
+		{
+			// On a placeholder the atlas the prefab would reference is a blank one (made up on the placeholder).
+			if (mAtlas == null && gameObject != null && gameObject.isPlaceholder) mAtlas = gameObject.GetComponent<UIAtlas>();
+			return mAtlas;
+		}
 		set
 		{
 			if (mAtlas != value)
