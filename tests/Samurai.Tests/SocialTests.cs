@@ -170,14 +170,40 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void ProbeCatalog()
+		public void AGachaDrawPlaysItsDemoAndTheNewUnitIsThePlayers()
 		{
 			System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
-			Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) log.Add(m + " @ " + st.Split('\n').FirstOrDefault(l => l.Contains("Samurai"))); };
-			OpenOption("Button04", "HomeCatalog");
-			GameFixture.RunUntil(() => false, 4);
-			Assert.Fail(string.Join("\n", log));
-			Assert.Fail("buttons: " + string.Join(" | ", Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.gameObject.activeInHierarchy).Select(b => PathOf(b.transform))));
+			Application.LogCallback keep = (m, st, t) => { if (t == LogType.Exception) log.Add(m + " @ " + st.Split('\n').FirstOrDefault(l => l.Contains("Samurai"))); };
+			Application.logMessageReceived += keep;
+			try
+			{
+				GameServer.Player server = GameServer.Player.Current;
+				server.GemFree += 100;
+				GameFixture.Home();
+				GameFixture.GoTo("HomeGacha");
+				int units = server.SamuraiList.Count, weapons = server.WeaponList.Count;
+				cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+				int owned = player.SamuraiList.Count + player.WeaponList.Count;
+				int before = GameFixture.Loaded.Count;
+
+				GameFixture.RunUntil(() => false, 2);
+				GameFixture.TapWhenShown("UIGachaFront/BtnG01");
+				GameFixture.RunUntil(() => false, 2);
+				Assert.True(Button("BtnConfirmOK") != null, "no confirm: " + string.Join(" | ", Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.gameObject.activeInHierarchy && !PathOf(b.transform).Contains("UIGachaFront/")).Select(b => PathOf(b.transform))) + "\n" + string.Join("\n", log));
+				TapButton("BtnConfirmOK");
+				Assert.True(GameFixture.RunUntil(() => server.SamuraiList.Count + server.WeaponList.Count == units + weapons + 1, 20),
+					"no unit drawn\n" + string.Join("\n", log));
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.Skip(before).Contains("CommonDemoMain"), 30),
+					"no demo: " + GameFixture.Scene + "\n" + string.Join("\n", log));
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeGacha", 60), "scene: " + GameFixture.Scene + "\n" + string.Join("\n", log));
+				Assert.True(GameFixture.RunUntil(() => Button("BtnResultOK") != null, 20), "no result\n" + string.Join("\n", log));
+				Assert.Equal(owned + 1, player.SamuraiList.Count + player.WeaponList.Count);
+				TapButton("BtnResultOK");
+			}
+			finally
+			{
+				Application.logMessageReceived -= keep;
+			}
 		}
 
 		/// <summary>From HomeMain to the options, then one of its buttons (Button01 profile .. Button06 migration).</summary>
