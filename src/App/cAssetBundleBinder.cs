@@ -77,7 +77,6 @@ namespace Samurai.App
 		/// </summary>
 		public void Load(string dirPath, params string[] prefabNames)
 		{
-			DetermineName = dirPath;
 			cResourceManager mng = cResourceManager.GetInstance();
 			if (m_previous != null && m_previous.assetBundle != null)
 			{
@@ -87,6 +86,8 @@ namespace Samurai.App
 			{
 				m_assetBundle = mng.LoadDirectory(dirPath, false, false);
 			}
+			// Named after the load: the manager looks binders up by this name and takes their bundle.
+			DetermineName = dirPath;
 			m_previous = null;
 			if (m_assetBundle != null && prefabNames != null && prefabNames.Length > 0)
 			{

@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.GameObject: a node of the scene with a Transform and components, its active state,
 // tag and layer, component lookups, Find/FindWithTag and SendMessage/BroadcastMessage.
-// A placeholder GameObject (from an asset that is not on disk) makes a missing component on GetComponent<T>().
+// A placeholder GameObject (from an asset that is not on disk) makes a missing component on GetComponent<T>() (the
+// script named after the placeholder where T is its base, see Placeholders.ScriptFor).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -133,7 +134,11 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = FindComponent(type);
-			if (c == null && m_IsPlaceholder && Placeholders.CanMakeUp(type)) c = AddComponent(type);
+			if (c == null && m_IsPlaceholder)
+			{
+				Type script = Placeholders.ScriptFor(type, m_Name);
+				if (script != null) c = AddComponent(script);
+			}
 			return c;
 		}
 

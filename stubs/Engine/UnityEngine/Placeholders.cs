@@ -1,7 +1,7 @@
 // Part of the UnityEngine stand-in (no Unity counterpart): the blank placeholders that stand for prefabs and
 // assets that are not on disk. On a placeholder GameObject, transform.Find makes missing children, GetComponent<T>
 // of a concrete type adds T, and a game script added there gets its serialized object fields filled with blank
-// children (arrays and lists empty, strings "", as Unity's deserialisation leaves them).
+// children (arrays of parts with PartArrayLength blank children, other arrays and lists empty, strings "").
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +39,35 @@ namespace UnityEngine
 			if (t == typeof(Transform) || t.ContainsGenericParameters) return false;
 			Func<Type, bool> filter = GameObject.PlaceholderComponentFilter;
 			return filter == null || filter(t);
+		}
+
+		static readonly Dictionary<string, Type> s_Scripts = new Dictionary<string, Type>();
+
+		/// <summary>
+		/// The script a placeholder prefab named goName carries when asked for the type: the one concrete subclass
+		/// of the type whose name ends with the prefab's name (the game names a prefab's script after the prefab,
+		/// e.g. UIPvPTop carries cMbPrefabControllerPVPUIPvPTop), else the type itself if it can be made up.
+		/// </summary>
+		internal static Type ScriptFor(Type type, string goName)
+		{
+			string name = goName == null ? "" : goName.Replace("(Clone)", "").Trim();
+			string key = type.AssemblyQualifiedName + "|" + name;
+			Type found;
+			if (s_Scripts.TryGetValue(key, out found)) return found;
+			found = null;
+			if (name.Length > 0 && !IsEngineType(type))
+			{
+				foreach (Type t in type.Assembly.GetTypes())
+				{
+					if (t == type || !type.IsAssignableFrom(t) || !CanMakeUp(t)) continue;
+					if (!t.Name.EndsWith(name, StringComparison.Ordinal)) continue;
+					if (found != null) { found = null; break; }
+					found = t;
+				}
+			}
+			if (found == null && CanMakeUp(type)) found = type;
+			s_Scripts[key] = found;
+			return found;
 		}
 
 		/// <summary>A blank placeholder child of the parent (an asset child if the parent is one).</summary>
@@ -99,7 +128,7 @@ namespace UnityEngine
 						else if (ft == typeof(string))
 							f.SetValue(c, "");
 						else if (ft.IsArray && ft.GetArrayRank() == 1)
-							f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+							f.SetValue(c, MakeArray(c, f.Name, ft.GetElementType()));
 						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 							f.SetValue(c, Activator.CreateInstance(ft));
 					}
@@ -110,6 +139,28 @@ namespace UnityEngine
 				s_FillDepth--;
 			}
 		}
+
+		/// <summary>
+		/// A serialized array of a placeholder's script. A prefab sets its arrays of parts (icons, slots, thumbs) to
+		/// the parts it holds, which the script then indexes: such an array gets PartArrayLength blank children
+		/// ("Name0", "Name1", ...). Arrays of other elements stay empty.
+		/// </summary>
+		static Array MakeArray(Component c, string fieldName, Type et)
+		{
+			bool parts = et == typeof(GameObject) || et == typeof(Transform) || (typeof(Component).IsAssignableFrom(et) && CanMakeUp(et));
+			Array a = Array.CreateInstance(et, parts ? PartArrayLength : 0);
+			for (int i = 0; i < a.Length; i++)
+			{
+				Transform t = FindOrMakeChild(c.transform, FieldPartName(fieldName) + i);
+				if (et == typeof(GameObject)) a.SetValue(t.m_GameObject, i);
+				else if (et == typeof(Transform)) a.SetValue(t, i);
+				else a.SetValue(t.m_GameObject.GetComponent(et), i);
+			}
+			return a;
+		}
+
+		/// <summary>The length of a placeholder's serialized array of parts.</summary>
+		internal const int PartArrayLength = 8;
 
 		static string FieldPartName(string fieldName)
 		{
