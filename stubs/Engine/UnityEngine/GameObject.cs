@@ -194,7 +194,8 @@ namespace UnityEngine
 				c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
 				if (c != null) return c;
 			}
-			return null;
+			// A placeholder holds what is asked of it (as GetComponent).
+			return m_IsPlaceholder ? GetComponent(type) : null;
 		}
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
@@ -218,6 +219,11 @@ namespace UnityEngine
 		{
 			List<Component> r = new List<Component>();
 			if (includeInactive || activeInHierarchy) CollectInChildren(type, includeInactive, r);
+			if (r.Count == 0 && m_IsPlaceholder && (includeInactive || activeInHierarchy))
+			{
+				Component c = GetComponent(type);
+				if (c != null) r.Add(c);
+			}
 			return r.ToArray();
 		}
 
@@ -242,10 +248,7 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			results.Clear();
-			if (!includeInactive && !activeInHierarchy) return;
-			List<Component> r = new List<Component>();
-			CollectInChildren(typeof(T), includeInactive, r);
-			foreach (Component c in r) results.Add((T)(object)c);
+			foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive)) results.Add((T)(object)c);
 		}
 
 		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }

@@ -46,7 +46,8 @@ namespace UnityEngine
 		/// <summary>
 		/// The script a placeholder prefab named goName carries when asked for the type: the one concrete subclass
 		/// of the type whose name ends with the prefab's name (the game names a prefab's script after the prefab,
-		/// e.g. UIPvPTop carries cMbPrefabControllerPVPUIPvPTop), else the type itself if it can be made up.
+		/// e.g. UIPvPTop carries cMbPrefabControllerPVPUIPvPTop), else the type itself if it can be made up, else
+		/// (an abstract game type) its first concrete subclass by name.
 		/// </summary>
 		internal static Type ScriptFor(Type type, string goName)
 		{
@@ -66,6 +67,13 @@ namespace UnityEngine
 				}
 			}
 			if (found == null && CanMakeUp(type)) found = type;
+			if (found == null && type.IsAbstract && !IsEngineType(type))
+			{
+				// An abstract base (e.g. an in/out animation) with no script named after the prefab: its first
+				// concrete script by name.
+				foreach (Type t in type.Assembly.GetTypes())
+					if (type.IsAssignableFrom(t) && CanMakeUp(t) && (found == null || string.CompareOrdinal(t.Name, found.Name) < 0)) found = t;
+			}
 			s_Scripts[key] = found;
 			return found;
 		}
