@@ -65,6 +65,11 @@ public static class cUtility
 			camObj.AddComponent<UICamera>();
 		}
 
+		if( layer == eLayer.Action3D ) {
+			// The 3D root that the battle environment gives the field ambient colour to.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
+		}
+
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
 			GameObject.DontDestroyOnLoad( root );
 		}
