@@ -49,6 +49,10 @@ public static class cUtility
 		}
 		GameObject root = new GameObject( GetRootName( layer ) );
 		root.layer = (int)layer;
+		if( layer == eLayer.Action3D ) {
+			// The 3D root that the battle environment gives the field ambient colour to.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
+		}
 
 		GameObject camObj = new GameObject( CAMERA_NAME );
 		camObj.layer = (int)layer;
@@ -63,11 +67,6 @@ public static class cUtility
 			cam.orthographic = true;
 			cam.orthographicSize = 1.0f;
 			camObj.AddComponent<UICamera>();
-		}
-
-		if( layer == eLayer.Action3D ) {
-			// The 3D root that the battle environment gives the field ambient colour to.
-			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
 		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
