@@ -9,7 +9,7 @@ public static class Constants
 {
 	// Party sizes
 	public const int TEAM_MAX = 5;
-	public const int PVP_TEAM_MAX = 5;
+	public const int PVP_TEAM_MAX = 4;	// a PvP side: the deck's four samurai
 	public const int c_SamuraiCountMax = 5;
 	/// <summary>
 	/// Turn order slots: the samurai, then the enemies.
