@@ -546,7 +546,7 @@ namespace Samurai.App.Battle
                     if (res == null) continue;
 
                     cSoCommonSettings cs = res.So as cSoCommonSettings;
-                    cs.Uninitialize();
+                    if (cs != null) cs.Uninitialize();
 
                     res.Release();
                 }
