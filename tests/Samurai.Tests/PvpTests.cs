@@ -1,0 +1,119 @@
+// PvP, tower and co-op: the jobs run from the program's start, and the rules they rest on.
+using System.Collections;
+using System.Reflection;
+using Samurai.App.Common;
+using Samurai.App;
+using Samurai.App.PVP;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	[Collection("game")]
+	public class PvpTests
+	{
+		[Fact]
+		public void APvPBattleIsFoughtOnTheClientAndTheServerKeepsItsResult()
+		{
+			ToScene("PVPMain");
+			cMbPrefabControllerPVPUIPvPTop top = Shown<cMbPrefabControllerPVPUIPvPTop>();
+			cPvPGenericInfo before = new cPvPGenericInfo();
+			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(before));
+			uint fought = before.WinCount + before.LoseCount;
+
+			// The top's VS button, then the opponent list's battle button (as the prefab wires them).
+			Shown(top.OnVS, () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
+			Shown(Running<cMbPrefabControllerPVPUIPvPVS>().OnBattleStart, () => GameFixture.Scene != "PVPMain");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
+
+			cPvPData pvp = cGameManager.GetInstance().ParamManager.PvPData;
+			cPvPGenericInfo after = pvp.ApiInfo;
+			Assert.NotNull(after);
+			// The server read the encrypted report: the record grew by one, with the client's own verdict.
+			Assert.Equal(fought + 1, after.WinCount + after.LoseCount);
+			Assert.Equal(pvp.DstInfo.Victory, after.IsWin);
+			Assert.Equal(before.Bp - 1, after.Bp);
+
+			// The replay ends on the PvP result, which offers the opponent a friend request.
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "PVPMain" && Object.FindObjectOfType<cMbPrefabControllerPVPUIPvPResult>() != null), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIFriendListConfirmDlg/NoButton") != null), "no friend request");
+			GameFixture.Tap("UIFriendListConfirmDlg/NoButton");
+		}
+
+		[Theory]
+		[InlineData(true, "turn 1\nP0 \"attack\" E0 \\ 120")]
+		[InlineData(false, "")]
+		public void TheEncryptedReportReadsBackOnTheServer(bool victory, string log)
+		{
+			ToScene("PVPMain");
+			cPvPGenericInfo info = new cPvPGenericInfo();
+			Wait(cGameManager.GetInstance().ParamManager.GameServer.battlePvP(info, "0", victory, 100, log));
+			Assert.Equal(victory, info.IsWin);
+			Assert.Equal(victory ? 10 : 0, info.AddPoint);
+		}
+
+		/// <summary>Runs a server call of the game to its end.</summary>
+		static void Wait(IEnumerator call)
+		{
+			bool done = false;
+			cGameManager.StartCoroutine(Then(call, () => done = true));
+			Assert.True(GameFixture.RunUntil(() => done), "no answer");
+		}
+
+		static IEnumerator Then(IEnumerator co, System.Action end)
+		{
+			yield return cGameManager.StartCoroutine(co);
+			end();
+		}
+
+		/// <summary>The screen once it runs (takes its buttons).</summary>
+		static T Shown<T>() where T : cMbPrefabControllerPvPBase
+		{
+			T screen = null;
+			Assert.True(GameFixture.RunUntil(() => (screen = Running<T>()) != null), "not shown: " + typeof(T).Name);
+			return screen;
+		}
+
+		static T Running<T>() where T : cMbPrefabControllerPvPBase
+		{
+			PropertyInfo running = typeof(cMbPrefabControllerPvPBase).GetProperty("IsExecute", BindingFlags.Instance | BindingFlags.NonPublic);
+			T screen = Object.FindObjectOfType<T>();
+			return screen != null && (bool)running.GetValue(screen) ? screen : null;
+		}
+
+		/// <summary>Presses a button of a screen (its handler, as the prefab wires it) until the press shows.</summary>
+		static void Shown(System.Action press, System.Func<bool> shown)
+		{
+			for (int i = 0; i < 20 && !shown(); i++)
+			{
+				press();
+				GameFixture.RunUntil(shown, 3);
+			}
+			Assert.True(shown(), "the press did nothing in " + GameFixture.Scene);
+		}
+
+		/// <summary>
+		/// Gets the game to the scene: from the title as a new player (sign-up, the download screen's tap, and the
+		/// first scene after the tutorial taken over by the scene, as the menus move there), else from where it is.
+		/// </summary>
+		static void ToScene(string scene)
+		{
+			GameFixture.SignUp();
+			cSceneManager sm = cSceneManager.GetInstance();
+			for (int i = 0; i < 30 && GameFixture.Scene == "TitleDataDownloadMain"; i++)
+			{
+				if (GameObject.Find("UIDownloadMain/Button") != null) GameFixture.Tap("UIDownloadMain/Button");
+				GameFixture.RunUntil(() => GameFixture.Scene != "TitleDataDownloadMain", 2);
+			}
+			if (GameFixture.Scene == "TitleTutorial")
+			{
+				Assert.True(GameFixture.RunUntil(() => sm.IsReserved), "the tutorial never ends");
+				sm.NextScene(scene);
+			}
+			string name = scene.Split('?')[0];
+			if (GameFixture.Scene == name) return;
+			sm.NextScene(scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == name), "scene: " + GameFixture.Scene);
+		}
+	}
+}
