@@ -67,6 +67,9 @@ public static class cUtility
 			cam.orthographic = true;
 			cam.orthographicSize = 1.0f;
 			camObj.AddComponent<UICamera>();
+		} else {
+			// A 3D layer's camera keeps its view across screen aspects, as the scenes' cameras do.
+			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
 		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
