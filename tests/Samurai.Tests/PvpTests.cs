@@ -52,6 +52,17 @@ namespace Samurai.Tests
 			Assert.Equal(victory ? 10 : 0, info.AddPoint);
 		}
 
+		[Fact]
+		public void TheTowerShowsTheServersFloorAndItsChallengeOpensTheEntry()
+		{
+			ToScene("TowerMain");
+			GameFixture.TapWhenShown("UITowerMain/ChallengeButton");
+			// The floor the server opened (the first) and the quest entry of that floor.
+			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Tower.EnterableFloor);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestCommon/Back") != null), "no tower entry");
+			GameFixture.Tap("UIQuestCommon/Back");
+		}
+
 		/// <summary>Runs a server call of the game to its end.</summary>
 		static void Wait(IEnumerator call)
 		{
@@ -96,8 +107,17 @@ namespace Samurai.Tests
 		/// Gets the game to the scene: from the title as a new player (sign-up, the download screen's tap, and the
 		/// first scene after the tutorial taken over by the scene, as the menus move there), else from where it is.
 		/// </summary>
-		static void ToScene(string scene)
+		static void ToScene(string scene, bool retried = false)
 		{
+			if (retried)
+			{
+				// The player signed up already: the title's start signs in.
+				for (int i = 0; i < 60 && GameFixture.Scene == "TitleMain"; i++)
+				{
+					if (GameObject.Find("UIMain/StartButton") != null) GameFixture.Tap("UIMain/StartButton");
+					GameFixture.RunUntil(() => GameFixture.Scene != "TitleMain", 1);
+				}
+			}
 			GameFixture.SignUp();
 			cSceneManager sm = cSceneManager.GetInstance();
 			for (int i = 0; i < 30 && GameFixture.Scene == "TitleDataDownloadMain"; i++)
@@ -113,7 +133,12 @@ namespace Samurai.Tests
 			string name = scene.Split('?')[0];
 			if (GameFixture.Scene == name) return;
 			sm.NextScene(scene);
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == name), "scene: " + GameFixture.Scene);
+			if (GameFixture.RunUntil(() => GameFixture.Scene == name, 15) || retried) return;
+			// A scene that runs leaves only through its own menus: back to the title and in again.
+			cGameManager.Abort();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
+			ToScene(scene, true);
+			Assert.True(GameFixture.Scene == name, "scene: " + GameFixture.Scene);
 		}
 	}
 }
