@@ -1,6 +1,10 @@
 // PvP, tower and co-op: the jobs run from the program's start, and the rules they rest on.
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
+using Battle;
+using Battle.BattleRpc;
+using Chat.RpcDefine;
 using Samurai.App.Common;
 using Samurai.App;
 using Samurai.App.PVP;
@@ -61,6 +65,63 @@ namespace Samurai.Tests
 			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Tower.EnterableFloor);
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestCommon/Back") != null), "no tower entry");
 			GameFixture.Tap("UIQuestCommon/Back");
+		}
+
+		[Fact]
+		public void TwoCoopPlayersInOneBattleSeeEachOthersChatAndActions()
+		{
+			Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameFixture.Scene)), "no game");
+			int port = int.Parse(System.Environment.GetEnvironmentVariable("SAMURAI_REALTIME_PORT"));
+			BattleRpcClient a = Player(port, "coop-a", 7001, "Aoi"), b = Player(port, "coop-b", 7002, "Ren");
+			List<MultiplayBattlePlayerLogin> joined = new List<MultiplayBattlePlayerLogin>();
+			a.Rpc.OnMultiplayBattleAssign = (logins, logouts) => joined.AddRange(logins);
+			List<ChatMessage> heard = new List<ChatMessage>();
+			b.Chat.OnNewMessage = heard.Add;
+			List<MultiplayBattleQueue> seenByA = new List<MultiplayBattleQueue>(), seenByB = new List<MultiplayBattleQueue>();
+			a.Rpc.OnMultiplayBattleQueue = q => seenByA.AddRange(q);
+			b.Rpc.OnMultiplayBattleQueue = q => seenByB.AddRange(q);
+			try
+			{
+				a.Begin();
+				Assert.True(Pump(() => a.Logined, a, b), "a never logged in");
+				b.Begin();
+				Assert.True(Pump(() => b.Logined && joined.Count > 0, a, b), "b never joined a's battle");
+				Assert.Equal(2, b.StartInfo.logins.Length);
+				Assert.Equal("Ren", joined[0].Name);
+
+				a.Chat.Send("ready");
+				Assert.True(Pump(() => heard.Count > 0, a, b), "no chat line");
+				Assert.Equal("ready", heard[0].Message);
+				Assert.Equal("Aoi", heard[0].DisplayName);
+
+				b.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy(1, 0, new MultiplayBattleActionInfo { samurai = 2 });
+				Assert.True(Pump(() => seenByA.Count > 0 && seenByB.Count > 0, a, b), "the action reached no one");
+				Assert.Equal(7002, seenByA[0].actorIndexInt);
+				Assert.Equal(2, seenByA[0].samuraiIndex);
+				Assert.True(seenByA[0].Condition[0].AfterHP < b.StartInfo.FieldEnemyUnit.HpMax, "the enemy took no damage");
+			}
+			finally
+			{
+				a.Close("test end");
+				b.Close("test end");
+			}
+		}
+
+		static BattleRpcClient Player(int port, string id, int intId, string name)
+		{
+			string json = "{\"param\":{\"PlayerId\":\"" + id + "\",\"Id\":" + intId + ",\"Name\":\"" + name + "\"}}";
+			// One enemy of no field room: both players meet in its battle.
+			return new BattleRpcClient("127.0.0.1", port, 9901, 100, json, "1", "1", ReauthStatus.None, 10000);
+		}
+
+		/// <summary>Moves both connections on, frame by frame, until the condition holds.</summary>
+		static bool Pump(System.Func<bool> condition, params BattleRpcClient[] clients)
+		{
+			return GameFixture.RunUntil(() =>
+			{
+				foreach (BattleRpcClient c in clients) c.Update();
+				return condition();
+			}, 10);
 		}
 
 		/// <summary>Runs a server call of the game to its end.</summary>
