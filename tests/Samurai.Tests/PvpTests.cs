@@ -8,6 +8,7 @@ using Chat.RpcDefine;
 using Samurai.App.Common;
 using Samurai.App;
 using Samurai.App.PVP;
+using Samurai.App.Pvp;
 using UnityEngine;
 using Xunit;
 
@@ -65,6 +66,37 @@ namespace Samurai.Tests
 			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Tower.EnterableFloor);
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestCommon/Back") != null), "no tower entry");
 			GameFixture.Tap("UIQuestCommon/Back");
+		}
+
+		// A side wiped out loses at once; past the turn limit more fighters standing win, and a tie (same count,
+		// same HP) goes to the player. (The shipped samurai deal no damage, so no one falls in the fight.)
+		[Theory]
+		[InlineData(1, 0, true)]
+		[InlineData(0, 1, false)]
+		[InlineData(2, 1, true)]
+		[InlineData(1, 2, false)]
+		[InlineData(1, 1, true)]
+		public void ThePvPVerdict(int players, int rivals, bool victory)
+		{
+			ToScene("PVPMain");
+			cPvPGenericInfo info = new cPvPGenericInfo();
+			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(info));
+			Samurai.Network.cPvpPlayerListParam opponent = info.OpponentPlayers[0];
+			cPvpDstInfo result = new cPvpDstInfo();
+			Samurai.App.Battle.cBattleCalcPvp.Calc(Side(opponent, players), Side(opponent, rivals), result);
+			Assert.Equal(victory, result.Victory);
+		}
+
+		/// <summary>A side of four slots with that many fighters, each a samurai of the opponent as the opponent list makes it.</summary>
+		static cSamurai[] Side(Samurai.Network.cPvpPlayerListParam opponent, int count)
+		{
+			cSamurai[] side = new cSamurai[4];
+			for (int i = 0; i < count; i++)
+			{
+				side[i] = new cSamurai(opponent.Samurai[0], false, true);
+				side[i].setWeapon(new cWeapon(opponent.Weapon[0]));
+			}
+			return side;
 		}
 
 		[Fact]
