@@ -1,7 +1,7 @@
 // Stands in for the game server's play APIs: quest (start, end, map jump, continue, skip, flags, play counts, event
 // and key quests), battle, tower, PvP and the HTTP side of multi-play. A quest start spends stamina and opens a
 // session (uid); its end gives exp and money, marks the quest cleared and unlocks the next one. Multi-play rooms
-// are served empty: the multi-play servers (TCP) have no stand-in.
+// are one open room a co-op quest; its field and battles are the realtime stand-in's (Realtime/).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -71,7 +71,9 @@ namespace GameServer
 			r["api/v1/pvp/battle"] = PvpBattle;
 			r["api/v1/pvp/bprecovery"] = PvpBpRecovery;
 
-			r["api/v1/multi/rooms"] = c => new Ok { { "Rooms", new object[0] } };
+			// One open room for the one co-op quest of the master data (multiplay ID 0); its field is the realtime stand-in's.
+			r["api/v1/multi/rooms"] = c => new Ok { { "Rooms", new object[] {
+				new J { { "quest_id", 0 }, { "room_id", 1 }, { "players", 0 }, { "capacity", 4 }, { "friend", false } } } } };
 			r["api/v1/multi/begin"] = MultiBegin;
 			r["api/v1/multi/result"] = MultiResult;
 		}
