@@ -644,6 +644,8 @@ namespace Samurai.App.Home
             pm.FieldID = m_LocalData.QuestID;
             pm.BoostItem = m_LocalData.BoostItem;
             pm.setMultiplayQuest(m_LocalData.MultiID);
+            // 新しいクエストはまだ始まっていない: フィールドが開始通信をする
+            pm.Player.GamePhase = ePlayerGamePhase.None;
             ParamManager.MultiplayFieldData.room = m_LocalData.RoomID;
 
             // Local data is cleared before leaving for the field, so coming back starts from
