@@ -42,6 +42,9 @@ namespace Samurai.Tests
 			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
 			Assert.Equal(1u, pm.MultiplayFieldData.room);
 			Assert.NotNull(GameObject.Find("UIMain/UIStatusMulti"));
+			// The field logs in to the room of the realtime stand-in.
+			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
+				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
 			GameFixture.Home();
 		}
 	}

@@ -23,6 +23,19 @@ namespace Samurai.App.Field
 			m_Logic = logic;
 		}
 
+		/// <summary>
+		/// 配置のあと協力プレイのフィールドサーバーへ接続する (受付 → ゲートウェイ → フィールド認証、チャット履歴).
+		/// 新しいクエストでも再開でも同じ手順 (cMultiplayQuestResumptionHandler.Process).
+		/// </summary>
+		public override IEnumerator create( cQuestResumptionHandler handler )
+		{
+			yield return cGameManager.StartCoroutine( base.create( handler ) );
+			cMultiplayQuestResumptionHandler multi = handler as cMultiplayQuestResumptionHandler;
+			if ( multi != null && !multi.multiplay.isLogin ) {
+				yield return cGameManager.StartCoroutine( multi.Process( false, delegate( bool broken ) { } ) );
+			}
+		}
+
 		public override bool checkEncount()
 		{
 			return m_EncountFlag;
