@@ -67,6 +67,44 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 
+		// The download screen waits for the player's tap once it is done, then the tutorial scene takes over.
+		[Fact]
+		public void TheDataDownloadWaitsForTheTapThenGoesToTheTutorial()
+		{
+			GameFixture.Home();
+			cGameManager.Abort();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);
+			while (GameFixture.Scene == "TitleMain")
+			{
+				if (GameObject.Find("UIMain/StartButton") != null) GameFixture.Tap("UIMain/StartButton");
+				GameFixture.RunUntil(() => false, 1);
+			}
+			Assert.Equal("TitleDataDownloadMain", GameFixture.Scene);
+			GameFixture.TapWhenShown("UIDownloadMain/Button");
+			GameFixture.RunUntil(() => false, 2);
+			// Data downloads may not be skipped: the first tap lands while the gauge still runs or once it is done.
+			if (GameFixture.Scene == "TitleDataDownloadMain") GameFixture.TapWhenShown("UIDownloadMain/Button");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene != "TitleDataDownloadMain"), "scene: " + GameFixture.Scene);
+			Assert.Equal("TitleTutorial", GameFixture.Loaded[GameFixture.Loaded.Count - 1 - (GameFixture.Scene == "TitleTutorial" ? 0 : 1)]);
+			GameFixture.Home();
+		}
+
+		// The server's new player has no tutorial progress (None): the tutorial scene saves nothing (setTutorialProcess
+		// sends no None), starts no quest and goes home, and with no login bonus from the sign-in not to TitleLoginBonus.
+		[Fact]
+		public void WithNoTutorialProgressTheTutorialSceneGoesHome()
+		{
+			GameFixture.Home();
+			Samurai.App.Common.cTutorialTable table = cGameManager.GetInstance().ParamManager.TutorialTable;
+			Assert.Equal(Samurai.App.Common.cTutorialTable.eFirstProcess.None, table.FirstProcess);
+			Assert.Equal(0, global::GameServer.Player.Current.Tutorial);
+			int i = GameFixture.Loaded.LastIndexOf("HomeMain");
+			Assert.Equal("TitleTutorial", GameFixture.Loaded[i - 1]);
+			Assert.DoesNotContain("TitleLoginBonus", GameFixture.Loaded);
+			Assert.DoesNotContain("FieldWaveMain", GameFixture.Loaded);
+		}
+
 		/// <summary>From a fresh title: Inherit, agree, by code, type the code, OK; runs until the result dialog.</summary>
 		static void TakeOver(string code, string mail = null, string password = null)
 		{
