@@ -71,10 +71,6 @@ public static class cUtility
 			// A 3D layer's camera keeps its view across screen aspects, as the scenes' cameras do.
 			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
 		}
-		else {
-			// A 3D layer: its camera keeps the horizontal view on tall screens (the scenes set its base field of view).
-			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
-		}
 		if( layer == eLayer.Action3D ) {
 			// The 3D action root holds the field ambient colour for the renderers below it.
 			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
