@@ -196,42 +196,12 @@ namespace Samurai.Tests
 			Assert.True(shown(), "the press did nothing in " + GameFixture.Scene);
 		}
 
-		/// <summary>
-		/// Gets the game to the scene: from the title as a new player (sign-up, the download screen's tap, and the
-		/// first scene after the tutorial taken over by the scene, as the menus move there), else from where it is.
-		/// </summary>
-		static void ToScene(string scene, bool retried = false)
+		/// <summary>Gets the game to the scene through home and its global menu, unless it is there already.</summary>
+		static void ToScene(string scene)
 		{
-			if (retried)
-			{
-				// The player signed up already: the title's start signs in.
-				for (int i = 0; i < 60 && GameFixture.Scene == "TitleMain"; i++)
-				{
-					if (GameObject.Find("UIMain/StartButton") != null) GameFixture.Tap("UIMain/StartButton");
-					GameFixture.RunUntil(() => GameFixture.Scene != "TitleMain", 1);
-				}
-			}
-			GameFixture.SignUp();
-			cSceneManager sm = cSceneManager.GetInstance();
-			for (int i = 0; i < 30 && GameFixture.Scene == "TitleDataDownloadMain"; i++)
-			{
-				if (GameObject.Find("UIDownloadMain/Button") != null) GameFixture.Tap("UIDownloadMain/Button");
-				GameFixture.RunUntil(() => GameFixture.Scene != "TitleDataDownloadMain", 2);
-			}
-			if (GameFixture.Scene == "TitleTutorial")
-			{
-				Assert.True(GameFixture.RunUntil(() => sm.IsReserved), "the tutorial never ends");
-				sm.NextScene(scene);
-			}
-			string name = scene.Split('?')[0];
-			if (GameFixture.Scene == name) return;
-			sm.NextScene(scene);
-			if (GameFixture.RunUntil(() => GameFixture.Scene == name, 15) || retried) return;
-			// A scene that runs leaves only through its own menus: back to the title and in again.
-			cGameManager.Abort();
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
-			ToScene(scene, true);
-			Assert.True(GameFixture.Scene == name, "scene: " + GameFixture.Scene);
+			if (GameFixture.Scene == scene) return;
+			GameFixture.Home();
+			GameFixture.GoTo(scene);
 		}
 	}
 }
