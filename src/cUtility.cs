@@ -49,10 +49,6 @@ public static class cUtility
 		}
 		GameObject root = new GameObject( GetRootName( layer ) );
 		root.layer = (int)layer;
-		if( layer == eLayer.Action3D ) {
-			// The 3D root that the battle environment gives the field ambient colour to.
-			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
-		}
 
 		GameObject camObj = new GameObject( CAMERA_NAME );
 		camObj.layer = (int)layer;
