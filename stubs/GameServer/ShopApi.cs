@@ -300,18 +300,19 @@ namespace GameServer
 			uint draws = (serial ? GachaSerialCount : 1) * count;
 			for (uint i = 0; i < draws; i++)
 			{
-				// Half the draws give the samurai, half one of the samurai weapons (eWeapon 1..6).
+				// Half the draws give the samurai, half one of the samurai weapons (eWeapon 1..6). The result's Count is
+				// the new unit's serial: the result dialog finds the unit by it (player.findSamurai/findWeapon).
 				if (s_Random.Next(2) == 0)
 				{
 					Samurai s = p.AddSamurai(Player.SamuraiId);
 					samurais.Add(s.ToJson());
-					items.Add(new Item(Cat.Samurai, s.ID, 1).ToJson());
+					items.Add(new Item(Cat.Samurai, s.ID, s.Serial).ToJson());
 				}
 				else
 				{
 					Weapon w = p.AddWeapon((uint)s_Random.Next(1, 7));
 					weapons.Add(w.ToJson());
-					items.Add(new Item(Cat.Weapon, w.ID, 1).ToJson());
+					items.Add(new Item(Cat.Weapon, w.ID, w.Serial).ToJson());
 				}
 			}
 			return new Ok {

@@ -60,6 +60,21 @@ namespace Samurai.Tests
 			LeaveOption();
 		}
 
+		[Theory]
+		[InlineData(0f, true)]
+		[InlineData(0.5f, false)]
+		public void TheBgmMuteIconTurnsRedOnlyAtZero(float position, bool red)
+		{
+			OpenOption("Button05", "HomeSettings");
+			GameObject.Find("SliderRootBGM").GetComponentsInChildren<UIProgressBar>(true).First().value = position;
+			GameFixture.RunUntil(() => false, 1);
+			Assert.Equal(red ? Color.red : Color.white, GameObject.Find("IconMuteBGM").GetComponent<UISprite>().color);
+
+			GameFixture.Tap("UIOptionTopCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
 		[Fact]
 		public void ThePlayerChangesHisNameFromTheProfile()
 		{
@@ -124,6 +139,31 @@ namespace Samurai.Tests
 			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
 			Assert.True(GameFixture.RunUntil(() => server.FindOther(200002).State == GameServer.FriendState.None, 20),
 				"Kotaro: " + server.FindOther(200002).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendListCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		[Theory]
+		[InlineData("abc", "SearchNotFound")]
+		[InlineData("4294967296", "SearchNotFound")]
+		[InlineData("999999", "SearchNotFound")]
+		[InlineData("200001", "SearchAlreadyFriend")]
+		[InlineData("me", "SearchMyID")]
+		public void AFriendSearchThatFindsNoOneToAskSaysWhy(string input, string shown)
+		{
+			OpenOption("Button03", "HomeFriendList");
+			if (input == "me") input = cGameManager.GetInstance().ParamManager.Player.ID.ToString();
+
+			GameFixture.TapWhenShown("UIFriendList/SearchButton");
+			GameFixture.RunUntil(() => false, 1);
+			GameObject.Find("UIFriendListSearchDlg/Input").GetComponent<UIInput>().value = input;
+			GameFixture.Tap("UIFriendListSearchDlg/SearchButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIFriendListResultDlg/" + shown) != null, 20), "no " + shown);
+			Assert.Null(GameObject.Find("UIFriendListConfirmDlg/YesButton"));
 			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
 
 			GameFixture.RunUntil(() => false, 2);
