@@ -263,6 +263,40 @@ namespace Samurai.Tests
 			GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20);
 		}
 
+		[Fact]
+		public void AFullSamuraiBoxStopsTheDrawBeforeItReachesTheServer()
+		{
+			GameServer.Player server = GameServer.Player.Current;
+			int slots = server.SamuraiSlots;
+			try
+			{
+				// The box is full once the client has synced the player (as the home screen does when its data is stale).
+				server.SamuraiSlots = 0;
+				GameFixture.Home();
+				cGameParamManager pm = cGameManager.GetInstance().ParamManager;
+				cGameManager.StartCoroutine(pm.GameServer.syncPlayer());
+				Assert.True(GameFixture.RunUntil(() => pm.Player.FreeSamuraiSlotCount <= 0, 20));
+
+				GameFixture.GoTo("HomeGacha");
+				int units = server.SamuraiList.Count + server.WeaponList.Count;
+				GameFixture.RunUntil(() => false, 2);
+				GameFixture.TapWhenShown("UIGachaFront/BtnG01");
+				GameFixture.TapWhenShown("UICapacityLimitDlg/CloseButton");
+				Assert.Null(Button("BtnConfirmOK"));
+				Assert.Equal(units, server.SamuraiList.Count + server.WeaponList.Count);
+			}
+			finally
+			{
+				server.SamuraiSlots = slots;
+				cGameParamManager pm = cGameManager.GetInstance().ParamManager;
+				cGameManager.StartCoroutine(pm.GameServer.syncPlayer());
+				GameFixture.RunUntil(() => pm.Player.FreeSamuraiSlotCount > 0, 20);
+			}
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIGachaFront/Return");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene: " + GameFixture.Scene);
+		}
+
 		/// <summary>Taps the first active button whose path holds the part (rows named after their prefab's clone).</summary>
 		static void TapButton(string part)
 		{
