@@ -49,6 +49,10 @@ public static class cUtility
 		}
 		GameObject root = new GameObject( GetRootName( layer ) );
 		root.layer = (int)layer;
+		if( layer == eLayer.Action3D ) {
+			// The 3D root that the battle environment gives the field ambient colour to.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
+		}
 
 		GameObject camObj = new GameObject( CAMERA_NAME );
 		camObj.layer = (int)layer;
@@ -63,10 +67,13 @@ public static class cUtility
 			cam.orthographic = true;
 			cam.orthographicSize = 1.0f;
 			camObj.AddComponent<UICamera>();
-		}
-		else {
-			// A 3D layer: its camera keeps the horizontal view on tall screens (the scenes set its base field of view).
+		} else {
+			// A 3D layer's camera keeps its view across screen aspects, as the scenes' cameras do.
 			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
+		}
+		if( layer == eLayer.Action3D ) {
+			// The 3D action root holds the field ambient colour for the renderers below it.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
 		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {

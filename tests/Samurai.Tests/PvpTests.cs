@@ -1,0 +1,237 @@
+// PvP, tower and co-op: the jobs run from the program's start, and the rules they rest on.
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Battle;
+using Battle.BattleRpc;
+using Chat.RpcDefine;
+using Samurai.App.Common;
+using Samurai.App;
+using Samurai.App.PVP;
+using Samurai.App.Pvp;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	[Collection("game")]
+	public class PvpTests
+	{
+		[Fact]
+		public void APvPBattleIsFoughtOnTheClientAndTheServerKeepsItsResult()
+		{
+			ToScene("PVPMain");
+			cMbPrefabControllerPVPUIPvPTop top = Shown<cMbPrefabControllerPVPUIPvPTop>();
+			cPvPGenericInfo before = new cPvPGenericInfo();
+			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(before));
+			uint fought = before.WinCount + before.LoseCount;
+
+			// The top's VS button, then the opponent list's battle button (as the prefab wires them).
+			Shown(top.OnVS, () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
+			Shown(Running<cMbPrefabControllerPVPUIPvPVS>().OnBattleStart, () => GameFixture.Scene != "PVPMain");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
+
+			cPvPData pvp = cGameManager.GetInstance().ParamManager.PvPData;
+			cPvPGenericInfo after = pvp.ApiInfo;
+			Assert.NotNull(after);
+			// The server read the encrypted report: the record grew by one, with the client's own verdict.
+			Assert.Equal(fought + 1, after.WinCount + after.LoseCount);
+			Assert.Equal(pvp.DstInfo.Victory, after.IsWin);
+			Assert.Equal(before.Bp - 1, after.Bp);
+
+			// The replay ends on the PvP result, which offers the opponent a friend request.
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "PVPMain" && Object.FindObjectOfType<cMbPrefabControllerPVPUIPvPResult>() != null), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIFriendListConfirmDlg/NoButton") != null), "no friend request");
+			GameFixture.Tap("UIFriendListConfirmDlg/NoButton");
+		}
+
+		[Theory]
+		[InlineData(true, "turn 1\nP0 \"attack\" E0 \\ 120")]
+		[InlineData(false, "")]
+		public void TheEncryptedReportReadsBackOnTheServer(bool victory, string log)
+		{
+			ToScene("PVPMain");
+			cPvPGenericInfo info = new cPvPGenericInfo();
+			Wait(cGameManager.GetInstance().ParamManager.GameServer.battlePvP(info, "0", victory, 100, log));
+			Assert.Equal(victory, info.IsWin);
+			Assert.Equal(victory ? 10 : 0, info.AddPoint);
+		}
+
+		[Fact]
+		public void TheTowerShowsTheServersFloorAndItsChallengeOpensTheEntry()
+		{
+			ToScene("TowerMain");
+			GameFixture.TapWhenShown("UITowerMain/ChallengeButton");
+			// The floor the server opened (the first) and the quest entry of that floor.
+			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Tower.EnterableFloor);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestCommon/Back") != null), "no tower entry");
+			GameFixture.Tap("UIQuestCommon/Back");
+		}
+
+		// A side wiped out loses at once; past the turn limit more fighters standing win, and a tie (same count,
+		// same HP) goes to the player. (The shipped samurai deal no damage, so no one falls in the fight.)
+		[Theory]
+		[InlineData(1, 0, true)]
+		[InlineData(0, 1, false)]
+		[InlineData(2, 1, true)]
+		[InlineData(1, 2, false)]
+		[InlineData(1, 1, true)]
+		public void ThePvPVerdict(int players, int rivals, bool victory)
+		{
+			ToScene("PVPMain");
+			cPvPGenericInfo info = new cPvPGenericInfo();
+			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(info));
+			Samurai.Network.cPvpPlayerListParam opponent = info.OpponentPlayers[0];
+			cPvpDstInfo result = new cPvpDstInfo();
+			Samurai.App.Battle.cBattleCalcPvp.Calc(Side(opponent, players), Side(opponent, rivals), result);
+			Assert.Equal(victory, result.Victory);
+		}
+
+		/// <summary>A side of four slots with that many fighters, each a samurai of the opponent as the opponent list makes it.</summary>
+		static cSamurai[] Side(Samurai.Network.cPvpPlayerListParam opponent, int count)
+		{
+			cSamurai[] side = new cSamurai[4];
+			for (int i = 0; i < count; i++)
+			{
+				side[i] = new cSamurai(opponent.Samurai[0], false, true);
+				side[i].setWeapon(new cWeapon(opponent.Weapon[0]));
+			}
+			return side;
+		}
+
+		[Fact]
+		public void TwoCoopPlayersInOneBattleSeeEachOthersChatAndActions()
+		{
+			Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameFixture.Scene)), "no game");
+			int port = int.Parse(System.Environment.GetEnvironmentVariable("SAMURAI_REALTIME_PORT"));
+			BattleRpcClient a = Player(port, "coop-a", 7001, "Aoi"), b = Player(port, "coop-b", 7002, "Ren");
+			List<MultiplayBattlePlayerLogin> joined = new List<MultiplayBattlePlayerLogin>();
+			a.Rpc.OnMultiplayBattleAssign = (logins, logouts) => joined.AddRange(logins);
+			List<ChatMessage> heard = new List<ChatMessage>();
+			b.Chat.OnNewMessage = heard.Add;
+			List<MultiplayBattleQueue> seenByA = new List<MultiplayBattleQueue>(), seenByB = new List<MultiplayBattleQueue>();
+			a.Rpc.OnMultiplayBattleQueue = q => seenByA.AddRange(q);
+			b.Rpc.OnMultiplayBattleQueue = q => seenByB.AddRange(q);
+			try
+			{
+				a.Begin();
+				Assert.True(Pump(() => a.Logined, a, b), "a never logged in");
+				b.Begin();
+				Assert.True(Pump(() => b.Logined && joined.Count > 0, a, b), "b never joined a's battle");
+				Assert.Equal(2, b.StartInfo.logins.Length);
+				Assert.Equal("Ren", joined[0].Name);
+
+				a.Chat.Send("ready");
+				Assert.True(Pump(() => heard.Count > 0, a, b), "no chat line");
+				Assert.Equal("ready", heard[0].Message);
+				Assert.Equal("Aoi", heard[0].DisplayName);
+
+				b.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy(1, 0, new MultiplayBattleActionInfo { samurai = 2 });
+				Assert.True(Pump(() => seenByA.Count > 0 && seenByB.Count > 0, a, b), "the action reached no one");
+				Assert.Equal(7002, seenByA[0].actorIndexInt);
+				Assert.Equal(2, seenByA[0].samuraiIndex);
+				Assert.True(seenByA[0].Condition[0].AfterHP < b.StartInfo.FieldEnemyUnit.HpMax, "the enemy took no damage");
+			}
+			finally
+			{
+				a.Close("test end");
+				b.Close("test end");
+			}
+		}
+
+		static BattleRpcClient Player(int port, string id, int intId, string name)
+		{
+			string json = "{\"param\":{\"PlayerId\":\"" + id + "\",\"Id\":" + intId + ",\"Name\":\"" + name + "\"}}";
+			// One enemy of no field room: both players meet in its battle.
+			return new BattleRpcClient("127.0.0.1", port, 9901, 100, json, "1", "1", ReauthStatus.None, 10000);
+		}
+
+		/// <summary>Moves both connections on, frame by frame, until the condition holds.</summary>
+		static bool Pump(System.Func<bool> condition, params BattleRpcClient[] clients)
+		{
+			return GameFixture.RunUntil(() =>
+			{
+				foreach (BattleRpcClient c in clients) c.Update();
+				return condition();
+			}, 10);
+		}
+
+		/// <summary>Runs a server call of the game to its end.</summary>
+		static void Wait(IEnumerator call)
+		{
+			bool done = false;
+			cGameManager.StartCoroutine(Then(call, () => done = true));
+			Assert.True(GameFixture.RunUntil(() => done), "no answer");
+		}
+
+		static IEnumerator Then(IEnumerator co, System.Action end)
+		{
+			yield return cGameManager.StartCoroutine(co);
+			end();
+		}
+
+		/// <summary>The screen once it runs (takes its buttons).</summary>
+		static T Shown<T>() where T : cMbPrefabControllerPvPBase
+		{
+			T screen = null;
+			Assert.True(GameFixture.RunUntil(() => (screen = Running<T>()) != null), "not shown: " + typeof(T).Name);
+			return screen;
+		}
+
+		static T Running<T>() where T : cMbPrefabControllerPvPBase
+		{
+			PropertyInfo running = typeof(cMbPrefabControllerPvPBase).GetProperty("IsExecute", BindingFlags.Instance | BindingFlags.NonPublic);
+			T screen = Object.FindObjectOfType<T>();
+			return screen != null && (bool)running.GetValue(screen) ? screen : null;
+		}
+
+		/// <summary>Presses a button of a screen (its handler, as the prefab wires it) until the press shows.</summary>
+		static void Shown(System.Action press, System.Func<bool> shown)
+		{
+			for (int i = 0; i < 20 && !shown(); i++)
+			{
+				press();
+				GameFixture.RunUntil(shown, 3);
+			}
+			Assert.True(shown(), "the press did nothing in " + GameFixture.Scene);
+		}
+
+		/// <summary>
+		/// Gets the game to the scene: from the title as a new player (sign-up, the download screen's tap, and the
+		/// first scene after the tutorial taken over by the scene, as the menus move there), else from where it is.
+		/// </summary>
+		static void ToScene(string scene, bool retried = false)
+		{
+			if (retried)
+			{
+				// The player signed up already: the title's start signs in.
+				for (int i = 0; i < 60 && GameFixture.Scene == "TitleMain"; i++)
+				{
+					if (GameObject.Find("UIMain/StartButton") != null) GameFixture.Tap("UIMain/StartButton");
+					GameFixture.RunUntil(() => GameFixture.Scene != "TitleMain", 1);
+				}
+			}
+			GameFixture.SignUp();
+			cSceneManager sm = cSceneManager.GetInstance();
+			for (int i = 0; i < 30 && GameFixture.Scene == "TitleDataDownloadMain"; i++)
+			{
+				if (GameObject.Find("UIDownloadMain/Button") != null) GameFixture.Tap("UIDownloadMain/Button");
+				GameFixture.RunUntil(() => GameFixture.Scene != "TitleDataDownloadMain", 2);
+			}
+			if (GameFixture.Scene == "TitleTutorial")
+			{
+				Assert.True(GameFixture.RunUntil(() => sm.IsReserved), "the tutorial never ends");
+				sm.NextScene(scene);
+			}
+			string name = scene.Split('?')[0];
+			if (GameFixture.Scene == name) return;
+			sm.NextScene(scene);
+			if (GameFixture.RunUntil(() => GameFixture.Scene == name, 15) || retried) return;
+			// A scene that runs leaves only through its own menus: back to the title and in again.
+			cGameManager.Abort();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
+			ToScene(scene, true);
+			Assert.True(GameFixture.Scene == name, "scene: " + GameFixture.Scene);
+		}
+	}
+}
