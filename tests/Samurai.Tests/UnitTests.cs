@@ -1,4 +1,3 @@
-using System;
 using Samurai.App;
 using UnityEngine;
 using Xunit;
@@ -24,27 +23,56 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(Running, 30), "not running: " + scene);
 		}
 
-		static void Buttons()
-		{
-			Console.WriteLine("=== in " + GameFixture.Scene);
-			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
-				if (b.gameObject.activeInHierarchy && !b.name.StartsWith("Btn_") && !b.name.StartsWith("UICommandButton")) Console.WriteLine("  btn " + Path(b.transform));
-		}
-		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
-		[Fact]
-		public void TheSamuraiListOpensTheDetailOfTheSamurai()
+		static void OpenSamuraiDetail()
 		{
 			Open("HomeUnitGrowthDetail");
 			GameFixture.TapWhenShown("UIUnitList/Grid/SamuraiThumb(Clone)");
-			Assert.True(GameFixture.RunUntil(() => Shown("UIUnitGrowthDetailAccessory/BtnGradeUp") && Shown("UIUnitGrowthDetailOver/LockBtn"), 10));
+			Assert.True(GameFixture.RunUntil(() => Shown("UIUnitGrowthDetailOver/LockBtn") && Shown("UIUnitGrowthDetailAccessory/BtnPowerUp"), 15));
+			GameFixture.RunUntil(() => false, 2);
 		}
 
 		[Fact]
-		public void ThePartyScreenShowsTheDecks()
+		public void TheSamuraiDetailLocksTheSamuraiAndUnlockingAsksFirst()
+		{
+			OpenSamuraiDetail();
+			global::GameServer.Samurai sam = global::GameServer.Player.Current.SamuraiList[0];
+			Assert.Equal(0, sam.Team);
+
+			GameFixture.Tap("UIUnitGrowthDetailOver/LockBtn");
+			Assert.True(GameFixture.RunUntil(() => sam.Team == 1, 10), "locked on the server");
+			GameFixture.RunUntil(() => false, 1);
+
+			GameFixture.Tap("UIUnitGrowthDetailOver/LockBtn");
+			GameFixture.RunUntil(() => false, 1);
+			Assert.Equal(1, sam.Team);
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => sam.Team == 0, 10), "unlocked on the server");
+		}
+
+		[Fact]
+		public void PowerUpInTheSamuraiDetailOpensTheMaterialSelectionWithTheSamuraiAsBase()
+		{
+			OpenSamuraiDetail();
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFusionMaterialSelect/BaseThumb/SamuraiThumb") && Shown("UIFusionMaterialSelect/FusionButton"), 10));
+		}
+
+		[Fact]
+		public void APartySlotDoesNotTakeTheSamuraiOfAnotherSlot()
 		{
 			Open("HomePartyOrganization");
-			Assert.True(Shown("UIPartyOrganization"));
+			uint[] deck = global::GameServer.Player.Current.Decks[0];
+			uint leader = deck[0];
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIPartyOrganization/Btn_Samurai02");
+			string thumb = "UIPartyOrganizationDialog/ItemGridParent1/VGrid/SamuraiThumb(Clone)";
+			Assert.True(GameFixture.RunUntil(() => Shown(thumb), 10));
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap(thumb);
+			GameFixture.RunUntil(() => false, 2);
+			Assert.True(Shown(thumb), "the dialog stays open");
+			Assert.Equal(new uint[] { leader, 0, 0, 0 }, deck);
 		}
 
 		[Fact]
