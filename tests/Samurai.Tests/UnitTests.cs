@@ -1,4 +1,5 @@
 using Samurai.App;
+using Samurai.App.Common;
 using UnityEngine;
 using Xunit;
 
@@ -103,6 +104,29 @@ namespace Samurai.Tests
 			GameFixture.TapWhenShown(tab);
 			Assert.Equal("HomeInventry", GameFixture.Scene);
 			Assert.True(Shown("UIInventry/Sort"));
+		}
+
+		static cSamurai NewSamurai()
+		{
+			GameFixture.Home();
+			return new cSamurai(cGameManager.GetInstance().ParamManager.getSamuraiData((eSamurai)1));
+		}
+
+		// The sell price: each sub-formula (level, growth, equipment, luck) is evaluated with its value put in, then the
+		// price formula sums them with the rarity factor (masterdata: Level*10, GrowCount*10, CompCount*10, Luck).
+		[Theory]
+		[InlineData(1, 0, 0)]
+		[InlineData(3, 0, 0)]
+		[InlineData(2, 7, 0)]
+		[InlineData(1, 0, 2)]
+		public void TheSellPriceAddsLevelGrowthLuckAndRarity(int level, int luck, int parts)
+		{
+			cSamurai sam = NewSamurai();
+			sam.Level = level;
+			sam.SamuraiLuck = luck;
+			sam.SamuraiPartsLevel = parts;
+			int rarity = cGameManager.GetInstance().ParamManager.ConstantsSamuraiSell.RareFactor[(int)sam.Rare];
+			Assert.Equal(sam.Level * 10 + sam.SamuraiPartsLevel * 10 + sam.SamuraiLuck + rarity, sam.SellPrice);
 		}
 	}
 }
