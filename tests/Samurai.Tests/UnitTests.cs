@@ -128,5 +128,25 @@ namespace Samurai.Tests
 			int rarity = cGameManager.GetInstance().ParamManager.ConstantsSamuraiSell.RareFactor[(int)sam.Rare];
 			Assert.Equal(sam.Level * 10 + sam.SamuraiPartsLevel * 10 + sam.SamuraiLuck + rarity, sam.SellPrice);
 		}
+
+		// The weapon sort: equipped weapons first in every mode, then the mode's key (higher first), then the
+		// lower serial for weapons that look the same.
+		[Theory]
+		[InlineData(eWeaponSort.Level, new uint[] { 4, 2, 3, 1 })]
+		[InlineData(eWeaponSort.Serial, new uint[] { 4, 1, 2, 3 })]
+		public void TheWeaponSortPutsEquippedFirstThenTheKeyThenTheSerial(eWeaponSort sort, uint[] order)
+		{
+			GameFixture.Home();
+			var list = new System.Collections.Generic.List<cWeapon>();
+			int[] levels = { 3, 5, 5, 1 };
+			for (uint i = 1; i <= 4; i++) list.Add(new cWeapon((eWeapon)1, i) { Level = levels[i - 1] });
+			list[3].Equip = true;
+			cWeaponSortComparer comparer = new cWeaponSortComparer();
+			eWeaponSort was = comparer.SortType;
+			comparer.SortType = sort;
+			list.Sort(comparer);
+			comparer.SortType = was;
+			Assert.Equal(order, list.ConvertAll(w => w.Serial).ToArray());
+		}
 	}
 }
