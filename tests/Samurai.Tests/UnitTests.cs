@@ -85,6 +85,34 @@ namespace Samurai.Tests
 			Assert.True(Shown("UIWeaponList/SortButton"));
 		}
 
+		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+		[Fact]
+		public void AWeaponSoldFromTheListLeavesThePlayerForMoney()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			global::GameServer.Weapon w = p.AddWeapon(2);
+			cGameManager.GetInstance().ParamManager.GameServer.initialize();
+			GameFixture.GoTo("HomeInventry");
+			Open("HomeWeaponList");
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIWeaponList/SellButton");
+			GameFixture.RunUntil(() => false, 2);
+			long money = p.Money;
+			GameObject thumb = null;
+			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				if (b.gameObject.activeInHierarchy && Path(b.transform).EndsWith("UIWeaponList/Grid/ItemThumb(Clone)")) thumb = b.gameObject;
+			UICamera.Tap(thumb);
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIWeaponList/OKButton");
+			GameFixture.TapWhenShown("UIWeaponListSellDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => p.FindWeapon(w.Serial) == null, 10), "sold on the server");
+			Assert.True(p.Money > money);
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Player.WeaponList.Count);
+		}
+
 		[Fact]
 		public void TheSmithOpensTheListOfWeaponsToStrengthen()
 		{
