@@ -110,7 +110,7 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => p.FindWeapon(w.Serial) == null, 10), "sold on the server");
 			Assert.True(p.Money > money);
 			GameFixture.TapWhenShown("CommonDialog/OKButton");
-			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Player.WeaponList.Count);
+			Assert.Single(cGameManager.GetInstance().ParamManager.Player.WeaponList);
 		}
 
 		[Fact]
