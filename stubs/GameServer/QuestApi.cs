@@ -1,7 +1,7 @@
 // Stands in for the game server's play APIs: quest (start, end, map jump, continue, skip, flags, play counts, event
 // and key quests), battle, tower, PvP and the HTTP side of multi-play. A quest start spends stamina and opens a
 // session (uid); its end gives exp and money, marks the quest cleared and unlocks the next one. Multi-play rooms
-// are served empty: the multi-play servers (TCP) have no stand-in.
+// are one open room a co-op quest; its field and battles are the realtime stand-in's (Realtime/).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +18,9 @@ namespace GameServer
 		const long ContinueGem = 1;
 		/// <summary> What a won quest gives: player exp, exp for each samurai of the deck, money. </summary>
 		const uint QuestPlayerExp = 10, QuestSamuraiExp = 10, QuestMoney = 100;
-		/// <summary> eQuestClearFlag: Unlock 1, Played 2, ClearLv1 3 (+ difficulty). </summary>
-		const uint FlagUnlock = 1, FlagPlayed = 2, FlagClear = 3;
+		/// <summary> Bits of a quest's flag, 1 &lt;&lt; eQuestClearFlag (Unlock 1, Played 2, ClearLv1 3 + difficulty), as the client reads them. </summary>
+		public const uint FlagUnlock = 1u << 1, FlagPlayed = 1u << 2;
+		public static uint FlagClear(int difficulty) { return 1u << (3 + Math.Max(0, difficulty)); }
 		/// <summary> PvP battle points (Constants PvP: 5, one back each 600 s). </summary>
 		const int BpMax = 5;
 		const int BpRecoverSec = 600;
@@ -71,7 +72,9 @@ namespace GameServer
 			r["api/v1/pvp/battle"] = PvpBattle;
 			r["api/v1/pvp/bprecovery"] = PvpBpRecovery;
 
-			r["api/v1/multi/rooms"] = c => new Ok { { "Rooms", new object[0] } };
+			// One open room for the one co-op quest of the master data (multiplay ID 0); its field is the realtime stand-in's.
+			r["api/v1/multi/rooms"] = c => new Ok { { "Rooms", new object[] {
+				new J { { "quest_id", 0 }, { "room_id", 1 }, { "players", 0 }, { "capacity", 4 }, { "friend", false } } } } };
 			r["api/v1/multi/begin"] = MultiBegin;
 			r["api/v1/multi/result"] = MultiResult;
 		}
@@ -95,9 +98,9 @@ namespace GameServer
 		{
 			Player p = c.P;
 			int id = c.In.Int("id");
-			if (p.QuestFlag(id) < FlagUnlock) throw new HttpError(400, "quest " + id + " is locked");
+			if ((p.QuestFlag(id) & FlagUnlock) == 0) throw new HttpError(400, "quest " + id + " is locked");
 			SpendAp(p, QuestAp);
-			if (p.QuestFlag(id) < FlagPlayed) p.QuestFlags[id] = FlagPlayed;
+			p.QuestFlags[id] = p.QuestFlag(id) | FlagPlayed;
 			uint uid = p.NextUid();
 			s_Quests[uid] = new Session { QuestId = id, Difficulty = c.In.Int("difficulty"), Deck = c.In.Int("deck") };
 			Kunoichi k = p.FindKunoichi(c.In.UInt("kunoichi"));
@@ -118,7 +121,7 @@ namespace GameServer
 		/// <summary> Marks a won quest cleared and unlocks the next quest of the table. </summary>
 		static uint Clear(Player p, int id, int difficulty)
 		{
-			uint flag = Math.Max(p.QuestFlag(id), FlagClear + (uint)Math.Max(0, difficulty));
+			uint flag = p.QuestFlag(id) | FlagClear(difficulty);
 			p.QuestFlags[id] = flag;
 			int at = Array.IndexOf(Player.QuestIds, id);
 			if (at >= 0 && at + 1 < Player.QuestIds.Length && p.QuestFlag(Player.QuestIds[at + 1]) == 0)
@@ -157,7 +160,7 @@ namespace GameServer
 			uint money = 0, exp = 0;
 			if (win)
 			{
-				bool first = flag < FlagClear;
+				bool first = (flag & FlagClear(q.Difficulty)) == 0;
 				flag = Clear(p, q.QuestId, q.Difficulty);
 				exp = QuestPlayerExp;
 				money = QuestMoney;
@@ -214,7 +217,7 @@ namespace GameServer
 		{
 			Player p = c.P;
 			int id = c.In.Int("id");
-			if (p.QuestFlag(id) < FlagClear) throw new HttpError(400, "quest " + id + " is not cleared");
+			if ((p.QuestFlag(id) & FlagClear(0)) == 0) throw new HttpError(400, "quest " + id + " is not cleared");
 			SpendAp(p, QuestAp);
 			// eItemCategory.SkipTicket = 24
 			p.Take(new Item(24, (uint)c.In.Int("ticket"), 1));

@@ -1,7 +1,8 @@
 // Part of the UnityEngine stand-in (no Unity counterpart): steps the running coroutines. A coroutine runs at once
 // up to its first yield; then null/numbers wait a frame, WaitForSeconds waits scaled time, WaitForEndOfFrame and
 // WaitForFixedUpdate wait for those points, a nested IEnumerator runs inside, a Coroutine/AsyncOperation/
-// CustomYieldInstruction is waited for.
+// CustomYieldInstruction is waited for (a
+// coroutine waiting on another goes on in the frame the other ends).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -55,6 +56,11 @@ namespace UnityEngine
 				return;
 			}
 			if (!co.m_Done) co.Stop();
+			// As in Unity, a coroutine waiting on this one goes on in the same frame it ends.
+			foreach (Coroutine waiter in s_Running.ToArray())
+			{
+				if (!waiter.m_Done && waiter.m_Waiting == co) Step(waiter);
+			}
 		}
 
 		static bool Ready(Coroutine co, Phase phase)
@@ -77,9 +83,21 @@ namespace UnityEngine
 			{
 				if (co.m_Done) continue;
 				if (co.m_Owner != null && (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy)) { co.Stop(); continue; }
-				if (Ready(co, phase)) Step(co);
+				if (Ready(co, phase)) { Step(co); if (co.m_Done) ResumeWaiters(co); }
 			}
 			s_Running.RemoveAll(c => c.m_Done);
+		}
+
+		/// <summary>As in Unity, a coroutine waiting for one that has just ended goes on in the same frame.</summary>
+		static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine co in s_Running.ToArray())
+			{
+				if (co.m_Done || co.m_Waiting != done) continue;
+				if (co.m_Owner != null && (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy)) continue;
+				Step(co);
+				if (co.m_Done) ResumeWaiters(co);
+			}
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.GameObject: a node of the scene with a Transform and components, its active state,
 // tag and layer, component lookups, Find/FindWithTag and SendMessage/BroadcastMessage.
-// A placeholder GameObject (from an asset that is not on disk) makes a missing component on GetComponent<T>().
+// A placeholder GameObject (from an asset that is not on disk) makes a missing component on GetComponent<T>() (the
+// script named after the placeholder where T is its base, see Placeholders.ScriptFor).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -133,7 +134,11 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = FindComponent(type);
-			if (c == null && m_IsPlaceholder && Placeholders.CanMakeUp(type)) c = AddComponent(type);
+			if (c == null && m_IsPlaceholder)
+			{
+				Type script = Placeholders.ScriptFor(type, m_Name);
+				if (script != null) c = AddComponent(script);
+			}
 			return c;
 		}
 
@@ -189,7 +194,8 @@ namespace UnityEngine
 				c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
 				if (c != null) return c;
 			}
-			return null;
+			// A placeholder holds what is asked of it (as GetComponent).
+			return m_IsPlaceholder ? GetComponent(type) : null;
 		}
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
@@ -213,6 +219,11 @@ namespace UnityEngine
 		{
 			List<Component> r = new List<Component>();
 			if (includeInactive || activeInHierarchy) CollectInChildren(type, includeInactive, r);
+			if (r.Count == 0 && m_IsPlaceholder && (includeInactive || activeInHierarchy))
+			{
+				Component c = GetComponent(type);
+				if (c != null) r.Add(c);
+			}
 			return r.ToArray();
 		}
 
@@ -237,10 +248,7 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			results.Clear();
-			if (!includeInactive && !activeInHierarchy) return;
-			List<Component> r = new List<Component>();
-			CollectInChildren(typeof(T), includeInactive, r);
-			foreach (Component c in r) results.Add((T)(object)c);
+			foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive)) results.Add((T)(object)c);
 		}
 
 		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }

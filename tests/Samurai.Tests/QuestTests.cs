@@ -1,0 +1,98 @@
+// Quests: the quest select (story part, stage list, entry), the field it starts, and the rules behind them.
+using System.Reflection;
+using Samurai.App;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	[Collection("game")]
+	public class QuestTests
+	{
+		/// <summary>From wherever the game is, home and on to the scene through the global menu, as a player goes.</summary>
+		static void Reach(string scene)
+		{
+			GameFixture.Home();
+			GameFixture.GoTo(scene);
+		}
+
+		/// <summary>A swipe on the list under the object that ends with its first item at the centre (the list's centring reports it).</summary>
+		static void Swipe(string path)
+		{
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path);
+			UICenterOnChild center = GameObject.Find(path).GetComponentInChildren<UICenterOnChild>();
+			Assert.True(center != null, "no centring list under " + path);
+			center.CenterOn(center.transform.GetChild(0));
+			EngineLoop.RunFrames(2);
+		}
+
+		/// <summary>Taps the object (once shown) again each second, as a player whose tap came too early does, until the next screen shows.</summary>
+		static void TapUntil(string path, System.Func<bool> shown, System.Action before = null)
+		{
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path + " in " + GameFixture.Scene);
+			for (int i = 0; i < 10 && !shown(); i++)
+			{
+				if (before != null) before();
+				if (GameObject.Find(path) != null) GameFixture.Tap(path);
+				GameFixture.RunUntil(shown, 1);
+			}
+			Assert.True(shown(), "nothing came of tapping " + path + " in " + GameFixture.Scene);
+		}
+
+		/// <summary>Story quest select: part, stage, entry; the field opens and the server spends the stamina.</summary>
+		static void EnterStoryQuest()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
+		}
+
+		static readonly BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+		/// <summary>The field's player actor while FieldMain runs its quest, else null.</summary>
+		static Samurai.App.Field.cMbFieldActor FieldPlayer()
+		{
+			object scene = cSceneManager.GetInstance().CurrentSceneController;
+			if (!(scene is Samurai.App.Field.cSceneControllerFieldMain)) return null;
+			var main = (Samurai.App.Field.cPrefabControllerFieldUIMain)scene.GetType().GetField("m_Main", Private).GetValue(scene);
+			object logic = main != null ? main.FieldLogic : null;
+			if (logic == null) return null;
+			var fc = (Samurai.App.Field.aFieldController)logic.GetType().GetField("m_FieldController", Private).GetValue(logic);
+			return fc != null ? fc.Player : null;
+		}
+
+		/// <summary>Holds a finger on the field's touch area for a moment (forward), as a player walks a step.</summary>
+		static void Step()
+		{
+			GameObject touch = GameObject.Find("UIMain/Touch");
+			if (touch != null)
+			{
+				touch.SendMessage("OnPress", true);
+				EngineLoop.RunFrames(3);
+				touch.SendMessage("OnPress", false);
+			}
+			GameFixture.RunUntil(() => false, 1);
+		}
+
+		[Fact]
+		public void WalkingTheFieldForwardMeetsTheBossAndOpensTheBattle()
+		{
+			EnterStoryQuest();
+			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
+			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
+		}
+
+		[Fact]
+		public void AStoryQuestChosenInTheQuestSelectOpensItsFieldAndSpendsStamina()
+		{
+			int ap = GameServer.Player.Current.Ap;
+			EnterStoryQuest();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Ap == ap - 1, 20), "stamina " + GameServer.Player.Current.Ap + " of " + ap);
+			int quest = cGameManager.GetInstance().ParamManager.FieldID;
+			Assert.Equal(GameServer.QuestApi.FlagUnlock | GameServer.QuestApi.FlagPlayed, GameServer.Player.Current.QuestFlag(quest));
+		}
+	}
+}
