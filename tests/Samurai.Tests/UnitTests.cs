@@ -1,5 +1,5 @@
-using System;
 using Samurai.App;
+using Samurai.App.Common;
 using UnityEngine;
 using Xunit;
 
@@ -24,27 +24,56 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(Running, 30), "not running: " + scene);
 		}
 
-		static void Buttons()
-		{
-			Console.WriteLine("=== in " + GameFixture.Scene);
-			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
-				if (b.gameObject.activeInHierarchy && !b.name.StartsWith("Btn_") && !b.name.StartsWith("UICommandButton")) Console.WriteLine("  btn " + Path(b.transform));
-		}
-		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
-		[Fact]
-		public void TheSamuraiListOpensTheDetailOfTheSamurai()
+		static void OpenSamuraiDetail()
 		{
 			Open("HomeUnitGrowthDetail");
 			GameFixture.TapWhenShown("UIUnitList/Grid/SamuraiThumb(Clone)");
-			Assert.True(GameFixture.RunUntil(() => Shown("UIUnitGrowthDetailAccessory/BtnGradeUp") && Shown("UIUnitGrowthDetailOver/LockBtn"), 10));
+			Assert.True(GameFixture.RunUntil(() => Shown("UIUnitGrowthDetailOver/LockBtn") && Shown("UIUnitGrowthDetailAccessory/BtnPowerUp"), 15));
+			GameFixture.RunUntil(() => false, 2);
 		}
 
 		[Fact]
-		public void ThePartyScreenShowsTheDecks()
+		public void TheSamuraiDetailLocksTheSamuraiAndUnlockingAsksFirst()
+		{
+			OpenSamuraiDetail();
+			global::GameServer.Samurai sam = global::GameServer.Player.Current.SamuraiList[0];
+			Assert.Equal(0, sam.Team);
+
+			GameFixture.Tap("UIUnitGrowthDetailOver/LockBtn");
+			Assert.True(GameFixture.RunUntil(() => sam.Team == 1, 10), "locked on the server");
+			GameFixture.RunUntil(() => false, 1);
+
+			GameFixture.Tap("UIUnitGrowthDetailOver/LockBtn");
+			GameFixture.RunUntil(() => false, 1);
+			Assert.Equal(1, sam.Team);
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => sam.Team == 0, 10), "unlocked on the server");
+		}
+
+		[Fact]
+		public void PowerUpInTheSamuraiDetailOpensTheMaterialSelectionWithTheSamuraiAsBase()
+		{
+			OpenSamuraiDetail();
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFusionMaterialSelect/BaseThumb/SamuraiThumb") && Shown("UIFusionMaterialSelect/FusionButton"), 10));
+		}
+
+		[Fact]
+		public void APartySlotDoesNotTakeTheSamuraiOfAnotherSlot()
 		{
 			Open("HomePartyOrganization");
-			Assert.True(Shown("UIPartyOrganization"));
+			uint[] deck = global::GameServer.Player.Current.Decks[0];
+			uint leader = deck[0];
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIPartyOrganization/Btn_Samurai02");
+			string thumb = "UIPartyOrganizationDialog/ItemGridParent1/VGrid/SamuraiThumb(Clone)";
+			Assert.True(GameFixture.RunUntil(() => Shown(thumb), 10));
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap(thumb);
+			GameFixture.RunUntil(() => false, 2);
+			Assert.True(Shown(thumb), "the dialog stays open");
+			Assert.Equal(new uint[] { leader, 0, 0, 0 }, deck);
 		}
 
 		[Fact]
@@ -54,6 +83,34 @@ namespace Samurai.Tests
 			int samuraiWeapons = global::GameServer.Player.Current.WeaponList.FindAll(w => w.ID < global::GameServer.Player.KunoichiWeaponId).Count;
 			Assert.Equal(samuraiWeapons, cGameManager.GetInstance().ParamManager.Player.WeaponList.Count);
 			Assert.True(Shown("UIWeaponList/SortButton"));
+		}
+
+		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+		[Fact]
+		public void AWeaponSoldFromTheListLeavesThePlayerForMoney()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			global::GameServer.Weapon w = p.AddWeapon(2);
+			cGameManager.GetInstance().ParamManager.GameServer.initialize();
+			GameFixture.GoTo("HomeInventry");
+			Open("HomeWeaponList");
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIWeaponList/SellButton");
+			GameFixture.RunUntil(() => false, 2);
+			long money = p.Money;
+			GameObject thumb = null;
+			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				if (b.gameObject.activeInHierarchy && Path(b.transform).EndsWith("UIWeaponList/Grid/ItemThumb(Clone)")) thumb = b.gameObject;
+			UICamera.Tap(thumb);
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIWeaponList/OKButton");
+			GameFixture.TapWhenShown("UIWeaponListSellDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => p.FindWeapon(w.Serial) == null, 10), "sold on the server");
+			Assert.True(p.Money > money);
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			Assert.Single(cGameManager.GetInstance().ParamManager.Player.WeaponList);
 		}
 
 		[Fact]
@@ -75,6 +132,49 @@ namespace Samurai.Tests
 			GameFixture.TapWhenShown(tab);
 			Assert.Equal("HomeInventry", GameFixture.Scene);
 			Assert.True(Shown("UIInventry/Sort"));
+		}
+
+		static cSamurai NewSamurai()
+		{
+			GameFixture.Home();
+			return new cSamurai(cGameManager.GetInstance().ParamManager.getSamuraiData((eSamurai)1));
+		}
+
+		// The sell price: each sub-formula (level, growth, equipment, luck) is evaluated with its value put in, then the
+		// price formula sums them with the rarity factor (masterdata: Level*10, GrowCount*10, CompCount*10, Luck).
+		[Theory]
+		[InlineData(1, 0, 0)]
+		[InlineData(3, 0, 0)]
+		[InlineData(2, 7, 0)]
+		[InlineData(1, 0, 2)]
+		public void TheSellPriceAddsLevelGrowthLuckAndRarity(int level, int luck, int parts)
+		{
+			cSamurai sam = NewSamurai();
+			sam.Level = level;
+			sam.SamuraiLuck = luck;
+			sam.SamuraiPartsLevel = parts;
+			int rarity = cGameManager.GetInstance().ParamManager.ConstantsSamuraiSell.RareFactor[(int)sam.Rare];
+			Assert.Equal(sam.Level * 10 + sam.SamuraiPartsLevel * 10 + sam.SamuraiLuck + rarity, sam.SellPrice);
+		}
+
+		// The weapon sort: equipped weapons first in every mode, then the mode's key (higher first), then the
+		// lower serial for weapons that look the same.
+		[Theory]
+		[InlineData(eWeaponSort.Level, new uint[] { 4, 2, 3, 1 })]
+		[InlineData(eWeaponSort.Serial, new uint[] { 4, 1, 2, 3 })]
+		public void TheWeaponSortPutsEquippedFirstThenTheKeyThenTheSerial(eWeaponSort sort, uint[] order)
+		{
+			GameFixture.Home();
+			var list = new System.Collections.Generic.List<cWeapon>();
+			int[] levels = { 3, 5, 5, 1 };
+			for (uint i = 1; i <= 4; i++) list.Add(new cWeapon((eWeapon)1, i) { Level = levels[i - 1] });
+			list[3].Equip = true;
+			cWeaponSortComparer comparer = new cWeaponSortComparer();
+			eWeaponSort was = comparer.SortType;
+			comparer.SortType = sort;
+			list.Sort(comparer);
+			comparer.SortType = was;
+			Assert.Equal(order, list.ConvertAll(w => w.Serial).ToArray());
 		}
 	}
 }
