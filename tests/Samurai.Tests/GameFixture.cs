@@ -135,9 +135,10 @@ namespace Samurai.Tests
 						Tapped("TouchFullscreen");
 						break;
 					default:
-						// Elsewhere the global menu's home button, as a player goes home; a scene without it is left by an abort.
+						// Elsewhere the global menu's home button, as a player goes home; a scene that doesn't leave by it
+						// in a few seconds is left by an abort (quicker than waiting on it).
+						if (inScene.Elapsed.TotalSeconds > 6) return false;
 						if (IsRunning() && (Tapped("UIGenericMenu/Btn_Home") || Tapped("Menu") && RunUntil(() => false, 1) | Tapped("UIGenericMenu/Btn_Home"))) break;
-						if (inScene.Elapsed.TotalSeconds > 15) return false;
 						break;
 				}
 				RunUntil(() => false, 1);
