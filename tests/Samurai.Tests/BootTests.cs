@@ -25,6 +25,23 @@ namespace Samurai.Tests
 			Assert.Equal(p.Gem.ToString(), Label("UIHome2D", "MoneyB"));
 		}
 
+		// The notices button opens the official-info headline over the home and closing it goes back to the home loop.
+		[Fact]
+		public void TheNoticesOpenOverTheHomeAndClose()
+		{
+			GameFixture.Home();
+			GameFixture.TapWhenShown("UIMain/InfoButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIWebViewHeadline/CloseButton") != null, 10), "no notices");
+			GameFixture.TapWhenShown("UIWebViewHeadline/CloseButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIWebViewHeadline/CloseButton") == null, 10), "the notices stay");
+			Assert.Equal(0, cGameManager.GetInstance().ParamManager.InfomationNewestID);
+			Assert.Equal("HomeMain", GameFixture.Scene);
+			GameFixture.TapWhenShown("UIMain/Mission");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIGenericMission/Close") != null, 10), "the home takes no tap after the notices");
+			GameFixture.Tap("UIGenericMission/Close");
+			GameFixture.RunUntil(() => GameObject.Find("UIGenericMission/Close") == null, 10);
+		}
+
 		// The mission data holds no mission: the dialog fetches the list, says there is none, and closes back to the home.
 		[Fact]
 		public void TheMissionDialogListsNoMissionAndCloses()
