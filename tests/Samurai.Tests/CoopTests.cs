@@ -47,5 +47,25 @@ namespace Samurai.Tests
 				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
 			GameFixture.Home();
 		}
+
+		[Fact]
+		public void AChatStampSentInTheFieldComesBackFromTheRoomToTheFieldsChat()
+		{
+			EnterCoopField();
+			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
+				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
+			Chat.ChatClientLogic chat = Samurai.Network.cMultiplayFieldController.GetInstance().ChatLogic();
+			Assert.True(GameFixture.RunUntil(() => chat.OnNewMessage != null, 20), "the field's chat is not joined to the room");
+			string got = null, from = null;
+			Action<Chat.RpcDefine.ChatMessage> shown = chat.OnNewMessage;
+			chat.OnNewMessage = m => { got = m.Message; from = m.PlayerId; shown(m); };
+
+			// As cChatManager sends the first stamp of its list.
+			chat.Send("STAMP\t1");
+			Assert.True(GameFixture.RunUntil(() => got != null, 10), "no stamp came back");
+			Assert.Equal("STAMP\t1", got);
+			Assert.Equal(cGameManager.GetInstance().ParamManager.MultiplayFieldData.PlayerId, from);
+			GameFixture.Home();
+		}
 	}
 }

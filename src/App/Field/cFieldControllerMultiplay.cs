@@ -24,7 +24,8 @@ namespace Samurai.App.Field
 		}
 
 		/// <summary>
-		/// 配置のあと協力プレイのフィールドサーバーへ接続する (受付 → ゲートウェイ → フィールド認証、チャット履歴).
+		/// 配置のあと協力プレイのフィールドサーバーへ接続する (受付 → ゲートウェイ → フィールド認証、チャット履歴)、
+		/// 部屋のチャットを画面のチャットにつなぐ.
 		/// 新しいクエストでも再開でも同じ手順 (cMultiplayQuestResumptionHandler.Process).
 		/// </summary>
 		public override IEnumerator create( cQuestResumptionHandler handler )
@@ -33,6 +34,10 @@ namespace Samurai.App.Field
 			cMultiplayQuestResumptionHandler multi = handler as cMultiplayQuestResumptionHandler;
 			if ( multi != null && !multi.multiplay.isLogin ) {
 				yield return cGameManager.StartCoroutine( multi.Process( false, delegate( bool broken ) { } ) );
+			}
+			// 部屋のチャットを画面のチャットへ.
+			if ( multi != null && m_Logic.UI != null && m_Logic.UI.chatManager != null ) {
+				m_Logic.UI.chatManager.SetupChat( multi.multiplay.ChatLogic() );
 			}
 		}
 
