@@ -1,5 +1,6 @@
 // Co-op multiplay: HomeMultiPlay's quest, stage and entry screens, the room list, MultiBegin and the field.
 using System;
+using System.Collections.Generic;
 using Samurai.App;
 using UnityEngine;
 using Xunit;
@@ -66,6 +67,97 @@ namespace Samurai.Tests
 			Assert.Equal("STAMP\t1", got);
 			Assert.Equal(cGameManager.GetInstance().ParamManager.MultiplayFieldData.PlayerId, from);
 			GameFixture.Home();
+		}
+	}
+
+	/// <summary>
+	/// The battle's realtime messages (Battle.BattleRpcClient against the realtime stand-in the fixture starts): two players
+	/// in one battle room, one's action pushed to both, the room's end-of-battle report, and a refused connection.
+	/// </summary>
+	[Collection("game")]
+	public class CoopBattleRpcTests
+	{
+		static int s_Enemy = 900;
+
+		static int Port
+		{
+			get { return int.Parse(Environment.GetEnvironmentVariable("SAMURAI_REALTIME_PORT")); }
+		}
+
+		/// <summary>A player's battle client as cMultiplayBattleController makes it (its MultiBegin param as the json).</summary>
+		static Battle.BattleRpcClient Client(int port, int enemy, int id, string name)
+		{
+			string json = "{\"param\":{\"Id\":" + id + ",\"PlayerId\":\"" + id + "\",\"Name\":\"" + name + "\"}}";
+			return new Battle.BattleRpcClient("127.0.0.1", port, enemy, 200, json, "1", "1", Battle.BattleRpc.ReauthStatus.None, 2000);
+		}
+
+		static bool Pump(Func<bool> condition, params Battle.BattleRpcClient[] clients)
+		{
+			return GameFixture.RunUntil(() => { foreach (Battle.BattleRpcClient c in clients) c.Update(); return condition(); }, 10);
+		}
+
+		[Fact]
+		public void AnActionOfOnePlayerIsPushedToBothAndTheBeatenEnemyEndsTheBattleForBoth()
+		{
+			int enemy = ++s_Enemy;
+			Battle.BattleRpcClient a = Client(Port, enemy, 700001, "A"), b = Client(Port, enemy, 700002, "B");
+			List<Battle.BattleRpc.MultiplayBattleQueue> toB = new List<Battle.BattleRpc.MultiplayBattleQueue>();
+			List<Battle.BattleRpc.MultiplayBattlePlayerLogin> joinedA = new List<Battle.BattleRpc.MultiplayBattlePlayerLogin>();
+			Battle.BattleRpc.MultiplayBattleRewardList endA = null, endB = null;
+			a.Rpc.OnMultiplayBattleAssign = (logins, logouts) => joinedA.AddRange(logins);
+			a.Rpc.OnMultiplayBattleExitBattle = r => endA = r;
+			b.Rpc.OnMultiplayBattleQueue = q => toB.AddRange(q);
+			b.Rpc.OnMultiplayBattleExitBattle = r => endB = r;
+			try
+			{
+				a.Begin();
+				Assert.True(Pump(() => a.Logined, a), "A not logged in");
+				b.Begin();
+				Assert.True(Pump(() => b.Logined && joinedA.Count == 1, a, b), "B not in A's battle");
+				Assert.Equal("B", joinedA[0].Name.ToString());
+				Assert.Equal(2, b.StartInfo.logins.Length);
+
+				// A hits the enemy (100 HP, 40 a hit): B's queue shows A's action and the enemy's HP after it.
+				a.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy(3, 0, new Battle.BattleRpc.MultiplayBattleActionInfo { samurai = 1, weapon = 2, skill = 0 });
+				Assert.True(Pump(() => toB.Count == 1, a, b), "A's action never reached B");
+				Assert.Equal(3, toB[0].actionId);
+				Assert.Equal(1, toB[0].samuraiIndex);
+				Assert.Equal(60, toB[0].Condition[0].AfterHP);
+				Assert.Null(endB);
+
+				a.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy(3, 0, new Battle.BattleRpc.MultiplayBattleActionInfo());
+				b.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy(3, 0, new Battle.BattleRpc.MultiplayBattleActionInfo());
+				Assert.True(Pump(() => endA != null && endB != null, a, b), "no end-of-battle report");
+				Assert.Equal(3, toB.Count);
+				Assert.Equal(0, toB[2].Condition[0].AfterHP);
+				Assert.Equal(200, endA.hp);
+				Assert.NotEmpty(endB.reward);
+			}
+			finally
+			{
+				a.Close("test");
+				b.Close("test");
+			}
+		}
+
+		[Theory]
+		[InlineData(0)]
+		[InlineData(2)]
+		public void ARefusedConnectionAsksToRetryAndAbortsWhenTold(int retries)
+		{
+			// A port nothing listens on.
+			System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+
+			Battle.BattleRpcClient c = Client(port, ++s_Enemy, 700003, "C");
+			int asked = 0;
+			c.OnRetry = (ex, retry) => { asked++; retry(asked <= retries); };
+			c.Begin();
+			Assert.True(Pump(() => c.Abort, c), "never aborted");
+			Assert.Equal(retries + 1, asked);
+			Assert.False(c.Logined);
 		}
 	}
 }
