@@ -49,6 +49,10 @@ public static class cUtility
 		}
 		GameObject root = new GameObject( GetRootName( layer ) );
 		root.layer = (int)layer;
+		if( layer == eLayer.Action3D ) {
+			// The 3D root that the battle environment gives the field ambient colour to.
+			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
+		}
 
 		GameObject camObj = new GameObject( CAMERA_NAME );
 		camObj.layer = (int)layer;
@@ -70,10 +74,6 @@ public static class cUtility
 		if( layer == eLayer.Action3D ) {
 			// The 3D action root holds the field ambient colour for the renderers below it.
 			root.AddComponent<Samurai.ThreeD.cMb3DRoot>();
-		}
-		else {
-			// A 3D layer: its camera keeps the horizontal view on tall screens (the scenes set its base field of view).
-			camObj.AddComponent<Samurai.ThreeD.cMb3DAdjustVerticalAspect>();
 		}
 
 		if( layer == eLayer.Generic || layer == eLayer.GenericUIEffect3D ) {
@@ -215,14 +215,10 @@ public static class cUtility
 			Transform t = obj.transform.Find( name );
 			return ( t != null ) ? t.gameObject : null;
 		}
-		GameObject found = recursive ? CSTransform.SearchObjectFromName( obj, name ) : CSTransform.SearchObjectChildFromName( obj, name );
-		if( found == null ) {
-			// Not below it: ask the object for a direct child by that name (null in Unity; a blank
-			// prefab makes the child it lacks, as it does for every path).
-			Transform t = obj.transform.Find( name );
-			found = ( t != null ) ? t.gameObject : null;
+		if( recursive ) {
+			return CSTransform.SearchObjectFromName( obj, name );
 		}
-		return found;
+		return CSTransform.SearchObjectChildFromName( obj, name );
 	}
 
 	/// <summary>

@@ -1,0 +1,251 @@
+using System;
+using System.Collections;
+using Samurai.App;
+using Samurai.App.Common;
+using UnityEngine;
+using Xunit;
+using Server = global::GameServer.Player;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// Shops and facilities as a player uses them: premium shop, general store, casino.
+	/// Until HomeMain runs, a shop is entered the way the menus enter it (cSceneManager.NextScene) as the
+	/// previous screen leaves: the title's download screen, or the shop's own back button.
+	/// </summary>
+	[Collection("game")]
+	public class ShopTests
+	{
+		[Fact]
+		public void PremiumShopExtendsTheSamuraiSlotsForGems()
+		{
+			Enter("HomeMyPageStore");
+			Server p = Server.Current;
+			int slots = p.SamuraiSlots;
+			long gems = p.GemFree + p.GemPaid;
+			GameFixture.TapWhenShown("UIMyPageStore/Grid/0");
+			GameFixture.TapWhenShown("UIMyPageStoreConfirm/BtnYes");
+			GameFixture.TapWhenShown("UIMyPageStoreResult/BtnOK");
+			Assert.Equal(slots + 10, p.SamuraiSlots);
+			Assert.Equal(gems - 10, p.GemFree + p.GemPaid);
+			Assert.Equal(p.SamuraiSlots, cGameManager.GetInstance().ParamManager.Player.SamuraiSlotCount);
+		}
+
+		[Fact]
+		public void PremiumShopInAppPurchaseIsUnpaidAndGrantsNoGems()
+		{
+			Enter("HomeMyPageStore");
+			Server p = Server.Current;
+			long free = p.GemFree, paid = p.GemPaid;
+			int clientGem = cGameManager.GetInstance().ParamManager.Player.Gem;
+			GameFixture.TapWhenShown("UIMyPageStore/GemButton");
+			GameFixture.TapWhenShown("UIGemShopItem/Btn");
+			GameFixture.TapWhenShown("UIGemShopConfirm/yes");
+			GameFixture.RunUntil(() => false, 3);
+			Assert.Equal(free, p.GemFree);
+			Assert.Equal(paid, p.GemPaid);
+			Assert.Equal(clientGem, cGameManager.GetInstance().ParamManager.Player.Gem);
+		}
+
+		[Fact]
+		public void GeneralStoreSellsAStockItemForMoney()
+		{
+			Enter("HomeStore");
+			Server p = Server.Current;
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIFacilityStore/Grid/0");
+			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == money - 500, 10));
+			Assert.Equal(money - 500, p.Money);
+		}
+
+		[Fact]
+		public void CasinoSlotPlayIsPaidInMoney()
+		{
+			Enter("HomeCasino");
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long money = player.Money;
+			GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
+			Assert.True(GameFixture.RunUntil(() => player.Money != money, 10));
+			Assert.Equal(Server.Current.Money, player.Money);
+		}
+
+		[Fact]
+		public void BlackMarketSellsAStockItemForMoney()
+		{
+			Enter("HomeMarket");
+			Server p = Server.Current;
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIFacilityMarket/Grid/0");
+			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == money - 500, 10));
+			Assert.Equal(money - 500, p.Money);
+		}
+
+		[Fact]
+		public void MedalStoreExchangesMedalsForGoods()
+		{
+			Enter("HomeMedalStore");
+			Server p = Server.Current;
+			long medal = p.Medal;
+			int weapons = p.WeaponList.Count;
+			GameFixture.TapWhenShown("UIFacilityMedalStore/BannerGrid/0");
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFacilityMedalStore/GoodsGrid/0/Button");
+			GameFixture.TapWhenShown("UIFacilityMultiplePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => p.WeaponList.Count == weapons + 1, 10), "weapons " + p.WeaponList.Count);
+			Assert.Equal(medal - 10, p.Medal);
+		}
+
+		[Fact]
+		public void PharmacyMakesACarryItemForItsCost()
+		{
+			Enter("HomePharmacy");
+			Server p = Server.Current;
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			int money = player.Money;
+			uint had = Count(p, 5, 1);
+			GameFixture.TapWhenShown("UIFacilityPharmacyGoods/Button");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			Assert.Equal(money - 100, player.Money);
+			Assert.Equal(player.Money, p.Money);
+			Assert.Equal(had + 1, Count(p, 5, 1));
+		}
+
+		[Fact]
+		public void GeneralStoreRefreshesItsStockForGems()
+		{
+			Enter("HomeStore");
+			Server p = Server.Current;
+			long gems = p.GemFree + p.GemPaid;
+			GameFixture.TapWhenShown("UIFacilityStore/UpdateButton");
+			GameFixture.TapWhenShown("UIMarketUpdateDialog/UpdateButton");
+			Assert.True(GameFixture.RunUntil(() => p.GemFree + p.GemPaid == gems - 5, 10), "gems " + (p.GemFree + p.GemPaid));
+		}
+
+		[Fact]
+		public void CasinoInvestmentPaysTheRestOfTheLevelAndRaisesIt()
+		{
+			Enter("HomeCasino");
+			Server p = Server.Current;
+			var casino = cGameManager.GetInstance().ParamManager.Casino;
+			int level = casino.Level;
+			int rest = casino.getNextLevelAmount();
+			long money = p.Money;
+			Assert.True(rest > 0);
+			GameFixture.TapWhenShown("UIFacilityCasinoTop/InvestButton");
+			GameFixture.TapWhenShown("UITownInvestDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => casino.Level == level + 1, 10), "level " + casino.Level);
+			Assert.Equal(money - rest, p.Money);
+			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+		}
+
+		[Fact]
+		public void TrainingDojoTakesASpareSamuraiIntoTheBeginnerCourse()
+		{
+			// A samurai outside the party, bought at the store (stock slot 3).
+			Enter("HomeStore");
+			Server p = Server.Current;
+			int samurais = p.SamuraiList.Count;
+			GameFixture.TapWhenShown("UIFacilityStore/Grid/3");
+			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
+			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Count == samurais + 1, 10), "samurai " + p.SamuraiList.Count);
+			GameFixture.RunUntil(() => false, 2);
+
+			Enter("HomeTraining");
+			long money = p.Money;
+			GameFixture.TapWhenShown("TouchFullscreen");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");	// the beginner course is empty: choose samurai
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");	// the chosen samurai and the cost
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			var trained = p.SamuraiList.Find(s => s.Training == 1);
+			Assert.NotNull(trained);
+			Assert.Equal(money - 50 * trained.Level, p.Money);
+			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+		}
+
+		/// <summary> Short of money, the casino and the pharmacy say so and ask the server nothing. </summary>
+		[Fact]
+		public void CasinoWithTooLittleMoneyShowsANoticeAndPlaysNothing()
+		{
+			Server p = Server.Current;
+			long money = p.Money;
+			p.Money = 50;
+			try
+			{
+				Enter("HomeCasino");
+				GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
+				GameFixture.TapWhenShown("CommonDialog/OKButton");
+				Assert.Equal(50, p.Money);
+			}
+			finally { p.Money = money; }
+		}
+
+		[Fact]
+		public void PharmacyWithTooLittleMoneyShowsTheShortageAndMakesNothing()
+		{
+			Server p = Server.Current;
+			long money = p.Money;
+			uint had = Count(p, 5, 1);
+			p.Money = 50;
+			try
+			{
+				Enter("HomePharmacy");
+				GameFixture.TapWhenShown("UIFacilityPharmacyGoods/Button");
+				GameFixture.TapWhenShown("YesNoDialog/YesButton");
+				GameFixture.TapWhenShown("CommonDialog/OKButton");
+				Assert.Equal(50, p.Money);
+				Assert.Equal(had, Count(p, 5, 1));
+				Assert.Equal(50, cGameManager.GetInstance().ParamManager.Player.Money);
+			}
+			finally { p.Money = money; }
+		}
+
+		static uint Count(Server p, int category, uint id)
+		{
+			foreach (var it in p.Items) if (it.Category == category && it.ID == id) return it.Count;
+			return 0;
+		}
+
+		/// <summary>
+		/// Moves to the shop as the title's download screen leaves for home (cSceneManager.NextScene, as the
+		/// home menus call it), with the player's state read first as HomeMain reads it. From anywhere else
+		/// the game is first aborted back to the title and signed in again, as a returning player does.
+		/// </summary>
+		static void Enter(string scene)
+		{
+			GameFixture.SignUp();
+			if (GameFixture.Scene != "TitleDataDownloadMain" && GameFixture.Scene != "TitleMain")
+			{
+				cGameManager.Abort();
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleMain"), "scene: " + GameFixture.Scene);
+			}
+			while (GameFixture.Scene == "TitleMain")
+			{
+				if (GameObject.Find("UIMain/StartButton") != null) GameFixture.Tap("UIMain/StartButton");
+				GameFixture.RunUntil(() => GameFixture.Scene != "TitleMain", 2);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TitleDataDownloadMain"), "scene: " + GameFixture.Scene);
+			bool synced = false;
+			cGameManager.StartCoroutine(SyncPlayer(() => synced = true));
+			Assert.True(GameFixture.RunUntil(() => synced, 10));
+			GameFixture.RunUntil(() => GameObject.Find("UIWebViewHeadline/CloseButton") != null, 5);
+			if (GameObject.Find("UIWebViewHeadline/CloseButton") != null) GameFixture.Tap("UIWebViewHeadline/CloseButton");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIDownloadMain/Button") != null, 10));
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(GameObject.Find("UIDownloadMain/Button"));
+			cSceneManager sm = cSceneManager.GetInstance();
+			Assert.True(GameFixture.RunUntil(() => sm.IsReserved, 10), "not leaving " + GameFixture.Scene);
+			sm.NextScene(scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);
+		}
+
+		static IEnumerator SyncPlayer(Action end)
+		{
+			yield return cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.syncPlayer());
+			end();
+		}
+	}
+}

@@ -1,0 +1,262 @@
+// The social and menu jobs (gift box, friends, options, settings, migration code, catalog, help, profile, gacha,
+// movie, 2D demo), driven as a player does from HomeMain.
+using System.Linq;
+using Samurai.App;
+using Samurai.App.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	[Collection("game")]
+	public class SocialTests
+	{
+		[Fact]
+		public void TheGiftBoxHandsOverOnePresentAndTheRestAtOnce()
+		{
+			GameFixture.Home();
+			GameFixture.GoTo("HomeGiftBox");
+			int before = GameServer.Player.Current.Presents.Count;
+			Assert.True(before >= 2, "presents: " + before);
+
+			// One present: its row, then Receive in the dialog.
+			GameFixture.TapWhenShown("UIGiftBox/VGrid/Item/Button");
+			GameFixture.TapWhenShown("UIGiftGet/Receive");
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Presents.Count == before - 1, 20),
+				"presents left: " + GameServer.Player.Current.Presents.Count);
+			LeaveDialog("UIGiftGet/Ok");
+
+			// All the rest: Open, then Receive in the category dialog.
+			GameFixture.TapWhenShown("UIGiftBox/Open");
+			GameFixture.TapWhenShown("UIGiftCategoryGet/Receive");
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Presents.Count == 0, 20),
+				"presents left: " + GameServer.Player.Current.Presents.Count);
+
+			BackHome("UIGiftBox/Back");
+		}
+
+		[Fact]
+		public void SettingsKeepTheSliderAndSwitchThePlayerChanged()
+		{
+			OpenOption("Button05", "HomeSettings");
+			cPlayerOption option = cGameManager.GetInstance().ParamManager.Option;
+			bool auto = option.GetFlag(ePlayerOptionFlag.AutoBattle);
+
+			// Drag the BGM slider to 3 of 10, and flip the auto-battle switch.
+			GameObject bgm = GameObject.Find("SliderRootBGM");
+			UIProgressBar bar = bgm.GetComponentsInChildren<UIProgressBar>(true).First();
+			bar.value = 0.3f;
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.Tap("ToggleSwitchRoot05/" + GameObject.Find("ToggleSwitchRoot05").transform.GetChild(0).name + "/Button");
+			GameFixture.RunUntil(() => false, 1);
+
+			// Return saves them on the device and goes back to the options.
+			GameFixture.Tap("UIOptionTopCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			Assert.Equal(3, PlayerPrefs.GetInt("PLAYERPREFS_OPTION_BGM", -1));
+			cPlayerOption saved = new cPlayerOption();
+			Assert.Equal(3, saved.BgmVolume);
+			Assert.Equal(!auto, saved.GetFlag(ePlayerOptionFlag.AutoBattle));
+			LeaveOption();
+		}
+
+		[Fact]
+		public void ThePlayerChangesHisNameFromTheProfile()
+		{
+			OpenOption("Button01", "HomePlayerProfile");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			GameFixture.TapWhenShown("UINameInput/Random");
+			string name = GameObject.Find("UINameInput/Input").GetComponent<UIInput>().value;
+			Assert.False(string.IsNullOrEmpty(name));
+			GameFixture.Tap("UINameInput/SignUp");
+			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Name == name, 20), "server name: " + GameServer.Player.Current.Name);
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Name == name, 5));
+
+			// The profile asks again; no ends it, and Back returns to the options.
+			LeaveDialog("CommonDialog/OKButton");
+			LeaveDialog("CommonDialog/CloseButton");
+			GameFixture.TapWhenShown("YesNoDialog/NoButton");
+			GameFixture.TapWhenShown("UIHelp/BackButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		[Fact]
+		public void HelpListsItsTopicsAndReturnsToTheOptions()
+		{
+			OpenOption("Button02", "CommonHelp");
+			TapButton("UIHelpItem");
+			GameFixture.TapWhenShown("UIHelpDialog/BackBtn");
+			GameFixture.TapWhenShown("UIHelp/BackButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		[Fact]
+		public void FriendsAreFoundByIdRequestedAcceptedAndRemoved()
+		{
+			OpenOption("Button03", "HomeFriendList");
+			GameServer.Player server = GameServer.Player.Current;
+
+			// Search by ID and apply.
+			GameFixture.TapWhenShown("UIFriendList/SearchButton");
+			GameFixture.RunUntil(() => false, 1);
+			GameObject.Find("UIFriendListSearchDlg/Input").GetComponent<UIInput>().value = "200003";
+			GameFixture.Tap("UIFriendListSearchDlg/SearchButton");
+			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => server.FindOther(200003).State == GameServer.FriendState.Request, 20),
+				"Goemon: " + server.FindOther(200003).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			// Accept the one who asked.
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendList/RequestedButton");
+			TapRowButton("AgreeButton", "Kotaro");
+			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => server.FindOther(200002).State == GameServer.FriendState.Normal, 20),
+				"Kotaro: " + server.FindOther(200002).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			// And remove him again from the friend list.
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendList/FriendListButton");
+			TapRowButton("RemoveButton", "Kotaro");
+			GameFixture.TapWhenShown("UIFriendListConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => server.FindOther(200002).State == GameServer.FriendState.None, 20),
+				"Kotaro: " + server.FindOther(200002).State);
+			GameFixture.TapWhenShown("UIFriendListResultDlg/OkButton");
+
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIFriendListCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeOptionTop", 20), "scene: " + GameFixture.Scene);
+			LeaveOption();
+		}
+
+		/// <summary>Taps the button of the list row that shows the name.</summary>
+		static void TapRowButton(string button, string name)
+		{
+			GameObject found = null;
+			GameFixture.RunUntil(() =>
+			{
+				foreach (Samurai.UI.cMbUIControlButton b in Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				{
+					if (!b.gameObject.activeInHierarchy || b.name != button) continue;
+					for (Transform t = b.transform.parent; t != null; t = t.parent)
+						if (t.GetComponentsInChildren<UILabel>(true).Any(l => l.text == name)) { found = b.gameObject; return true; }
+						else if (t.name.StartsWith("UIFriendListItem")) break;
+				}
+				return false;
+			}, 20);
+			Assert.True(found != null, "no " + button + " for " + name + ": " + string.Join(" | ",
+				Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.name == button).Select(b => PathOf(b.transform) + (b.gameObject.activeInHierarchy ? "" : "(off)") + " "
+					+ string.Join(",", b.transform.parent.parent.GetComponentsInChildren<UILabel>(true).Select(l => l.text)))));
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(found);
+			EngineLoop.RunFrames(5);
+		}
+
+		[Fact]
+		public void AMigrationCodeIsIssuedAndShown()
+		{
+			OpenOption("Button06", "HomeMigrate");
+			GameFixture.TapWhenShown("UIMigrateCode/IssueButton");
+			Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameServer.Player.Current.Passcode), 20), "no passcode issued");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIMigrateCode/PassCode").GetComponent<UILabel>().text == GameServer.Player.Current.Passcode, 10),
+				"shown: " + GameObject.Find("UIMigrateCode/PassCode").GetComponent<UILabel>().text);
+
+			// With a code issued only the menu leaves the screen.
+			GameFixture.TapWhenShown("UIOptionTopCommon/MenuButton");
+			GameFixture.Home();
+		}
+
+		[Fact]
+		public void AGachaDrawPlaysItsDemoAndTheNewUnitIsThePlayers()
+		{
+			System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+			Application.LogCallback keep = (m, st, t) => { if (t == LogType.Exception) log.Add(m + " @ " + st.Split('\n').FirstOrDefault(l => l.Contains("Samurai"))); };
+			Application.logMessageReceived += keep;
+			try
+			{
+				GameServer.Player server = GameServer.Player.Current;
+				server.GemFree += 100;
+				GameFixture.Home();
+				GameFixture.GoTo("HomeGacha");
+				int units = server.SamuraiList.Count, weapons = server.WeaponList.Count;
+				cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+				int owned = player.SamuraiList.Count + player.WeaponList.Count;
+				int before = GameFixture.Loaded.Count;
+
+				GameFixture.RunUntil(() => false, 2);
+				GameFixture.TapWhenShown("UIGachaFront/BtnG01");
+				GameFixture.RunUntil(() => false, 2);
+				Assert.True(Button("BtnConfirmOK") != null, "no confirm: " + string.Join(" | ", Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.gameObject.activeInHierarchy && !PathOf(b.transform).Contains("UIGachaFront/")).Select(b => PathOf(b.transform))) + "\n" + string.Join("\n", log));
+				TapButton("BtnConfirmOK");
+				Assert.True(GameFixture.RunUntil(() => server.SamuraiList.Count + server.WeaponList.Count == units + weapons + 1, 20),
+					"no unit drawn\n" + string.Join("\n", log));
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.Skip(before).Contains("CommonDemoMain"), 30),
+					"no demo: " + GameFixture.Scene + "\n" + string.Join("\n", log));
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeGacha", 60), "scene: " + GameFixture.Scene + "\n" + string.Join("\n", log));
+				Assert.True(GameFixture.RunUntil(() => Button("BtnResultOK") != null, 20), "no result\n" + string.Join("\n", log));
+				Assert.Equal(owned + 1, player.SamuraiList.Count + player.WeaponList.Count);
+				TapButton("BtnResultOK");
+			}
+			finally
+			{
+				Application.logMessageReceived -= keep;
+			}
+		}
+
+		/// <summary>From HomeMain to the options, then one of its buttons (Button01 profile .. Button06 migration).</summary>
+		static void OpenOption(string button, string scene)
+		{
+			GameFixture.Home();
+			GameFixture.GoTo("HomeOptionTop");
+			GameFixture.TapWhenShown("UIOptionTop/" + button);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene, 30), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);
+		}
+
+		/// <summary>Back from the options to HomeMain.</summary>
+		static void LeaveOption()
+		{
+			GameFixture.TapWhenShown("UIOptionTopCommon/ReturnButton");
+			GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20);
+		}
+
+		/// <summary>Taps the first active button whose path holds the part (rows named after their prefab's clone).</summary>
+		static void TapButton(string part)
+		{
+			GameObject found = null;
+			GameFixture.RunUntil(() => (found = Button(part)) != null, 20);
+			Assert.True(found != null, "no button under " + part + " in " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 1);
+			UICamera.Tap(found);
+			EngineLoop.RunFrames(5);
+		}
+
+		static GameObject Button(string part)
+		{
+			foreach (Samurai.UI.cMbUIControlButton b in Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				if (b.gameObject.activeInHierarchy && PathOf(b.transform).Contains(part)) return b.gameObject;
+			return null;
+		}
+
+		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+		/// <summary>Taps the dialog's button while it is still shown.</summary>
+		static void LeaveDialog(string path)
+		{
+			GameFixture.RunUntil(() => false, 1);
+			if (GameObject.Find(path) != null) GameFixture.Tap(path);
+			GameFixture.RunUntil(() => false, 1);
+		}
+
+		/// <summary>Leaves the screen by its back button and waits for HomeMain.</summary>
+		static void BackHome(string back)
+		{
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.TapWhenShown(back);
+			GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20);
+		}
+	}
+}
