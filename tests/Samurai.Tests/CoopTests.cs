@@ -34,7 +34,7 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void ACoopQuestEnteredFromItsRoomOpensTheMultiplayFieldAndSpendsStamina()
+		public void ACoopQuestEnteredFromItsRoomOpensTheMultiplayFieldInTheRealtimeRoomWithItsChat()
 		{
 			GameFixture.Home();
 			int ap = GameServer.Player.Current.Ap;
@@ -46,26 +46,17 @@ namespace Samurai.Tests
 			// The field logs in to the room of the realtime stand-in.
 			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
 				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
-			GameFixture.Home();
-		}
 
-		[Fact]
-		public void AChatStampSentInTheFieldComesBackFromTheRoomToTheFieldsChat()
-		{
-			EnterCoopField();
-			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
-				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
+			// The field's chat is the room's: a stamp sent as cChatManager sends the first of its list comes back from the room.
 			Chat.ChatClientLogic chat = Samurai.Network.cMultiplayFieldController.GetInstance().ChatLogic();
 			Assert.True(GameFixture.RunUntil(() => chat.OnNewMessage != null, 20), "the field's chat is not joined to the room");
 			string got = null, from = null;
 			Action<Chat.RpcDefine.ChatMessage> shown = chat.OnNewMessage;
 			chat.OnNewMessage = m => { got = m.Message; from = m.PlayerId; shown(m); };
-
-			// As cChatManager sends the first stamp of its list.
 			chat.Send("STAMP\t1");
 			Assert.True(GameFixture.RunUntil(() => got != null, 10), "no stamp came back");
 			Assert.Equal("STAMP\t1", got);
-			Assert.Equal(cGameManager.GetInstance().ParamManager.MultiplayFieldData.PlayerId, from);
+			Assert.Equal(pm.MultiplayFieldData.PlayerId, from);
 			GameFixture.Home();
 		}
 	}
