@@ -142,7 +142,7 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void TrainingDojoTakesASpareSamuraiIntoTheBeginnerCourse()
+		public void TrainingDojoTakesASpareSamuraiInAndGivesItBackTrained()
 		{
 			// A samurai outside the party, bought at the store (stock slot 3).
 			Enter("HomeStore");
@@ -163,6 +163,22 @@ namespace Samurai.Tests
 			Assert.NotNull(trained);
 			Assert.Equal(money - 50 * trained.Level, p.Money);
 			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+
+			// The hour passes (the samurai's finish time moves to the past); the next visit to the top returns it.
+			var training = cGameManager.GetInstance().ParamManager.Training;
+			training.SamuraiList[0].TrainingTime = new cTime(cGameManager.GetInstance().ParamManager.GameServer.Time.Time.AddSeconds(-1).ToString("yyyy-MM-ddTHH:mm:sszzz"));
+			uint exp = trained.Exp;
+			GameFixture.TapWhenShown("TouchFullscreen");
+			while (GameObject.Find("CommonDialog/OKButton") != null || GameObject.Find("YesNoDialog/NoButton") != null)
+			{
+				GameFixture.Tap(GameObject.Find("CommonDialog/OKButton") != null ? "CommonDialog/OKButton" : "YesNoDialog/NoButton");
+				GameFixture.RunUntil(() => false, 1);
+				if (trained.Training == 0) break;
+			}
+			Assert.True(GameFixture.RunUntil(() => trained.Training == 0, 10), "still training");
+			Assert.True(trained.Exp > exp);
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			Assert.Empty(training.SamuraiList);
 		}
 
 		/// <summary> Short of money, the casino and the pharmacy say so and ask the server nothing. </summary>

@@ -309,8 +309,8 @@ namespace Samurai.App.Home
 			cGameParamManager GameParamManager = cGameManager.GetInstance().ParamManager;
 			cGameServer GameServer = GameParamManager.GameServer;
 			cTime time = GameServer.Time;
-			// check() is true while the server time has not yet passed TrainingTime, that is,
-			// while training is still running.
+			// cTime.compare is above 0 while the server time is before TrainingTime, so check() is
+			// true once the training time has passed, that is, when the samurai can come back.
 			if( time.compare(samurai.TrainingTime) > 0 )
 			{
 				return false;

@@ -239,7 +239,7 @@ namespace Samurai.App.Home{
 
 		private cSamurai findFinishedSamurai(){
 			foreach(cSamurai samurai in m_Training.SamuraiList){
-				if(!m_Training.check(samurai)){
+				if(m_Training.check(samurai)){
 					return samurai;
 				}
 			}
