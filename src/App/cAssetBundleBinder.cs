@@ -86,7 +86,7 @@ namespace Samurai.App
 			{
 				m_assetBundle = mng.LoadDirectory(dirPath, false, false);
 			}
-			// Named after the folder only now, so that opening the folder does not find this binder unloaded.
+			// Named only now: the binder is already in the manager's list, and LoadDirectory must not find itself.
 			DetermineName = dirPath;
 			m_previous = null;
 			if (m_assetBundle != null && prefabNames != null && prefabNames.Length > 0)

@@ -20,7 +20,9 @@ namespace Samurai.Tests
 		{
 			int port = FreePort();
 			Environment.SetEnvironmentVariable("SAMURAI_SERVER", "http://127.0.0.1:" + port + "/");
-			Environment.SetEnvironmentVariable("SAMURAI_REALTIME_PORT", FreePort().ToString());
+			int realtime = FreePort();
+			while (realtime == port) realtime = FreePort();	// both were only free a moment ago
+			Environment.SetEnvironmentVariable("SAMURAI_REALTIME_PORT", realtime.ToString());
 			Environment.SetEnvironmentVariable("SAMURAI_DATA", Path.Combine(Path.GetTempPath(), "samurai-tests-" + port));
 			new Thread(() => global::GameServer.Program.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
 
@@ -88,12 +90,127 @@ namespace Samurai.Tests
 			Assert.True(RunUntil(() => Scene != "TitleMain"), "scene: " + Scene);
 		}
 
+		/// <summary>
+		/// Gets the game to HomeMain as a player does, from wherever it is: through the title (sign-up for a new player,
+		/// start and sign-in for a returning one), the data download's tap, the first tutorial and the login bonus.
+		/// A game that gets stuck on the way is reset with cGameManager.Abort() (back to the boot scene) and tried again.
+		/// </summary>
+		public static void Home()
+		{
+			for (int attempt = 0; attempt < 3; attempt++)
+			{
+				if (TryHome(60)) return;
+				Console.WriteLine("[fixture] stuck in " + Scene + "; abort to the title");
+				cGameManager.Abort();
+			}
+			Assert.Fail("never reached HomeMain: " + Scene);
+		}
+
+		static bool TryHome(int seconds)
+		{
+			Stopwatch sw = Stopwatch.StartNew();
+			Stopwatch inScene = Stopwatch.StartNew();
+			string was = Scene;
+			while (sw.Elapsed.TotalSeconds < seconds)
+			{
+				string scene = Scene;
+				if (scene != was) { was = scene; inScene.Restart(); }
+				if (scene == "HomeMain" && IsRunning()) return true;
+				switch (scene)
+				{
+					case null:
+					case "":
+					case "TitleEntryPoint":
+					case "TitleTutorial":
+						break;
+					case "TitleMain":
+						if (!IsRunning()) break;
+						if (Tapped("UIDialog/YesButton") || Tapped("UINameInput/Random") && Tapped("UINameInput/SignUp")) break;
+						Tapped("UIMain/StartButton");
+						break;
+					case "TitleDataDownloadMain":
+						Tapped("UIDownloadMain/Button");
+						break;
+					case "TitleLoginBonus":
+						Tapped("TouchFullscreen");
+						break;
+					default:
+						// Elsewhere the global menu's home button, as a player goes home; a scene without it is left by an abort.
+						if (IsRunning() && (Tapped("UIGenericMenu/Btn_Home") || Tapped("Menu") && RunUntil(() => false, 1) | Tapped("UIGenericMenu/Btn_Home"))) break;
+						if (inScene.Elapsed.TotalSeconds > 15) return false;
+						break;
+				}
+				RunUntil(() => false, 1);
+				if (Scene != scene) Console.WriteLine("[fixture] " + Scene);
+			}
+			return false;
+		}
+
+		/// <summary>True when the current scene's controller has loaded and runs its flow.</summary>
+		static bool IsRunning()
+		{
+			cSceneManager sm = cSceneManager.GetInstance();
+			return sm != null && sm.CurrentSceneController != null && sm.CurrentSceneController.ExecWait;
+		}
+
+		/// <summary>Taps the object if it is active now.</summary>
+		static bool Tapped(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go == null) return false;
+			UICamera.Tap(go);
+			EngineLoop.RunFrames(5);
+			return true;
+		}
+
 		/// <summary>Moves the game to the scene as its menus do, and runs it until it is the current one.</summary>
 		public static void GoTo(string scene)
 		{
-			cSceneManager.GetInstance().NextScene(scene);
 			string name = scene.Split('?')[0];
+			string button = Scene == "HomeMain" ? MenuButton(scene) : null;
+			if (button != null)
+			{
+				// HomeMain runs its loop until one of its buttons or the global menu names the next scene.
+				TapWhenShown("UIGenericMenu/" + button);
+			}
+			else
+			{
+				cSceneManager.GetInstance().NextScene(scene);
+			}
 			Assert.True(RunUntil(() => Scene == name), "scene: " + Scene);
+		}
+
+		/// <summary>The global menu's button for the scene (as cPrefabControllerHomeMainUIGenericMenu lists them), or null.</summary>
+		static string MenuButton(string scene)
+		{
+			string name = scene.Split('?')[0];
+			if (name == "HomeQuestSelect")
+			{
+				if (scene.Contains("Argument=1")) return "Btn_Chara";
+				if (scene.Contains("Argument=2")) return "Btn_Event";
+				return "Btn_Story";
+			}
+			switch (name)
+			{
+				case "HomeMain": return "Btn_Home";
+				case "HomeOptionTop": return "Btn_Option";
+				case "HomeGacha": return "Btn_Gacha";
+				case "HomeMyPageStore": return "Btn_Shop";
+				case "HomeGiftBox": return "Btn_Present";
+				case "HomeMultiPlay": return "Btn_Multi";
+				case "PVPMain": return "Btn_PVP";
+				case "TowerMain": return "Btn_Yomotu";
+				case "HomeUnitGrowthDetail": return "Btn_UnitList";
+				case "HomePartyOrganization": return "Btn_DeckEdit";
+				case "HomeWeaponList": return "Btn_EquipmentList";
+				case "HomeInventry": return "Btn_Items";
+				case "HomeSmith": return "Btn_Smith";
+				case "HomeStore": return "Btn_Store";
+				case "HomeMarket": return "Btn_Market";
+				case "HomeSpa": return "Btn_Spa";
+				case "HomeMedalStore": return "Btn_MedalShop";
+			}
+			return null;
 		}
 
 		static int FreePort()
