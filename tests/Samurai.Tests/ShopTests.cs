@@ -9,9 +9,10 @@ using Server = global::GameServer.Player;
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// Shops and facilities as a player uses them: premium shop, general store, casino.
-	/// Until HomeMain runs, a shop is entered the way the menus enter it (cSceneManager.NextScene) as the
-	/// previous screen leaves: the title's download screen, or the shop's own back button.
+	/// Shops and facilities as a player uses them: premium shop, general store, black market, medal store,
+	/// casino, pharmacy and training dojo. Casino, pharmacy and dojo have no menu button (banner links and the
+	/// debug menu lead there), so every shop is entered the way the menus enter a scene (cSceneManager.NextScene)
+	/// as the title's download screen leaves for home.
 	/// </summary>
 	[Collection("game")]
 	public class ShopTests
