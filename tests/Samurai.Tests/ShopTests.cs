@@ -9,9 +9,10 @@ using Server = global::GameServer.Player;
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// Shops and facilities as a player uses them: premium shop, general store, casino.
-	/// Until HomeMain runs, a shop is entered the way the menus enter it (cSceneManager.NextScene) as the
-	/// previous screen leaves: the title's download screen, or the shop's own back button.
+	/// Shops and facilities as a player uses them: premium shop, general store, black market, medal store,
+	/// casino, pharmacy and training dojo. Casino, pharmacy and dojo have no menu button (banner links and the
+	/// debug menu lead there), so every shop is entered the way the menus enter a scene (cSceneManager.NextScene)
+	/// as the title's download screen leaves for home.
 	/// </summary>
 	[Collection("game")]
 	public class ShopTests
@@ -142,7 +143,7 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void TrainingDojoTakesASpareSamuraiIntoTheBeginnerCourse()
+		public void TrainingDojoTakesASpareSamuraiInAndGivesItBackTrained()
 		{
 			// A samurai outside the party, bought at the store (stock slot 3).
 			Enter("HomeStore");
@@ -163,6 +164,22 @@ namespace Samurai.Tests
 			Assert.NotNull(trained);
 			Assert.Equal(money - 50 * trained.Level, p.Money);
 			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+
+			// The hour passes (the samurai's finish time moves to the past); the next visit to the top returns it.
+			var training = cGameManager.GetInstance().ParamManager.Training;
+			training.SamuraiList[0].TrainingTime = new cTime(cGameManager.GetInstance().ParamManager.GameServer.Time.Time.AddSeconds(-1).ToString("yyyy-MM-ddTHH:mm:sszzz"));
+			uint exp = trained.Exp;
+			GameFixture.TapWhenShown("TouchFullscreen");
+			while (GameObject.Find("CommonDialog/OKButton") != null || GameObject.Find("YesNoDialog/NoButton") != null)
+			{
+				GameFixture.Tap(GameObject.Find("CommonDialog/OKButton") != null ? "CommonDialog/OKButton" : "YesNoDialog/NoButton");
+				GameFixture.RunUntil(() => false, 1);
+				if (trained.Training == 0) break;
+			}
+			Assert.True(GameFixture.RunUntil(() => trained.Training == 0, 10), "still training");
+			Assert.True(trained.Exp > exp);
+			GameFixture.TapWhenShown("CommonDialog/OKButton");
+			Assert.Empty(training.SamuraiList);
 		}
 
 		/// <summary> Short of money, the casino and the pharmacy say so and ask the server nothing. </summary>
