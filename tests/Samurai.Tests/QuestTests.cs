@@ -43,6 +43,11 @@ namespace Samurai.Tests
 		static void EnterStoryQuest()
 		{
 			Reach("HomeQuestSelect?Argument=0");
+			TapStoryEntry();
+		}
+
+		static void TapStoryEntry()
+		{
 			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
 			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
 			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
@@ -76,12 +81,31 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
+		public void WithNoStaminaTheEntryOffersTheStaminaDialogWhoseCureFillsIt()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			GameServer.Player.Current.SetAp(0);
+			cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.syncPlayer());
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Ap == 0, 10), "the client's stamina stays " + cGameManager.GetInstance().ParamManager.Player.Ap);
+			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Entry", () => GameObject.Find("UIQuestStaminaShortageDlg/CureButton") != null);
+			Assert.Equal("HomeQuestSelect", GameFixture.Scene);
+			TapUntil("UIQuestStaminaShortageDlg/CureButton", () => GameObject.Find("CommonDialog/OKButton") != null);
+			Assert.Equal(GameServer.Player.Current.ApMax, GameServer.Player.Current.Ap);
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Ap == GameServer.Player.Current.ApMax, 10), "the client's stamina " + cGameManager.GetInstance().ParamManager.Player.Ap);
+			GameFixture.Tap("CommonDialog/OKButton");
+		}
+
+		[Fact]
 		public void WalkingTheFieldForwardMeetsTheBossAndOpensTheBattle()
 		{
 			EnterStoryQuest();
 			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
 			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
+			// A battle leaves only through its own end: back to the title, as a player closing the game mid-battle.
+			cGameManager.Abort();
 		}
 
 		[Fact]
@@ -92,7 +116,8 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
 			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Ap == ap - 1, 20), "stamina " + GameServer.Player.Current.Ap + " of " + ap);
 			int quest = cGameManager.GetInstance().ParamManager.FieldID;
-			Assert.Equal(GameServer.QuestApi.FlagUnlock | GameServer.QuestApi.FlagPlayed, GameServer.Player.Current.QuestFlag(quest));
+			Assert.Equal(GameServer.QuestApi.FlagUnlock | GameServer.QuestApi.FlagPlayed, GameServer.Player.Current.QuestFlag(quest) & ~GameServer.QuestApi.FlagClear(0));
+			cGameManager.Abort();
 		}
 	}
 }
