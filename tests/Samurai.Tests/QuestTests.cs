@@ -95,6 +95,7 @@ namespace Samurai.Tests
 			Assert.Equal(GameServer.Player.Current.ApMax, GameServer.Player.Current.Ap);
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Ap == GameServer.Player.Current.ApMax, 10), "the client's stamina " + cGameManager.GetInstance().ParamManager.Player.Ap);
 			GameFixture.Tap("CommonDialog/OKButton");
+			cGameManager.Abort();
 		}
 
 		[Fact]
