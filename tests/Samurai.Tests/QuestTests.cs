@@ -53,6 +53,12 @@ namespace Samurai.Tests
 			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
 		}
 
+		static System.Collections.IEnumerator Sync(System.Collections.IEnumerator sync, System.Action done)
+		{
+			yield return cGameManager.StartCoroutine(sync);
+			done();
+		}
+
 		static readonly BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
 		/// <summary>The field's player actor while FieldMain runs its quest, else null.</summary>
@@ -118,6 +124,13 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Ap == ap - 1, 20), "stamina " + GameServer.Player.Current.Ap + " of " + ap);
 			int quest = cGameManager.GetInstance().ParamManager.FieldID;
 			Assert.Equal(GameServer.QuestApi.FlagUnlock | GameServer.QuestApi.FlagPlayed, GameServer.Player.Current.QuestFlag(quest) & ~GameServer.QuestApi.FlagClear(0));
+			// The client's quest table reads the server's flags as the bits it sets: unlocked and played.
+			var table = cGameManager.GetInstance().ParamManager.QuestTable;
+			bool synced = false;
+			cGameManager.StartCoroutine(Sync(table.syncQuestFlag(table.get(quest).Genre), () => synced = true));
+			Assert.True(GameFixture.RunUntil(() => synced, 10), "no flag sync");
+			Assert.True(table.get(quest).checkQuestFlag(Samurai.App.Common.eQuestClearFlag.Played));
+			Assert.True(table.get(quest).isOpened);
 			cGameManager.Abort();
 		}
 	}
