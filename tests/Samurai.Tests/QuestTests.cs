@@ -102,6 +102,7 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Ap == GameServer.Player.Current.ApMax, 10), "the client's stamina " + cGameManager.GetInstance().ParamManager.Player.Ap);
 			GameFixture.Tap("CommonDialog/OKButton");
 			cGameManager.Abort();
+			GameFixture.Home();
 		}
 
 		[Fact]
@@ -113,6 +114,7 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 			// A battle leaves only through its own end: back to the title, as a player closing the game mid-battle.
 			cGameManager.Abort();
+			GameFixture.Home();
 		}
 
 		[Fact]
@@ -132,6 +134,7 @@ namespace Samurai.Tests
 			Assert.True(table.get(quest).checkQuestFlag(Samurai.App.Common.eQuestClearFlag.Played));
 			Assert.True(table.get(quest).isOpened);
 			cGameManager.Abort();
+			GameFixture.Home();
 		}
 	}
 }
