@@ -39,8 +39,19 @@ namespace Samurai.App.Home
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public cPrefabControllerHomeUIFacilityStoreCommon( aSceneController parentScene ) : base( parentScene )
+        public cPrefabControllerHomeUIFacilityStoreCommon( aSceneController parentScene ) : this( parentScene, "UI/Home/UIFacilityStoreCommon" )
         {
+        }
+
+        // 共通部のプレハブ
+        private string m_PrefabPath;
+
+        /// <summary>
+        /// A facility whose common panel is another prefab of the same layout.
+        /// </summary>
+        protected cPrefabControllerHomeUIFacilityStoreCommon( aSceneController parentScene, string prefabPath ) : base( parentScene )
+        {
+            m_PrefabPath = prefabPath;
         }
 
         /// <summary>
@@ -51,7 +62,7 @@ namespace Samurai.App.Home
             cResourceManager rm = this.ParentScene.ResourceManager;
             // The bundle is released after the UI is instantiated, so the load and the instantiate
             // must stay in this order.
-            cAssetBundle ab = rm.Load( "UI/Home/UIFacilityStoreCommon", false );
+            cAssetBundle ab = rm.Load( m_PrefabPath, false );
 
             while ( ab.IsLoading ) yield return null;
 
