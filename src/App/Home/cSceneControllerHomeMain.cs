@@ -694,7 +694,8 @@ namespace Samurai.App.Home {
 			m_Home2D.disableButton();
 			
 			cKunoichi kunoichi_instance = m_Player.Kunoichi;
-			while (GenericUI.IsShowGenericMenuKunoichiList) {
+			// The list may close in the frame it names the detail scene, so that name is polled too.
+			while (GenericUI.IsShowGenericMenuKunoichiList || GenericUI.NextIsKunoichiDetail) {
 				// A reference change means another character was picked; the old actor is hidden
 				// at once and the new one loaded.
 				if (kunoichi_instance != m_Player.Kunoichi) {

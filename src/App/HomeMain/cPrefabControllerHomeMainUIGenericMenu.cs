@@ -14,7 +14,7 @@ namespace Samurai.App.HomeMain
     public class cPrefabControllerHomeMainUIGenericMenu : aPrefabController
     {
         /// <summary>
-        /// Cleared at the start of each Update pass; a non-null value is what GetNextSceneName
+        /// Cleared at the start of each Update pass while no popup runs; a non-null value is what GetNextSceneName
         /// hands to the owning scene as the transition target.
         /// </summary>
         private string m_NextScene;
@@ -268,7 +268,8 @@ namespace Samurai.App.HomeMain
             if(!IsInitialize)return;
             if(IsPlaying)return;
             
-            m_NextScene=null;
+            // A popup's next scene is kept while the popup runs, so its scene can read it.
+            if(!DialogExecution)m_NextScene=null;
             m_PressKunoichiButton=false;
               
             // The checks form a priority chain, so only one action is taken per frame: shortcut
@@ -489,6 +490,8 @@ namespace Samurai.App.HomeMain
                yield return cGameManager.StartCoroutine(homeScene.UpdateKunoichiActor());
             }
             
+            // One frame with the list still running, for the scene's poll of the next scene.
+            yield return null;
             m_KunoichiListExecution=false;
         }
       
