@@ -1,7 +1,7 @@
 // Stands in for the game server's player store: the one player of the server's stand-in, kept in memory and built
 // from the requests (sign-up name, money, gems, stamina, samurai, weapons, kunoichi, items, decks, presents,
 // friends), so that a change made by one call shows in the next. Ids fit the master data that ships with the game
-// (src/Resources/masterdata.json): samurai 1, weapons 1..10 (eWeapon), kunoichi 1, gacha 1, tower 1, quests 1 and 5,
+// (src/Resources/masterdata.json): samurai 1, weapons 1..10 (eWeapon), kunoichi 1 and 2, gacha 1, tower 1, quests 1 and 5,
 // facilities 1..8; item categories follow eItemCategory (Money 11, Gem 14, ...).
 using System;
 using System.Collections.Generic;
@@ -142,6 +142,7 @@ namespace GameServer
 		public const uint SamuraiId = 1;
 		public const uint KunoichiId = 1;
 		public const uint KunoichiWeaponId = 7;		// eWeapon.Kunoichi1001
+		public const uint KunoichiCount = 2;
 		public const int WeaponIdMax = 10;			// eWeapon.Kunoichi4001
 		public static readonly int[] QuestIds = { 1, 5 };
 		public const int FacilityMax = 8;
@@ -200,8 +201,9 @@ namespace GameServer
 			Weapon w = AddWeapon(1);
 			s.Weapon = w.Serial;
 			w.Team = s.Team;
-			Weapon kw = AddWeapon(KunoichiWeaponId);
-			KunoichiList.Add(new Kunoichi { ID = KunoichiId, Weapon = kw.Serial });
+			// Each kunoichi of the master data (1 and 2), with her own weapon (Kunoichi1001, Kunoichi2001).
+			for (uint k = 0; k < KunoichiCount; k++)
+				KunoichiList.Add(new Kunoichi { ID = KunoichiId + k, Weapon = AddWeapon(KunoichiWeaponId + k).Serial });
 			for (int i = 0; i < DeckMax; i++) Decks[i] = new uint[DeckSamuraiMax];
 			Decks[0][0] = s.Serial;
 			for (int i = 1; i <= FacilityMax; i++) FacilityLevel[i] = 1;

@@ -56,8 +56,8 @@ namespace Samurai.Tests
 			Assert.Equal("HomeMain", GameFixture.Scene);
 		}
 
-		// The master data holds one kunoichi, so the list offers only the current partner: choosing her closes the list
-		// and asks the server nothing (the game sets a partner only when another one is picked).
+		// Choosing the current partner in the list closes it and asks the server nothing (the game sets a partner only
+		// when another one is picked).
 		[Fact]
 		public void ThePartnerListOfTheGlobalMenuKeepsTheCurrentKunoichi()
 		{

@@ -1,7 +1,9 @@
-// The kunoichi jobs: the kunoichi detail (grade-up, skill, equip), the intimacy screen and switching the partner,
-// driven as a player does from HomeMain's global menu.
+// The kunoichi jobs: the kunoichi detail (equip), the intimacy screen and switching the partner, driven as a player
+// does from the partner list of HomeMain's global menu.
+using System.Collections.Generic;
 using System.Linq;
 using Samurai.App;
+using Samurai.App.Common;
 using UnityEngine;
 using Xunit;
 
@@ -10,21 +12,57 @@ namespace Samurai.Tests
 	[Collection("game")]
 	public class KunoichiTests
 	{
-		static void OpenList()
+		/// <summary>Opens the partner list from HomeMain's samurai menu; returns the thumbnails' roots in the list's order.</summary>
+		static List<GameObject> OpenList()
 		{
 			GameFixture.Home();
 			GameFixture.TapWhenShown("UIGenericMenu/Btn_SamuraiMenu");
 			GameFixture.TapWhenShown("UIGenericMenu/Btn_Kunoichi");
-			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIKunoichiListThumbnail/Btn_Detail") != null, 20), "no kunoichi list");
-			GameFixture.RunUntil(() => false, 1);	// the list's thumbnails come in before it takes taps
+			int count = cGameManager.GetInstance().ParamManager.Player.KunoichiList.Count;
+			List<GameObject> thumbs = null;
+			Assert.True(GameFixture.RunUntil(() => (thumbs = Thumbnails()).Count == count, 20), "no kunoichi list");
+			GameFixture.RunUntil(() => false, 1);	// the thumbnails come in before the list takes taps
+			return thumbs;
+		}
+
+		static List<GameObject> Thumbnails()
+		{
+			GameObject grid = GameObject.Find("UIKunoichiList/Grid");
+			if (grid == null) return new List<GameObject>();
+			return grid.transform.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToList();
 		}
 
 		[Fact]
-		public void TheDetailOpensFromTheKunoichiList()
+		public void TheDetailOpensFromThePartnerListEquipsAllOnTheServerAndReturnsHome()
 		{
-			OpenList();
-			GameFixture.TapWhenShown("UIKunoichiListThumbnail/Btn_Detail");
+			UICamera.Tap(OpenList()[0].transform.Find("Btn_Detail").gameObject);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonKunoichiDetail", 20), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("Accessory/AllEquipButton") != null, 20), "no detail");
+			GameFixture.RunUntil(() => false, 2);
+
+			global::GameServer.Kunoichi kunoichi = global::GameServer.Player.Current.KunoichiList[0];
+			GameFixture.Tap("Accessory/AllEquipButton");
+			GameFixture.TapWhenShown("UIUnitEquipAllConfirmDialog/EquipAllButton");
+			Assert.True(GameFixture.RunUntil(() => kunoichi.Equip.All(e => e), 20), "equipped on the server");
+
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIKunoichiDetailCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene: " + GameFixture.Scene);
+		}
+
+		[Fact]
+		public void AnotherKunoichiPickedInThePartnerListBecomesThePartnerOnTheServer()
+		{
+			List<GameObject> thumbs = OpenList();
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			int other = player.KunoichiList.FindIndex(k => k != player.Kunoichi);
+			eKunoichi id = player.KunoichiList[other].ID;
+
+			UICamera.Tap(thumbs[other].transform.Find("Btn_Thumbnail").gameObject);
+			Assert.True(GameFixture.RunUntil(() => global::GameServer.Player.Current.Kunoichi == (uint)id, 20), "partner on the server: " + global::GameServer.Player.Current.Kunoichi);
+			Assert.Equal(id, player.Kunoichi.ID);
+			Assert.True(GameFixture.RunUntil(() => Thumbnails().Count == 0, 20), "the list stays");
+			Assert.Equal("HomeMain", GameFixture.Scene);
 		}
 	}
 }
