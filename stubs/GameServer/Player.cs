@@ -184,6 +184,8 @@ namespace GameServer
 		/// <summary> Quest flags by quest id (bits 1 << eQuestClearFlag: 1 Unlock, 2 Played, 3 ClearLv1, ...). </summary>
 		public readonly Dictionary<int, uint> QuestFlags = new Dictionary<int, uint>();
 		public readonly Dictionary<int, int> PlayCounts = new Dictionary<int, int>();
+		/// <summary> Intimacy by kunoichi id, then by samurai unique id (the samurai id: Param/Samurai row 1 has UniqueId 1). </summary>
+		public readonly Dictionary<uint, Dictionary<uint, uint>> Intimate = new Dictionary<uint, Dictionary<uint, uint>>();
 
 		// ---- settings kept for the client ----
 		public int Tutorial;
@@ -252,6 +254,16 @@ namespace GameServer
 		public Kunoichi FindKunoichi(uint id)
 		{
 			return KunoichiList.FirstOrDefault(x => x.ID == id) ?? KunoichiList[0];
+		}
+
+		/// <summary> Raises the intimacy of a kunoichi with a samurai; returns the INTIMATE notice (2) the client reads: [kunoichi, samurai, intimacy]. </summary>
+		public J RaiseIntimate(uint kunoichi, uint samurai, uint by)
+		{
+			if (Intimate.ContainsKey(kunoichi) == false) Intimate[kunoichi] = new Dictionary<uint, uint>();
+			uint now;
+			Intimate[kunoichi].TryGetValue(samurai, out now);
+			Intimate[kunoichi][samurai] = now += by;
+			return new J { { "NoticeType", 2 }, { "ValuesA", new[] { (int)kunoichi, (int)samurai, (int)now } }, { "ValuesB", new int[0] } };
 		}
 
 		public Other FindOther(uint id) { return Others.FirstOrDefault(x => x.ID == id); }
@@ -452,7 +464,8 @@ namespace GameServer
 				{ "EventItemList", EventItems.Select(i => i.ToJson()).ToList() },
 				{ "MissionList", new object[0] }, { "UsedCount", UsedCount }, { "Ap", Ap }, { "ApAt", Program.Time(DateTimeOffset.Now) },
 				{ "Medal", Medal }, { "Friends", Others.Count(o => o.State == FriendState.Normal) },
-				{ "IntimateList", new object[0] },
+				{ "IntimateList", Intimate.Select(k => new J {
+					{ "KunoichiID", k.Key }, { "SamuraiUniqueID", k.Value.Keys.ToArray() }, { "Intimate", k.Value.Values.ToArray() } }).ToList() },
 			};
 		}
 	}

@@ -1,6 +1,6 @@
 // Stands in for the game server's play APIs: quest (start, end, map jump, continue, skip, flags, play counts, event
 // and key quests), battle, tower, PvP and the HTTP side of multi-play. A quest start spends stamina and opens a
-// session (uid); its end gives exp and money, marks the quest cleared and unlocks the next one. Multi-play rooms
+// session (uid); its end gives exp, money and intimacy (with a notice), marks the quest cleared and unlocks the next one. Multi-play rooms
 // are one open room a co-op quest; its field and battles are the realtime stand-in's (Realtime/).
 using System;
 using System.Collections.Generic;
@@ -16,8 +16,8 @@ namespace GameServer
 		const int QuestAp = 1;
 		/// <summary> Gems a continue costs. </summary>
 		const long ContinueGem = 1;
-		/// <summary> What a won quest gives: player exp, exp for each samurai of the deck, money. </summary>
-		const uint QuestPlayerExp = 10, QuestSamuraiExp = 10, QuestMoney = 100;
+		/// <summary> What a won quest gives: player exp, exp for each samurai of the deck, money, and intimacy of each with the kunoichi. </summary>
+		const uint QuestPlayerExp = 10, QuestSamuraiExp = 10, QuestMoney = 100, QuestIntimate = 10;
 		/// <summary> Bits of a quest's flag, 1 &lt;&lt; eQuestClearFlag (Unlock 1, Played 2, ClearLv1 3 + difficulty), as the client reads them. </summary>
 		public const uint FlagUnlock = 1u << 1, FlagPlayed = 1u << 2;
 		public static uint FlagClear(int difficulty) { return 1u << (3 + Math.Max(0, difficulty)); }
@@ -31,6 +31,7 @@ namespace GameServer
 		class Session
 		{
 			public int QuestId, Difficulty, Deck;
+			public uint Kunoichi;
 		}
 
 		static readonly Dictionary<uint, Session> s_Quests = new Dictionary<uint, Session>();
@@ -102,8 +103,8 @@ namespace GameServer
 			SpendAp(p, QuestAp);
 			p.QuestFlags[id] = p.QuestFlag(id) | FlagPlayed;
 			uint uid = p.NextUid();
-			s_Quests[uid] = new Session { QuestId = id, Difficulty = c.In.Int("difficulty"), Deck = c.In.Int("deck") };
 			Kunoichi k = p.FindKunoichi(c.In.UInt("kunoichi"));
+			s_Quests[uid] = new Session { QuestId = id, Difficulty = c.In.Int("difficulty"), Deck = c.In.Int("deck"), Kunoichi = k.ID };
 			Ok res = new Ok {
 				{ "uid", uid }, { "itemlist", new int[0] }, { "moneylist", new int[0] }, { "Ap", p.Ap }, { "ApAt", Program.Time(p.ApAt) },
 				{ "Life", k.Life }, { "LifeAt", Program.Time(k.LifeAt) },
@@ -158,6 +159,7 @@ namespace GameServer
 			J questReward = Item.None;
 			int[] samuraiExp = new int[0];
 			uint money = 0, exp = 0;
+			List<J> notices = new List<J>();
 			if (win)
 			{
 				bool first = (flag & FlagClear(q.Difficulty)) == 0;
@@ -167,6 +169,11 @@ namespace GameServer
 				p.AddExp(exp);
 				p.Money += money;
 				samuraiExp = DeckExp(p, q.Deck, QuestSamuraiExp);
+				foreach (uint serial in p.Decks[Math.Clamp(q.Deck, 0, Player.DeckMax - 1)])
+				{
+					Samurai s = p.FindSamurai(serial);
+					if (s != null) notices.Add(p.RaiseIntimate(q.Kunoichi, s.ID, QuestIntimate));
+				}
 				if (first)
 				{
 					// First clear: 5 gems.
@@ -175,12 +182,14 @@ namespace GameServer
 					questReward = gem.ToJson();
 				}
 			}
-			return new Ok {
+			Ok res = new Ok {
 				{ "playerExp", exp }, { "samuraiExp", samuraiExp }, { "total_money", money }, { "item", new object[0] },
 				{ "battleReward", new object[0] }, { "missionReward", new object[0] }, { "questReward", questReward },
 				{ "flag", flag }, { "money", p.Money }, { "dlc_update", false },
 				{ "friends", p.Others.Count(o => o.State == FriendState.Normal) },
 			};
+			res["Notices"] = notices;
+			return res;
 		}
 
 		static void PlayCountUp(Player p, int id)

@@ -32,13 +32,19 @@ namespace Samurai.Tests
 			return grid.transform.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToList();
 		}
 
-		[Fact]
-		public void TheDetailOpensFromThePartnerListEquipsAllOnTheServerAndReturnsHome()
+		/// <summary>Opens the detail of the list's first kunoichi and waits until it takes taps.</summary>
+		static void OpenDetail()
 		{
 			UICamera.Tap(OpenList()[0].transform.Find("Btn_Detail").gameObject);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonKunoichiDetail", 20), "scene: " + GameFixture.Scene);
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("Accessory/AllEquipButton") != null, 20), "no detail");
 			GameFixture.RunUntil(() => false, 2);
+		}
+
+		[Fact]
+		public void TheDetailOpensFromThePartnerListEquipsAllOnTheServerAndReturnsHome()
+		{
+			OpenDetail();
 
 			global::GameServer.Kunoichi kunoichi = global::GameServer.Player.Current.KunoichiList[0];
 			GameFixture.Tap("Accessory/AllEquipButton");
@@ -63,6 +69,37 @@ namespace Samurai.Tests
 			Assert.Equal(id, player.Kunoichi.ID);
 			Assert.True(GameFixture.RunUntil(() => Thumbnails().Count == 0, 20), "the list stays");
 			Assert.Equal("HomeMain", GameFixture.Scene);
+		}
+
+		[Fact]
+		public void TheIntimacyScreenShowsTheServersIntimacyOfTheKunoichiAndGoesBackToTheDetail()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			uint kunoichi = (uint)player.KunoichiList[0].ID;
+			p.RaiseIntimate(kunoichi, global::GameServer.Player.SamuraiId, 10);
+			int intimacy = (int)p.Intimate[kunoichi][global::GameServer.Player.SamuraiId];
+			cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.syncPlayer());
+			Assert.True(GameFixture.RunUntil(() => player.KunoichiList[0].GetIntimacy((eSamurai)global::GameServer.Player.SamuraiId) == intimacy, 10), "no intimacy on the client");
+
+			OpenDetail();
+			GameFixture.Tap("UIKunoichiDetail/IntimacyButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonUIKunoichiIntimacy", 20), "scene: " + GameFixture.Scene);
+			// The samurai's thumb opens the dialog whose gauge is the intimacy within its level (Param/Intimate: 0..100).
+			GameFixture.TapWhenShown("UIKunoichiIntimacy/ScrollGrid/SamuraiThumb(Clone)");
+			Samurai.UI.cMbUIParallelogramSprite gauge = GameObject.Find("UIKunoichiIntimacyDialog/Gauge").GetComponent<Samurai.UI.cMbUIParallelogramSprite>();
+			Assert.True(GameFixture.RunUntil(() => System.Math.Abs(gauge.power - intimacy / 101f) < 0.001f, 10), "gauge " + gauge.power);
+
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.Tap("UIKunoichiIntimacyDialog/BGButton");
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.Tap("UIKunoichiIntimacy/BackButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonKunoichiDetail", 20), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIKunoichiDetailCommon/ReturnButton") != null, 20), "no detail");
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIKunoichiDetailCommon/ReturnButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene: " + GameFixture.Scene);
 		}
 	}
 }
