@@ -285,8 +285,11 @@ namespace GameServer
 			Kunoichi k = p.FindKunoichi(c.In.UInt("kunoichi"));
 			if (k.Grade < KunoichiGradeMax)
 			{
+				// As the client's cKunoichi.canGradeUp and setEquipComp: all six accessories go into the grade-up.
+				Player.Require(k.Equip.All(e => e), "accessories");
 				Player.Require(p.PayMoney(KunoichiGradeCost), "money");
 				k.Grade++;
+				Array.Clear(k.Equip, 0, k.Equip.Length);
 			}
 			return new Ok { { "money", p.Money } };
 		}

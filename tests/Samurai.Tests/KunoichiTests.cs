@@ -1,4 +1,4 @@
-// The kunoichi jobs: the kunoichi detail (equip), the intimacy screen and switching the partner, driven as a player
+// The kunoichi jobs: the kunoichi detail (equip-all, grade-up), the intimacy screen and switching the partner, driven as a player
 // does from the partner list of HomeMain's global menu.
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +42,7 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void TheDetailOpensFromThePartnerListEquipsAllOnTheServerAndReturnsHome()
+		public void TheDetailFromThePartnerListEquipsAllAndGradesUpOnTheServerThenReturnsHome()
 		{
 			OpenDetail();
 
@@ -50,7 +50,12 @@ namespace Samurai.Tests
 			GameFixture.Tap("Accessory/AllEquipButton");
 			GameFixture.TapWhenShown("UIUnitEquipAllConfirmDialog/EquipAllButton");
 			Assert.True(GameFixture.RunUntil(() => kunoichi.Equip.All(e => e), 20), "equipped on the server");
-
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("Accessory/GradeUpButton");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => kunoichi.Grade == 1 && kunoichi.Equip.All(e => !e), 20), "graded up on the server");
+			GameFixture.RunUntil(() => false, 3);	// the accessories' grade-up animation, then a tap closes the grade-up display
+			Input.InjectTap(10, 10);
 			GameFixture.RunUntil(() => false, 2);
 			GameFixture.Tap("UIKunoichiDetailCommon/ReturnButton");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene: " + GameFixture.Scene);
