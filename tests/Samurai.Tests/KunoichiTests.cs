@@ -91,10 +91,10 @@ namespace Samurai.Tests
 			OpenDetail();
 			GameFixture.Tap("UIKunoichiDetail/IntimacyButton");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonUIKunoichiIntimacy", 20), "scene: " + GameFixture.Scene);
-			// The samurai's thumb opens the dialog whose gauge is the intimacy within its level (Param/Intimate: 0..100).
+			// The samurai's thumb opens the dialog whose gauge is the intimacy within its level (Param/Intimate level 1: 0..49).
 			GameFixture.TapWhenShown("UIKunoichiIntimacy/ScrollGrid/SamuraiThumb(Clone)");
 			Samurai.UI.cMbUIParallelogramSprite gauge = GameObject.Find("UIKunoichiIntimacyDialog/Gauge").GetComponent<Samurai.UI.cMbUIParallelogramSprite>();
-			Assert.True(GameFixture.RunUntil(() => System.Math.Abs(gauge.power - intimacy / 101f) < 0.001f, 10), "gauge " + gauge.power);
+			Assert.True(GameFixture.RunUntil(() => System.Math.Abs(gauge.power - intimacy / 50f) < 0.001f, 10), "gauge " + gauge.power);
 
 			GameFixture.RunUntil(() => false, 1);
 			GameFixture.Tap("UIKunoichiIntimacyDialog/BGButton");
