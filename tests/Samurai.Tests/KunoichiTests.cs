@@ -32,10 +32,10 @@ namespace Samurai.Tests
 			return grid.transform.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToList();
 		}
 
-		/// <summary>Opens the detail of the list's first kunoichi and waits until it takes taps.</summary>
-		static void OpenDetail()
+		/// <summary>Opens the detail of the list's kunoichi at index and waits until it takes taps.</summary>
+		static void OpenDetail(int index)
 		{
-			UICamera.Tap(OpenList()[0].transform.Find("Btn_Detail").gameObject);
+			UICamera.Tap(OpenList()[index].transform.Find("Btn_Detail").gameObject);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonKunoichiDetail", 20), "scene: " + GameFixture.Scene);
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("Accessory/AllEquipButton") != null, 20), "no detail");
 			GameFixture.RunUntil(() => false, 2);
@@ -44,7 +44,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void TheDetailFromThePartnerListEquipsAllAndGradesUpOnTheServerThenReturnsHome()
 		{
-			OpenDetail();
+			OpenDetail(0);
 
 			global::GameServer.Kunoichi kunoichi = global::GameServer.Player.Current.KunoichiList[0];
 			GameFixture.Tap("Accessory/AllEquipButton");
@@ -82,13 +82,14 @@ namespace Samurai.Tests
 			GameFixture.Home();
 			global::GameServer.Player p = global::GameServer.Player.Current;
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
-			uint kunoichi = (uint)player.KunoichiList[0].ID;
+			// The second kunoichi, whose intimacy nothing else sets.
+			uint kunoichi = (uint)player.KunoichiList[1].ID;
 			p.RaiseIntimate(kunoichi, global::GameServer.Player.SamuraiId, 10);
 			int intimacy = (int)p.Intimate[kunoichi][global::GameServer.Player.SamuraiId];
 			cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.syncPlayer());
-			Assert.True(GameFixture.RunUntil(() => player.KunoichiList[0].GetIntimacy((eSamurai)global::GameServer.Player.SamuraiId) == intimacy, 10), "no intimacy on the client");
+			Assert.True(GameFixture.RunUntil(() => player.KunoichiList[1].GetIntimacy((eSamurai)global::GameServer.Player.SamuraiId) == intimacy, 10), "no intimacy on the client");
 
-			OpenDetail();
+			OpenDetail(1);
 			GameFixture.Tap("UIKunoichiDetail/IntimacyButton");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "CommonUIKunoichiIntimacy", 20), "scene: " + GameFixture.Scene);
 			// The samurai's thumb opens the dialog whose gauge is the intimacy within its level (Param/Intimate level 1: 0..49).
