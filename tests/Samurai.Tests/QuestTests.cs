@@ -87,6 +87,18 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
+		public void AStoryQuestPlaysItsStoryBeforeTheFieldOpens()
+		{
+			EnterStoryQuest();
+			GameObject line = null;
+			Assert.True(GameFixture.RunUntil(() => (line = GameObject.Find("UIDemo2D/Text")) != null && line.GetComponent<UILabel>().text == "Story 1", 30), "no story's line in " + GameFixture.Scene);
+			Assert.Equal("CommonDemo2DMain", GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
+			cGameManager.Abort();
+			GameFixture.Home();
+		}
+
+		[Fact]
 		public void WithNoStaminaTheEntryOffersTheStaminaDialogWhoseCureFillsIt()
 		{
 			Reach("HomeQuestSelect?Argument=0");

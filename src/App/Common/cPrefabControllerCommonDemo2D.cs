@@ -44,8 +44,8 @@ namespace Samurai.App.Common
 					m_SkipButton = skip.GetComponent<cMbUIControlButton>();
 					skip.SetActive( m_Skipable );
 				}
+				m_Text = indexer.getComponent<UILabel>( "Text" );
 			}
-			m_Text = SearchComponent<UILabel>( "Text" );
 			ShowInit();
 		}
 
