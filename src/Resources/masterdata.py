@@ -104,16 +104,18 @@ LAYOUTS = {
     # cUIEnvironment.load: colours RGBA, powers and intensity /100, rotation in degrees
     "UIEnvironment": [("Key", "u16", 1), ("RimColor", "u8", 4), ("RimPower", "u16", 1), ("OutlineColor", "u8", 4), ("OutlinePower", "u16", 1),
                       ("LightColor", "u8", 4), ("LightIntensity", "u16", 1), ("LightRotation", "i16", 3)],
-    # cQuestTable row (ID, day-of-week mask, campaign index, its 2D stories) then cQuestInfomation.load (no loads, events or life revisions)
+    # cQuestTable row (ID, day-of-week mask, campaign index, its 2D stories) then cQuestInfomation.load (no loads or life revisions)
     "QuestRow": [("ID", "u16", 1), ("DayOfWeek", "u8", 1), ("Campaign", "u16", 1), ("Demo", "QuestDemo", "u8"), ("Genre", "u16", 1), ("Story", "u16", 1),
                  ("Part", "u16", 1), ("Stage", "u16", 1), ("Flag", "u16", 1), ("TermSamurai", "u16", 1), ("SkipTicket", "u16", 1),
                  ("ItemDropProb", "u16", 1), ("Title", "str", 1), ("PartTitle", "str", 1), ("StoryTitle", "str", 1), ("EntryText", "str", 1),
                  ("BossBGM", "str", 1), ("SymbolBGM", "str", 1), ("ZakoBGM", "str", 1), ("LoadCount", "u8", 1)]
               + [(n % d, t, 1) for d in range(3) for n, t in (("AP%d", "u16"), ("EntryLimit%d", "u16"), ("WaveBoss%d", "i16"),
                  ("WaveEnemyCount%d", "u16"), ("WaveOnly%d", "u8"), ("PlayableText%d", "str"), ("Drop%d", "u16"))]
-              + [("EventCount", "u8", 1), ("ReviseCount", "u8", 1)],
+              + [("Event", "QuestEvent", "u8"), ("ReviseCount", "u8", 1)],
     # a quest's 2D story (Demo2D/dmNNNN): timing 0 before the field, 1 after the clear
     "QuestDemo": [("ID", "u16", 1), ("Timing", "u8", 1)],
+    # a quest's event (cQuestInfomation.load): eQuestEventTerm, eQuestEventType, its 2D story, the place
+    "QuestEvent": [("Term", "u16", 1), ("Type", "u16", 1), ("ID", "u16", 1), ("X", "i16", 1), ("Y", "i16", 1)],
     # Quest/QuestNNNN (cFieldData.loadProc): cQuestData.load, then per difficulty its trophy, missions and power
     "QuestData": [("Clear", "u16", 1), ("TimeLimit", "u16", 1), ("LifeDecrease", "u16", 1), ("EnemyAppear", "u16", 1)],
     "QuestLevel": [("Level", "i16", 1), ("TrophyCategory", "i16", 1), ("TrophyID", "i16", 1), ("TrophyNum", "u16", 1), ("Ratio", "i16", 1),
