@@ -93,6 +93,10 @@ namespace Samurai.Tests
 			GameObject line = null;
 			Assert.True(GameFixture.RunUntil(() => (line = GameObject.Find("UIDemo2D/Text")) != null && line.GetComponent<UILabel>().text == "Story 1", 30), "no story's line in " + GameFixture.Scene);
 			Assert.Equal("CommonDemo2DMain", GameFixture.Scene);
+			GameFixture.Tap("UIDemo2D/LogButton");
+			// The line is kept in the story's log, which the log button opens.
+			Assert.True(GameFixture.RunUntil(() => (line = GameObject.Find("Log/Grid/Demo2DLogOne/Text")) != null, 5), "no log");
+			Assert.Equal("Story 1", line.GetComponent<UILabel>().text);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
 			cGameManager.Abort();
 			GameFixture.Home();

@@ -47,7 +47,7 @@ namespace UnityEngine
 		/// The script a placeholder prefab named goName carries when asked for the type: the one concrete subclass
 		/// of the type whose name ends with the prefab's name (the game names a prefab's script after the prefab,
 		/// e.g. UIPvPTop carries cMbPrefabControllerPVPUIPvPTop), else the type itself if it can be made up, else
-		/// (an abstract game type) its first concrete subclass by name.
+		/// (an abstract type) its first concrete subclass by name.
 		/// </summary>
 		internal static Type ScriptFor(Type type, string goName)
 		{
@@ -67,10 +67,10 @@ namespace UnityEngine
 				}
 			}
 			if (found == null && CanMakeUp(type)) found = type;
-			if (found == null && type.IsAbstract && !IsEngineType(type))
+			if (found == null && type.IsAbstract)
 			{
-				// An abstract base (e.g. an in/out animation) with no script named after the prefab: its first
-				// concrete script by name.
+				// An abstract base (e.g. an in/out animation, NGUI's tweener) with no script named after the prefab:
+				// its first concrete script by name.
 				foreach (Type t in type.Assembly.GetTypes())
 					if (type.IsAssignableFrom(t) && CanMakeUp(t) && (found == null || string.CompareOrdinal(t.Name, found.Name) < 0)) found = t;
 			}
