@@ -8,7 +8,8 @@ namespace Samurai.App.Common
 	/// 2Dデモ (会話劇) の再生. Load で "Demo2D/dmNNNN" を読み、Execute がコマンドを順に実行する.
 	/// 文章 (Print) はタップ待ち (WaitTap) まで出し続け、Wait は秒数待ち、Goto はラベルへ飛び、
 	/// Exit かコマンドの終わりで終わる. スキップボタンで最後まで飛ばせる.
-	/// 背景 (Bg*) は子 "BG"、キャラ (Chara*: キャラ種別, ID, ...) は子 "Actor0".. の空き枠が演じ、
+	/// 背景 (Bg*) は子 "BG"、キャラ (Chara*: キャラ種別, ID, ...) は子 "Actor0".. の空き枠が演じ
+	/// (WaitCommandAll はその動きの終わりを待つ)、
 	/// 台詞 (Print, CharaTalk) は子 "Log" のログに残る (LogButton で開く).
 	/// </summary>
 	public class cPrefabControllerCommonDemo2D : aPrefabController
@@ -144,11 +145,17 @@ namespace Samurai.App.Common
 					}
 					break;
 				case eDemo2DCommand.CharaMove:
-					{
-						cPrefabControllerCommonDemo2DActor actor = FindActor( command );
-						if ( actor != null ) {
-							actor.Move( command.getNumber( 2 ), command.getFloatNumber( 3 ) );
-						}
+				case eDemo2DCommand.CharaJump:
+				case eDemo2DCommand.CharaShake:
+				case eDemo2DCommand.CharaShade:
+				case eDemo2DCommand.CharaScale:
+				case eDemo2DCommand.CharaEmotion:
+				case eDemo2DCommand.CharaAdjust:
+					PlayActor( FindActor( command ), command );
+					break;
+				case eDemo2DCommand.WaitCommandAll:
+					while ( !m_Skip && System.Array.Exists( m_Actor, a => !a.CheckStay() ) ) {
+						yield return null;
 					}
 					break;
 				case eDemo2DCommand.CharaTalk:
@@ -198,6 +205,23 @@ namespace Samurai.App.Common
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// キャラの動き (引数 2 から: 位置・幅は数, 時間・割合・周期は 1/100).
+		/// </summary>
+		private void PlayActor( cPrefabControllerCommonDemo2DActor actor, cDemo2DCommand command )
+		{
+			if ( actor == null ) return;
+			switch ( command.ID ) {
+			case eDemo2DCommand.CharaMove:		actor.Move( command.getNumber( 2 ), command.getFloatNumber( 3 ) ); break;
+			case eDemo2DCommand.CharaJump:		actor.Jump( command.getFloatNumber( 2 ) ); break;
+			case eDemo2DCommand.CharaShake:		actor.Shake( command.getNumber( 2 ), command.getFloatNumber( 3 ), command.getFloatNumber( 4 ) ); break;
+			case eDemo2DCommand.CharaShade:		actor.Shade( command.getFloatNumber( 2 ), command.getFloatNumber( 3 ) ); break;
+			case eDemo2DCommand.CharaScale:		actor.Scale( command.getFloatNumber( 2 ), command.getFloatNumber( 3 ) ); break;
+			case eDemo2DCommand.CharaEmotion:	actor.PlayEmotion( (eDemo2DEmotion)command.getNumber( 2 ), command.getNumber( 3 ), command.getNumber( 4 ) ); break;
+			case eDemo2DCommand.CharaAdjust:	actor.Adjust( command.getNumber( 2 ), command.getNumber( 3 ), command.getFloatNumber( 4 ) ); break;
+			}
 		}
 
 		private IEnumerator AddLog( string name, string text )
