@@ -31,6 +31,29 @@ LAYOUTS = {
                                 ("CommandExpExpression", "s1024", 1), ("Bonus", "i32", 10), ("LevelupFeedBonus", "i32", 10),
                                 ("CommandLevelupFeedBonus", "i32", 10)],
     "ConstantsEquipItem": [("CreateCostExpression", "s1024", 1)],
+    # Battle.cBattleConstantsData.load (454 bytes); rates are percents unless the loader scales them
+    "BattleConstants": [("StatusSecMulti", "i32", 1), ("EscapeRateSolo", "i32", 1), ("CounterDamageRate", "i32", 1),
+                        ("KunoichiPursuitNormal", "i32", 1), ("KunoichiPursuitElement", "i32", 1), ("KunoichiPursuitWeapon", "i32", 1),
+                        ("KunoichiPursuitCalcBaseRate", "i32", 1), ("KunoichiPursuitCalcKunoichi", "i32", 1),
+                        ("GetAverageChakra", "i32", 1), ("GetMainChakra", "i32", 1), ("GetSubChakra", "i32", 1), ("PvpTurnMax", "i32", 1),
+                        ("PvpDamageRate", "i32", 1), ("GetPvpAverageChakra", "i32", 1), ("GetPvpMainChakra", "i32", 1), ("GetPvpSubChakra", "i32", 1),
+                        ("PvpAIRate", "i32", 22), ("ChakraInitialValue", "u16", 6), ("ChakraAddByAction", "u16", 1),
+                        ("AutoCommandRate", "i32", 22), ("AllAttackStartRate", "i32", 7), ("DamageAttack", "i32", 1), ("DamageDefense", "i32", 1),
+                        ("EnemyParamRate", "i32", 1), ("DownSpDefRate", "i32", 1), ("DownSpMDefRate", "i32", 1), ("DownLuckRate", "i32", 1),
+                        ("DamageRateWeak", "i32", 1), ("DamageRateCritical", "i32", 1), ("PvpChakraInitialValue", "u16", 6),
+                        ("StunRatePhysicalAttack", "i32", 1), ("PoisonDamage", "u8", 2), ("FearBreak", "u8", 1), ("FearGetaway", "u8", 1),
+                        ("DebilityMP", "u8", 1), ("DebilityDamage", "u8", 1), ("AgeParamRate", "u8", 1), ("AngryParamAtkRate", "u8", 1),
+                        ("AngryParamDefRate", "u8", 1), ("CriticalRateStun", "u8", 1), ("SupportActionRateStun", "u8", 1),
+                        ("MPRecoveryByAttack", "i16", 3), ("SlipRate", "u8", 1), ("BonusRate", "u8", 4)]
+                       + [(n % c, t, 1) for c in "ABCD" for n, t in (("Cooperation%sIntimacy", "i16"), ("Cooperation%sRate", "u8"))]
+                       + [("PursuitDamageRate", "u8", 3), ("PursuitHitRateAttackForAll", "u8", 5), ("SamuraiAIRate", "u8", 30),
+                          ("ElementAdvantage", "u8", 1), ("ElementDisadvantage", "u8", 1), ("DamageFluctuation", "u8", 1),
+                          ("FullAttackParameter", "i16", 1), ("FullAttackX", "i16", 1), ("MPRecoveryByAttackPvP", "i16", 3),
+                          ("SamuraiAIDownAttackRate", "u8", 1), ("SamuraiAIWishDownAttackRate", "u8", 1), ("CounterDamageAttackRate", "u8", 1),
+                          ("CriticalRateNumber", "u8", 1), ("HitRateNumber", "u8", 1), ("HitRateNumber2", "u8", 1), ("WholeCriticalRate", "u8", 1),
+                          ("CriticalRateMax", "u8", 1), ("HitRateMax", "u8", 1), ("NegativeClear", "u16", 1), ("PowerRate", "u16", 14)],
+    # Battle.cBattleConstantsTableData.load: 13 rows of (low, high, rate) each, all in hundredths
+    "BattleConstantsTable": [("DamageHitRate", "i32", 39), ("SupportRate", "i32", 39), ("CriticalRate", "i32", 39), ("DownRate", "i32", 39)],
     # cConstantsSamuraiTypeMag (with an i32 count first: one row per eSamuraiType) and cConstantsSamuraiSell
     "SamuraiTypeMag": [("Param", "i32", 14)],
     "ConstantsSamuraiSell": [("SellPriceExpression", "s1024", 1), ("LevelParamExpression", "s1024", 1), ("GrowParamExpression", "s1024", 1),
@@ -163,6 +186,8 @@ def record(layout, row):
     for name, t, count in LAYOUTS[layout]:
         default = "" if t[0] == "s" else 0
         v = row.get(name, default)
+        if isinstance(v, list) and v and isinstance(v[0], list):
+            v = [x for part in v for x in part]  # rows of a table, e.g. (low, high, rate)
         # a list gives the values in order (the rest default), a single value fills every slot
         values = v + [default] * (count - len(v)) if isinstance(v, list) else [v] * count
         assert len(values) == count, (layout, name)

@@ -24,6 +24,14 @@ namespace Samurai.App.Battle
 		}
 
 		/// <summary>
+		/// 死亡モーションの後, 敵は場から消える (空いた枠で戦闘の終わりを見る).
+		/// </summary>
+		public override void Dead( bool effect = true )
+		{
+			Destroy( gameObject );
+		}
+
+		/// <summary>
 		/// 武器の表示を整える.
 		/// </summary>
 		public virtual void setupEnemyWeapon()

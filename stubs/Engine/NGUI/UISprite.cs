@@ -69,8 +69,8 @@ public class UISprite : UIWidget
 	/// <summary>The atlas entry of the current sprite name, or null.</summary>
 	public UISpriteData GetAtlasSprite()
 	{
-		if (mAtlas == null) return null;
-		return mAtlas.GetSprite(mSpriteName);
+		if (atlas == null) return null;
+		return atlas.GetSprite(mSpriteName);
 	}
 
 	/// <summary>Sets the widget's size to that of the atlas sprite (padding included).</summary>

@@ -45,7 +45,16 @@ namespace UnityEngine
 		private List<Param> m_Params = new List<Param>();
 		private List<LayerState> m_Layers = new List<LayerState>();
 
-		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get
+			{
+				// The animator of a prefab carries its controller: on a placeholder that is a blank one (no clips).
+				if (m_Controller == null && gameObject.isPlaceholder) m_Controller = new RuntimeAnimatorController();
+				return m_Controller;
+			}
+			set { m_Controller = value; }
+		}
 		public Avatar avatar { get { return m_Avatar; } set { m_Avatar = value; } }
 		public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
 		public bool isInitialized { get { return true; } }

@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		protected AnimationClip[] m_AnimationClips = new AnimationClip[0];
 
-		protected RuntimeAnimatorController() { }
+		protected internal RuntimeAnimatorController() { }
 
 		public virtual AnimationClip[] animationClips { get { return (AnimationClip[])m_AnimationClips.Clone(); } }
 	}
