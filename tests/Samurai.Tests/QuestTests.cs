@@ -40,7 +40,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Story quest select: part, stage, entry; the field opens and the server spends the stamina.</summary>
-		static void EnterStoryQuest()
+		internal static void EnterStoryQuest()
 		{
 			Reach("HomeQuestSelect?Argument=0");
 			TapStoryEntry();
@@ -62,7 +62,7 @@ namespace Samurai.Tests
 		static readonly BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
 		/// <summary>The field's player actor while FieldMain runs its quest, else null.</summary>
-		static Samurai.App.Field.cMbFieldActor FieldPlayer()
+		internal static Samurai.App.Field.cMbFieldActor FieldPlayer()
 		{
 			object scene = cSceneManager.GetInstance().CurrentSceneController;
 			if (!(scene is Samurai.App.Field.cSceneControllerFieldMain)) return null;
@@ -74,7 +74,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Holds a finger on the field's touch area for a moment (forward), as a player walks a step.</summary>
-		static void Step()
+		internal static void Step()
 		{
 			GameObject touch = GameObject.Find("UIMain/Touch");
 			if (touch != null)
@@ -106,14 +106,26 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void WalkingTheFieldForwardMeetsTheBossAndOpensTheBattle()
+		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuest()
 		{
 			EnterStoryQuest();
 			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
+			int quest = cGameManager.GetInstance().ParamManager.FieldID;
 			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
-			// A battle leaves only through its own end: back to the title, as a player closing the game mid-battle.
-			cGameManager.Abort();
+			// The samurai fight on their own (auto) until the boss falls; the quest is won and the server clears it.
+			GameFixture.TapWhenShown("UIControlPanel/AutoButton");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 60), "scene " + GameFixture.Scene);
+			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(quest) & GameServer.QuestApi.FlagClear(0));
+			// The result's screens, a tap each, then on to the next quest.
+			string[] taps = { "UIResultLink/ButtonNext", "UIClearedReward/Button", "UIResult/CloseBtn", "UIResultReward" };
+			for (int i = 0; i < 20 && GameFixture.Scene == "FieldResult"; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				string tap = System.Array.Find(taps, t => GameObject.Find(t) != null);
+				if (tap != null) GameFixture.Tap(tap);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
 			GameFixture.Home();
 		}
 

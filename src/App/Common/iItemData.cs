@@ -96,7 +96,8 @@ public abstract class iItemData {
 		if( m_ThumbAtlas == null ) {
 			if( !DLCDownloadMode ) {
 				cGlobalAssetBundleBinder gabb = cGameManager.GetInstance().GlobalAssetBundleBinder;
-				if( gabb.HighSpecMode ) {
+				// Items without a thumb ID (the dummy items) have no shared thumbnail to load.
+				if( gabb.HighSpecMode && IDtoIntThumb >= 0 ) {
 					if( !gabb.hasItemThumb( this ) ) {
 						yield return cGameManager.StartCoroutine( gabb.loadItemThumb( this ) );
 					}

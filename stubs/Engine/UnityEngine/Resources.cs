@@ -3,7 +3,8 @@
 // working folder): a file "<path>.<any extension>" loads as a TextAsset. A prefab or other asset that is not on
 // disk loads as a blank placeholder named after its path (a GameObject for GameObject/Object requests, else an
 // instance of the requested type). A "<path>.asset" file stands for a ScriptableObject asset: its line
-// "m_Script: <full type name>" names the script, and the asset loads as a blank instance of that type.
+// "m_Script: <full type name>" names the script, and the asset loads as a blank instance of that type; a line
+// "<field>: name, name" fills a prefab-array field of it with blank placeholder prefabs of those names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -78,7 +79,7 @@ namespace UnityEngine
 			string file = FindFile(path);
 			Type script = file != null && file.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) ? ScriptOf(file) : null;
 			if (script != null && systemTypeInstance.IsAssignableFrom(script))
-				return Cached(script, path, () => Placeholders.MakeAsset(path, script));
+				return Cached(script, path, () => Prefabs(file, Placeholders.MakeAsset(path, script)));
 			if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 				return Cached(typeof(TextAsset), path, () => ReadTextAsset(file));
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
@@ -90,6 +91,26 @@ namespace UnityEngine
 				return go.GetComponent(systemTypeInstance);
 			}
 			return Cached(systemTypeInstance, path, () => Placeholders.MakeAsset(path, systemTypeInstance));
+		}
+
+		/// <summary>
+		/// Fills the asset's prefab-array fields that the .asset file lists ("m_Field: name, name") with blank
+		/// placeholder prefabs of those names (what the asset references but does not ship).
+		/// </summary>
+		static Object Prefabs(string file, Object asset)
+		{
+			foreach (string line in File.ReadAllLines(file))
+			{
+				int colon = line.IndexOf(':');
+				if (line.StartsWith("#") || colon < 0) continue;
+				System.Reflection.FieldInfo f = asset.GetType().GetField(line.Substring(0, colon).Trim());
+				if (f == null || f.FieldType != typeof(GameObject[])) continue;
+				List<GameObject> prefabs = new List<GameObject>();
+				foreach (string name in line.Substring(colon + 1).Split(','))
+					if (name.Trim().Length > 0) prefabs.Add(Placeholders.MakeGameObject(name.Trim(), true));
+				f.SetValue(asset, prefabs.ToArray());
+			}
+			return asset;
 		}
 
 		/// <summary>The ScriptableObject type that an .asset file's "m_Script:" line names, or null.</summary>
