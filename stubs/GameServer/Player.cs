@@ -143,7 +143,7 @@ namespace GameServer
 		public const uint KunoichiId = 1;
 		public const uint KunoichiWeaponId = 7;		// eWeapon.Kunoichi1001
 		public const int WeaponIdMax = 10;			// eWeapon.Kunoichi4001
-		public static readonly int[] QuestIds = { 1, 5 };
+		public static readonly int[] QuestIds = { 1, 5, 6 };
 		public const int FacilityMax = 8;
 		/// <summary> Player exp per level (Param/Exp PlayerExp); ApMax is 49 + level. </summary>
 		static readonly uint[] s_LevelExp = { 0, 100, 300, 600, 1000, 1500, 2100, 2800, 3600, 4500 };
@@ -205,8 +205,7 @@ namespace GameServer
 			for (int i = 0; i < DeckMax; i++) Decks[i] = new uint[DeckSamuraiMax];
 			Decks[0][0] = s.Serial;
 			for (int i = 1; i <= FacilityMax; i++) FacilityLevel[i] = 1;
-			QuestFlags[QuestIds[0]] = QuestApi.FlagUnlock;
-			QuestFlags[QuestIds[1]] = QuestApi.FlagUnlock;
+			foreach (int id in QuestIds) QuestFlags[id] = QuestApi.FlagUnlock;
 
 			AddPresent(new Item(Cat.Money, 0, 5000), "Welcome");
 			AddPresent(new Item(Cat.Gem, 0, 50), "Welcome");

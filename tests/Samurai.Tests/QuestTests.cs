@@ -17,7 +17,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>A swipe on the list under the object that ends with its first item at the centre (the list's centring reports it).</summary>
-		static void Swipe(string path)
+		internal static void Swipe(string path)
 		{
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path);
 			UICenterOnChild center = GameObject.Find(path).GetComponentInChildren<UICenterOnChild>();
@@ -27,7 +27,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Taps the object (once shown) again each second, as a player whose tap came too early does, until the next screen shows.</summary>
-		static void TapUntil(string path, System.Func<bool> shown, System.Action before = null)
+		internal static void TapUntil(string path, System.Func<bool> shown, System.Action before = null)
 		{
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path + " in " + GameFixture.Scene);
 			for (int i = 0; i < 10 && !shown(); i++)
@@ -86,6 +86,13 @@ namespace Samurai.Tests
 			GameFixture.RunUntil(() => false, 1);
 		}
 
+		/// <summary>Turns the battle's auto mode on (its button shows the "auto on" sprite), once the battle takes taps.</summary>
+		static void Auto()
+		{
+			TapUntil("UIControlPanel/AutoButton", () => GameObject.Find("UIControlPanel/Auto") != null
+				&& GameObject.Find("UIControlPanel/Auto").GetComponent<UISprite>().spriteName == "ibtn_bt_auto2");
+		}
+
 		[Fact]
 		public void WithNoStaminaTheEntryOffersTheStaminaDialogWhoseCureFillsIt()
 		{
@@ -114,7 +121,7 @@ namespace Samurai.Tests
 			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 			// The samurai fight on their own (auto) until the boss falls; the quest is won and the server clears it.
-			GameFixture.TapWhenShown("UIControlPanel/AutoButton");
+			Auto();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 60), "scene " + GameFixture.Scene);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(quest) & GameServer.QuestApi.FlagClear(0));
 			// The result's screens, a tap each, then on to the next quest.
@@ -126,6 +133,25 @@ namespace Samurai.Tests
 				if (tap != null) GameFixture.Tap(tap);
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
+			GameFixture.Home();
+		}
+
+		[Fact]
+		public void AWaveQuestFightsItsWavesOneAfterAnotherToItsClear()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			long money = GameServer.Player.Current.Money;
+			// Part 2's quest is fought in waves only: its entry offers the wave button.
+			TapUntil("UIScenarioPartSelect/Grid/1", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
+			Assert.Contains("FieldWaveMain", GameFixture.Loaded);
+			Auto();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
+			// Both waves were won (50 each on the server) before the clear (100).
+			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
+			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));
 			GameFixture.Home();
 		}
 
