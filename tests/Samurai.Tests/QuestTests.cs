@@ -139,13 +139,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void AWaveQuestFightsItsWavesOneAfterAnotherToItsClear()
 		{
-			Reach("HomeQuestSelect?Argument=0");
 			long money = GameServer.Player.Current.Money;
-			// Part 2's quest is fought in waves only: its entry offers the wave button.
-			TapUntil("UIScenarioPartSelect/Grid/1", () => GameObject.Find("UIQuestStageItem/Back") != null);
-			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
-			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
+			EnterWaveQuest();
 			Assert.Contains("FieldWaveMain", GameFixture.Loaded);
 			Auto();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
@@ -153,6 +148,37 @@ namespace Samurai.Tests
 			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));
 			GameFixture.Home();
+		}
+
+		[Fact]
+		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuest()
+		{
+			int played;
+			GameServer.Player.Current.PlayCounts.TryGetValue(6, out played);
+			EnterWaveQuest();
+			// The kunoichi's commands (the switch button), her first one the retreat, yes; a failed retreat's notice is closed and tried again.
+			for (int i = 0; i < 30 && GameFixture.Scene == "BattleMain"; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				string tap = GameObject.Find("YesNoDialog/YesButton") != null ? "YesNoDialog/YesButton"
+					: GameObject.Find("CommonDialog/CloseButton") != null ? "CommonDialog/CloseButton"
+					: GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null ? "UICommandMenu3/Icon0/Additional/Button"
+					: "UICommandMenu3/SwButton";
+				if (GameObject.Find(tap) != null) GameFixture.Tap(tap);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(played + 1, GameServer.Player.Current.PlayCounts[6]);
+			GameFixture.Home();
+		}
+
+		/// <summary>Part 2's quest, fought in waves only (its entry offers the wave button), until its first battle.</summary>
+		static void EnterWaveQuest()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			TapUntil("UIScenarioPartSelect/Grid/1", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 		}
 
 		[Fact]

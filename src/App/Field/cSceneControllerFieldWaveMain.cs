@@ -74,6 +74,12 @@ namespace Samurai.App.Field {
 			}));
 			GenericUI.SetDownloadTargetRateDirectRise(0.5f);
 
+			// 戦闘のアセット (演出を含む) は FieldMain と同じキャッシュに置く
+			cFieldAssetCache cache = cFieldAssetCache.get();
+			if(!cache.Cached) {
+				yield return cGameManager.StartCoroutine(cache.load(ResourceManager, pm.FieldData));
+			}
+
 			if(cUtility.GetRoot(eLayer.UI_Over) == null) {
 				cCoroutine.Pool(cUtility.CreateRoot(eLayer.UI_Over), corList);
 			}
