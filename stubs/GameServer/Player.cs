@@ -143,7 +143,7 @@ namespace GameServer
 		public const uint KunoichiId = 1;
 		public const uint KunoichiWeaponId = 7;		// eWeapon.Kunoichi1001
 		public const int WeaponIdMax = 10;			// eWeapon.Kunoichi4001
-		public static readonly int[] QuestIds = { 1, 5, 6 };
+		public static readonly int[] QuestIds = { 1, 5, 6, 7 };
 		public const int FacilityMax = 8;
 		/// <summary> Player exp per level (Param/Exp PlayerExp); ApMax is 49 + level. </summary>
 		static readonly uint[] s_LevelExp = { 0, 100, 300, 600, 1000, 1500, 2100, 2800, 3600, 4500 };

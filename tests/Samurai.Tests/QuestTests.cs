@@ -171,11 +171,25 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 
-		/// <summary>Part 2's quest, fought in waves only (its entry offers the wave button), until its first battle.</summary>
-		static void EnterWaveQuest()
+		[Fact]
+		public void ASamuraiFallenToAnOgreWhoseContinueIsDeclinedFailsTheQuest()
+		{
+			int played;
+			GameServer.Player.Current.PlayCounts.TryGetValue(7, out played);
+			EnterWaveQuest(2);
+			// The enemy is quicker and fells the only samurai at once: the continue is offered and declined.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIContinue/NoButton") != null, 30), "no continue offered");
+			TapUntil("UIContinue/NoButton", () => GameFixture.Scene != "BattleMain");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(played + 1, GameServer.Player.Current.PlayCounts[7]);
+			GameFixture.Home();
+		}
+
+		/// <summary>The quest of the story part at that place of the part list (1: part 2, its waves; 2: part 3, the ogre), fought in waves only (its entry offers the wave button), until its first battle.</summary>
+		static void EnterWaveQuest(int part = 1)
 		{
 			Reach("HomeQuestSelect?Argument=0");
-			TapUntil("UIScenarioPartSelect/Grid/1", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIScenarioPartSelect/Grid/" + part, () => GameObject.Find("UIQuestStageItem/Back") != null);
 			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
 			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
