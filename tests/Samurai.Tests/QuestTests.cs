@@ -17,7 +17,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>A swipe on the list under the object that ends with its first item at the centre (the list's centring reports it).</summary>
-		internal static void Swipe(string path)
+		static void Swipe(string path)
 		{
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path);
 			UICenterOnChild center = GameObject.Find(path).GetComponentInChildren<UICenterOnChild>();
@@ -27,7 +27,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Taps the object (once shown) again each second, as a player whose tap came too early does, until the next screen shows.</summary>
-		internal static void TapUntil(string path, System.Func<bool> shown, System.Action before = null)
+		static void TapUntil(string path, System.Func<bool> shown, System.Action before = null)
 		{
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path + " in " + GameFixture.Scene);
 			for (int i = 0; i < 10 && !shown(); i++)
@@ -40,7 +40,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Story quest select: part, stage, entry; the field opens and the server spends the stamina.</summary>
-		internal static void EnterStoryQuest()
+		static void EnterStoryQuest()
 		{
 			Reach("HomeQuestSelect?Argument=0");
 			TapStoryEntry();
@@ -62,7 +62,7 @@ namespace Samurai.Tests
 		static readonly BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
 		/// <summary>The field's player actor while FieldMain runs its quest, else null.</summary>
-		internal static Samurai.App.Field.cMbFieldActor FieldPlayer()
+		static Samurai.App.Field.cMbFieldActor FieldPlayer()
 		{
 			object scene = cSceneManager.GetInstance().CurrentSceneController;
 			if (!(scene is Samurai.App.Field.cSceneControllerFieldMain)) return null;
@@ -74,7 +74,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Holds a finger on the field's touch area for a moment (forward), as a player walks a step.</summary>
-		internal static void Step()
+		static void Step()
 		{
 			GameObject touch = GameObject.Find("UIMain/Touch");
 			if (touch != null)
