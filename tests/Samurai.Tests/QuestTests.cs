@@ -86,6 +86,13 @@ namespace Samurai.Tests
 			GameFixture.RunUntil(() => false, 1);
 		}
 
+		/// <summary>Turns the battle's auto mode on (its button shows the "auto on" sprite), once the battle takes taps.</summary>
+		static void Auto()
+		{
+			TapUntil("UIControlPanel/AutoButton", () => GameObject.Find("UIControlPanel/Auto") != null
+				&& GameObject.Find("UIControlPanel/Auto").GetComponent<UISprite>().spriteName == "ibtn_bt_auto2");
+		}
+
 		[Fact]
 		public void AStoryQuestPlaysItsStoryBeforeTheFieldOpens()
 		{
@@ -122,15 +129,94 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void WalkingTheFieldForwardMeetsTheBossAndOpensTheBattle()
+		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuest()
 		{
 			EnterStoryQuest();
 			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
+			int quest = cGameManager.GetInstance().ParamManager.FieldID;
 			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
-			// A battle leaves only through its own end: back to the title, as a player closing the game mid-battle.
-			cGameManager.Abort();
+			// The samurai fight on their own (auto) until the boss falls; the quest is won and the server clears it.
+			Auto();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 60), "scene " + GameFixture.Scene);
+			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(quest) & GameServer.QuestApi.FlagClear(0));
+			// The result's screens, a tap each, then on to the next quest.
+			string[] taps = { "UIResultLink/ButtonNext", "UIClearedReward/Button", "UIResult/CloseBtn", "UIResultReward" };
+			for (int i = 0; i < 20 && GameFixture.Scene == "FieldResult"; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				string tap = System.Array.Find(taps, t => GameObject.Find(t) != null);
+				if (tap != null) GameFixture.Tap(tap);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
 			GameFixture.Home();
+		}
+
+		[Fact]
+		public void AWaveQuestFightsItsWavesOneAfterAnotherToItsClear()
+		{
+			long money = GameServer.Player.Current.Money;
+			EnterWaveQuest();
+			Assert.Contains("FieldWaveMain", GameFixture.Loaded);
+			// Each turn the samurai's plain attack (its second command), tapped to choose it and again to confirm it.
+			const string attack = "UICommandMenu3/Icon1/Additional/Button";
+			for (int i = 0; i < 60 && GameFixture.Scene == "BattleMain"; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
+				EngineLoop.RunFrames(10);
+				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 30), "scene " + GameFixture.Scene);
+			// Both waves were won (50 each on the server) before the clear (100).
+			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
+			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));
+			GameFixture.Home();
+		}
+
+		[Fact]
+		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuest()
+		{
+			int played;
+			GameServer.Player.Current.PlayCounts.TryGetValue(6, out played);
+			EnterWaveQuest();
+			// The kunoichi's commands (the switch button), her first one the retreat, yes; a failed retreat's notice is closed and tried again.
+			for (int i = 0; i < 30 && GameFixture.Scene == "BattleMain"; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				string tap = GameObject.Find("YesNoDialog/YesButton") != null ? "YesNoDialog/YesButton"
+					: GameObject.Find("CommonDialog/CloseButton") != null ? "CommonDialog/CloseButton"
+					: GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null ? "UICommandMenu3/Icon0/Additional/Button"
+					: "UICommandMenu3/SwButton";
+				if (GameObject.Find(tap) != null) GameFixture.Tap(tap);
+			}
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(played + 1, GameServer.Player.Current.PlayCounts[6]);
+			GameFixture.Home();
+		}
+
+		[Fact]
+		public void ASamuraiFallenToAnOgreWhoseContinueIsDeclinedFailsTheQuest()
+		{
+			int played;
+			GameServer.Player.Current.PlayCounts.TryGetValue(7, out played);
+			EnterWaveQuest(2);
+			// The enemy is quicker and fells the only samurai at once: the continue is offered and declined.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIContinue/NoButton") != null, 30), "no continue offered");
+			TapUntil("UIContinue/NoButton", () => GameFixture.Scene != "BattleMain");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(played + 1, GameServer.Player.Current.PlayCounts[7]);
+			GameFixture.Home();
+		}
+
+		/// <summary>The quest of the story part at that place of the part list (1: part 2, its waves; 2: part 3, the ogre), fought in waves only (its entry offers the wave button), until its first battle.</summary>
+		static void EnterWaveQuest(int part = 1)
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			TapUntil("UIScenarioPartSelect/Grid/" + part, () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 		}
 
 		[Fact]
