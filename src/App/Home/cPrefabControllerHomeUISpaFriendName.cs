@@ -103,10 +103,10 @@ namespace Samurai.App.Home
 				m_press = false;
 			}
 
-			// Tracks the "Bip001 HeadNub" child each frame; both the scene and the target must be
-			// set first, and the child must exist.
+			// Tracks the "Bip001 HeadNub" bone each frame (a descendant of the actor, as the other
+			// bone look-ups find theirs); both the scene and the target must be set first.
 			if( m_SceneSpa != null && m_Target != null ){
-				GameObject target = CSTransform.SearchObjectChildFromName( m_Target, "Bip001 HeadNub" );
+				GameObject target = CSTransform.SearchObjectFromName( m_Target, "Bip001 HeadNub" );
 				Vector3 pos = m_SceneSpa.WorldToScreen( target.transform.position );
 				// A NaN screen position is skipped, so the tag keeps its last position rather than
 				// jumping to an invalid one.

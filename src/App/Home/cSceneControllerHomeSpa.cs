@@ -273,7 +273,9 @@ namespace Samurai.App.Home
 
 				//Bgm
 				yield return StartCoroutine(this.playBGM());
-				//
+				// The greeting reads the header that Load makes, so it waits for the load to end.
+				while ( !this.ExecWait )
+					yield return null;
 				this.PlayTimeSignalVoice();
 
 				//

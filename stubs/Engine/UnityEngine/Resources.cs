@@ -3,7 +3,8 @@
 // working folder): a file "<path>.<any extension>" loads as a TextAsset. A prefab or other asset that is not on
 // disk loads as a blank placeholder named after its path (a GameObject for GameObject/Object requests, else an
 // instance of the requested type). A "<path>.asset" file stands for a ScriptableObject asset: its line
-// "m_Script: <full type name>" names the script, and the asset loads as a blank instance of that type.
+// "m_Script: <full type name>" names the script, and the asset loads as a blank instance of that type. A
+// "<path>.controller" file stands for an animator controller asset and loads as a blank RuntimeAnimatorController.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +80,8 @@ namespace UnityEngine
 			Type script = file != null && file.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) ? ScriptOf(file) : null;
 			if (script != null && systemTypeInstance.IsAssignableFrom(script))
 				return Cached(script, path, () => Placeholders.MakeAsset(path, script));
+			if (file != null && file.EndsWith(".controller", StringComparison.OrdinalIgnoreCase) && systemTypeInstance.IsAssignableFrom(typeof(RuntimeAnimatorController)))
+				return Cached(typeof(RuntimeAnimatorController), path, () => Placeholders.MakeAsset(path, typeof(RuntimeAnimatorController)));
 			if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 				return Cached(typeof(TextAsset), path, () => ReadTextAsset(file));
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
