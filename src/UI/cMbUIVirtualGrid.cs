@@ -120,11 +120,10 @@ public class cMbUIVirtualGrid : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Forgets the parameters; every item is cleared.
+	/// Every item is cleared; the parameters stay (the lists refill theirs in place and Refresh shows them again).
 	/// </summary>
 	public void Clear()
 	{
-		m_Param = new ArrayList();
 		foreach( cMbUIVirtualGridItem item in m_Items ) {
 			if( item != null ) {
 				item.ApplyParam( null, -1, false );
