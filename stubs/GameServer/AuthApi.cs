@@ -15,6 +15,12 @@ namespace GameServer
 		const long TokenSeconds = 3600;
 		/// <summary> Gems for a full stamina charge (Param/Management GemCost row 0). </summary>
 		const long ApChargeGem = 0;
+		/// <summary> The login bonus of each day of ten (Param/Management login bonus): money, the tenth day gems. </summary>
+		static readonly Item[] LoginBonus = {
+			new Item(Cat.Money, 0, 1000), new Item(Cat.Money, 0, 1000), new Item(Cat.Money, 0, 1000), new Item(Cat.Money, 0, 1000),
+			new Item(Cat.Money, 0, 1000), new Item(Cat.Money, 0, 1000), new Item(Cat.Money, 0, 1000), new Item(Cat.Money, 0, 1000),
+			new Item(Cat.Money, 0, 1000), new Item(Cat.Gem, 0, 5),
+		};
 
 		static readonly Random s_Random = new Random();
 
@@ -166,11 +172,18 @@ namespace GameServer
 			Player p = c.P;
 			DateTimeOffset last = p.LastSignIn;
 			p.LastSignIn = DateTimeOffset.Now;
-			// Param/Management has no login bonus items.
 			J none = new J { { "Item", Item.None }, { "Number", 0 }, { "Campaign", 0 } };
+			J bonus = none;
+			// The first sign-in of a day counts a login day and sends that day's bonus to the present box.
+			if (last.Date != p.LastSignIn.Date)
+			{
+				Item it = LoginBonus[p.LoginDays++ % LoginBonus.Length];
+				p.AddPresent(new Item(it.Category, it.ID, it.Count), "Login bonus");
+				bonus = new J { { "Item", it.ToJson() }, { "Number", p.LoginDays }, { "Campaign", 0 } };
+			}
 			return new Ok {
 				{ "last_signed_in_at", Program.Time(last == DateTimeOffset.MinValue ? p.LastSignIn : last) },
-				{ "bonus_normal", none }, { "bonus_campaign", none }, { "bonus", new object[0] },
+				{ "bonus_normal", bonus }, { "bonus_campaign", none }, { "bonus", bonus == none ? new object[0] : new object[] { bonus } },
 			};
 		}
 

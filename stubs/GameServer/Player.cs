@@ -168,6 +168,9 @@ namespace GameServer
 		public DateTimeOffset ApAt = DateTimeOffset.Now;
 		public uint UsedCount;
 		public DateTimeOffset LastSignIn = DateTimeOffset.MinValue;
+		/// <summary> Days with a sign-in (login bonus), weapons strengthened and the missions whose reward was taken. </summary>
+		public int LoginDays, WeaponComposites;
+		public readonly HashSet<uint> MissionRewards = new HashSet<uint>();
 
 		public readonly List<Samurai> SamuraiList = new List<Samurai>();
 		public readonly List<Weapon> WeaponList = new List<Weapon>();

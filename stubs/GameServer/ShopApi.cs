@@ -96,13 +96,32 @@ namespace GameServer
 			r["api/v1/present/list"] = c => new Ok { { "present", c.P.Presents.Select(p => p.ToJson()).ToList() } };
 			r["api/v1/present/get"] = PresentGet;
 
-			// Param/Mission has no missions.
-			r["api/v1/mission/list"] = c => new Ok { { "MissionList", new object[0] } };
-			r["api/v1/mission/reward"] = c => new Ok {
-				{ "rewardItems", new object[0] }, { "Ap", c.P.Ap }, { "ApAt", Program.Time(DateTimeOffset.Now) },
-				{ "MissionList", new object[0] }, { "PresentCount", c.P.Presents.Count },
-			};
+			r["api/v1/mission/list"] = c => new Ok { { "MissionList", Missions(c.P) } };
+			r["api/v1/mission/reward"] = MissionReward;
 			r["api/v1/mission/send"] = c => new Ok();
+		}
+
+		// Param/Mission row 1: strengthen a weapon once (eMissionCategory.Game, eMissionType.WeaponCompose), 1000 money.
+		const uint ComposeMission = 1;
+		const uint ComposeMissionMoney = 1000;
+
+		static object[] Missions(Player p)
+		{
+			return new object[] { new J {
+				{ "ID", ComposeMission }, { "Category", 1 }, { "Count", Math.Min(p.WeaponComposites, 1) },
+				{ "Clear", p.WeaponComposites >= 1 }, { "Acquisition", p.MissionRewards.Contains(ComposeMission) } } };
+		}
+
+		static object MissionReward(Call c)
+		{
+			Player p = c.P;
+			uint id = c.In.UInt("id");
+			Player.Require(id == ComposeMission && p.WeaponComposites >= 1 && p.MissionRewards.Add(id), "cleared missions");
+			List<Item> told = p.Give(new Item(Cat.Money, 0, ComposeMissionMoney));
+			return new Ok {
+				{ "rewardItems", told.Select(i => i.ToJson()).ToList() }, { "Ap", p.Ap }, { "ApAt", Program.Time(p.ApAt) },
+				{ "MissionList", Missions(p) }, { "PresentCount", p.Presents.Count },
+			};
 		}
 
 		static J ShopItem(uint id, int category, uint itemId, uint unit, int price)

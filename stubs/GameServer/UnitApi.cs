@@ -221,6 +221,7 @@ namespace GameServer
 				w.Exp += MaterialExp;
 			}
 			w.Level = LevelOf(w.Exp);
+			p.WeaponComposites++;
 			return new Ok { { "kunoichi", new uint[0] }, { "money", p.Money }, { "param", w.ToJson() } };
 		}
 

@@ -132,7 +132,7 @@ namespace Samurai.Tests
 						Tapped("UIDownloadMain/Button");
 						break;
 					case "TitleLoginBonus":
-						Tapped("TouchFullscreen");
+						Tapped("UILoginBonus/Button");
 						break;
 					default:
 						// Elsewhere the global menu's home button, as a player goes home; a scene that doesn't leave by it

@@ -96,8 +96,9 @@ public abstract class iItemData {
 		if( m_ThumbAtlas == null ) {
 			if( !DLCDownloadMode ) {
 				cGlobalAssetBundleBinder gabb = cGameManager.GetInstance().GlobalAssetBundleBinder;
+				// Only an item with a thumbnail number has a shared thumbnail bundle (money and gems have none).
 				if( gabb.HighSpecMode ) {
-					if( !gabb.hasItemThumb( this ) ) {
+					if( IDtoIntThumb >= 0 && !gabb.hasItemThumb( this ) ) {
 						yield return cGameManager.StartCoroutine( gabb.loadItemThumb( this ) );
 					}
 				}
