@@ -120,7 +120,7 @@ namespace GameServer
 			List<Item> told = p.Give(new Item(Cat.Money, 0, ComposeMissionMoney));
 			return new Ok {
 				{ "rewardItems", told.Select(i => i.ToJson()).ToList() }, { "Ap", p.Ap }, { "ApAt", Program.Time(p.ApAt) },
-				{ "MissionList", Missions(p) }, { "PresentCount", p.Presents.Count },
+				{ "MissionList", Missions(p) }, { "PresentCount", 0 },	// given at once: none sent to the present box
 			};
 		}
 

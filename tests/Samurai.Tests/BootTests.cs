@@ -14,6 +14,21 @@ namespace Samurai.Tests
 			Assert.Equal(new[] { "TitleEntryPoint", "TitleMain" }, GameFixture.Loaded.GetRange(0, 2));
 		}
 
+		// The first sign-in of a day shows the login bonus on the way home and sends the day's bonus to the present box.
+		[Fact]
+		public void TheFirstSignInOfADayShowsTheLoginBonus()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			p.LastSignIn = p.LastSignIn.AddDays(-1);
+			int presents = p.Presents.Count, loaded = GameFixture.Loaded.Count;
+			cGameManager.Abort();
+			GameFixture.Home();
+			Assert.Contains("TitleLoginBonus", GameFixture.Loaded.GetRange(loaded, GameFixture.Loaded.Count - loaded));
+			Assert.Equal(presents + 1, p.Presents.Count);
+			Assert.Equal("Login bonus", p.Presents[p.Presents.Count - 1].Comment);
+		}
+
 		[Fact]
 		public void TheHomeShowsThePlayersNameMoneyAndGems()
 		{

@@ -247,6 +247,38 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>From HomeMain to the options, then one of its buttons (Button01 profile .. Button06 migration).</summary>
+		// The catalog from the options: its samurai list, then the detail of a samurai in it.
+		[Fact]
+		public void TheCatalogListsTheSamuraiAndOpensOnesDetail()
+		{
+			OpenOption("Button04", "HomeCatalog");
+			UICamera.Tap(GameObject.Find("UICatalog/MenuGrid").transform.GetChild(1).Find("Button").gameObject);
+			GameFixture.TapWhenShown("UICatalog/ThumbGrid/0000");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UICatalogDetail/Return") != null, 10), "no samurai detail");
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UICatalogDetail/Return");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UICatalogDetail/Return") == null && GameObject.Find("UICatalog/ThumbGrid/0000") != null, 10));
+		}
+
+		// A mission the player has cleared (a weapon strengthened at the smith) pays its reward when claimed on the home.
+		[Fact]
+		public void AClearedMissionPaysItsRewardWhenClaimed()
+		{
+			GameFixture.Home();
+			GameServer.Player p = GameServer.Player.Current;
+			p.WeaponComposites++;
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIMain/Mission");
+			GameFixture.TapWhenShown("UIGenericMission/Game");
+			GameFixture.TapWhenShown("UIGenericMission/Grid/UIGenericMissionItem/AcceptanceButton");
+			Assert.True(GameFixture.RunUntil(() => p.Money == money + 1000, 10), "reward on the server");
+			GameFixture.TapWhenShown("UIItemGet/OnNextButton");
+			Assert.Equal(p.Money, cGameManager.GetInstance().ParamManager.Player.Money);
+			Assert.Contains(1u, p.MissionRewards);
+			GameFixture.TapWhenShown("UIGenericMission/Close");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIGenericMission/Close") == null, 10), "the missions stay");
+		}
+
 		static void OpenOption(string button, string scene)
 		{
 			GameFixture.Home();

@@ -113,14 +113,25 @@ namespace Samurai.Tests
 			Assert.Single(cGameManager.GetInstance().ParamManager.Player.WeaponList);
 		}
 
+		// Strengthening at the smith: the base weapon (the equipped one, listed first), then another weapon as material.
 		[Fact]
-		public void TheSmithOpensTheListOfWeaponsToStrengthen()
+		public void TheSmithStrengthensAWeaponWithAnother()
 		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			global::GameServer.Weapon material = p.AddWeapon(2);
+			cGameManager.GetInstance().ParamManager.GameServer.initialize();
+			GameFixture.GoTo("HomeInventry");
 			Open("HomeSmith");
 			GameFixture.TapWhenShown("UIFacilitySmithTop/CompositeButton");
-			Assert.True(GameFixture.RunUntil(() => Shown("UIFacilitySmithBaseWeaponList/SortButton"), 10));
-			GameFixture.Tap("UIFacilitySmithCommon/BackButton");
-			Assert.True(GameFixture.RunUntil(() => Shown("UIFacilitySmithTop/EvolButton"), 10));
+			GameFixture.TapWhenShown("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
+			GameFixture.TapWhenShown("UIFacilitySmithMaterialWeaponList/Grid/ItemThumb(Clone)");
+			GameFixture.TapWhenShown("UIFacilitySmithMaterialWeaponList/DecideButton");
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIFacilitySmithStreDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => p.FindWeapon(material.Serial) == null, 10), "the material stays on the server");
+			Assert.Equal(money - 100, p.Money);
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.WeaponList.Find(w => w.Serial == material.Serial) == null, 10));
 		}
 
 		[Theory]
