@@ -26,6 +26,9 @@ namespace GameServer
 		static readonly uint[] s_FacilityAmount = { 1000, 2000, 3000 };
 		/// <summary> How long a training takes. </summary>
 		static readonly TimeSpan TrainingTime = TimeSpan.FromMinutes(1);
+		/// <summary> Weapon evolution (Param/Item): Sword001 becomes weapon 11 for one progress item 1. </summary>
+		const uint ProgressFrom = 1, ProgressTo = 11, ProgressItem = 1;
+		const int CatWeaponProgress = 3;
 
 		static int s_PharmacyCount;
 
@@ -243,7 +246,9 @@ namespace GameServer
 		static object WeaponProgress(Call c)
 		{
 			Weapon w = GetWeapon(c, c.In.UInt("weapon"));
-			w.DrillSet++;
+			// The evolved weapon keeps its level; its progress items are used up.
+			Player.Require(w.ID == ProgressFrom && c.P.Take(new Item(CatWeaponProgress, ProgressItem, 1)), "progress items");
+			w.ID = ProgressTo;
 			return new Ok { { "param", w.ToJson() } };
 		}
 

@@ -134,6 +134,27 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.WeaponList.Find(w => w.Serial == material.Serial) == null, 10));
 		}
 
+		// Evolution at the smith: the samurai's sword at its highest level and its progress item become the sword it evolves into.
+		[Fact]
+		public void TheSmithEvolvesAWeaponAtItsHighestLevel()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			global::GameServer.Weapon w = p.WeaponList[0];	// the samurai's sword, listed first
+			w.Level = 10;
+			p.Give(new global::GameServer.Item(3, 1, 1));
+			cGameManager.GetInstance().ParamManager.GameServer.initialize();
+			GameFixture.GoTo("HomeInventry");
+			Open("HomeSmith");
+			GameFixture.TapWhenShown("UIFacilitySmithTop/EvolButton");
+			GameFixture.TapWhenShown("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
+			GameFixture.TapWhenShown("UIFacilitySmithEvolMaterials/ExecButton");
+			GameFixture.TapWhenShown("UIFacilitySmithEvolDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => w.ID == 11, 10), "not evolved on the server");
+			Assert.DoesNotContain(p.Items, i => i.Category == 3);
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.WeaponList.Exists(x => x.Serial == w.Serial && (int)x.ID == 11), 10));
+		}
+
 		[Theory]
 		[InlineData("UIInventry/Filter1")]
 		[InlineData("UIInventry/Filter5")]
