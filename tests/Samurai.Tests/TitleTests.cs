@@ -91,7 +91,7 @@ namespace Samurai.Tests
 		}
 
 		// The server's new player has no tutorial progress (None): the tutorial scene saves nothing (setTutorialProcess
-		// sends no None), starts no quest and goes home, and with no login bonus from the sign-in not to TitleLoginBonus.
+		// sends no None), starts no quest and goes home, by the login bonus that the new player's first sign-in brings.
 		[Fact]
 		public void WithNoTutorialProgressTheTutorialSceneGoesHome()
 		{
@@ -99,9 +99,8 @@ namespace Samurai.Tests
 			Samurai.App.Common.cTutorialTable table = cGameManager.GetInstance().ParamManager.TutorialTable;
 			Assert.Equal(Samurai.App.Common.cTutorialTable.eFirstProcess.None, table.FirstProcess);
 			Assert.Equal(0, global::GameServer.Player.Current.Tutorial);
-			int i = GameFixture.Loaded.LastIndexOf("HomeMain");
-			Assert.Equal("TitleTutorial", GameFixture.Loaded[i - 1]);
-			Assert.DoesNotContain("TitleLoginBonus", GameFixture.Loaded);
+			int i = GameFixture.Loaded.IndexOf("TitleTutorial");
+			Assert.Equal(new[] { "TitleLoginBonus", "HomeMain" }, GameFixture.Loaded.GetRange(i + 1, 2));
 			Assert.DoesNotContain("FieldWaveMain", GameFixture.Loaded);
 		}
 
