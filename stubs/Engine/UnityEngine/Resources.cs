@@ -5,6 +5,7 @@
 // instance of the requested type). A "<path>.asset" file stands for a ScriptableObject asset: its line
 // "m_Script: <full type name>" names the script, and the asset loads as a blank instance of that type; a line
 // "<field>: name, name" fills a prefab-array field of it with blank placeholder prefabs of those names.
+// A "<path>.controller" file stands for an animator controller asset and loads as a blank RuntimeAnimatorController.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,6 +81,8 @@ namespace UnityEngine
 			Type script = file != null && file.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) ? ScriptOf(file) : null;
 			if (script != null && systemTypeInstance.IsAssignableFrom(script))
 				return Cached(script, path, () => Prefabs(file, Placeholders.MakeAsset(path, script)));
+			if (file != null && file.EndsWith(".controller", StringComparison.OrdinalIgnoreCase) && systemTypeInstance.IsAssignableFrom(typeof(RuntimeAnimatorController)))
+				return Cached(typeof(RuntimeAnimatorController), path, () => Placeholders.MakeAsset(path, typeof(RuntimeAnimatorController)));
 			if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 				return Cached(typeof(TextAsset), path, () => ReadTextAsset(file));
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
