@@ -142,16 +142,8 @@ namespace Samurai.Tests
 			long money = GameServer.Player.Current.Money;
 			EnterWaveQuest();
 			Assert.Contains("FieldWaveMain", GameFixture.Loaded);
-			// Each turn the samurai's plain attack (its second command), tapped to choose it and again to confirm it.
-			const string attack = "UICommandMenu3/Icon1/Additional/Button";
-			for (int i = 0; i < 60 && GameFixture.Scene == "BattleMain"; i++)
-			{
-				GameFixture.RunUntil(() => false, 1);
-				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
-				EngineLoop.RunFrames(10);
-				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
-			}
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 30), "scene " + GameFixture.Scene);
+			Auto();
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
 			// Both waves were won (50 each on the server) before the clear (100).
 			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));

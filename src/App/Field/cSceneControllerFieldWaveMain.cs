@@ -217,6 +217,8 @@ namespace Samurai.App.Field {
 			cGameServer server = pm.GameServer;
 
 			fd.initKunoichiSkill(player.Kunoichi);
+			// Wave のクエスト (サーバーへはマップなしの開始/終了)
+			fd.IsWave = true;
 
 			if(!m_resumptionHandler.IsOngoing) {
 				cFriend friend = player.QuestFriend;
