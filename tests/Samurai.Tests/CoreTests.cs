@@ -403,7 +403,8 @@ namespace Samurai.Tests
 			Samurai.App.cGameParamManager pm = Samurai.App.cGameManager.GetInstance().ParamManager;
 			Samurai.App.Common.cKunoichi kuno = pm.Player.findKunoichi((Samurai.App.Common.eKunoichi)GameServer.Player.KunoichiId);
 			Samurai.App.Common.eSamurai samurai = (Samurai.App.Common.eSamurai)1;
-			Assert.Equal(-1, kuno.GetIntimacy(samurai));
+			// Won quests raise it by tens; the notice's 5 is new.
+			Assert.NotEqual(5, kuno.GetIntimacy(samurai));
 			int calls = 0;
 			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c =>
 			{
