@@ -25,7 +25,7 @@ namespace GameServer
 		const int BpMax = 5;
 		const int BpRecoverSec = 600;
 		/// <summary> Tower 1's floors (Tower/Tower0001) and the player exp of a floor. </summary>
-		const int TowerFloors = 1;
+		const int TowerFloors = 2;
 		const uint TowerPlayerExp = 10;
 
 		class Session
@@ -36,7 +36,8 @@ namespace GameServer
 
 		static readonly Dictionary<uint, Session> s_Quests = new Dictionary<uint, Session>();
 		static readonly Dictionary<uint, int> s_Towers = new Dictionary<uint, int>();
-		static int s_TowerFloor = 1, s_TowerCount;
+		/// <summary> The highest floor cleared (the client enters the one above it) and the tower's play count. </summary>
+		static int s_TowerFloor, s_TowerCount;
 		static int s_Bp = BpMax;
 		static DateTimeOffset s_BpAt = DateTimeOffset.Now;
 		static uint s_PvpPoint, s_PvpWin, s_PvpLose, s_PvpStreak, s_PvpBestStreak;
@@ -290,8 +291,8 @@ namespace GameServer
 			{
 				exp = TowerPlayerExp;
 				p.AddExp(exp);
-				// The next floor opens; the top floor stays open once cleared (Tower/Tower0001 has one floor).
-				if (floor >= s_TowerFloor) s_TowerFloor = Math.Min(TowerFloors, floor + 1);
+				// The floor counts as cleared, so the one above it opens (up to Tower/Tower0001's top floor).
+				if (floor > s_TowerFloor) s_TowerFloor = Math.Min(TowerFloors, floor);
 			}
 			return new Ok { { "Rewards", new object[0] }, { "PlayerExp", exp } };
 		}

@@ -58,14 +58,29 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void TheTowerShowsTheServersFloorAndItsChallengeOpensTheEntry()
+		public void TheTowersFirstFloorWonInBattleOpensTheNextFloor()
 		{
 			ToScene("TowerMain");
-			GameFixture.TapWhenShown("UITowerMain/ChallengeButton");
-			// The floor the server opened (the first) and the quest entry of that floor.
-			Assert.Equal(1, cGameManager.GetInstance().ParamManager.Tower.EnterableFloor);
-			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestCommon/Back") != null), "no tower entry");
-			GameFixture.Tap("UIQuestCommon/Back");
+			System.Func<int> floor = () => cGameManager.GetInstance().ParamManager.Tower.EnterableFloor;
+			// The floor list once it shows the open floor's enemy: the server has opened the first floor.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UITowerMain/EnemyIcon1/EnemyThumb") != null), "no floor list");
+			Assert.Equal(1, floor());
+			TapUntil("UITowerMain/ChallengeButton", () => GameObject.Find("UIQuestEntry/Entry") != null);
+			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "TowerMain");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
+			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
+			const string attack = "UICommandMenu3/Icon1/Additional/Button";
+			for (int i = 0; i < 60 && GameFixture.Scene == "BattleMain"; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
+				EngineLoop.RunFrames(10);
+				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
+			}
+			// The tower's result, closed, goes back to the tower, where the server has opened the second floor.
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult"), "scene: " + GameFixture.Scene);
+			TapUntil("UIResult/CloseBtn", () => GameFixture.Scene != "FieldResult");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TowerMain" && floor() == 2), "scene " + GameFixture.Scene + ", floor " + floor());
 		}
 
 		// A side wiped out loses at once; past the turn limit more fighters standing win, and a tie (same count,
@@ -194,6 +209,12 @@ namespace Samurai.Tests
 				GameFixture.RunUntil(shown, 3);
 			}
 			Assert.True(shown(), "the press did nothing in " + GameFixture.Scene);
+		}
+
+		/// <summary>Taps the object, while it shows, until the tap shows.</summary>
+		static void TapUntil(string path, System.Func<bool> shown)
+		{
+			Shown(() => { if (GameObject.Find(path) != null) GameFixture.Tap(path); }, shown);
 		}
 
 		/// <summary>Gets the game to the scene through home and its global menu, unless it is there already.</summary>
