@@ -213,6 +213,9 @@ namespace GameServer
 			Decks[0][0] = s.Serial;
 			for (int i = 1; i <= FacilityMax; i++) FacilityLevel[i] = 1;
 			foreach (int id in QuestIds) QuestFlags[id] = QuestApi.FlagUnlock;
+			// Three of mobile item 1 (eItemCategory.Mobile = 5), carried on quests.
+			Items.Add(new Item(5, 1, 3));
+			MobileItems.Add(new Item(5, 1, 3));
 
 			AddPresent(new Item(Cat.Money, 0, 5000), "Welcome");
 			AddPresent(new Item(Cat.Gem, 0, 50), "Welcome");

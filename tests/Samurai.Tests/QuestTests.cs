@@ -201,6 +201,27 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 
+		[Fact]
+		public void AWoundedSamuraiIsCuredByAnItemTheKunoichiOffersInBattle()
+		{
+			EnterWaveQuest();
+			var player = cGameManager.GetInstance().ParamManager.Player;
+			var samurai = player.Deck.getSamuraiOnReserve(0);
+			samurai.HP = 1;
+			// The kunoichi's commands (the switch button), her second one the items; the first slot's item on the samurai.
+			for (int i = 0; i < 30 && GameObject.Find("UIUseMobileItem/itemRangeSingle/front0") == null; i++)
+			{
+				GameFixture.RunUntil(() => false, 1);
+				string tap = GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null ? "UICommandMenu3/Icon1/Additional/Button" : "UICommandMenu3/SwButton";
+				if (GameObject.Find(tap) != null) GameFixture.Tap(tap);
+			}
+			GameFixture.TapWhenShown("UIUseMobileItem/itemRangeSingle/front0");
+			Assert.True(GameFixture.RunUntil(() => player.MobileItemList.getCount(0) == 2, 10), "the carried count stays " + player.MobileItemList.getCount(0));
+			Assert.Equal(1 + samurai.HPMax * 30 / 100, samurai.HP);
+			Assert.Equal(2u, GameServer.Player.Current.Items.Find(it => it.Category == 5 && it.ID == 1).Count);
+			GameFixture.Home();
+		}
+
 		/// <summary>The quest of the story part at that place of the part list (1: part 2, its waves; 2: part 3, the ogre), fought in waves only (its entry offers the wave button), until its first battle.</summary>
 		static void EnterWaveQuest(int part = 1)
 		{

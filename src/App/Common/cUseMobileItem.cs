@@ -5,7 +5,7 @@ namespace Samurai.App.Common {
 /// <summary>
 /// モバイルアイテム使用画面(cPrefabControllerCommonUIUseMobileItem)の使用の判定.
 /// 選んだ枠のアイテムを対象(マルチでは使用ボタン)を押して使うと Item に入り、
-/// 場面(フィールド・バトル)がそれを使い終えて Consumed を立てると、枠の数を減らして Used が立つ。
+/// 場面(フィールド・バトル)がそれを使い終えて Consumed を立てると、効果をかけ枠の数を減らして Used が立つ。
 /// </summary>
 public class cUseMobileItem {
 
@@ -16,6 +16,8 @@ public class cUseMobileItem {
 	private bool m_Consumed = false;
 	private bool m_Used = false;
 	private int m_Slot = -1;
+	private int m_Target = -1;
+	private bool m_Usable = false;
 
 	public cUseMobileItem( cPrefabControllerCommonUIUseMobileItem owner ) {
 		m_Owner = owner;
@@ -111,7 +113,10 @@ public class cUseMobileItem {
 				// 場面が使うのを待つ
 				return;
 			}
-			// 使い終わった: 枠の数を減らす
+			// 使い終わった: 効果をかけ(マルチは戦闘のコマンドがかける)、枠の数を減らす
+			if( !isMulti ) {
+				applyEffect( getMobileItemData( m_Slot ) );
+			}
 			m_Owner.MobileItemList.consume( m_Slot );
 			m_Item = null;
 			m_Used = true;
@@ -122,7 +127,13 @@ public class cUseMobileItem {
 
 		int slot = m_Owner.Select;
 		cMobileItemData data = getMobileItemData( slot );
-		if( !getItemUsable( data ) || m_Owner.MobileItemList.getCount( slot ) <= 0 ) {
+		// 使えるかを画面に伝える(対象の表示)
+		bool usable = getItemUsable( data ) && m_Owner.MobileItemList.getCount( slot ) > 0;
+		if( usable != m_Usable ) {
+			m_Usable = usable;
+			m_Owner.SetItemUsable( usable );
+		}
+		if( !usable ) {
 			return;
 		}
 
@@ -132,10 +143,28 @@ public class cUseMobileItem {
 		}
 
 		m_Slot = slot;
+		m_Target = m_Owner.PressedIndex;
 		m_Consumed = false;
 		m_Item = new cItem( eItemCategory.Mobile, (uint)data.ID, 1 );
 		if( m_Owner.PressedIndex >= 0 || data.Range != eMobileItemEffectRange.PartySingle ) {
 			m_Owner.ShowUseEffect( data.Range, m_Owner.PressedIndex );
+		}
+	}
+
+	/// <summary>
+	/// HP 回復の道具: 対象(全体なら生きている全員)の HP を最大の Param % 回復.
+	/// </summary>
+	private void applyEffect( cMobileItemData data ) {
+		cCommandActionData action = cGameManager.GetInstance().ParamManager.getCommandActionData( data.getCommandAction() );
+		if( action == null || action.Icon != eCommandActionIcon.Heal ) {
+			return;
+		}
+		cDeck deck = cGameManager.GetInstance().ParamManager.Player.Deck;
+		for( int i = 0; i < cMobileItemList.SlotMax; i++ ) {
+			cSamurai sam = deck.getSamuraiOnReserve( i );
+			if( sam != null && !sam.IsDead && ( data.Range == eMobileItemEffectRange.PartyAll || i == m_Target ) ) {
+				sam.HP += sam.HPMax * action.Param / 100;
+			}
 		}
 	}
 }

@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_IsAsset;          // a loaded prefab/asset, not part of the scene: no lifecycle calls
 		internal bool m_IsPlaceholder;    // made up for an asset that is not on disk
+		internal bool m_WasActive;        // has been active in the scene (its prefab's scripts have woken)
 		internal bool m_DontDestroyOnLoad;
 		string m_Tag = "Untagged";
 

@@ -25,7 +25,8 @@ namespace UnityEngine
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null || !InScene(mb)) return;
-			if (mb.m_GameObject.activeInHierarchy) Wake(mb);
+			// A script a placeholder makes up was part of its prefab: it woke when the prefab was first active.
+			if (mb.m_GameObject.activeInHierarchy || mb.m_GameObject.m_IsPlaceholder && mb.m_GameObject.m_WasActive) Wake(mb);
 		}
 
 		/// <summary>Awake (once) and OnEnable (when enabled) for a script whose GameObject is active in the scene.</summary>
@@ -58,6 +59,7 @@ namespace UnityEngine
 		internal static void Activated(GameObject go)
 		{
 			if (go.m_IsAsset || go.m_Destroyed || !go.activeInHierarchy) return;
+			go.m_WasActive = true;
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;

@@ -83,6 +83,7 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(name, parent.m_GameObject.m_IsAsset);
 			go.m_IsPlaceholder = true;
+			go.m_WasActive = parent.m_GameObject.m_WasActive;
 			go.layer = parent.m_GameObject.layer;
 			go.m_Transform.m_Parent = parent;
 			parent.m_Children.Add(go.m_Transform);
