@@ -215,10 +215,12 @@ namespace Samurai.Tests
 				string tap = GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null ? "UICommandMenu3/Icon1/Additional/Button" : "UICommandMenu3/SwButton";
 				if (GameObject.Find(tap) != null) GameFixture.Tap(tap);
 			}
+			int carried = player.MobileItemList.getCount(0);
+			uint owned = GameServer.Player.Current.Items.Find(it => it.Category == 5 && it.ID == 1).Count;
 			GameFixture.TapWhenShown("UIUseMobileItem/itemRangeSingle/front0");
-			Assert.True(GameFixture.RunUntil(() => player.MobileItemList.getCount(0) == 2, 10), "the carried count stays " + player.MobileItemList.getCount(0));
+			Assert.True(GameFixture.RunUntil(() => player.MobileItemList.getCount(0) == carried - 1, 10), "the carried count stays " + carried);
 			Assert.Equal(1 + samurai.HPMax * 30 / 100, samurai.HP);
-			Assert.Equal(2u, GameServer.Player.Current.Items.Find(it => it.Category == 5 && it.ID == 1).Count);
+			Assert.Equal(owned - 1, GameServer.Player.Current.Items.Find(it => it.Category == 5 && it.ID == 1).Count);
 			GameFixture.Home();
 		}
 
