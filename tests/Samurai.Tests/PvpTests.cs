@@ -84,7 +84,7 @@ namespace Samurai.Tests
 		}
 
 		// A side wiped out loses at once; past the turn limit more fighters standing win, and a tie (same count,
-		// same HP) goes to the player. (The shipped samurai deal no damage, so no one falls in the fight.)
+		// same HP) goes to the player. (Damage is turned off here, so no one falls in the fight and the turn limit decides.)
 		[Theory]
 		[InlineData(1, 0, true)]
 		[InlineData(0, 1, false)]
@@ -98,7 +98,12 @@ namespace Samurai.Tests
 			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(info));
 			Samurai.Network.cPvpPlayerListParam opponent = info.OpponentPlayers[0];
 			cPvpDstInfo result = new cPvpDstInfo();
-			Samurai.App.Battle.cBattleCalcPvp.Calc(Side(opponent, players), Side(opponent, rivals), result);
+			object constants = cGameManager.GetInstance().ParamManager.BattleConstantsData;
+			System.Reflection.FieldInfo rate = constants.GetType().GetField("m_PvpDamageRate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			object shipped = rate.GetValue(constants);
+			rate.SetValue(constants, 0);
+			try { Samurai.App.Battle.cBattleCalcPvp.Calc(Side(opponent, players), Side(opponent, rivals), result); }
+			finally { rate.SetValue(constants, shipped); }
 			Assert.Equal(victory, result.Victory);
 		}
 
