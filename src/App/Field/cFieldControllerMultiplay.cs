@@ -39,6 +39,39 @@ namespace Samurai.App.Field
 			if ( multi != null && m_Logic.UI != null && m_Logic.UI.chatManager != null ) {
 				m_Logic.UI.chatManager.SetupChat( multi.multiplay.ChatLogic() );
 			}
+			if ( multi != null ) {
+				multi.multiplay.OnEncount = onEncount;
+			}
+		}
+
+		/// <summary>
+		/// 1マス進んだら位置を部屋へ送り、生きている敵ユニットのマスなら遭遇する (答えの OnEncount で戦闘へつなぐ).
+		/// </summary>
+		protected override void onMoved()
+		{
+			Samurai.Network.cMultiplayFieldController multi = Samurai.Network.cMultiplayFieldController.GetInstance();
+			if ( multi == null ) {
+				return;
+			}
+			multi.RequestPlayerMove( m_Player.X, m_Player.Y, (int)m_Player.Dir );
+			foreach ( global::Field.FieldRpc.MultiplayFieldEnemyUnit unit in multi.LastField.Enemys ) {
+				if ( unit.Hp > 0 && unit.X == m_Player.X && unit.Y == m_Player.Y ) {
+					m_FieldData.setEncount( unit.EnemyId );
+					m_EncountFlag = true;
+					multi.RequestEncount( unit.Id );
+					break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// 遭遇の答え: その敵の戦闘の部屋へ協力プレイの戦闘をログインさせる.
+		/// </summary>
+		private void onEncount( global::Field.FieldRpc.MultiplayFieldEnemyUnit unit, Samurai.Network.HostEndpoint host )
+		{
+			Samurai.Network.cMultiplayFieldData data = cGameManager.GetInstance().ParamManager.MultiplayFieldData;
+			Samurai.Network.cMultiplayBattleController battle = Samurai.Network.cMultiplayBattleController.Generate();
+			cGameManager.StartCoroutine( battle.auth( host.Host, host.Port, unit.Id, data.hp, data.MultiplayPlayerData, delegate( global::Battle.BattleRpc.MultiplayFieldEnemyUnit u ) { } ) );
 		}
 
 		public override bool checkEncount()

@@ -150,9 +150,10 @@ namespace GameServer
 			if (s_Fields.TryGetValue(key, out room) == false)
 			{
 				room = new FieldRoom { Key = key, EndTicks = (DateTime.UtcNow + QuestTime).Ticks };
+				// Three units up the co-op field's corridor (quest 1's map, x 5, start y 10), each its field party 0.
 				for (int i = 1; i <= 3; i++)
 				{
-					room.Enemys.Add(A("Id", i, "EnemyId", i, "X", 5 * i, "Y", 5 + (i % 2) * 5, "Hp", 100, "HpMax", 100));
+					room.Enemys.Add(A("Id", i, "EnemyId", 0, "X", 5, "Y", 10 - 2 * i, "Hp", 100, "HpMax", 100));
 				}
 				s_Fields[key] = room;
 			}
