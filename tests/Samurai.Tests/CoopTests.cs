@@ -66,17 +66,7 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
 				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
 			// A finger held on the field's touch area a moment each time: a step forward, up the corridor to the room's first enemy.
-			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++)
-			{
-				GameObject touch = GameObject.Find("UIMain/Touch");
-				if (touch != null)
-				{
-					touch.SendMessage("OnPress", true);
-					EngineLoop.RunFrames(3);
-					touch.SendMessage("OnPress", false);
-				}
-				GameFixture.RunUntil(() => false, 1);
-			}
+			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) QuestTests.Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 			// The co-op battle (Mode=MULTI) logged in to the battle room of the enemy met.
 			Assert.Equal("MULTI", cSceneManager.GetInstance().GetValue("Mode", false));

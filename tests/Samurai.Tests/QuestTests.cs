@@ -74,7 +74,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>Holds a finger on the field's touch area for a moment (forward), as a player walks a step.</summary>
-		static void Step()
+		internal static void Step()
 		{
 			GameObject touch = GameObject.Find("UIMain/Touch");
 			if (touch != null)
