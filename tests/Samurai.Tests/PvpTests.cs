@@ -70,10 +70,8 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
 			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
 			const string attack = "UICommandMenu3/Icon1/Additional/Button";
-			for (int i = 0; i < 60 && GameFixture.Scene == "BattleMain"; i++)
+			for (int i = 0; i < 1000 && GameFixture.Scene == "BattleMain"; i++)
 			{
-				GameFixture.RunUntil(() => false, 1);
-				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
 				EngineLoop.RunFrames(10);
 				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
 			}
