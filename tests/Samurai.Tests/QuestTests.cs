@@ -1,4 +1,5 @@
 // Quests: the quest select (story part, stage list, entry), the field it starts, and the rules behind them.
+using System.Linq;
 using System.Reflection;
 using Samurai.App;
 using UnityEngine;
@@ -232,6 +233,25 @@ namespace Samurai.Tests
 			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
 			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
+		}
+
+		[Fact]
+		public void TheStoryButtonOpensTheChapterListWhoseChapterShowsItsPartsAndWhoseBackGoesHome()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			int before = GameFixture.Loaded.Count;
+			TapUntil("UIScenarioPartSelect/StoryButton", () => GameFixture.Scene == "HomeScenarioSelect");
+			// A row a chapter opened (the master data has one); its row chosen, the quest select lists that chapter's parts.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIScenarioSelect/Grid/0/Title") != null, 20), "no chapter row");
+			Assert.Equal("Story 1", GameObject.Find("UIScenarioSelect/Grid/0/Title").GetComponent<UILabel>().text);
+			TapUntil("UIScenarioSelect/Grid/0", () => GameFixture.Scene == "HomeQuestSelect");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIScenarioPartSelect/Grid/2") != null, 20), "no part list in " + GameFixture.Scene);
+			Assert.Equal("Story 1", GameObject.Find("UIScenarioPartSelect/Title").GetComponent<UILabel>().text);
+			// Back from the chapter list goes home, not to the quest select.
+			TapUntil("UIScenarioPartSelect/StoryButton", () => GameFixture.Scene == "HomeScenarioSelect");
+			TapUntil("UICharaQuestMenu/Back", () => GameFixture.Scene != "HomeScenarioSelect");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene " + GameFixture.Scene);
+			Assert.Equal(new[] { "HomeScenarioSelect", "HomeQuestSelect", "HomeScenarioSelect", "HomeMain" }, GameFixture.Loaded.Skip(before));
 		}
 
 		[Fact]
