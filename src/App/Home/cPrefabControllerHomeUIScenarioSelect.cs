@@ -63,7 +63,7 @@ namespace Samurai.App.Home
 			rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI_Over, string.Empty );
 			ab.Unload( false );
 
-			ab = rm.Load( "UI/Home/UIScenarioSelectItem", false );
+			ab = rm.Load( "UI/Home/UIScenarioItem", false );
 			while( ab.IsLoading ) {
 				yield return null;
 			}
