@@ -186,7 +186,12 @@ public abstract class aSceneController
 				m_arrPrefab.Remove( p );
 				continue;
 			}
-			p.UpdateFromScene();
+			// As for a MonoBehaviour, an exception in one part is logged and the others still update.
+			try {
+				p.UpdateFromScene();
+			} catch( System.Exception e ) {
+				Debug.LogException( e );
+			}
 		}
 	}
 
