@@ -60,7 +60,7 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 		[Fact]
-		public void StepsUpTheCoopFieldMeetItsEnemyWhoseBattleRoomTheCoopBattleJoins()
+		public void StepsUpTheCoopFieldMeetItsEnemyWhoseBattleRoomTheCoopBattleJoinsAndTheSamuraisAttackWins()
 		{
 			EnterCoopField();
 			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
@@ -72,6 +72,12 @@ namespace Samurai.Tests
 			Assert.Equal("MULTI", cSceneManager.GetInstance().GetValue("Mode", false));
 			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayBattleController.GetInstance() != null
 				&& Samurai.Network.cMultiplayBattleController.GetInstance().isLogin, 20), "no battle room login");
+			// The samurai's co-op attack (after the kunoichi's retreat and the skip), sent to the room until its report ends the battle.
+			const string attack = "UICommandMenu3/Icon2/Additional/Button";
+			Assert.True(GameFixture.RunUntil(() => { if (GameObject.Find(attack) != null) GameFixture.Tap(attack); EngineLoop.RunFrames(10);
+				return GameFixture.Scene != "BattleMain"; }, 60), "the co-op battle never ended");
+			Assert.Equal("FieldMain", GameFixture.Scene);
+			Assert.Equal(0, Samurai.Network.cMultiplayFieldController.GetInstance().LastField.Enemys[0].Hp);
 			cGameManager.Abort();
 			GameFixture.Home();
 		}

@@ -178,7 +178,7 @@ namespace Samurai.Tests
 				GameFixture.RunUntil(() => false, 1);
 				string tap = GameObject.Find("YesNoDialog/YesButton") != null ? "YesNoDialog/YesButton"
 					: GameObject.Find("CommonDialog/CloseButton") != null ? "CommonDialog/CloseButton"
-					: GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null ? "UICommandMenu3/Icon0/Additional/Button"
+					: KunoichiMenu() ? "UICommandMenu3/Icon0/Additional/Button"
 					: "UICommandMenu3/SwButton";
 				if (GameObject.Find(tap) != null) GameFixture.Tap(tap);
 			}
@@ -212,7 +212,7 @@ namespace Samurai.Tests
 			for (int i = 0; i < 30 && GameObject.Find("UIUseMobileItem/itemRangeSingle/front0") == null; i++)
 			{
 				GameFixture.RunUntil(() => false, 1);
-				string tap = GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null ? "UICommandMenu3/Icon1/Additional/Button" : "UICommandMenu3/SwButton";
+				string tap = KunoichiMenu() ? "UICommandMenu3/Icon1/Additional/Button" : "UICommandMenu3/SwButton";
 				if (GameObject.Find(tap) != null) GameFixture.Tap(tap);
 			}
 			int carried = player.MobileItemList.getCount(0);
@@ -222,6 +222,13 @@ namespace Samurai.Tests
 			Assert.Equal(1 + samurai.HPMax * 30 / 100, samurai.HP);
 			Assert.Equal(owned - 1, GameServer.Player.Current.Items.Find(it => it.Category == 5 && it.ID == 1).Count);
 			GameFixture.Home();
+		}
+
+		/// <summary>The battle's command menu shows the kunoichi's commands (the samurai's shows three icons too).</summary>
+		static bool KunoichiMenu()
+		{
+			var battle = cSceneManager.GetInstance().CurrentSceneController as Samurai.App.Battle.cSceneControllerBattleMain;
+			return battle != null && battle.UIMain.isKunoichiMode() && GameObject.Find("UICommandMenu3/Icon2/Additional/Button") != null;
 		}
 
 		/// <summary>The quest of the story part at that place of the part list (1: part 2, its waves; 2: part 3, the ogre), fought in waves only (its entry offers the wave button), until its first battle.</summary>

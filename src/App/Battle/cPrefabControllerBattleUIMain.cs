@@ -685,12 +685,13 @@ namespace Samurai.App.Battle
                 this.Command3.setRootObject(this.Object);
                 this.TargetAllEnemy.setRootObject(this.Object);
 
+                this.OrderMenu.Create(this.m_SoloLoader, this.EnemyStatus);
+                this.OrderMenu.setRootObject(this.Object);
+
                 if (!is_multi) {
                     this.Command3.setKunoichi(this.ParamManager.Player.Kunoichi);
                     this.Command3.KunoichiMode = false;
 
-                    this.OrderMenu.Create(this.m_SoloLoader, this.EnemyStatus);
-                    this.OrderMenu.setRootObject(this.Object);
                     this.m_Reserve.setRootObject(this.TeamOrder.GetReservePosition());
                     this.m_Onemore.setRootObject(this.Object);
                 }

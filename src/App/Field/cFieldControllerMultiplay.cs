@@ -71,6 +71,7 @@ namespace Samurai.App.Field
 		{
 			Samurai.Network.cMultiplayFieldData data = cGameManager.GetInstance().ParamManager.MultiplayFieldData;
 			Samurai.Network.cMultiplayBattleController battle = Samurai.Network.cMultiplayBattleController.Generate();
+			battle.party = m_FieldData.getEncountEnemyParty();
 			cGameManager.StartCoroutine( battle.auth( host.Host, host.Port, unit.Id, data.hp, data.MultiplayPlayerData, delegate( global::Battle.BattleRpc.MultiplayFieldEnemyUnit u ) { } ) );
 		}
 
