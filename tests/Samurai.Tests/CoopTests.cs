@@ -78,6 +78,8 @@ namespace Samurai.Tests
 				return GameFixture.Scene != "BattleMain"; }, 60), "the co-op battle never ended");
 			Assert.Equal("FieldMain", GameFixture.Scene);
 			Assert.Equal(0, Samurai.Network.cMultiplayFieldController.GetInstance().LastField.Enemys[0].Hp);
+			// The game quits in the field: its realtime client logs out, as the app does on quitting.
+			Samurai.Network.cMultiplayFieldController.GetInstance().ApplicationQuit();
 			cGameManager.Abort();
 			GameFixture.Home();
 		}

@@ -587,6 +587,8 @@ namespace Samurai.App.Battle
 			
 			while(cCoroutine.Run(corList)) yield return null;
 
+			this.m_UIMain.ResetActionCommand();
+
 			corList.Clear();
 			
 			while(cCoroutine.Run(corList)) yield return null;

@@ -66,7 +66,7 @@ namespace Samurai.App.Common
 		private int m_Depth = 0;
 
         // 現在選択しているアクション自身が武将インスタンスの現在値で使用可能かどうか
-        protected bool	m_EnoughMPHP = true;
+        protected bool	m_EnoughMPHP;
 
         // ゲージを表示するか
         private bool	m_GaugeDisp;
