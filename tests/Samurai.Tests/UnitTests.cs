@@ -59,6 +59,28 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => Shown("UIFusionMaterialSelect/BaseThumb/SamuraiThumb") && Shown("UIFusionMaterialSelect/FusionButton"), 10));
 		}
 
+		// Upgrade from the samurai detail: another samurai as material, fused on the server; the demo returns to the
+		// detail's material selection.
+		[Fact]
+		public void TheSamuraiDetailUpgradesTheSamuraiWithAnotherAsMaterial()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			global::GameServer.Samurai sam = p.SamuraiList[0];
+			global::GameServer.Samurai material = p.AddSamurai(sam.ID);
+			uint exp = sam.Exp;
+			cGameManager.GetInstance().ParamManager.GameServer.initialize();
+			GameFixture.GoTo("HomeInventry");
+			OpenSamuraiDetail();
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			GameFixture.TapWhenShown("UIFusionMaterialSelect/Grid/SamuraiThumb(Clone)");
+			GameFixture.TapWhenShown("UIFusionMaterialSelect/FusionButton");
+			Assert.True(GameFixture.RunUntil(() => p.FindSamurai(material.Serial) == null, 10), "the material stays on the server");
+			Assert.True(sam.Exp > exp);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded[GameFixture.Loaded.Count - 2] == "CommonDemoMain" && Shown("UIFusionMaterialSelect/FusionButton"), 30));
+			Assert.Equal((int)sam.Exp, cGameManager.GetInstance().ParamManager.Player.findSamurai(sam.Serial).Exp);
+		}
+
 		[Fact]
 		public void APartySlotDoesNotTakeTheSamuraiOfAnotherSlot()
 		{
