@@ -54,6 +54,11 @@ public abstract class aPrefabController
 	/// </summary>
 	protected bool m_childHideOff;
 
+	/// <summary>
+	/// Frame of the last Hide of a prefab without in/out animations
+	/// </summary>
+	private int m_hideFrame = -1;
+
 	//----------------------------------------------------------------------------
 	public aPrefabController( aSceneController parentScene )
 	{
@@ -236,6 +241,11 @@ public abstract class aPrefabController
 			if( !m_Hide ) {
 				return true;
 			}
+			// Without in/out animations the hide still takes the frame it was asked in, so the
+			// scene sees what was chosen on the prefab before it went (the global menu's scene).
+			if( m_hideFrame == UnityEngine.Time.frameCount ) {
+				return true;
+			}
 			foreach( aMbUIInOutAnimation controller in m_inOutAnimeList ) {
 				if( (bool)controller && ( controller.IsPlaying || controller.IsShow ) ) {
 					return true;
@@ -308,6 +318,7 @@ public abstract class aPrefabController
 		}
 		if( m_object != null && m_inOutAnimeList.Count == 0 ) {
 			CSTransform.SetLocalZ( m_object.transform, -10000.0f );
+			m_hideFrame = UnityEngine.Time.frameCount;
 		}
 		if( m_childHideOff == false ) {
 			foreach( aPrefabController child in m_childList.ToArray() ) {

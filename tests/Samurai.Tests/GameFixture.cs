@@ -138,7 +138,7 @@ namespace Samurai.Tests
 						// Elsewhere the global menu's home button, as a player goes home; a scene that doesn't leave by it
 						// in a few seconds is left by an abort (quicker than waiting on it).
 						if (inScene.Elapsed.TotalSeconds > 6) return false;
-						if (IsRunning() && (Tapped("UIGenericMenu/Btn_Home") || Tapped("Menu") && RunUntil(() => false, 1) | Tapped("UIGenericMenu/Btn_Home"))) break;
+						if (IsRunning() && (Tapped("UIGenericMenu/Btn_Home") || (Tapped("Menu") || Tapped("MenuButton") || Tapped("Btn_Menu")) && RunUntil(() => false, 1) | Tapped("UIGenericMenu/Btn_Home"))) break;
 						break;
 				}
 				RunUntil(() => false, 1);

@@ -188,6 +188,17 @@ namespace Samurai.Tests
 			Assert.True(Shown("UIInventry/Sort"));
 		}
 
+		// The global menu opened from a screen: its home button, tapped, takes the screen home (the scene it names is read
+		// while the menu hides).
+		[Fact]
+		public void TheInventoryLeavesByTheGlobalMenusHomeButton()
+		{
+			Open("HomeInventry");
+			GameFixture.TapWhenShown("UIInventry/Menu");
+			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
+		}
+
 		static cSamurai NewSamurai()
 		{
 			GameFixture.Home();
