@@ -186,12 +186,7 @@ public abstract class aSceneController
 				m_arrPrefab.Remove( p );
 				continue;
 			}
-			// As for a MonoBehaviour, an exception in one part is logged and the others still update.
-			try {
-				p.UpdateFromScene();
-			} catch( System.Exception e ) {
-				Debug.LogException( e );
-			}
+			p.UpdateFromScene();
 		}
 	}
 
