@@ -43,7 +43,8 @@ namespace GameServer
 			r["api/v1/player/charge"] = PlayerChargeAp;
 			// common
 			r["api/v1/common/status"] = GameStatusGet;
-			r["api/v1/common/time"] = c => new Ok { { "param", Program.Time(DateTimeOffset.Now) } };
+			// The clock to the millisecond, so the client's clock is not behind the whole-second times the server hands out.
+			r["api/v1/common/time"] = c => new Ok { { "param", DateTimeOffset.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture) } };
 			r["api/v1/common/optionget"] = OptionParamGet;
 			r["api/v1/common/optionset"] = OptionParamSet;
 			r["api/v1/common/errorreport"] = ErrorReport;
