@@ -59,6 +59,18 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => Shown("UIFusionMaterialSelect/BaseThumb/SamuraiThumb") && Shown("UIFusionMaterialSelect/FusionButton"), 10));
 		}
 
+		// The material selection is left by the detail base's return button (the first entry is from the list).
+		[Fact]
+		public void TheMaterialSelectionGoesBackToTheSamuraiDetailWithoutFusing()
+		{
+			OpenSamuraiDetail();
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFusionMaterialSelect/FusionButton"), 10));
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIUnitGrowthDetailBase/BtReturn");
+			Assert.True(GameFixture.RunUntil(() => !Shown("UIFusionMaterialSelect/FusionButton") && Shown("UIUnitGrowthDetailAccessory/BtnPowerUp"), 10));
+		}
+
 		// Upgrade from the samurai detail: another samurai as material, fused on the server; the demo returns to the
 		// detail's material selection.
 		[Fact]

@@ -117,6 +117,7 @@ namespace Samurai.App.Home {
 			}
 
 			this.Hide(0.0f);
+			m_Sell.Hide(0.0f);
 			while (this.IsPlaying) {
 				yield return null;
 			}
@@ -278,6 +279,8 @@ namespace Samurai.App.Home {
 			m_SortButton	= m_Indexer.getUIController<cMbUIControlButton>("SortButton");
 			m_ScrollView	= m_Indexer.getComponent<UIScrollView>("ScrollView");
 			m_Grid			= m_Indexer.getComponent<UIGrid>("Grid");
+			// 親シーンが子に足す土台 (戻る・メニュー) は一覧の後の詳細でも使うので, 一覧と一緒には隠さない
+			m_childHideOff	= true;
 			this.ShowInit();
 		}
 		///////////////////////////////////////////////////////////////////////////////
