@@ -70,6 +70,11 @@ public static class CSTransform
 			return null;
 		}
 		Transform parent = obj.transform.parent;
+		// A part made up straight under a placeholder prefab (not on disk) has no holder known: the part stands for its
+		// holder (hiding a button's holder hides the button, not the whole prefab).
+		if( parent != null && obj.isPlaceholder && parent.gameObject.isPlaceholder && ( parent.parent == null || !parent.parent.gameObject.isPlaceholder ) ) {
+			return obj;
+		}
 		return ( parent != null ) ? parent.gameObject : null;
 	}
 

@@ -45,6 +45,16 @@ namespace Samurai.Tests
 			GameFixture.Tap("UIFriendListConfirmDlg/NoButton");
 		}
 
+		// The header's menu button opens the global menu, whose home button takes the PvP top home.
+		[Fact]
+		public void ThePvPTopLeavesByTheGlobalMenusHomeButton()
+		{
+			ToScene("PVPMain");
+			TapUntil("UIPvPGeneric/Menu", () => GameObject.Find("UIGenericMenu/Btn_Home") != null);
+			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
+		}
+
 		[Theory]
 		[InlineData(true, "turn 1\nP0 \"attack\" E0 \\ 120")]
 		[InlineData(false, "")]
@@ -65,8 +75,8 @@ namespace Samurai.Tests
 			// The floor list once it shows the open floor's enemy: the server has opened the first floor.
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UITowerMain/EnemyIcon1/EnemyThumb") != null), "no floor list");
 			Assert.Equal(1, floor());
-			TapUntil("UITowerMain/ChallengeButton", () => GameObject.Find("UIQuestEntry/Entry") != null);
-			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "TowerMain");
+			TapUntil("UITowerMain/ChallengeButton", () => GameObject.Find("UIQuestEntry/Wave") != null);
+			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "TowerMain");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
 			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
 			const string attack = "UICommandMenu3/Icon1/Additional/Button";
@@ -79,6 +89,17 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult"), "scene: " + GameFixture.Scene);
 			TapUntil("UIResult/CloseBtn", () => GameFixture.Scene != "FieldResult");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TowerMain" && floor() == 2), "scene " + GameFixture.Scene + ", floor " + floor());
+		}
+
+		// The floor list's menu (the quest menu, still shown while its affection button's holder hides) opens the global
+		// menu, whose home button takes the tower home.
+		[Fact]
+		public void TheTowerLeavesByTheGlobalMenusHomeButton()
+		{
+			ToScene("TowerMain");
+			TapUntil("UIQuestCommon/Menu", () => GameObject.Find("UIGenericMenu/Btn_Home") != null);
+			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
 		}
 
 		// A side wiped out loses at once; past the turn limit more fighters standing win, and a tie (same count,

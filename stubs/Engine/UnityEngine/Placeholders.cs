@@ -1,7 +1,8 @@
 // Part of the UnityEngine stand-in (no Unity counterpart): the blank placeholders that stand for prefabs and
 // assets that are not on disk. On a placeholder GameObject, transform.Find makes missing children, GetComponent<T>
 // of a concrete type adds T, and a game script added there gets its serialized object fields filled with blank
-// children (arrays of parts with PartArrayLength blank children, other arrays and lists empty, strings "").
+// children (arrays of parts with PartArrayLength blank children, other arrays and lists empty, strings ""); a part
+// with a handler of the script named after it (m_Menu, OnMenuButton) is a button calling it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -125,7 +126,10 @@ namespace UnityEngine
 						if (!IsSerializedField(f) || f.GetValue(c) != null) continue;
 						Type ft = f.FieldType;
 						if (ft == typeof(GameObject))
+						{
 							f.SetValue(c, FindOrMakeChild(c.transform, FieldPartName(f.Name)).m_GameObject);
+							WireButton(c, (GameObject)f.GetValue(c), "On" + FieldPartName(f.Name) + "Button");
+						}
 						else if (ft == typeof(Transform))
 							f.SetValue(c, FindOrMakeChild(c.transform, FieldPartName(f.Name)));
 						else if (typeof(Component).IsAssignableFrom(ft))
@@ -154,6 +158,16 @@ namespace UnityEngine
 			{
 				s_FillDepth--;
 			}
+		}
+
+		/// <summary>
+		/// A part whose script has a handler named after it (m_Menu, OnMenuButton()) is the prefab's button for it:
+		/// a UIButton whose click calls the handler, as the prefab sets its onClick.
+		/// </summary>
+		static void WireButton(Component c, GameObject part, string handler)
+		{
+			if (!(c is MonoBehaviour) || c.GetType().GetMethod(handler, Type.EmptyTypes) == null) return;
+			part.AddComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)c, handler));
 		}
 
 		/// <summary>
