@@ -45,16 +45,6 @@ namespace Samurai.Tests
 			GameFixture.Tap("UIFriendListConfirmDlg/NoButton");
 		}
 
-		// The header's menu button opens the global menu, whose home button takes the PvP top home.
-		[Fact]
-		public void ThePvPTopLeavesByTheGlobalMenusHomeButton()
-		{
-			ToScene("PVPMain");
-			TapUntil("UIPvPGeneric/Menu", () => GameObject.Find("UIGenericMenu/Btn_Home") != null);
-			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
-		}
-
 		[Theory]
 		[InlineData(true, "turn 1\nP0 \"attack\" E0 \\ 120")]
 		[InlineData(false, "")]
@@ -91,13 +81,15 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TowerMain" && floor() == 2), "scene " + GameFixture.Scene + ", floor " + floor());
 		}
 
-		// The floor list's menu (the quest menu, still shown while its affection button's holder hides) opens the global
-		// menu, whose home button takes the tower home.
-		[Fact]
-		public void TheTowerLeavesByTheGlobalMenusHomeButton()
+		// The screen's menu button (the PvP header's; the tower's quest menu, still shown while its affection button's
+		// holder hides) opens the global menu, whose home button takes the screen home.
+		[Theory]
+		[InlineData("PVPMain", "UIPvPGeneric/Menu")]
+		[InlineData("TowerMain", "UIQuestCommon/Menu")]
+		public void TheScreenLeavesByTheGlobalMenusHomeButton(string scene, string menu)
 		{
-			ToScene("TowerMain");
-			TapUntil("UIQuestCommon/Menu", () => GameObject.Find("UIGenericMenu/Btn_Home") != null);
+			ToScene(scene);
+			TapUntil(menu, () => GameObject.Find("UIGenericMenu/Btn_Home") != null);
 			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
 		}
