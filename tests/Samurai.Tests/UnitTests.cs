@@ -25,6 +25,13 @@ namespace Samurai.Tests
 		}
 
 
+		/// <summary>After the test changed the server's player: the client takes it again when it next comes home (its sync reset, a trip out of home).</summary>
+		static void Resync()
+		{
+			cGameManager.GetInstance().ParamManager.GameServer.initialize();
+			GameFixture.GoTo("HomeInventry");
+		}
+
 		static void OpenSamuraiDetail()
 		{
 			Open("HomeUnitGrowthDetail");
@@ -81,8 +88,7 @@ namespace Samurai.Tests
 			global::GameServer.Samurai sam = p.SamuraiList[0];
 			global::GameServer.Samurai material = p.AddSamurai(sam.ID);
 			uint exp = sam.Exp;
-			cGameManager.GetInstance().ParamManager.GameServer.initialize();
-			GameFixture.GoTo("HomeInventry");
+			Resync();
 			OpenSamuraiDetail();
 			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
 			GameFixture.TapWhenShown("UIFusionMaterialSelect/Grid/SamuraiThumb(Clone)");
@@ -127,8 +133,7 @@ namespace Samurai.Tests
 			GameFixture.Home();
 			global::GameServer.Player p = global::GameServer.Player.Current;
 			global::GameServer.Weapon w = p.AddWeapon(2);
-			cGameManager.GetInstance().ParamManager.GameServer.initialize();
-			GameFixture.GoTo("HomeInventry");
+			Resync();
 			Open("HomeWeaponList");
 			GameFixture.RunUntil(() => false, 2);
 			GameFixture.Tap("UIWeaponList/SellButton");
@@ -154,8 +159,7 @@ namespace Samurai.Tests
 			GameFixture.Home();
 			global::GameServer.Player p = global::GameServer.Player.Current;
 			global::GameServer.Weapon material = p.AddWeapon(2);
-			cGameManager.GetInstance().ParamManager.GameServer.initialize();
-			GameFixture.GoTo("HomeInventry");
+			Resync();
 			Open("HomeSmith");
 			GameFixture.TapWhenShown("UIFacilitySmithTop/CompositeButton");
 			GameFixture.TapWhenShown("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
@@ -177,8 +181,7 @@ namespace Samurai.Tests
 			global::GameServer.Weapon w = p.WeaponList[0];	// the samurai's sword, listed first
 			w.Level = 10;
 			p.Give(new global::GameServer.Item(3, 1, 1));
-			cGameManager.GetInstance().ParamManager.GameServer.initialize();
-			GameFixture.GoTo("HomeInventry");
+			Resync();
 			Open("HomeSmith");
 			GameFixture.TapWhenShown("UIFacilitySmithTop/EvolButton");
 			GameFixture.TapWhenShown("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
