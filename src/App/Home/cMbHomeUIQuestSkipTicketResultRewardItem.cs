@@ -39,9 +39,10 @@ namespace Samurai.App.Home
 			m_Playing = false;
 		}
 
-		/// <summary>報酬を一つずつ出し始める</summary>
+		/// <summary>行を出して, 報酬を一つずつ出し始める (行は Play まで隠されている)</summary>
 		public void Play()
 		{
+			CSTransform.SetSafeActive( gameObject, true );
 			m_Playing = true;
 			m_Timer = 0.0f;
 			if( m_Grid != null ) {
