@@ -1,7 +1,7 @@
 // Stands in for the game server's player store: the one player of the server's stand-in, kept in memory and built
 // from the requests (sign-up name, money, gems, stamina, samurai, weapons, kunoichi, items, decks, presents,
 // friends), so that a change made by one call shows in the next. Ids fit the master data that ships with the game
-// (src/Resources/masterdata.json): samurai 1, weapons 1..10 (eWeapon), kunoichi 1 and 2, gacha 1, tower 1, quests 1 and 5,
+// (src/Resources/masterdata.json): samurai 1 (2 its evolved form), weapons 1..10 (eWeapon), kunoichi 1 and 2, gacha 1, tower 1, quests 1 and 5,
 // facilities 1..8; item categories follow eItemCategory (Money 11, Gem 14, ...).
 using System;
 using System.Collections.Generic;
@@ -216,6 +216,10 @@ namespace GameServer
 			// Three of mobile item 1 (eItemCategory.Mobile = 5), carried on quests.
 			Items.Add(new Item(5, 1, 3));
 			MobileItems.Add(new Item(5, 1, 3));
+			// Progress item 1 (eItemCategory.WeaponProgress = 3), which evolves Sword001 at the smith, and skip
+			// ticket 1 (SkipTicket = 24), which skips the wave quest once it is cleared.
+			Items.Add(new Item(3, 1, 1));
+			Items.Add(new Item(24, 1, 1));
 
 			AddPresent(new Item(Cat.Money, 0, 5000), "Welcome");
 			AddPresent(new Item(Cat.Gem, 0, 50), "Welcome");

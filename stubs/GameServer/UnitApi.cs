@@ -12,8 +12,12 @@ namespace GameServer
 		const uint MaterialExp = 100;
 		/// <summary> Money a composite costs per material. </summary>
 		const long CompositeCost = 100;
-		/// <summary> Money a rarity composite costs (Constants RarityUpCost). </summary>
+		/// <summary> Money a rarity composite (evolution) costs (Constants RarityUpCost). </summary>
 		const long RarityUpCost = 100;
+		/// <summary> Money a samurai grade-up costs (Constants EquipCompCost). </summary>
+		const long EquipCompCost = 100;
+		/// <summary> Samurai evolution (Param/Samurai): samurai 1 becomes samurai 2 (no materials). </summary>
+		const uint EvolveFrom = 1, EvolveTo = 2;
 		/// <summary> Money a sold samurai or weapon brings. </summary>
 		const long SellPrice = 100;
 		/// <summary> Money a kunoichi grade-up costs. </summary>
@@ -22,6 +26,8 @@ namespace GameServer
 		const int KunoichiGradeMax = 2;
 		/// <summary> Samurai and weapon exp per level (Param/Exp), levels 1..10. </summary>
 		static readonly uint[] s_UnitExp = { 0, 100, 300, 600, 1000, 1500, 2100, 2800, 3600, 4500 };
+		/// <summary> The level limit of rarity Level1 (Param/Exp): samurai 1 and weapons 1..10, the forms that evolve. </summary>
+		const int FirstFormLevelMax = 2;
 		/// <summary> Facility amount per level (Param/Facility amount tables). </summary>
 		static readonly uint[] s_FacilityAmount = { 1000, 2000, 3000 };
 		/// <summary> How long a training takes. </summary>
@@ -105,11 +111,11 @@ namespace GameServer
 			return c.P.WeaponList.Where(w => serials.Length == 0 || serials.Contains(w.Serial)).Select(w => w.ToJson()).ToList();
 		}
 
-		/// <summary> Level for unit exp (Param/Exp), capped at 10. </summary>
-		static int LevelOf(uint exp)
+		/// <summary> Level for unit exp (Param/Exp), capped at 10 or at the first forms' limit. </summary>
+		static int LevelOf(uint exp, bool firstForm)
 		{
 			int level = 1;
-			while (level < s_UnitExp.Length && exp >= s_UnitExp[level]) level++;
+			while (level < (firstForm ? FirstFormLevelMax : s_UnitExp.Length) && exp >= s_UnitExp[level]) level++;
 			return level;
 		}
 
@@ -128,7 +134,7 @@ namespace GameServer
 				p.RemoveSamurai(m);
 				s.Exp += MaterialExp;
 			}
-			s.Level = LevelOf(s.Exp);
+			s.Level = LevelOf(s.Exp, s.ID == EvolveFrom);
 			return new Ok { { "param", s.ToJson() }, { "kunoichi", new uint[0] }, { "money", p.Money } };
 		}
 
@@ -136,19 +142,24 @@ namespace GameServer
 		{
 			Player p = c.P;
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
-			Player.Require(p.PayMoney(RarityUpCost), "money");
+			// Evolution: the samurai becomes its next form and keeps its level.
+			Player.Require(s.ID == EvolveFrom && p.PayMoney(RarityUpCost), "a next form or money");
 			foreach (uint serial in c.In.UInts("material"))
 			{
 				Samurai m = p.FindSamurai(serial);
 				if (m != null && m != s) p.RemoveSamurai(m);
 			}
-			s.Rank++;
+			s.ID = EvolveTo;
 			return new Ok { { "money", p.Money }, { "param", s.ToJson() } };
 		}
 
 		static object SamuraiGradeup(Call c)
 		{
-			GetSamurai(c, c.In.UInt("samurai")).Type++;
+			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
+			// As the client's canGradeUp and setEquipComp: the six equipped items go into the next grade.
+			Player.Require(s.Equip.All(e => e) && c.P.PayMoney(EquipCompCost), "equipment or money");
+			s.EquipComp++;
+			Array.Clear(s.Equip, 0, s.Equip.Length);
 			return new Ok();
 		}
 
@@ -157,7 +168,6 @@ namespace GameServer
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
 			int slot = c.In.Int("slot");
 			if (slot >= 0 && slot < s.Equip.Length) s.Equip[slot] = true;
-			s.EquipComp = s.Equip.Count(e => e);
 			return new Ok { { "param", s.ToJson() } };
 		}
 
@@ -165,7 +175,6 @@ namespace GameServer
 		{
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
 			for (int i = 0; i < s.Equip.Length; i++) s.Equip[i] = true;
-			s.EquipComp = s.Equip.Length;
 			return new Ok { { "result_items", new object[0] } };
 		}
 
@@ -223,7 +232,7 @@ namespace GameServer
 				p.RemoveWeapon(m);
 				w.Exp += MaterialExp;
 			}
-			w.Level = LevelOf(w.Exp);
+			w.Level = LevelOf(w.Exp, w.ID <= Player.WeaponIdMax);
 			p.WeaponComposites++;
 			return new Ok { { "kunoichi", new uint[0] }, { "money", p.Money }, { "param", w.ToJson() } };
 		}
@@ -385,7 +394,7 @@ namespace GameServer
 			if (s.Training != 0)
 			{
 				s.Exp += MaterialExp;
-				s.Level = LevelOf(s.Exp);
+				s.Level = LevelOf(s.Exp, s.ID == EvolveFrom);
 			}
 			s.Training = 0;
 			s.TrainingFinish = "";

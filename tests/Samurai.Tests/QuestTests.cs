@@ -167,6 +167,27 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 
+		// The cleared wave quest skipped from its entry with the skip ticket that a new player holds: the server takes the
+		// ticket and counts the play; the reward and the result close back to the entry.
+		[Fact]
+		public void AClearedWaveQuestIsSkippedWithASkipTicket()
+		{
+			GameServer.Player p = GameServer.Player.Current;
+			p.QuestFlags[6] |= GameServer.QuestApi.FlagClear(0);
+			int played;
+			p.PlayCounts.TryGetValue(6, out played);
+			Reach("HomeQuestSelect?Argument=0");
+			TapUntil("UIScenarioPartSelect/Grid/1", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/SkipButton", () => GameObject.Find("UIQuestSkipTicketConfirmDlg/ExecOneButton") != null);
+			TapUntil("UIQuestSkipTicketConfirmDlg/ExecOneButton", () => p.PlayCounts.ContainsKey(6) && p.PlayCounts[6] == played + 1);
+			Assert.DoesNotContain(p.Items, it => it.Category == 24);
+			TapUntil("UIQuestSkipTicketResultReward/OkBtn", () => GameObject.Find("UIResult_SkipTicket/CloseBtn") != null);
+			TapUntil("UIResult_SkipTicket/CloseBtn", () => GameObject.Find("UIQuestEntry/SkipTicketCount") != null
+				&& GameObject.Find("UIQuestEntry/SkipTicketCount").GetComponent<UILabel>().text == "0");
+			GameFixture.Home();
+		}
+
 		[Fact]
 		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuest()
 		{

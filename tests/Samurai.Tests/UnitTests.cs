@@ -99,6 +99,44 @@ namespace Samurai.Tests
 			Assert.Equal((int)sam.Exp, cGameManager.GetInstance().ParamManager.Player.findSamurai(sam.Serial).Exp);
 		}
 
+		// Evolution from the samurai detail: at its level limit (2) samurai 1 becomes its next form, samurai 2, on the server;
+		// the demo returns to the detail.
+		[Fact]
+		public void TheSamuraiDetailEvolvesASamuraiAtItsLevelLimit()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			foreach (global::GameServer.Samurai s in p.SamuraiList) s.Level = 2;
+			Resync();
+			OpenSamuraiDetail();
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnEvolution");
+			GameFixture.TapWhenShown("UIEvolutionConfirmDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.ID == 2), 10), "not evolved on the server");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded[GameFixture.Loaded.Count - 2] == "CommonDemoMain" && Shown("UIUnitGrowthDetailAccessory/BtnEvolution"), 30));
+			Assert.Contains(cGameManager.GetInstance().ParamManager.Player.SamuraiList, s => s.Data.ID == (eSamurai)2);
+			// Back to samurai 1 for the tests after (the list shows it first; the title's tutorial looks for it).
+			p.SamuraiList.Find(s => s.ID == 2).ID = 1;
+			GameFixture.Home();
+			Resync();
+		}
+
+		// Grade-up from the samurai detail: its six pieces of equipment made and equipped at once, then the grade-up.
+		[Fact]
+		public void TheSamuraiDetailGradesUpASamuraiWithAllItsEquipment()
+		{
+			OpenSamuraiDetail();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/EquipAll");
+			GameFixture.TapWhenShown("UIUnitEquipAllConfirmDialog/EquipAllButton");
+			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.Equip[5]), 10), "not equipped on the server");
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnGradeUp");
+			GameFixture.TapWhenShown("YesNoDialog/YesButton");
+			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.EquipComp == 1), 10), "not graded up on the server");
+			uint serial = p.SamuraiList.Find(s => s.EquipComp == 1).Serial;
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.findSamurai(serial).EquipCompCount == 1, 10));
+		}
+
 		[Fact]
 		public void APartySlotDoesNotTakeTheSamuraiOfAnotherSlot()
 		{
@@ -172,15 +210,15 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.WeaponList.Find(w => w.Serial == material.Serial) == null, 10));
 		}
 
-		// Evolution at the smith: the samurai's sword at its highest level and its progress item become the sword it evolves into.
+		// Evolution at the smith: the samurai's sword at its highest level (2) and the progress item that a new player holds
+		// become the sword it evolves into.
 		[Fact]
 		public void TheSmithEvolvesAWeaponAtItsHighestLevel()
 		{
 			GameFixture.Home();
 			global::GameServer.Player p = global::GameServer.Player.Current;
 			global::GameServer.Weapon w = p.WeaponList[0];	// the samurai's sword, listed first
-			w.Level = 10;
-			p.Give(new global::GameServer.Item(3, 1, 1));
+			w.Level = 2;
 			Resync();
 			Open("HomeSmith");
 			GameFixture.TapWhenShown("UIFacilitySmithTop/EvolButton");
