@@ -174,6 +174,8 @@ namespace GameServer
 		public readonly HashSet<uint> MissionRewards = new HashSet<uint>();
 
 		public readonly List<Samurai> SamuraiList = new List<Samurai>();
+		/// <summary> Every samurai and weapon id the player has owned (the book keeps a unit that evolved or left). </summary>
+		public readonly HashSet<uint> BookSamurai = new HashSet<uint>(), BookWeapons = new HashSet<uint>();
 		public readonly List<Weapon> WeaponList = new List<Weapon>();
 		public readonly List<Kunoichi> KunoichiList = new List<Kunoichi>();
 		public readonly List<Item> Items = new List<Item>();
@@ -247,6 +249,7 @@ namespace GameServer
 		{
 			Samurai s = new Samurai { Serial = m_NextSerial++, ID = id == 0 ? SamuraiId : id };
 			SamuraiList.Add(s);
+			BookSamurai.Add(s.ID);
 			return s;
 		}
 
@@ -254,6 +257,7 @@ namespace GameServer
 		{
 			Weapon w = new Weapon { Serial = m_NextSerial++, ID = (id == 0 || id > WeaponIdMax) ? 1 : id };
 			WeaponList.Add(w);
+			BookWeapons.Add(w.ID);
 			return w;
 		}
 

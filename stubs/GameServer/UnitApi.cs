@@ -150,6 +150,7 @@ namespace GameServer
 				if (m != null && m != s) p.RemoveSamurai(m);
 			}
 			s.ID = EvolveTo;
+			p.BookSamurai.Add(s.ID);
 			return new Ok { { "money", p.Money }, { "param", s.ToJson() } };
 		}
 
@@ -258,6 +259,7 @@ namespace GameServer
 			// The evolved weapon keeps its level; its progress items are used up.
 			Player.Require(w.ID == ProgressFrom && c.P.Take(new Item(CatWeaponProgress, ProgressItem, 1)), "progress items");
 			w.ID = ProgressTo;
+			c.P.BookWeapons.Add(w.ID);
 			return new Ok { { "param", w.ToJson() } };
 		}
 
@@ -420,7 +422,7 @@ namespace GameServer
 			Player p = c.P;
 			Func<int, uint[]> items = cat => Flags(p.Items.Where(i => i.Category == cat).Select(i => i.ID));
 			return new Ok { { "book", new J {
-				{ "Samurai", Flags(p.SamuraiList.Select(s => s.ID)) }, { "Weapon", Flags(p.WeaponList.Select(w => w.ID)) },
+				{ "Samurai", Flags(p.BookSamurai) }, { "Weapon", Flags(p.BookWeapons) },
 				{ "Enemy", new uint[0] }, { "BoostItem", items(4) }, { "MobileItem", items(5) }, { "EquipItem", items(6) },
 				{ "MaterialItem", items(7) }, { "SamuraiParts", items(8) }, { "WeaponProgressItem", items(3) },
 			} } };
