@@ -80,9 +80,11 @@ namespace Samurai.Tests
 		{
 			OpenOption("Button01", "HomePlayerProfile");
 			GameFixture.TapWhenShown("YesNoDialog/YesButton");
-			GameFixture.TapWhenShown("UINameInput/Random");
-			string name = GameObject.Find("UINameInput/Input").GetComponent<UIInput>().value;
-			Assert.False(string.IsNullOrEmpty(name));
+			// The player taps the name field, types a name and ends the edit with Enter.
+			GameFixture.TapWhenShown("UINameInput/Input");
+			string name = "Kenji";
+			Input.InjectText(name + "\n");
+			EngineLoop.RunFrames(5);
 			GameFixture.Tap("UINameInput/SignUp");
 			Assert.True(GameFixture.RunUntil(() => GameServer.Player.Current.Name == name, 20), "server name: " + GameServer.Player.Current.Name);
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Name == name, 5));

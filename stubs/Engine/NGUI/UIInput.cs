@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIInput: a text field. It keeps its value and shows it on its label; while selected
 // (UICamera's selected object, e.g. after a tap) it takes typed text from Input.inputString, and Enter
-// submits (onSubmit). A change runs onChange with UIInput.current set.
+// submits (onSubmit). A change runs onChange with UIInput.current set. An edit's end (Enter, or the field losing its
+// selection) commits the text to savedAs, as the game's UIInput keeps it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,7 +29,7 @@ public class UIInput : MonoBehaviour
 	public Validation validation = Validation.None;
 	public int characterLimit = 0;
 
-	/// <summary>PlayerPrefs key that the value is saved under on submit (none when empty).</summary>
+	/// <summary>The committed text: the value as the last edit ended.</summary>
 	public string savedAs;
 
 	public Color activeTextColor = Color.white;
@@ -103,11 +104,7 @@ public class UIInput : MonoBehaviour
 	void Init()
 	{
 		mLoaded = true;
-		if (mValue == null)
-		{
-			mValue = "";
-			if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) mValue = PlayerPrefs.GetString(savedAs);
-		}
+		if (mValue == null) mValue = "";
 		UILabel lbl = label;
 		if (lbl != null && string.IsNullOrEmpty(mDefaultText)) mDefaultText = lbl.text;
 	}
@@ -128,6 +125,7 @@ public class UIInput : MonoBehaviour
 		else if (selection == this)
 		{
 			selection = null;
+			savedAs = mValue;
 		}
 		UpdateLabel();
 	}
@@ -197,12 +195,12 @@ public class UIInput : MonoBehaviour
 		return ch;
 	}
 
-	/// <summary>Saves the value (under savedAs) and runs onSubmit.</summary>
+	/// <summary>Commits the value (to savedAs) and runs onSubmit.</summary>
 	public void Submit()
 	{
 		if (NGUITools.GetActive(this))
 		{
-			SaveToPlayerPrefs(mValue);
+			savedAs = mValue;
 			if (current == null)
 			{
 				current = this;
@@ -210,13 +208,6 @@ public class UIInput : MonoBehaviour
 				current = null;
 			}
 		}
-	}
-
-	protected void SaveToPlayerPrefs(string val)
-	{
-		if (string.IsNullOrEmpty(savedAs)) return;
-		if (string.IsNullOrEmpty(val)) PlayerPrefs.DeleteKey(savedAs);
-		else PlayerPrefs.SetString(savedAs, val);
 	}
 
 	protected void ExecuteOnChange()
@@ -230,13 +221,6 @@ public class UIInput : MonoBehaviour
 	}
 
 	public void RemoveFocus() { isSelected = false; }
-
-	public void SaveValue() { SaveToPlayerPrefs(mValue); }
-
-	public void LoadValue()
-	{
-		if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs);
-	}
 
 	/// <summary>Shows the value on the label (the default text when empty and not selected).</summary>
 	public void UpdateLabel()
