@@ -42,7 +42,14 @@ namespace Samurai.Tests
 			GameFixture.TapWhenShown("UIMyPageStore/GemButton");
 			GameFixture.TapWhenShown("UIGemShopItem/Btn");
 			GameFixture.TapWhenShown("UIGemShopConfirm/yes");
-			GameFixture.RunUntil(() => false, 3);
+			// The birthday, typed and confirmed, gives the store the age; after the note the store answers unpaid.
+			GameFixture.TapWhenShown("UIGemShopBirth/input");
+			Input.InjectText("19900101\n");
+			EngineLoop.RunFrames(5);
+			GameFixture.Tap("UIGemShopBirth/yes");
+			GameFixture.TapWhenShown("UIGemShopBirthConfirm/yes");
+			GameFixture.TapWhenShown("UIGemShopNote/ok");
+			GameFixture.TapWhenShown("UIGemShopError/ok");
 			Assert.Equal(free, p.GemFree);
 			Assert.Equal(paid, p.GemPaid);
 			Assert.Equal(clientGem, cGameManager.GetInstance().ParamManager.Player.Gem);

@@ -8,7 +8,8 @@ namespace Samurai.App.Common {
 /// 決済サービス(プラットフォームのストア)との窓口. GemShop が使い、タイトルで破棄される。
 /// この環境のストアは支払いを受け付けない: purchase の結果は StoreAnswer(既定は PaymentError)で、
 /// 石は増えず、Verify も送られない。StoreAnswer を変えるのはテスト自身の呼び出しだけ。
-/// 価格はストアから取れないので getProductValue は 0 (ショップ側の価格を使う)、年齢は未登録。
+/// 価格はストアから取れないので getProductValue は 0 (ショップ側の価格を使う)。
+/// 年齢はプレイヤーが sendAge で送った誕生日から求める(送るまでは未登録)。
 /// </summary>
 public class cMbPayment : MonoBehaviour {
 
@@ -39,6 +40,7 @@ public class cMbPayment : MonoBehaviour {
 	private ePaymentResult m_PaymentResult = ePaymentResult.None;
 	private cAddedGemInfo m_AddedGemInfo = new cAddedGemInfo();
 	private bool m_enableBirthDay = false;
+	private DateTime m_BirthDay;
 	private int m_Age = 0;
 	private bool m_fixedSetAge = false;
 
@@ -112,14 +114,24 @@ public class cMbPayment : MonoBehaviour {
 	/// </summary>
 	public IEnumerator updateAccountInfo() {
 		yield return null;
+		if( m_enableBirthDay ) {
+			DateTime today = DateTime.Today;
+			m_Age = today.Year - m_BirthDay.Year;
+			if( m_BirthDay.Date > today.AddYears( -m_Age ) ) {
+				m_Age--;
+			}
+		}
 	}
 
 	/// <summary>
-	/// 誕生日をストアに送る(受け付けられず、年齢は確定しない).
+	/// 誕生日をストアに送る. ストアが受け付け、年齢が確定する(updateAccountInfo で読める).
 	/// </summary>
 	public IEnumerator sendAge( DateTime birthDay ) {
 		m_fixedSetAge = false;
 		yield return null;
+		m_BirthDay = birthDay;
+		m_enableBirthDay = true;
+		m_fixedSetAge = true;
 	}
 
 	/// <summary>
