@@ -65,6 +65,21 @@ namespace Samurai.Tests
 			EnterCoopField();
 			Assert.True(GameFixture.RunUntil(() => Samurai.Network.cMultiplayFieldController.GetInstance() != null
 				&& Samurai.Network.cMultiplayFieldController.GetInstance().isLogin, 20), "no realtime login");
+			// Another player of the room (a second device: its field login, then its battle client) fights the room's first
+			// enemy already and hits it once (60 HP left), so the game's player joins that battle second.
+			Samurai.Network.cMultiplayFieldData data = cGameManager.GetInstance().ParamManager.MultiplayFieldData;
+			RpcClient.RpcConnection field = new RpcClient.RpcConnection("127.0.0.1", CoopBattleRpcTests.Port);
+			bool inField = false;
+			field.OnReceive = (method, args) => inField |= method == "MultiplayAuth";
+			field.Connect();
+			field.Send(RpcClient.Define.MethodId.MultiplayAuth, new Dictionary<string, object> { { "PlayerId", "700009" }, { "QuestId", data.ID }, { "Room", data.room } });
+			Assert.True(GameFixture.RunUntil(() => { field.Poll(); return inField; }, 10), "the other player is not in the room");
+			Battle.BattleRpcClient other = CoopBattleRpcTests.Client(CoopBattleRpcTests.Port, 1, 700009, "Other");
+			Battle.BattleRpc.MultiplayBattleRewardList otherEnd = null;
+			other.Rpc.OnMultiplayBattleExitBattle = r => otherEnd = r;
+			other.Begin();
+			Assert.True(CoopBattleRpcTests.Pump(() => other.Logined, other), "the other player is not in the battle");
+			other.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy(1, 0, new Battle.BattleRpc.MultiplayBattleActionInfo());
 			// A finger held on the field's touch area a moment each time: a step forward, up the corridor to the room's first enemy.
 			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) QuestTests.Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
@@ -75,7 +90,10 @@ namespace Samurai.Tests
 			// The samurai's co-op attack (after the kunoichi's retreat and the skip), sent to the room until its report ends the battle.
 			const string attack = "UICommandMenu3/Icon2/Additional/Button";
 			Assert.True(GameFixture.RunUntil(() => { if (GameObject.Find(attack) != null) GameFixture.Tap(attack); EngineLoop.RunFrames(10);
-				return GameFixture.Scene != "BattleMain"; }, 60), "the co-op battle never ended");
+				other.Update(); return GameFixture.Scene != "BattleMain"; }, 60), "the co-op battle never ended");
+			Assert.True(CoopBattleRpcTests.Pump(() => otherEnd != null, other), "the battle never ended for the other player");
+			other.Close("test");
+			field.Close();
 			Assert.Equal("FieldMain", GameFixture.Scene);
 			Assert.Equal(0, Samurai.Network.cMultiplayFieldController.GetInstance().LastField.Enemys[0].Hp);
 			// The game quits in the field: its realtime client logs out, as the app does on quitting.
@@ -94,19 +112,19 @@ namespace Samurai.Tests
 	{
 		static int s_Enemy = 900;
 
-		static int Port
+		internal static int Port
 		{
 			get { return int.Parse(Environment.GetEnvironmentVariable("SAMURAI_REALTIME_PORT")); }
 		}
 
 		/// <summary>A player's battle client as cMultiplayBattleController makes it (its MultiBegin param as the json).</summary>
-		static Battle.BattleRpcClient Client(int port, int enemy, int id, string name)
+		internal static Battle.BattleRpcClient Client(int port, int enemy, int id, string name)
 		{
 			string json = "{\"param\":{\"Id\":" + id + ",\"PlayerId\":\"" + id + "\",\"Name\":\"" + name + "\"}}";
 			return new Battle.BattleRpcClient("127.0.0.1", port, enemy, 200, json, "1", "1", Battle.BattleRpc.ReauthStatus.None, 2000);
 		}
 
-		static bool Pump(Func<bool> condition, params Battle.BattleRpcClient[] clients)
+		internal static bool Pump(Func<bool> condition, params Battle.BattleRpcClient[] clients)
 		{
 			return GameFixture.RunUntil(() => { foreach (Battle.BattleRpcClient c in clients) c.Update(); return condition(); }, 10);
 		}

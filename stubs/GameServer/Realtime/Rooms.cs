@@ -99,7 +99,7 @@ namespace GameServer
 					if (Arg<bool>(args, "isContinue"))
 					{
 						s.Hp = s.HpMax;
-						s.Send("MultiplayAuth", A("Result", 1, "Session", Token(s), "StartInfo", StartInfo(s.Battle)));
+						s.Send("MultiplayAuth", A("Result", 1, "Session", Token(s), "StartInfo", StartInfo(s.Battle, s)));
 					}
 					else LeaveBattle(s);
 					break;
@@ -243,7 +243,7 @@ namespace GameServer
 			battle.Players.Add(s);
 			s.Battle = battle;
 			Console.WriteLine("RealtimeServer: " + s.Name + " joined battle " + key + ", " + battle.Players.Count + " in the battle");
-			s.Send("MultiplayAuth", A("Result", 1, "Session", Token(s), "StartInfo", StartInfo(battle)));
+			s.Send("MultiplayAuth", A("Result", 1, "Session", Token(s), "StartInfo", StartInfo(battle, s)));
 			foreach (Session p in battle.Players)
 			{
 				if (p != s) p.Send("MultiplayBattleAssign", A("logins", new object[] { BattleLogin(s) }, "logouts", new int[0]));
@@ -255,13 +255,15 @@ namespace GameServer
 			return A("Kunoichi", p.Kunoichi, "PlayerIntId", p.PlayerIntId, "Name", p.Name, "Hp", p.Hp, "HpMax", p.HpMax, "TotalPower", 0, "BattleStatus", new object[0]);
 		}
 
-		static Dictionary<string, object> StartInfo(BattleRoom battle)
+		/// <summary> The battle's start as s receives it: s first (the client takes slot 0 as itself), then the others. </summary>
+		static Dictionary<string, object> StartInfo(BattleRoom battle, Session s)
 		{
 			Dictionary<string, object> unit = new Dictionary<string, object>(battle.Unit);
 			unit["Hp"] = battle.EnemyHp;
+			List<Session> players = battle.Players.OrderBy(p => p != s).ToList();
 			return A("nowTicks", DateTime.UtcNow.Ticks,
-				"logins", battle.Players.Select(p => (object)BattleLogin(p)).ToArray(),
-				"PlayerCondition", battle.Players.Select(p => (object)A("BattleStatus", new object[0])).ToArray(),
+				"logins", players.Select(p => (object)BattleLogin(p)).ToArray(),
+				"PlayerCondition", players.Select(p => (object)A("BattleStatus", new object[0])).ToArray(),
 				"EnemyCondition", new object[] { A("BattleStatus", new object[0], "point", 0, "HP", battle.EnemyHp, "isDown", battle.EnemyHp <= 0) },
 				"FieldEnemyUnit", unit);
 		}
@@ -338,7 +340,7 @@ namespace GameServer
 			s.Battle = battle;
 			s_Tokens.Remove(old);
 			s_Tokens[s] = token;
-			s.Send("MultiplayResume", A("Result", battle.Won ? 3 : 1, "StartInfo", StartInfo(battle)));
+			s.Send("MultiplayResume", A("Result", battle.Won ? 3 : 1, "StartInfo", StartInfo(battle, s)));
 			if (battle.Won) s.Send("MultiplayBattleExitBattle", A("reward", A("reward", new byte[] { 0 }, "hp", s.Hp)));
 		}
 
