@@ -156,6 +156,10 @@ namespace GameServer
 			if (s_Quests.Remove(uid, out q) == false) throw new HttpError(409, "no quest " + uid);
 			bool win = c.In.UInt("result") == 1;
 			PlayCountUp(p, q.QuestId);
+			// The kunoichi comes back with the life the client counted down on the quest (its steps, a retreat).
+			Kunoichi k = p.FindKunoichi(q.Kunoichi);
+			k.Life = (uint)Math.Max(0, c.In.Int("life"));
+			k.LifeAt = DateTimeOffset.Now;
 			uint flag = p.QuestFlag(q.QuestId);
 			J questReward = Item.None;
 			int[] samuraiExp = new int[0];

@@ -168,11 +168,14 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuest()
+		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuestAndHurtsHerTillTheSpaBathesHer()
 		{
 			int played;
 			GameServer.Player.Current.PlayCounts.TryGetValue(6, out played);
 			EnterWaveQuest();
+			var pm = cGameManager.GetInstance().ParamManager;
+			GameServer.Kunoichi k = GameServer.Player.Current.FindKunoichi((uint)pm.Player.Kunoichi.ID);
+			uint life = k.Life;
 			// The kunoichi's commands (the switch button), her first one the retreat, yes; a failed retreat's notice is closed and tried again.
 			for (int i = 0; i < 30 && GameFixture.Scene == "BattleMain"; i++)
 			{
@@ -185,6 +188,19 @@ namespace Samurai.Tests
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 30), "scene " + GameFixture.Scene);
 			Assert.Equal(played + 1, GameServer.Player.Current.PlayCounts[6]);
+			// A retreat costs her a tenth of her life: the quest's end brings her back hurt. The spa takes her into a bath
+			// (a gem, or free in its free hours); the bath over, she comes out rested.
+			Assert.True(k.Life < life, "her life stays " + k.Life);
+			Reach("HomeSpa");
+			GameFixture.RunUntil(() => cSceneManager.GetInstance().CurrentSceneController.ExecWait, 30);
+			GameFixture.RunUntil(() => false, 3);
+			GameFixture.Tap("UISpaMain/Grid/UISpaItemKunoichi/Button");
+			GameFixture.TapWhenShown("UISpaSpa/0/UISpaSpaItem/Button");
+			GameFixture.TapWhenShown("UISpaDialog/BathButton");
+			Assert.True(GameFixture.RunUntil(() => k.Spa == 1, 10), "not in the bath on the server");
+			Assert.True(GameFixture.RunUntil(() => k.Spa == 0 && GameFixture.Scene == "HomeSpa", 30), "not out of the bath");
+			Assert.Equal(100u, k.Life);
+			Assert.Equal(GameServer.Player.Current.Gem, (long)pm.Player.Gem);
 			GameFixture.Home();
 		}
 

@@ -60,28 +60,6 @@ namespace Samurai.Tests
 			Assert.Equal(money - 500, p.Money);
 		}
 
-		// The hot spring takes a hurt kunoichi into a bath (a gem, or free in its free hours); the bath over, she comes out rested.
-		[Fact]
-		public void TheSpaBathesAHurtKunoichiAndSheComesOutRested()
-		{
-			GameFixture.Home();
-			global::GameServer.Kunoichi k = Server.Current.KunoichiList[0];
-			k.Life = 10;
-			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
-			cGameManager.StartCoroutine(pm.GameServer.syncKunoichi(pm.Player.Kunoichi));
-			Assert.True(GameFixture.RunUntil(() => pm.Player.Kunoichi.Life == 10, 10));
-			GameFixture.GoTo("HomeSpa");
-			GameFixture.RunUntil(() => cSceneManager.GetInstance().CurrentSceneController.ExecWait, 30);
-			GameFixture.RunUntil(() => false, 3);
-			GameFixture.Tap("UISpaMain/Grid/UISpaItemKunoichi/Button");
-			GameFixture.TapWhenShown("UISpaSpa/0/UISpaSpaItem/Button");
-			GameFixture.TapWhenShown("UISpaDialog/BathButton");
-			Assert.True(GameFixture.RunUntil(() => k.Spa == 1, 10), "not in the bath on the server");
-			Assert.True(GameFixture.RunUntil(() => k.Spa == 0 && GameFixture.Scene == "HomeSpa", 30), "not out of the bath");
-			Assert.Equal(100u, k.Life);
-			Assert.Equal(Server.Current.Gem, (long)pm.Player.Gem);
-		}
-
 		[Fact]
 		public void CasinoSlotPlayIsPaidInMoney()
 		{
