@@ -129,8 +129,17 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 
+		/// <summary>Taps the list item at that place in the catalog's menu, once the list has it.</summary>
+		static void TapCatalogItem(int index)
+		{
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("MenuGrid") != null && GameObject.Find("MenuGrid").transform.childCount > index, 20), "no item " + index);
+			EngineLoop.RunFrames(5);
+			UICamera.Tap(GameObject.Find("MenuGrid").transform.GetChild(index).Find("Button").gameObject);
+			EngineLoop.RunFrames(5);
+		}
+
 		[Fact]
-		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuest()
+		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuestWhoseStoryTheCatalogThenReplays()
 		{
 			EnterStoryQuest();
 			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
@@ -150,6 +159,17 @@ namespace Samurai.Tests
 				if (tap != null) GameFixture.Tap(tap);
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
+			// The cleared quest's story, from the catalog (the options' fourth button): scenario, story quests, story 1, part 1, the quest.
+			GameFixture.Home();
+			GameFixture.TapWhenShown("OptionButton");
+			GameFixture.TapWhenShown("UIOptionTop/Button04");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeCatalog", 30), "scene " + GameFixture.Scene);
+			int before = GameFixture.Loaded.Count;
+			for (int i = 0; i < 5 && GameFixture.Scene == "HomeCatalog"; i++) TapCatalogItem(0);
+			GameObject line = null;
+			Assert.True(GameFixture.RunUntil(() => (line = GameObject.Find("UIDemo2D/Text")) != null && line.GetComponent<UILabel>().text == "Story 1", 30), "no story's line in " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeCatalog", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(new[] { "CommonDemo2DMain", "HomeCatalog" }, GameFixture.Loaded.Skip(before));
 			GameFixture.Home();
 		}
 
