@@ -1,7 +1,7 @@
 // Stands in for the game server's player store: the one player of the server's stand-in, kept in memory and built
 // from the requests (sign-up name, money, gems, stamina, samurai, weapons, kunoichi, items, decks, presents,
 // friends), so that a change made by one call shows in the next. Ids fit the master data that ships with the game
-// (src/Resources/masterdata.json): samurai 1, weapons 1..10 (eWeapon), kunoichi 1 and 2, gacha 1, tower 1, quests 1 and 5,
+// (src/Resources/masterdata.json): samurai 1, weapons 1..10 (eWeapon), kunoichi 1 and 2, gacha 1, tower 1, quests 1, 5, 6, 7, 10 and 11,
 // facilities 1..8; item categories follow eItemCategory (Money 11, Gem 14, ...).
 using System;
 using System.Collections.Generic;
@@ -144,7 +144,7 @@ namespace GameServer
 		public const uint KunoichiWeaponId = 7;		// eWeapon.Kunoichi1001
 		public const uint KunoichiCount = 2;
 		public const int WeaponIdMax = 10;			// eWeapon.Kunoichi4001
-		public static readonly int[] QuestIds = { 1, 5, 6, 7 };
+		public static readonly int[] QuestIds = { 1, 5, 6, 7, 10, 11 };
 		public const int FacilityMax = 8;
 		/// <summary> Player exp per level (Param/Exp PlayerExp); ApMax is 49 + level. </summary>
 		static readonly uint[] s_LevelExp = { 0, 100, 300, 600, 1000, 1500, 2100, 2800, 3600, 4500 };

@@ -27,6 +27,9 @@ namespace GameServer
 		/// <summary> Tower 1's floors (Tower/Tower0001) and the player exp of a floor. </summary>
 		const int TowerFloors = 2;
 		const uint TowerPlayerExp = 10;
+		/// <summary> The campaign (Param/Campaign row) that holds the event quest, for a week from the server's start. </summary>
+		const int EventCampaign = 0;
+		static readonly DateTimeOffset s_EventStart = DateTimeOffset.Now;
 
 		class Session
 		{
@@ -57,8 +60,10 @@ namespace GameServer
 			r["api/v1/quest/flagpart"] = QuestFlagPartGet;
 			r["api/v1/quest/playcount"] = c => new Ok { { "count", c.In.Ints("id").Select(id => PlayCount(c, id)).ToArray() } };
 			r["api/v1/quest/playcount2"] = c => new Ok { { "count", c.In.Ints("id").Select(id => new J { { "PlayCount", new[] { PlayCount(c, id) } } }).ToList() } };
-			// Param/QuestTable has no event or key quests.
-			r["api/v1/quest/event"] = c => new Ok { { "Param", new object[0] } };
+			// The event quest of Param/QuestTable (11) is held by campaign 0 of Param/Campaign, published here; no key quests.
+			r["api/v1/quest/event"] = c => new Ok { { "Param", new[] { new J {
+				{ "ID", EventCampaign }, { "Publish", true }, { "Priority", 0 },
+				{ "StartTime", Program.Time(s_EventStart) }, { "EndTime", Program.Time(s_EventStart.AddDays(7)) } } } } };
 			r["api/v1/quest/key"] = c => new Ok { { "story", new int[0] }, { "endtime", new string[0] } };
 			r["api/v1/quest/keyopen"] = c => { throw new HttpError(404, "no key quest " + c.In.Int("story")); };
 

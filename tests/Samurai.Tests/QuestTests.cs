@@ -297,6 +297,24 @@ namespace Samurai.Tests
 			Assert.Equal(new[] { "HomeScenarioSelect", "HomeQuestSelect", "HomeScenarioSelect", "HomeMain" }, GameFixture.Loaded.Skip(before));
 		}
 
+		/// <summary>The chara tab lists samurai 1's quest (10), the event tab the quest its campaign holds (11, the server publishes it).</summary>
+		[Theory]
+		[InlineData(1, "UICharaQuestSelect/Grid/SamuraiThumb(Clone)", 10)]
+		[InlineData(2, "UIEventQuestSelect/Grid/0", 11)]
+		public void ACharaOrEventQuestChosenInItsTabOpensItsField(int tab, string item, int quest)
+		{
+			Reach("HomeQuestSelect?Argument=" + tab);
+			TapUntil(item, () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(quest, cGameManager.GetInstance().ParamManager.FieldID);
+			// The field starts the quest on the server.
+			Assert.True(GameFixture.RunUntil(() => (GameServer.Player.Current.QuestFlag(quest) & GameServer.QuestApi.FlagPlayed) != 0, 20), "quest " + quest + " not started");
+			cGameManager.Abort();
+			GameFixture.Home();
+		}
+
 		[Fact]
 		public void AStoryQuestChosenInTheQuestSelectOpensItsFieldAndSpendsStamina()
 		{
