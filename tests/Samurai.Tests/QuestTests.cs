@@ -129,8 +129,17 @@ namespace Samurai.Tests
 			GameFixture.Home();
 		}
 
+		/// <summary>Taps the list item at that place in the catalog's menu, once the list has it.</summary>
+		static void TapCatalogItem(int index)
+		{
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("MenuGrid") != null && GameObject.Find("MenuGrid").transform.childCount > index, 20), "no item " + index);
+			EngineLoop.RunFrames(5);
+			UICamera.Tap(GameObject.Find("MenuGrid").transform.GetChild(index).Find("Button").gameObject);
+			EngineLoop.RunFrames(5);
+		}
+
 		[Fact]
-		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuest()
+		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuestWhoseStoryTheCatalogThenReplays()
 		{
 			EnterStoryQuest();
 			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
@@ -150,6 +159,17 @@ namespace Samurai.Tests
 				if (tap != null) GameFixture.Tap(tap);
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
+			// The cleared quest's story, from the catalog (the options' fourth button): scenario, story quests, story 1, part 1, the quest.
+			GameFixture.Home();
+			GameFixture.TapWhenShown("OptionButton");
+			GameFixture.TapWhenShown("UIOptionTop/Button04");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeCatalog", 30), "scene " + GameFixture.Scene);
+			int before = GameFixture.Loaded.Count;
+			for (int i = 0; i < 5 && GameFixture.Scene == "HomeCatalog"; i++) TapCatalogItem(0);
+			GameObject line = null;
+			Assert.True(GameFixture.RunUntil(() => (line = GameObject.Find("UIDemo2D/Text")) != null && line.GetComponent<UILabel>().text == "Story 1", 30), "no story's line in " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeCatalog", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(new[] { "CommonDemo2DMain", "HomeCatalog" }, GameFixture.Loaded.Skip(before));
 			GameFixture.Home();
 		}
 
@@ -168,11 +188,14 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuest()
+		public void TheKunoichisRetreatFromAWaveBattleFailsTheQuestAndHurtsHerTillTheSpaBathesHer()
 		{
 			int played;
 			GameServer.Player.Current.PlayCounts.TryGetValue(6, out played);
 			EnterWaveQuest();
+			var pm = cGameManager.GetInstance().ParamManager;
+			GameServer.Kunoichi k = GameServer.Player.Current.FindKunoichi((uint)pm.Player.Kunoichi.ID);
+			uint life = k.Life;
 			// The kunoichi's commands (the switch button), her first one the retreat, yes; a failed retreat's notice is closed and tried again.
 			for (int i = 0; i < 30 && GameFixture.Scene == "BattleMain"; i++)
 			{
@@ -185,6 +208,19 @@ namespace Samurai.Tests
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 30), "scene " + GameFixture.Scene);
 			Assert.Equal(played + 1, GameServer.Player.Current.PlayCounts[6]);
+			// A retreat costs her a tenth of her life: the quest's end brings her back hurt. The spa takes her into a bath
+			// (a gem, or free in its free hours); the bath over, she comes out rested.
+			Assert.True(k.Life < life, "her life stays " + k.Life);
+			Reach("HomeSpa");
+			GameFixture.RunUntil(() => cSceneManager.GetInstance().CurrentSceneController.ExecWait, 30);
+			GameFixture.RunUntil(() => false, 3);
+			GameFixture.Tap("UISpaMain/Grid/UISpaItemKunoichi/Button");
+			GameFixture.TapWhenShown("UISpaSpa/0/UISpaSpaItem/Button");
+			GameFixture.TapWhenShown("UISpaDialog/BathButton");
+			Assert.True(GameFixture.RunUntil(() => k.Spa == 1, 10), "not in the bath on the server");
+			Assert.True(GameFixture.RunUntil(() => k.Spa == 0 && GameFixture.Scene == "HomeSpa", 30), "not out of the bath");
+			Assert.Equal(100u, k.Life);
+			Assert.Equal(GameServer.Player.Current.Gem, (long)pm.Player.Gem);
 			GameFixture.Home();
 		}
 
@@ -259,6 +295,24 @@ namespace Samurai.Tests
 			TapUntil("UICharaQuestMenu/Back", () => GameFixture.Scene != "HomeScenarioSelect");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene " + GameFixture.Scene);
 			Assert.Equal(new[] { "HomeScenarioSelect", "HomeQuestSelect", "HomeScenarioSelect", "HomeMain" }, GameFixture.Loaded.Skip(before));
+		}
+
+		/// <summary>The chara tab lists samurai 1's quest (10), the event tab the quest its campaign holds (11, the server publishes it).</summary>
+		[Theory]
+		[InlineData(1, "UICharaQuestSelect/Grid/SamuraiThumb(Clone)", 10)]
+		[InlineData(2, "UIEventQuestSelect/Grid/0", 11)]
+		public void ACharaOrEventQuestChosenInItsTabOpensItsField(int tab, string item, int quest)
+		{
+			Reach("HomeQuestSelect?Argument=" + tab);
+			TapUntil(item, () => GameObject.Find("UIQuestStageItem/Back") != null);
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
+			Assert.Equal(quest, cGameManager.GetInstance().ParamManager.FieldID);
+			// The field starts the quest on the server.
+			Assert.True(GameFixture.RunUntil(() => (GameServer.Player.Current.QuestFlag(quest) & GameServer.QuestApi.FlagPlayed) != 0, 20), "quest " + quest + " not started");
+			cGameManager.Abort();
+			GameFixture.Home();
 		}
 
 		[Fact]
