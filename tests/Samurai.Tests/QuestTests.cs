@@ -157,10 +157,22 @@ namespace Samurai.Tests
 		public void AWaveQuestFightsItsWavesOneAfterAnotherToItsClear()
 		{
 			long money = GameServer.Player.Current.Money;
-			EnterWaveQuest();
-			Assert.Contains("FieldWaveMain", GameFixture.Loaded);
-			Auto();
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
+			// The field's load (the battle's resources) and the battle's reads of the quest's local save log no exception.
+			var thrown = new System.Collections.Generic.List<string>();
+			Application.LogCallback keep = (m, st, t) => { if (t == LogType.Exception) thrown.Add(m); };
+			Application.logMessageReceived += keep;
+			try
+			{
+				EnterWaveQuest();
+				Assert.Contains("FieldWaveMain", GameFixture.Loaded);
+				Auto();
+				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
+			}
+			finally
+			{
+				Application.logMessageReceived -= keep;
+			}
+			Assert.Empty(thrown);
 			// Both waves were won (50 each on the server) before the clear (100).
 			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));

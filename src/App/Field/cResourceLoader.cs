@@ -180,7 +180,10 @@ namespace Samurai.App.Field {
 			}
 
 
-			corList.Add(cGameManager.StartCoroutine(Load(commonAov)));
+			// High spec has no common 2D CPK: its path is empty and has no directory to load.
+			if(!highSpec) {
+				corList.Add(cGameManager.StartCoroutine(Load(commonAov)));
+			}
 			corList.Add(cGameManager.StartCoroutine(Load("2d/" + cMultiConst.AOV_BASE_LOAD_NAME)));
 			corList.Add(cGameManager.StartCoroutine(Load("bin/actthumb")));
             corList.Add(cGameManager.StartCoroutine(Load("2d/reinforce/reinforce_02")));
