@@ -248,6 +248,9 @@ namespace Samurai.App.Field {
 
 			player.GamePhase = ePlayerGamePhase.Quest;
 			fd.initPower(player.Deck.TotalPower, player.Deck.TotalAgility);
+			// The battle reads the quest's local save back (cFieldData.SaveEncount), so it is written here as the field writes it.
+			cFieldCharaInfo pi = fd.getPlayerInfo();
+			fd.SaveLocalStrage(pi.X, pi.Y, pi.Dir, true, null);
 			breakCallback(false);
 		}
 
