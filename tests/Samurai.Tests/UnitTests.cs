@@ -203,6 +203,23 @@ namespace Samurai.Tests
 			Assert.True(Shown("UIInventry/Sort"));
 		}
 
+		// The carry items' tab (after the empty materials' tab cleared the thumb): the item's detail opens and sells one.
+		[Fact]
+		public void TheInventorySellsACarryItemFromItsDetail()
+		{
+			Open("HomeInventry");
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			global::GameServer.Item item = p.Items.Find(i => i.Category == 5 && i.ID == 1);
+			uint count = item.Count;
+			long money = p.Money;
+			GameFixture.TapWhenShown("UIInventry/Filter2");
+			GameFixture.TapWhenShown("UIInventry/Grid/ItemThumb(Clone)");
+			GameFixture.TapWhenShown("UIItemSell/SellButton");
+			Assert.True(GameFixture.RunUntil(() => item.Count == count - 1, 10), "not sold on the server");
+			Assert.True(p.Money > money);
+			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == p.Money, 10), "the client's money isn't the server's");
+		}
+
 		// The global menu opened from a screen: its home button, tapped, takes the screen home (the scene it names is read
 		// while the menu hides).
 		[Fact]

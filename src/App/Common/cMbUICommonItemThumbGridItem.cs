@@ -28,6 +28,8 @@ namespace Samurai.App.Common
                 return;
             }
             thumb.setItem( param.Item, eItemThumbType.Full );
+            // A cleared thumb is left disabled, so the mode is set each time, as for the samurai and weapon thumbs.
+            thumb.setButtonMode( eBtnInputMode.Enable );
         }
     }
 }
