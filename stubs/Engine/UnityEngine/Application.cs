@@ -24,7 +24,6 @@ namespace UnityEngine
 			{
 				LogCallback a = logMessageReceived;
 				if (a != null) a(condition, stackTrace, type);
-				if (a != null) a(condition, stackTrace, type);
 			}
 			finally
 			{
