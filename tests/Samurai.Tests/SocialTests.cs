@@ -210,7 +210,7 @@ namespace Samurai.Tests
 		}
 
 		[Fact]
-		public void AGachaDrawPlaysItsDemoAndTheNewUnitIsThePlayers()
+		public void AGachaTenDrawPlaysItsDemoAndTheNewUnitsAreThePlayersAndItsResultCloses()
 		{
 			System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
 			Application.LogCallback keep = (m, st, t) => { if (t == LogType.Exception) log.Add(m + " @ " + st.Split('\n').FirstOrDefault(l => l.Contains("Samurai"))); };
@@ -227,18 +227,20 @@ namespace Samurai.Tests
 				int before = GameFixture.Loaded.Count;
 
 				GameFixture.RunUntil(() => false, 2);
-				GameFixture.TapWhenShown("UIGachaFront/BtnG01");
+				GameFixture.TapWhenShown("UIGachaFront/BtnG10");
 				GameFixture.RunUntil(() => false, 2);
 				Assert.True(Button("BtnConfirmOK") != null, "no confirm: " + string.Join(" | ", Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>().Where(b => b.gameObject.activeInHierarchy && !PathOf(b.transform).Contains("UIGachaFront/")).Select(b => PathOf(b.transform))) + "\n" + string.Join("\n", log));
 				TapButton("BtnConfirmOK");
-				Assert.True(GameFixture.RunUntil(() => server.SamuraiList.Count + server.WeaponList.Count == units + weapons + 1, 20),
+				Assert.True(GameFixture.RunUntil(() => server.SamuraiList.Count + server.WeaponList.Count == units + weapons + 10, 20),
 					"no unit drawn\n" + string.Join("\n", log));
 				Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded.Skip(before).Contains("CommonDemoMain"), 30),
 					"no demo: " + GameFixture.Scene + "\n" + string.Join("\n", log));
 				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeGacha", 60), "scene: " + GameFixture.Scene + "\n" + string.Join("\n", log));
 				Assert.True(GameFixture.RunUntil(() => Button("BtnResultOK") != null, 20), "no result\n" + string.Join("\n", log));
-				Assert.Equal(owned + 1, player.SamuraiList.Count + player.WeaponList.Count);
+				Assert.Equal(owned + 10, player.SamuraiList.Count + player.WeaponList.Count);
+				// Samurai and weapons mixed: the result's thumbs are told apart whatever order their loads ended in.
 				TapButton("BtnResultOK");
+				Assert.True(GameFixture.RunUntil(() => Button("BtnResultOK") == null, 10), "the result stays\n" + string.Join("\n", log));
 			}
 			finally
 			{

@@ -421,13 +421,9 @@ namespace Samurai.App.Home
 			this.m_ResultDetailWeapon	= null;
 			for(int i=0; i<this.m_Results.Count; i++)
 			{
-				// This maps thumbnail i to m_ParentScene.Result[i], so that array must match the
-				// order and count of m_Results, or the cast below throws. Since thumbs are queued
-				// from the last result to the first, this only lines up if the pooled coroutines
-				// finish in an order that matches.
-				eItemCategory	source_type		= (eItemCategory)this.m_ParentScene.Result[i].Category;
-				
-				if(source_type == eItemCategory.Samurai)
+				// The thumb's own kind tells it apart: m_Results holds the thumbs in the order
+				// their loads finished, not the order of m_ParentScene.Result.
+				if(this.m_Results[i] is cPrefabControllerCommonSamuraiThumb)
 				{
 					cPrefabControllerCommonSamuraiThumb	thumb		= (cPrefabControllerCommonSamuraiThumb)this.m_Results[i];
 				
