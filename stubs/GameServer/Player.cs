@@ -171,6 +171,8 @@ namespace GameServer
 		public DateTimeOffset LastSignIn = DateTimeOffset.MinValue;
 		/// <summary> Days with a sign-in (login bonus), weapons strengthened and the missions whose reward was taken. </summary>
 		public int LoginDays, WeaponComposites;
+		/// <summary> Casino plays (every third wins, the first of them included). </summary>
+		public int CasinoPlays;
 		public readonly HashSet<uint> MissionRewards = new HashSet<uint>();
 
 		public readonly List<Samurai> SamuraiList = new List<Samurai>();

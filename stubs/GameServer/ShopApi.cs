@@ -341,7 +341,8 @@ namespace GameServer
 
 		// ---- casino ----
 
-		static readonly Item[] s_Drum = { new Item(Cat.Money, 0, 300), new Item(Cat.Weapon, 1, 1), new Item(Cat.MultiContinue, 1, 1) };
+		// The client takes a prize into its item box only (cGameServer.playCasinoSlot): carry items 1 (eItemCategory.Mobile 5) and weapon progress items 1 (3).
+		static readonly Item[] s_Drum = { new Item(5, 1, 1), new Item(3, 1, 1), new Item(5, 1, 2) };
 
 		static object CasinoSlotParamGet(Call c)
 		{
@@ -360,11 +361,9 @@ namespace GameServer
 			Player.Require(p.PayMoney(CasinoCost), "money");
 			// One play in three wins a prize of the drums.
 			J item = Item.None;
-			if (s_Random.Next(3) == 0)
+			if (p.CasinoPlays++ % 3 == 0)
 			{
-				Item won = p.Give(s_Drum[s_Random.Next(s_Drum.Length)])[0];
-				// A prize has an id above 0.
-				item = new Item(won.Category, won.ID == 0 ? 1 : won.ID, won.Count).ToJson();
+				item = p.Give(s_Drum[s_Random.Next(s_Drum.Length)])[0].ToJson();
 			}
 			return new Ok { { "item", item } };
 		}

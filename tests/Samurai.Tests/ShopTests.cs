@@ -82,15 +82,26 @@ namespace Samurai.Tests
 			Assert.Equal(Server.Current.Gem, (long)pm.Player.Gem);
 		}
 
+		/// <summary> Each play is paid in money and ends in the prize dialog, whose close offers the next play; one play in three wins an item. </summary>
 		[Fact]
 		public void CasinoSlotPlayIsPaidInMoney()
 		{
 			Enter("HomeCasino");
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
-			long money = player.Money;
-			GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
-			Assert.True(GameFixture.RunUntil(() => player.Money != money, 10));
-			Assert.Equal(Server.Current.Money, player.Money);
+			var casino = cGameManager.GetInstance().ParamManager.Casino;
+			cItem prize = null;
+			for (int play = 0; play < 3 && prize == null; play++)
+			{
+				long money = player.Money;
+				GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
+				GameFixture.TapWhenShown("UIFacilityCasinoPrizeDlg/CloseButton");
+				Assert.Equal(money - 100, player.Money);
+				Assert.Equal(Server.Current.Money, player.Money);
+				prize = casino.getPrize();
+			}
+			Assert.NotNull(prize);
+			Assert.Equal(Count(Server.Current, (int)prize.Category, prize.ID), (uint)player.ItemList.find(prize.Category, prize.ID).Count);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIFacilityCasinoTop/GameButton") != null, 10), "no next play");
 		}
 
 		[Fact]

@@ -371,9 +371,8 @@ namespace Samurai.App.Home{
 				case eHomeCasinoPhase.Game :		
 					yield return cGameManager.StartCoroutine(ExecGame());
 					break;
-				// GameResult is never handled here, so this case does nothing and the loop keeps
-				// looping on it without showing the prize dialog.
 				case eHomeCasinoPhase.GameResult :
+					yield return cGameManager.StartCoroutine(ExecGameResult());
 					break;
 				case eHomeCasinoPhase.Invest :
 					yield return cGameManager.StartCoroutine(ExecInvest());
