@@ -4632,13 +4632,8 @@ namespace Samurai.Network
 			if (m_ResponseCode == eApiResponseCode.OK)
 			{
                 m_GameParamManager.Tower.Rewards = res.Rewards;
+                // 経験値は結果画面が表示しながら加える (executeOfTower)
                 m_GameParamManager.Tower.PlayerExp = (int)res.PlayerExp;
-                
-                if (res.PlayerExp > 0)
-                {
-                    cPlayer player = m_GameParamManager.Player;
-                    player.addExp((int)res.PlayerExp);
-                }
 
 				//報酬アイテム追加（複数）
 				foreach (var p in res.Rewards)

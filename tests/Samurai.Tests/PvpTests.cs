@@ -65,6 +65,8 @@ namespace Samurai.Tests
 			// The floor list once it shows the open floor's enemy: the server has opened the first floor.
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UITowerMain/EnemyIcon1/EnemyThumb") != null), "no floor list");
 			Assert.Equal(1, floor());
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long exp = player.Exp, serverExp = GameServer.Player.Current.Exp;
 			TapUntil("UITowerMain/ChallengeButton", () => GameObject.Find("UIQuestEntry/Wave") != null);
 			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "TowerMain");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
@@ -75,9 +77,11 @@ namespace Samurai.Tests
 				EngineLoop.RunFrames(10);
 				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
 			}
-			// The tower's result, closed, goes back to the tower, where the server has opened the second floor.
+			// The tower's result (a row a samurai, the player's exp gained as on the server), closed, goes back to the tower, where the server has opened the second floor.
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult"), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIResult/Samurai0/UIResultSamurai") != null, 10), "no samurai row");
 			TapUntil("UIResult/CloseBtn", () => GameFixture.Scene != "FieldResult");
+			Assert.Equal(GameServer.Player.Current.Exp - serverExp, player.Exp - exp);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TowerMain" && floor() == 2), "scene " + GameFixture.Scene + ", floor " + floor());
 		}
 

@@ -12,7 +12,8 @@ namespace Samurai.App.Field
 		private int m_ID = 0;
 		private int m_PlayerExp = 0;
 		private int m_Money = 0;
-		private int[] m_SamuraiExp = null;
+		/// <summary> 魔窟はクエストでないので侍の経験値は 0 (結果画面は侍ごとの行を作る). </summary>
+		private int[] m_SamuraiExp = new int[4];
 
 		/// <summary> 通常のクエストのフィールドデータ(スキップチケットなら null). </summary>
 		public cFieldData FieldData { get { return m_FieldData; } }
