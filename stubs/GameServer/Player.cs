@@ -171,8 +171,9 @@ namespace GameServer
 		public DateTimeOffset LastSignIn = DateTimeOffset.MinValue;
 		/// <summary> Days with a sign-in (login bonus), weapons strengthened and the missions whose reward was taken. </summary>
 		public int LoginDays, WeaponComposites;
-		/// <summary> Casino plays (every third wins, the first of them included). </summary>
+		/// <summary> Casino plays (every third wins, the first of them included) and the money of the battles won in the open quest (paid at its end). </summary>
 		public int CasinoPlays;
+		public uint QuestBattleMoney;
 		public readonly HashSet<uint> MissionRewards = new HashSet<uint>();
 
 		public readonly List<Samurai> SamuraiList = new List<Samurai>();

@@ -103,6 +103,7 @@ namespace GameServer
 			if ((p.QuestFlag(id) & FlagUnlock) == 0) throw new HttpError(400, "quest " + id + " is locked");
 			SpendAp(p, QuestAp);
 			p.QuestFlags[id] = p.QuestFlag(id) | FlagPlayed;
+			p.QuestBattleMoney = 0;
 			uint uid = p.NextUid();
 			Kunoichi k = p.FindKunoichi(c.In.UInt("kunoichi"));
 			s_Quests[uid] = new Session { QuestId = id, Difficulty = c.In.Int("difficulty"), Deck = c.In.Int("deck"), Kunoichi = k.ID };
@@ -166,7 +167,8 @@ namespace GameServer
 				bool first = (flag & FlagClear(q.Difficulty)) == 0;
 				flag = Clear(p, q.QuestId, q.Difficulty);
 				exp = QuestPlayerExp;
-				money = QuestMoney;
+				// The client adds no money of the battle rewards: its battles' money is in total_money (cGameServer.finishQuest).
+				money = QuestMoney + p.QuestBattleMoney;
 				p.AddExp(exp);
 				p.Money += money;
 				samuraiExp = DeckExp(p, q.Deck, QuestSamuraiExp);
@@ -262,9 +264,9 @@ namespace GameServer
 			List<J> reward = new List<J>();
 			if (c.In.UInt("result") == 1)
 			{
-				Item money = new Item(Cat.Money, 1, 50);
-				p.Give(money);
-				reward.Add(money.ToJson());
+				// Paid with the quest's end, as the client takes it.
+				p.QuestBattleMoney += 50;
+				reward.Add(new Item(Cat.Money, 1, 50).ToJson());
 			}
 			return new Ok { { "reward", reward }, { "bonus", new object[0] } };
 		}

@@ -150,6 +150,10 @@ namespace Samurai.Tests
 				if (tap != null) GameFixture.Tap(tap);
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
+			// The next quest's stage list (the quest that follows in the story: part 2's).
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestStageItem/Back") != null, 20), "no stage list");
+			object local = typeof(Samurai.App.Home.cSceneControllerHomeQuestSelect).GetField("m_LocalData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.Equal(quest + 1, (int)local.GetType().GetField("StageQuestID").GetValue(local));
 			GameFixture.Home();
 		}
 
@@ -158,11 +162,14 @@ namespace Samurai.Tests
 		{
 			long money = GameServer.Player.Current.Money;
 			EnterWaveQuest();
+			var player = cGameManager.GetInstance().ParamManager.Player;
+			int clientMoney = player.Money;
 			Assert.Contains("FieldWaveMain", GameFixture.Loaded);
 			Auto();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
-			// Both waves were won (50 each on the server) before the clear (100).
+			// Both waves were won (50 each on the server) before the clear (100); the client counts them as the server does.
 			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
+			Assert.Equal(clientMoney + 2 * 50 + 100, player.Money);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));
 			GameFixture.Home();
 		}

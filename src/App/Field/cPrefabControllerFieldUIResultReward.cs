@@ -298,7 +298,13 @@ namespace Samurai.App.Field
 				} else if( Samurai.App.Home.cSceneControllerHomeUnitGrowthDetail.CheckFromGrowthDetail() ) {
 					m_NextScene = "HomeUnitGrowthDetail";
 				} else {
-					m_NextScene = "HomeQuestSelect";
+					// 続くクエスト (同じジャンルに無ければ今のクエスト) のステージ選択へ. クエスト選択は出発時に選択を消しているので全て引数で渡す.
+					// Argument はクエスト選択のジャンル: 0 ストーリー, 1 キャラ, 2 それ以外 (イベント).
+					cQuestTable table = ParamManager.QuestTable;
+					cQuestInfomation quest = table.get( m_FieldData.ID ), next = table.get( quest.ID + 1 );
+					if( next == null || next.Genre != quest.Genre ) next = quest;
+					m_NextScene = string.Format( "HomeQuestSelect?Argument={0}&questID={1}&stageQuestID={2}&stageDifficulty={3}",
+						System.Math.Min( (int)next.Genre - 1, 2 ), table.getStage1( next.ID ).ID, next.ID, (int)m_FieldData.Difficulty );
 				}
 				break;
 			}
