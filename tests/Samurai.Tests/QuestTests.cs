@@ -159,6 +159,10 @@ namespace Samurai.Tests
 				if (tap != null) GameFixture.Tap(tap);
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
+			// The next quest's stage list (the quest that follows in the story: part 2's).
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestStageItem/Back") != null, 20), "no stage list");
+			object local = typeof(Samurai.App.Home.cSceneControllerHomeQuestSelect).GetField("m_LocalData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.Equal(quest + 1, (int)local.GetType().GetField("StageQuestID").GetValue(local));
 			// The cleared quest's story, from the catalog (the options' fourth button): scenario, story quests, story 1, part 1, the quest.
 			GameFixture.Home();
 			GameFixture.TapWhenShown("OptionButton");
@@ -177,6 +181,8 @@ namespace Samurai.Tests
 		public void AWaveQuestFightsItsWavesOneAfterAnotherToItsClear()
 		{
 			long money = GameServer.Player.Current.Money;
+			var player = cGameManager.GetInstance().ParamManager.Player;
+			int clientMoney = 0;
 			// The field's load (the battle's resources) and the battle's reads of the quest's local save log no exception.
 			var thrown = new System.Collections.Generic.List<string>();
 			Application.LogCallback keep = (m, st, t) => { if (t == LogType.Exception) thrown.Add(m); };
@@ -184,6 +190,7 @@ namespace Samurai.Tests
 			try
 			{
 				EnterWaveQuest();
+				clientMoney = player.Money;
 				Assert.Contains("FieldWaveMain", GameFixture.Loaded);
 				Auto();
 				Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 90), "scene " + GameFixture.Scene);
@@ -193,8 +200,9 @@ namespace Samurai.Tests
 				Application.logMessageReceived -= keep;
 			}
 			Assert.Empty(thrown);
-			// Both waves were won (50 each on the server) before the clear (100).
+			// Both waves were won (50 each on the server) before the clear (100); the client counts them as the server does.
 			Assert.Equal(money + 2 * 50 + 100, GameServer.Player.Current.Money);
+			Assert.Equal(clientMoney + 2 * 50 + 100, player.Money);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(6) & GameServer.QuestApi.FlagClear(0));
 			GameFixture.Home();
 		}
