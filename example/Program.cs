@@ -2,7 +2,7 @@
 // cMbSupervisor (rebuilt when the game reloads the boot scene after an abort), the stand-in engine's frames run
 // in real time, each scene change is printed, and typed lines from standard input act as taps:
 //   tap NAME      taps the active object whose name (or path ending) is NAME: OnPress(true/false) and OnClick
-//   buttons       lists the active buttons of the game (cMbUIControlButton) with their paths
+//   buttons       lists the active buttons of the game (cMbUIControlButton, NGUI's UIButton) with their paths
 //   wait N        runs N frames at once
 //   quit          ends the program (so does the end of the input)
 using System;
@@ -61,8 +61,8 @@ static class Program
 				EngineLoop.RunFrames(w.Length > 1 ? int.Parse(w[1]) : 1);
 				break;
 			case "buttons":
-				foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
-					if (b.gameObject.activeInHierarchy) Console.WriteLine("  " + PathOf(b.transform));
+				foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+					if ((b is Samurai.UI.cMbUIControlButton || b is UIButton) && b.gameObject.activeInHierarchy) Console.WriteLine("  " + PathOf(b.transform));
 				break;
 			case "tap":
 				GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;

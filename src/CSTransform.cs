@@ -169,7 +169,7 @@ public static class CSTransform
 	{
 		GameObject found = SearchDescendant( obj, name );
 		// A placeholder (an asset that is not on disk) makes the missing child, as its transform.Find does.
-		if( found == null && obj != null && obj.isPlaceholder ) {
+		if( found == null && obj != null && obj.isPlaceholder && obj.transform.Find( name ) != null ) {
 			found = obj.transform.Find( name ).gameObject;
 		}
 		return found;

@@ -2,7 +2,8 @@
 // assets that are not on disk. On a placeholder GameObject, transform.Find makes missing children, GetComponent<T>
 // of a concrete type adds T, and a game script added there gets its serialized object fields filled with blank
 // children (arrays of parts with PartArrayLength blank children, other arrays and lists empty, strings ""); a part
-// with a handler of the script named after it (m_Menu, OnMenuButton) is a button calling it.
+// with a handler of the script named after it (m_Menu, OnMenuButton; m_VSButton, OnVS) is a button calling it, and
+// the prefab's own script's other handlers (OnRefind) get buttons named after them. Numbered parts are bounded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -62,7 +63,7 @@ namespace UnityEngine
 				foreach (Type t in type.Assembly.GetTypes())
 				{
 					if (t == type || !type.IsAssignableFrom(t) || !CanMakeUp(t)) continue;
-					if (!t.Name.EndsWith(name, StringComparison.Ordinal)) continue;
+					if (!NamedAfter(t, name)) continue;
 					if (found != null) { found = null; break; }
 					found = t;
 				}
@@ -77,6 +78,13 @@ namespace UnityEngine
 			}
 			s_Scripts[key] = found;
 			return found;
+		}
+
+		/// <summary>True for the script named after the prefab (its name ends with the prefab's, "(Clone)" aside).</summary>
+		static bool NamedAfter(Type script, string goName)
+		{
+			string name = goName == null ? "" : goName.Replace("(Clone)", "").Trim();
+			return name.Length > 0 && script.Name.EndsWith(name, StringComparison.Ordinal);
 		}
 
 		/// <summary>A blank placeholder child of the parent (an asset child if the parent is one).</summary>
@@ -117,6 +125,7 @@ namespace UnityEngine
 		{
 			if (IsEngineType(c.GetType()) || s_FillDepth >= MaxFillDepth) return;
 			s_FillDepth++;
+			HashSet<string> wired = new HashSet<string>();
 			try
 			{
 				for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
@@ -128,7 +137,7 @@ namespace UnityEngine
 						if (ft == typeof(GameObject))
 						{
 							f.SetValue(c, FindOrMakeChild(c.transform, FieldPartName(f.Name)).m_GameObject);
-							WireButton(c, (GameObject)f.GetValue(c), "On" + FieldPartName(f.Name) + "Button");
+							WireButton(c, (GameObject)f.GetValue(c), wired);
 						}
 						else if (ft == typeof(Transform))
 							f.SetValue(c, FindOrMakeChild(c.transform, FieldPartName(f.Name)));
@@ -138,9 +147,11 @@ namespace UnityEngine
 							// that part, as a prefab wires it; otherwise a blank child made up for the field.
 							Component own = c.gameObject.FindComponent(ft);
 							if (own != null && own != c) { f.SetValue(c, own); continue; }
-							if (!CanMakeUp(ft)) continue;
+							// An abstract part (e.g. an in/out animation) is its first concrete kind, as GetComponent makes it.
+							if (ScriptFor(ft, FieldPartName(f.Name)) == null) continue;
 							GameObject child = FindOrMakeChild(c.transform, FieldPartName(f.Name)).m_GameObject;
 							f.SetValue(c, child.GetComponent(ft));
+							WireButton(c, child, wired);
 						}
 						else if (ft == typeof(string))
 							f.SetValue(c, "");
@@ -153,6 +164,7 @@ namespace UnityEngine
 							f.SetValue(c, Activator.CreateInstance(ft, true));
 					}
 				}
+				if (c is MonoBehaviour && NamedAfter(c.GetType(), c.gameObject.m_Name)) WireHandlers(c, wired);
 			}
 			finally
 			{
@@ -161,13 +173,41 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A part whose script has a handler named after it (m_Menu, OnMenuButton()) is the prefab's button for it:
-		/// a UIButton whose click calls the handler, as the prefab sets its onClick.
+		/// A part whose script has a handler named after it (m_Menu, OnMenuButton(); m_VSButton, OnVS()) is the
+		/// prefab's button for it: a UIButton whose click calls the handler, as the prefab sets its onClick.
 		/// </summary>
-		static void WireButton(Component c, GameObject part, string handler)
+		static void WireButton(Component c, GameObject part, HashSet<string> wired)
 		{
+			string name = part.m_Name;
+			string handler = "On" + name + "Button";
+			if (c.GetType().GetMethod(handler, Type.EmptyTypes) == null && name.EndsWith("Button", StringComparison.Ordinal))
+				handler = "On" + name.Substring(0, name.Length - "Button".Length);
 			if (!(c is MonoBehaviour) || c.GetType().GetMethod(handler, Type.EmptyTypes) == null) return;
-			part.AddComponent<UIButton>().onClick.Add(new EventDelegate((MonoBehaviour)c, handler));
+			ButtonOf(part).onClick.Add(new EventDelegate((MonoBehaviour)c, handler));
+			wired.Add(handler);
+		}
+
+		// Messages the engine and NGUI send to a script: not handlers a prefab wires to a button.
+		static readonly string[] s_Messages = { "OnEnable", "OnDisable", "OnDestroy", "OnApplicationQuit", "OnGUI", "OnValidate", "OnClick", "OnDoubleClick", "OnLocalize" };
+
+		/// <summary>
+		/// The handlers a prefab wires to its buttons in the editor (NGUI's onClick) and no part above calls: each
+		/// public parameterless On.../on... method that the prefab's own script declares gets a button named after it.
+		/// </summary>
+		static void WireHandlers(Component c, HashSet<string> wired)
+		{
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (m.DeclaringType != c.GetType() || m.IsSpecialName || m.IsGenericMethodDefinition || m.ReturnType != typeof(void) || m.GetParameters().Length != 0) continue;
+				if (m.Name.Length < 3 || !m.Name.StartsWith("On", StringComparison.OrdinalIgnoreCase) || !char.IsUpper(m.Name[2])) continue;
+				if (Array.IndexOf(s_Messages, m.Name) >= 0 || !wired.Add(m.Name)) continue;
+				ButtonOf(FindOrMakeChild(c.transform, m.Name).m_GameObject).onClick.Add(new EventDelegate((MonoBehaviour)c, m.Name));
+			}
+		}
+
+		static UIButton ButtonOf(GameObject part)
+		{
+			return (UIButton)(part.FindComponent(typeof(UIButton)) ?? part.AddComponent(typeof(UIButton)));
 		}
 
 		/// <summary>
@@ -191,6 +231,22 @@ namespace UnityEngine
 
 		/// <summary>The length of a placeholder's serialized array of parts.</summary>
 		internal const int PartArrayLength = 8;
+
+		/// <summary>
+		/// A placeholder holds numbered parts (Status00, Icon7) up to a bound, as a prefab holds a few of them, so a loop
+		/// over them up to the first missing number ends. The bound is above the most the game numbers by name (the
+		/// option top's Button01 to Button20).
+		/// </summary>
+		internal const int NumberedPartLimit = 32;
+
+		/// <summary>True for a part name a placeholder makes up when asked (not a number at or above NumberedPartLimit).</summary>
+		internal static bool HoldsPart(string name)
+		{
+			int digits = name.Length;
+			while (digits > 0 && char.IsDigit(name[digits - 1])) digits--;
+			int n;
+			return !int.TryParse(name.Substring(digits), out n) || n < NumberedPartLimit;
+		}
 
 		static string FieldPartName(string fieldName)
 		{

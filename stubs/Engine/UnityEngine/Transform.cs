@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Transform: the hierarchy (parent, children, sibling order, Find by path) and the
-// local/world position, rotation and scale of a GameObject. On a placeholder, Find(path) makes the missing child.
+// local/world position, rotation and scale of a GameObject. On a placeholder, Find(path) makes the missing child
+// (numbered parts up to a bound).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,7 +87,7 @@ namespace UnityEngine
 				Transform found = null;
 				foreach (Transform c in t.m_Children)
 					if (!c.m_Destroyed && c.m_GameObject.m_Name == part) { found = c; break; }
-				if (found == null && t.m_GameObject.m_IsPlaceholder) found = Placeholders.MakeChild(t, part);
+				if (found == null && t.m_GameObject.m_IsPlaceholder && Placeholders.HoldsPart(part)) found = Placeholders.MakeChild(t, part);
 				if (found == null) return null;
 				t = found;
 			}
