@@ -21,14 +21,18 @@ namespace Samurai.Tests
 		public void APvPBattleIsFoughtOnTheClientAndTheServerKeepsItsResult()
 		{
 			ToScene("PVPMain");
-			cMbPrefabControllerPVPUIPvPTop top = Shown<cMbPrefabControllerPVPUIPvPTop>();
+			Shown<cMbPrefabControllerPVPUIPvPTop>();
 			cPvPGenericInfo before = new cPvPGenericInfo();
 			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(before));
 			uint fought = before.WinCount + before.LoseCount;
 
-			// The top's VS button, then the opponent list's battle button (as the prefab wires them).
-			Shown(top.OnVS, () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
-			Shown(Running<cMbPrefabControllerPVPUIPvPVS>().OnBattleStart, () => GameFixture.Scene != "PVPMain");
+			// The top's VS button; the opponent list's redraw shows another opponent; its battle button.
+			TapUntil("UIPvPTop/VSButton", () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
+			System.Func<string> opponent = () => GameObject.Find("UIPvPVS/LabelOpponentUserName").GetComponent<UILabel>().text;
+			Assert.True(GameFixture.RunUntil(() => opponent() != ""), "no opponent shown");
+			string first = opponent();
+			TapUntil("UIPvPVS/OnRefind", () => opponent() != first);
+			TapUntil("UIPvPVS/OnBattleStart", () => GameFixture.Scene != "PVPMain");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
 
 			cPvPData pvp = cGameManager.GetInstance().ParamManager.PvPData;
@@ -68,8 +72,12 @@ namespace Samurai.Tests
 			TapUntil("UITowerMain/ChallengeButton", () => GameObject.Find("UIQuestEntry/Wave") != null);
 			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "TowerMain");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
-			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
 			const string attack = "UICommandMenu3/Icon1/Additional/Button";
+			// Once the battle takes commands, the turn order (the panel's turn button) shows, and closes with a tap.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(attack) != null), "no command menu");
+			GameFixture.TapWhenShown("UIControlPanel/TurnButton");
+			GameFixture.TapWhenShown("UIMainOrderMenu/Touch");
+			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
 			for (int i = 0; i < 1000 && GameFixture.Scene == "BattleMain"; i++)
 			{
 				EngineLoop.RunFrames(10);
@@ -216,7 +224,7 @@ namespace Samurai.Tests
 			return screen != null && (bool)running.GetValue(screen) ? screen : null;
 		}
 
-		/// <summary>Presses a button of a screen (its handler, as the prefab wires it) until the press shows.</summary>
+		/// <summary>Presses until the press shows.</summary>
 		static void Shown(System.Action press, System.Func<bool> shown)
 		{
 			for (int i = 0; i < 20 && !shown(); i++)
