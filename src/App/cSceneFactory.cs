@@ -5,6 +5,7 @@ using Samurai.App.Common;
 using Samurai.App.Field;
 using Samurai.App.Home;
 using Samurai.App.PVP;
+using Samurai.App.Test;
 using Samurai.App.Title;
 using Samurai.App.Tower;
 
@@ -26,9 +27,9 @@ namespace Samurai.App
         cContainer[] m_sceneFactory;
         public cSceneFactory()
         {
-            // The length 44 must equal the number of entries, or the array initializer fails to
+            // The length 46 must equal the number of entries, or the array initializer fails to
             // compile; add or remove entries together with this count.
-            m_sceneFactory = new cContainer[44] {
+            m_sceneFactory = new cContainer[46] {
                 new cContainer("BattleMain",new dFactoryMethod(() =>{
                     return new cSceneControllerBattleMain();
                 })),
@@ -142,6 +143,12 @@ namespace Samurai.App
                 })),
                 new cContainer("PVPMain",new dFactoryMethod(() =>{
                     return new cSceneControllerPVPMain();
+                })),
+                new cContainer("TestDebug",new dFactoryMethod(() =>{
+                    return new cSceneControllerTestDebug();
+                })),
+                new cContainer("TestDemoViewer",new dFactoryMethod(() =>{
+                    return new cSceneControllerTestDemoViewer();
                 })),
                 new cContainer("TitleDataDownloadMain",new dFactoryMethod(() =>{
                     return new cSceneControllerTitleDataDownloadMain();

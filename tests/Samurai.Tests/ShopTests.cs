@@ -10,9 +10,9 @@ namespace Samurai.Tests
 {
 	/// <summary>
 	/// Shops and facilities as a player uses them: premium shop, general store, black market, medal store,
-	/// casino, pharmacy and training dojo. Casino, pharmacy and dojo have no menu button (banner links and the
-	/// debug menu lead there), so every shop is entered the way the menus enter a scene (cSceneManager.NextScene)
-	/// as the title's download screen leaves for home.
+	/// casino, pharmacy and training dojo. The casino and the pharmacy are reached through the home's debug button
+	/// and the debug menu; the others are entered the way the menus enter a scene (cSceneManager.NextScene) as the
+	/// title's download screen leaves for home (no screen leads to the dojo).
 	/// </summary>
 	[Collection("game")]
 	public class ShopTests
@@ -85,7 +85,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void CasinoSlotPlayIsPaidInMoney()
 		{
-			Enter("HomeCasino");
+			ByDebugMenu("Casino", "HomeCasino");
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
 			long money = player.Money;
 			GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
@@ -123,7 +123,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void PharmacyMakesACarryItemForItsCost()
 		{
-			Enter("HomePharmacy");
+			ByDebugMenu("Pharmacy", "HomePharmacy");
 			Server p = Server.Current;
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
 			int money = player.Money;
@@ -150,7 +150,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void CasinoInvestmentPaysTheRestOfTheLevelAndRaisesIt()
 		{
-			Enter("HomeCasino");
+			ByDebugMenu("Casino", "HomeCasino");
 			Server p = Server.Current;
 			var casino = cGameManager.GetInstance().ParamManager.Casino;
 			int level = casino.Level;
@@ -213,7 +213,7 @@ namespace Samurai.Tests
 			p.Money = 50;
 			try
 			{
-				Enter("HomeCasino");
+				ByDebugMenu("Casino", "HomeCasino");
 				GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
 				GameFixture.TapWhenShown("CommonDialog/OKButton");
 				Assert.Equal(50, p.Money);
@@ -230,7 +230,7 @@ namespace Samurai.Tests
 			p.Money = 50;
 			try
 			{
-				Enter("HomePharmacy");
+				ByDebugMenu("Pharmacy", "HomePharmacy");
 				GameFixture.TapWhenShown("UIFacilityPharmacyGoods/Button");
 				GameFixture.TapWhenShown("YesNoDialog/YesButton");
 				GameFixture.TapWhenShown("CommonDialog/OKButton");
@@ -277,6 +277,22 @@ namespace Samurai.Tests
 			cSceneManager sm = cSceneManager.GetInstance();
 			Assert.True(GameFixture.RunUntil(() => sm.IsReserved, 10), "not leaving " + GameFixture.Scene);
 			sm.NextScene(scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);
+		}
+
+		/// <summary>
+		/// From home, as a player goes to the casino or the pharmacy: the debug button, then the debug menu's button,
+		/// with the player's state read first (a test may have changed it on the server).
+		/// </summary>
+		static void ByDebugMenu(string button, string scene)
+		{
+			GameFixture.Home();
+			bool synced = false;
+			cGameManager.StartCoroutine(SyncPlayer(() => synced = true));
+			Assert.True(GameFixture.RunUntil(() => synced, 10));
+			GameFixture.TapWhenShown("UIMain/DebugButton");
+			GameFixture.TapWhenShown("UIDebug/" + button);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
 			GameFixture.RunUntil(() => false, 2);
 		}

@@ -470,6 +470,9 @@ namespace Samurai.App.Home {
 		        } else if (m_Contents.PressShop) {
 		            m_NextScene = "HomeMyPageStore";
 		            break;
+		        } else if (m_Contents.PressDebug) {
+		            m_NextScene = "TestDebug";
+		            break;
 		        } else if (m_Home2D.Banner != null && m_Home2D.Banner.Press == true) {
 		            if( m_Home2D.Banner.InfomationID >= 0 ) {
 		                yield return cGameManager.StartCoroutine( Infomation() );
