@@ -17,13 +17,14 @@ namespace Samurai.Tests
 			GameFixture.GoTo(scene);
 		}
 
-		/// <summary>A swipe on the list under the object that ends with its first item at the centre (the list's centring reports it).</summary>
+		/// <summary>A short swipe on the list's item, after which the list's centring reports the item at the centre.</summary>
 		static void Swipe(string path)
 		{
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find(path) != null, 20), "never shown: " + path);
-			UICenterOnChild center = GameObject.Find(path).GetComponentInChildren<UICenterOnChild>();
-			Assert.True(center != null, "no centring list under " + path);
-			center.CenterOn(center.transform.GetChild(0));
+			GameObject item = GameObject.Find(path);
+			UICamera.Press(item, true);
+			UICamera.Drag(item, new Vector2(-30f, 0f));
+			UICamera.Press(item, false);
 			EngineLoop.RunFrames(2);
 		}
 
@@ -50,7 +51,7 @@ namespace Samurai.Tests
 		static void TapStoryEntry()
 		{
 			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
-			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageItem/Back"));
 			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
 		}
 
@@ -118,7 +119,7 @@ namespace Samurai.Tests
 			cGameManager.StartCoroutine(cGameManager.GetInstance().ParamManager.GameServer.syncPlayer());
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Ap == 0, 10), "the client's stamina stays " + cGameManager.GetInstance().ParamManager.Player.Ap);
 			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
-			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageItem/Back"));
 			TapUntil("UIQuestEntry/Entry", () => GameObject.Find("UIQuestStaminaShortageDlg/CureButton") != null);
 			Assert.Equal("HomeQuestSelect", GameFixture.Scene);
 			TapUntil("UIQuestStaminaShortageDlg/CureButton", () => GameObject.Find("CommonDialog/OKButton") != null);
@@ -237,7 +238,7 @@ namespace Samurai.Tests
 		{
 			Reach("HomeQuestSelect?Argument=0");
 			TapUntil("UIScenarioPartSelect/Grid/" + part, () => GameObject.Find("UIQuestStageItem/Back") != null);
-			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageItem/Back"));
 			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "HomeQuestSelect");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
 		}

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICenterOnChild: on a grid under a scroll view, springs the view so that a chosen
 // child (or the one nearest the centre, on Recenter) is at the centre of the panel, and reports it
-// through onCenter.
+// through onCenter. A blank prefab lays its parts flat under its root: there the grid goes under the scroll
+// view that its children drag (UIDragScrollView), where the prefab holds it, so a swipe moves it and recentres.
 using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
@@ -40,6 +41,11 @@ public class UICenterOnChild : MonoBehaviour
 		if (mScrollView == null)
 		{
 			mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+			if (mScrollView == null && gameObject.isPlaceholder)
+			{
+				mScrollView = DraggedView(transform);
+				if (mScrollView != null) transform.SetParent(mScrollView.transform, false);
+			}
 			if (mScrollView != null)
 			{
 				mScrollView.onDragFinished = OnDragFinished;
@@ -48,6 +54,19 @@ public class UICenterOnChild : MonoBehaviour
 			}
 		}
 		return mScrollView != null && mScrollView.panel != null;
+	}
+
+	// The scroll view that a part under t drags, if any (found without making a part up on a placeholder).
+	static UIScrollView DraggedView(Transform t)
+	{
+		UIDragScrollView drag;
+		if (t.TryGetComponent(out drag) && drag.scrollView != null) return drag.scrollView;
+		for (int i = 0; i < t.childCount; ++i)
+		{
+			UIScrollView view = DraggedView(t.GetChild(i));
+			if (view != null) return view;
+		}
+		return null;
 	}
 
 	// The centre of the panel's visible area, in world space.

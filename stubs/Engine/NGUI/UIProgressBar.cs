@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIProgressBar: a value from 0 to 1 (optionally in numberOfSteps steps) shown by a
-// foreground widget; a change runs its onChange delegates with UIProgressBar.current set.
+// foreground widget; a change runs its onChange delegates with UIProgressBar.current set. A finger dragged on
+// the bar (NGUI's UISlider, the bar a player drags) moves the value by the drag's share of the bar's length.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -65,6 +66,17 @@ public class UIProgressBar : MonoBehaviour
 			current = null;
 		}
 		ForceUpdate();
+	}
+
+	/// <summary>A drag (UICamera's OnDrag) moves the value along the fill direction by its share of the bar's widget.</summary>
+	protected void OnDrag(Vector2 delta)
+	{
+		UIWidget w = mFG != null ? mFG : mBG != null ? mBG : GetComponent<UIWidget>();
+		if (w == null) return;
+		if (mFill == FillDirection.LeftToRight || mFill == FillDirection.RightToLeft)
+			Set(mValue + (mFill == FillDirection.LeftToRight ? delta.x : -delta.x) / w.width, true);
+		else
+			Set(mValue + (mFill == FillDirection.BottomToTop ? delta.y : -delta.y) / w.height, true);
 	}
 
 	/// <summary>Shows the value on the foreground widget (as a fill amount for a sprite).</summary>
