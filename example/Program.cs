@@ -1,7 +1,11 @@
 // The program's start. It does Unity's part and no more: the boot scene "TitleEntryPoint" holds one object with
 // cMbSupervisor (rebuilt when the game reloads the boot scene after an abort), the stand-in engine's frames run
-// in real time, each scene change is printed, and typed lines from standard input act as taps:
+// in real time, each scene change is printed, and typed lines from standard input act as the player's input:
 //   tap NAME      taps the active object whose name (or path ending) is NAME: OnPress(true/false) and OnClick
+//   hold NAME N   holds a finger on NAME for N frames: OnPress(true), then OnPress(false) (walks on the field)
+//   drag NAME X Y drags a finger on NAME by X, Y screen pixels: OnPress(true), OnDrag in 5 steps, OnPress(false)
+//   touch         touches the screen itself, on no object (Input's touch at the centre)
+//   type TEXT     types TEXT and Enter (Input's keys) into the selected input (tap the input first)
 //   buttons       lists the active buttons of the game (cMbUIControlButton) with their paths
 //   wait N        runs N frames at once
 //   quit          ends the program (so does the end of the input)
@@ -51,8 +55,14 @@ static class Program
 
 	static bool Command(string line)
 	{
-		string[] w = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return true;
+		GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;
+		if (go == null && (w[0] == "tap" || w[0] == "hold" || w[0] == "drag"))
+		{
+			Console.WriteLine("no active object " + (w.Length > 1 ? w[1] : ""));
+			return true;
+		}
 		switch (w[0])
 		{
 			case "quit":
@@ -65,12 +75,32 @@ static class Program
 					if (b.gameObject.activeInHierarchy) Console.WriteLine("  " + PathOf(b.transform));
 				break;
 			case "tap":
-				GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;
-				if (go == null) Console.WriteLine("no active object " + (w.Length > 1 ? w[1] : ""));
-				else UICamera.Tap(go);
+				UICamera.Tap(go);
+				break;
+			case "hold":
+				UICamera.Press(go, true);
+				EngineLoop.RunFrames(w.Length > 2 ? int.Parse(w[2]) : 1);
+				UICamera.Press(go, false);
+				break;
+			case "drag":
+				Vector2 step = new Vector2(w.Length > 2 ? float.Parse(w[2]) : 0f, w.Length > 3 ? float.Parse(w[3]) : 0f) / 5f;
+				UICamera.Press(go, true);
+				for (int i = 0; i < 5; i++)
+				{
+					EngineLoop.Frame();
+					UICamera.Drag(go, step);
+				}
+				EngineLoop.Frame();
+				UICamera.Press(go, false);
+				break;
+			case "touch":
+				Input.InjectTap(Screen.width * 0.5f, Screen.height * 0.5f);
+				break;
+			case "type":
+				Input.InjectText(line.Substring(4).Trim() + "\n");
 				break;
 			default:
-				Console.WriteLine("commands: tap NAME, buttons, wait N, quit");
+				Console.WriteLine("commands: tap NAME, hold NAME N, drag NAME X Y, touch, type TEXT, buttons, wait N, quit");
 				break;
 		}
 		return true;
