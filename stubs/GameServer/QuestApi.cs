@@ -27,6 +27,9 @@ namespace GameServer
 		/// <summary> Tower 1's floors (Tower/Tower0001) and the player exp of a floor. </summary>
 		const int TowerFloors = 2;
 		const uint TowerPlayerExp = 10;
+		/// <summary> The campaign (Param/Campaign row) that holds the event quest, for a week from the server's start. </summary>
+		const int EventCampaign = 0;
+		static readonly DateTimeOffset s_EventStart = DateTimeOffset.Now;
 
 		class Session
 		{
@@ -57,8 +60,10 @@ namespace GameServer
 			r["api/v1/quest/flagpart"] = QuestFlagPartGet;
 			r["api/v1/quest/playcount"] = c => new Ok { { "count", c.In.Ints("id").Select(id => PlayCount(c, id)).ToArray() } };
 			r["api/v1/quest/playcount2"] = c => new Ok { { "count", c.In.Ints("id").Select(id => new J { { "PlayCount", new[] { PlayCount(c, id) } } }).ToList() } };
-			// Param/QuestTable has no event or key quests.
-			r["api/v1/quest/event"] = c => new Ok { { "Param", new object[0] } };
+			// The event quest of Param/QuestTable (11) is held by campaign 0 of Param/Campaign, published here; no key quests.
+			r["api/v1/quest/event"] = c => new Ok { { "Param", new[] { new J {
+				{ "ID", EventCampaign }, { "Publish", true }, { "Priority", 0 },
+				{ "StartTime", Program.Time(s_EventStart) }, { "EndTime", Program.Time(s_EventStart.AddDays(7)) } } } } };
 			r["api/v1/quest/key"] = c => new Ok { { "story", new int[0] }, { "endtime", new string[0] } };
 			r["api/v1/quest/keyopen"] = c => { throw new HttpError(404, "no key quest " + c.In.Int("story")); };
 
@@ -103,6 +108,7 @@ namespace GameServer
 			if ((p.QuestFlag(id) & FlagUnlock) == 0) throw new HttpError(400, "quest " + id + " is locked");
 			SpendAp(p, QuestAp);
 			p.QuestFlags[id] = p.QuestFlag(id) | FlagPlayed;
+			p.QuestBattleMoney = 0;
 			uint uid = p.NextUid();
 			Kunoichi k = p.FindKunoichi(c.In.UInt("kunoichi"));
 			s_Quests[uid] = new Session { QuestId = id, Difficulty = c.In.Int("difficulty"), Deck = c.In.Int("deck"), Kunoichi = k.ID };
@@ -156,6 +162,10 @@ namespace GameServer
 			if (s_Quests.Remove(uid, out q) == false) throw new HttpError(409, "no quest " + uid);
 			bool win = c.In.UInt("result") == 1;
 			PlayCountUp(p, q.QuestId);
+			// The kunoichi comes back with the life the client counted down on the quest (its steps, a retreat).
+			Kunoichi k = p.FindKunoichi(q.Kunoichi);
+			k.Life = (uint)Math.Max(0, c.In.Int("life"));
+			k.LifeAt = DateTimeOffset.Now;
 			uint flag = p.QuestFlag(q.QuestId);
 			J questReward = Item.None;
 			int[] samuraiExp = new int[0];
@@ -166,7 +176,8 @@ namespace GameServer
 				bool first = (flag & FlagClear(q.Difficulty)) == 0;
 				flag = Clear(p, q.QuestId, q.Difficulty);
 				exp = QuestPlayerExp;
-				money = QuestMoney;
+				// The client adds no money of the battle rewards: its battles' money is in total_money (cGameServer.finishQuest).
+				money = QuestMoney + p.QuestBattleMoney;
 				p.AddExp(exp);
 				p.Money += money;
 				samuraiExp = DeckExp(p, q.Deck, QuestSamuraiExp);
@@ -262,9 +273,9 @@ namespace GameServer
 			List<J> reward = new List<J>();
 			if (c.In.UInt("result") == 1)
 			{
-				Item money = new Item(Cat.Money, 1, 50);
-				p.Give(money);
-				reward.Add(money.ToJson());
+				// Paid with the quest's end, as the client takes it.
+				p.QuestBattleMoney += 50;
+				reward.Add(new Item(Cat.Money, 1, 50).ToJson());
 			}
 			return new Ok { { "reward", reward }, { "bonus", new object[0] } };
 		}

@@ -21,14 +21,18 @@ namespace Samurai.Tests
 		public void APvPBattleIsFoughtOnTheClientAndTheServerKeepsItsResult()
 		{
 			ToScene("PVPMain");
-			cMbPrefabControllerPVPUIPvPTop top = Shown<cMbPrefabControllerPVPUIPvPTop>();
+			Shown<cMbPrefabControllerPVPUIPvPTop>();
 			cPvPGenericInfo before = new cPvPGenericInfo();
 			Wait(cGameManager.GetInstance().ParamManager.GameServer.bootPvP(before));
 			uint fought = before.WinCount + before.LoseCount;
 
-			// The top's VS button, then the opponent list's battle button (as the prefab wires them).
-			Shown(top.OnVS, () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
-			Shown(Running<cMbPrefabControllerPVPUIPvPVS>().OnBattleStart, () => GameFixture.Scene != "PVPMain");
+			// The top's VS button; the opponent list's redraw shows another opponent; its battle button.
+			TapUntil("UIPvPTop/VSButton", () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
+			System.Func<string> opponent = () => GameObject.Find("UIPvPVS/LabelOpponentUserName").GetComponent<UILabel>().text;
+			Assert.True(GameFixture.RunUntil(() => opponent() != ""), "no opponent shown");
+			string first = opponent();
+			TapUntil("UIPvPVS/OnRefind", () => opponent() != first);
+			TapUntil("UIPvPVS/OnBattleStart", () => GameFixture.Scene != "PVPMain");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
 
 			cPvPData pvp = cGameManager.GetInstance().ParamManager.PvPData;
@@ -65,19 +69,27 @@ namespace Samurai.Tests
 			// The floor list once it shows the open floor's enemy: the server has opened the first floor.
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UITowerMain/EnemyIcon1/EnemyThumb") != null), "no floor list");
 			Assert.Equal(1, floor());
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long exp = player.Exp, serverExp = GameServer.Player.Current.Exp;
 			TapUntil("UITowerMain/ChallengeButton", () => GameObject.Find("UIQuestEntry/Wave") != null);
 			TapUntil("UIQuestEntry/Wave", () => GameFixture.Scene != "TowerMain");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain"), "scene: " + GameFixture.Scene);
-			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
 			const string attack = "UICommandMenu3/Icon1/Additional/Button";
+			// Once the battle takes commands, the turn order (the panel's turn button) shows, and closes with a tap.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(attack) != null), "no command menu");
+			GameFixture.TapWhenShown("UIControlPanel/TurnButton");
+			GameFixture.TapWhenShown("UIMainOrderMenu/Touch");
+			// The samurai's plain attack, chosen and confirmed each turn, until the floor's enemy falls.
 			for (int i = 0; i < 1000 && GameFixture.Scene == "BattleMain"; i++)
 			{
 				EngineLoop.RunFrames(10);
 				if (GameObject.Find(attack) != null) GameFixture.Tap(attack);
 			}
-			// The tower's result, closed, goes back to the tower, where the server has opened the second floor.
+			// The tower's result (a row a samurai, the player's exp gained as on the server), closed, goes back to the tower, where the server has opened the second floor.
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult"), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIResult/Samurai0/UIResultSamurai") != null, 10), "no samurai row");
 			TapUntil("UIResult/CloseBtn", () => GameFixture.Scene != "FieldResult");
+			Assert.Equal(GameServer.Player.Current.Exp - serverExp, player.Exp - exp);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "TowerMain" && floor() == 2), "scene " + GameFixture.Scene + ", floor " + floor());
 		}
 
@@ -216,7 +228,7 @@ namespace Samurai.Tests
 			return screen != null && (bool)running.GetValue(screen) ? screen : null;
 		}
 
-		/// <summary>Presses a button of a screen (its handler, as the prefab wires it) until the press shows.</summary>
+		/// <summary>Presses until the press shows.</summary>
 		static void Shown(System.Action press, System.Func<bool> shown)
 		{
 			for (int i = 0; i < 20 && !shown(); i++)

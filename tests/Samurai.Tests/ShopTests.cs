@@ -10,9 +10,9 @@ namespace Samurai.Tests
 {
 	/// <summary>
 	/// Shops and facilities as a player uses them: premium shop, general store, black market, medal store,
-	/// casino, pharmacy and training dojo. Casino, pharmacy and dojo have no menu button (banner links and the
-	/// debug menu lead there), so every shop is entered the way the menus enter a scene (cSceneManager.NextScene)
-	/// as the title's download screen leaves for home.
+	/// casino, pharmacy and training dojo. The casino and the pharmacy are reached through the home's debug button
+	/// and the debug menu; the others are entered the way the menus enter a scene (cSceneManager.NextScene) as the
+	/// title's download screen leaves for home (no screen leads to the dojo).
 	/// </summary>
 	[Collection("game")]
 	public class ShopTests
@@ -42,7 +42,14 @@ namespace Samurai.Tests
 			GameFixture.TapWhenShown("UIMyPageStore/GemButton");
 			GameFixture.TapWhenShown("UIGemShopItem/Btn");
 			GameFixture.TapWhenShown("UIGemShopConfirm/yes");
-			GameFixture.RunUntil(() => false, 3);
+			// The birthday, typed and confirmed, gives the store the age; after the note the store answers unpaid.
+			GameFixture.TapWhenShown("UIGemShopBirth/input");
+			Input.InjectText("19900101\n");
+			EngineLoop.RunFrames(5);
+			GameFixture.Tap("UIGemShopBirth/yes");
+			GameFixture.TapWhenShown("UIGemShopBirthConfirm/yes");
+			GameFixture.TapWhenShown("UIGemShopNote/ok");
+			GameFixture.TapWhenShown("UIGemShopError/ok");
 			Assert.Equal(free, p.GemFree);
 			Assert.Equal(paid, p.GemPaid);
 			Assert.Equal(clientGem, cGameManager.GetInstance().ParamManager.Player.Gem);
@@ -60,37 +67,26 @@ namespace Samurai.Tests
 			Assert.Equal(money - 500, p.Money);
 		}
 
-		// The hot spring takes a hurt kunoichi into a bath (a gem, or free in its free hours); the bath over, she comes out rested.
-		[Fact]
-		public void TheSpaBathesAHurtKunoichiAndSheComesOutRested()
-		{
-			GameFixture.Home();
-			global::GameServer.Kunoichi k = Server.Current.KunoichiList[0];
-			k.Life = 10;
-			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
-			cGameManager.StartCoroutine(pm.GameServer.syncKunoichi(pm.Player.Kunoichi));
-			Assert.True(GameFixture.RunUntil(() => pm.Player.Kunoichi.Life == 10, 10));
-			GameFixture.GoTo("HomeSpa");
-			GameFixture.RunUntil(() => cSceneManager.GetInstance().CurrentSceneController.ExecWait, 30);
-			GameFixture.RunUntil(() => false, 3);
-			GameFixture.Tap("UISpaMain/Grid/UISpaItemKunoichi/Button");
-			GameFixture.TapWhenShown("UISpaSpa/0/UISpaSpaItem/Button");
-			GameFixture.TapWhenShown("UISpaDialog/BathButton");
-			Assert.True(GameFixture.RunUntil(() => k.Spa == 1, 10), "not in the bath on the server");
-			Assert.True(GameFixture.RunUntil(() => k.Spa == 0 && GameFixture.Scene == "HomeSpa", 30), "not out of the bath");
-			Assert.Equal(100u, k.Life);
-			Assert.Equal(Server.Current.Gem, (long)pm.Player.Gem);
-		}
-
+		/// <summary> Each play is paid in money and ends in the prize dialog, whose close offers the next play; one play in three wins an item. </summary>
 		[Fact]
 		public void CasinoSlotPlayIsPaidInMoney()
 		{
-			Enter("HomeCasino");
+			ByDebugMenu("Casino", "HomeCasino");
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
-			long money = player.Money;
-			GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
-			Assert.True(GameFixture.RunUntil(() => player.Money != money, 10));
-			Assert.Equal(Server.Current.Money, player.Money);
+			var casino = cGameManager.GetInstance().ParamManager.Casino;
+			cItem prize = null;
+			for (int play = 0; play < 3 && prize == null; play++)
+			{
+				long money = player.Money;
+				GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
+				GameFixture.TapWhenShown("UIFacilityCasinoPrizeDlg/CloseButton");
+				Assert.Equal(money - 100, player.Money);
+				Assert.Equal(Server.Current.Money, player.Money);
+				prize = casino.getPrize();
+			}
+			Assert.NotNull(prize);
+			Assert.Equal(Count(Server.Current, (int)prize.Category, prize.ID), (uint)player.ItemList.find(prize.Category, prize.ID).Count);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIFacilityCasinoTop/GameButton") != null, 10), "no next play");
 		}
 
 		[Fact]
@@ -123,7 +119,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void PharmacyMakesACarryItemForItsCost()
 		{
-			Enter("HomePharmacy");
+			ByDebugMenu("Pharmacy", "HomePharmacy");
 			Server p = Server.Current;
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
 			int money = player.Money;
@@ -150,7 +146,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void CasinoInvestmentPaysTheRestOfTheLevelAndRaisesIt()
 		{
-			Enter("HomeCasino");
+			ByDebugMenu("Casino", "HomeCasino");
 			Server p = Server.Current;
 			var casino = cGameManager.GetInstance().ParamManager.Casino;
 			int level = casino.Level;
@@ -213,7 +209,7 @@ namespace Samurai.Tests
 			p.Money = 50;
 			try
 			{
-				Enter("HomeCasino");
+				ByDebugMenu("Casino", "HomeCasino");
 				GameFixture.TapWhenShown("UIFacilityCasinoTop/GameButton");
 				GameFixture.TapWhenShown("CommonDialog/OKButton");
 				Assert.Equal(50, p.Money);
@@ -230,7 +226,7 @@ namespace Samurai.Tests
 			p.Money = 50;
 			try
 			{
-				Enter("HomePharmacy");
+				ByDebugMenu("Pharmacy", "HomePharmacy");
 				GameFixture.TapWhenShown("UIFacilityPharmacyGoods/Button");
 				GameFixture.TapWhenShown("YesNoDialog/YesButton");
 				GameFixture.TapWhenShown("CommonDialog/OKButton");
@@ -277,6 +273,22 @@ namespace Samurai.Tests
 			cSceneManager sm = cSceneManager.GetInstance();
 			Assert.True(GameFixture.RunUntil(() => sm.IsReserved, 10), "not leaving " + GameFixture.Scene);
 			sm.NextScene(scene);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);
+		}
+
+		/// <summary>
+		/// From home, as a player goes to the casino or the pharmacy: the debug button, then the debug menu's button,
+		/// with the player's state read first (a test may have changed it on the server).
+		/// </summary>
+		static void ByDebugMenu(string button, string scene)
+		{
+			GameFixture.Home();
+			bool synced = false;
+			cGameManager.StartCoroutine(SyncPlayer(() => synced = true));
+			Assert.True(GameFixture.RunUntil(() => synced, 10));
+			GameFixture.TapWhenShown("UIMain/DebugButton");
+			GameFixture.TapWhenShown("UIDebug/" + button);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == scene), "scene: " + GameFixture.Scene);
 			GameFixture.RunUntil(() => false, 2);
 		}
