@@ -326,7 +326,7 @@ namespace Samurai.Tests
 		{
 			Reach("HomeQuestSelect?Argument=" + tab);
 			TapUntil(item, () => GameObject.Find("UIQuestStageItem/Back") != null);
-			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Entry") != null, () => Swipe("UIQuestStageItem/Back"));
 			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldMain", 30), "scene " + GameFixture.Scene);
 			Assert.Equal(quest, cGameManager.GetInstance().ParamManager.FieldID);
