@@ -219,7 +219,7 @@ namespace Samurai.Tests
 			p.PlayCounts.TryGetValue(6, out played);
 			Reach("HomeQuestSelect?Argument=0");
 			TapUntil("UIScenarioPartSelect/Grid/1", () => GameObject.Find("UIQuestStageItem/Back") != null);
-			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageSelect"));
+			TapUntil("UIQuestStageItem/Back", () => GameObject.Find("UIQuestEntry/Wave") != null, () => Swipe("UIQuestStageItem/Back"));
 			TapUntil("UIQuestEntry/SkipButton", () => GameObject.Find("UIQuestSkipTicketConfirmDlg/ExecOneButton") != null);
 			TapUntil("UIQuestSkipTicketConfirmDlg/ExecOneButton", () => p.PlayCounts.ContainsKey(6) && p.PlayCounts[6] == played + 1);
 			Assert.DoesNotContain(p.Items, it => it.Category == 24);
