@@ -169,8 +169,9 @@ public static class CSTransform
 	{
 		GameObject found = SearchDescendant( obj, name );
 		// A placeholder (an asset that is not on disk) makes the missing child, as its transform.Find does.
-		if( found == null && obj != null && obj.isPlaceholder && obj.transform.Find( name ) != null ) {
-			found = obj.transform.Find( name ).gameObject;
+		if( found == null && obj != null && obj.isPlaceholder ) {
+			Transform made = obj.transform.Find( name );
+			if( made != null ) found = made.gameObject;
 		}
 		return found;
 	}
