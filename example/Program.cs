@@ -6,6 +6,7 @@
 //   drag NAME X Y drags a finger on NAME by X, Y screen pixels: OnPress(true), OnDrag in 5 steps, OnPress(false)
 //   touch         touches the screen itself, on no object (Input's touch at the centre)
 //   type TEXT     types TEXT and Enter (Input's keys) into the selected input (tap the input first)
+//   back          presses the phone's back key (Input's Escape, down for one frame)
 //   buttons       lists the active buttons of the game (cMbUIControlButton, NGUI's UIButton) with their paths
 //   wait N        runs N frames at once
 //   quit          ends the program (so does the end of the input)
@@ -99,8 +100,11 @@ static class Program
 			case "type":
 				Input.InjectText(line.Substring(4).Trim() + "\n");
 				break;
+			case "back":
+				Input.InjectKey(KeyCode.Escape);
+				break;
 			default:
-				Console.WriteLine("commands: tap NAME, hold NAME N, drag NAME X Y, touch, type TEXT, buttons, wait N, quit");
+				Console.WriteLine("commands: tap NAME, hold NAME N, drag NAME X Y, touch, type TEXT, back, buttons, wait N, quit");
 				break;
 		}
 		return true;

@@ -130,6 +130,9 @@ namespace Samurai.Tests
 			Assert.Equal(money - 100, player.Money);
 			Assert.Equal(player.Money, p.Money);
 			Assert.Equal(had + 1, Count(p, 5, 1));
+			// The phone's back key is the pharmacy's only way out.
+			Input.InjectKey(KeyCode.Escape);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain"), "scene: " + GameFixture.Scene);
 		}
 
 		[Fact]
