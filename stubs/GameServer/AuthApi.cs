@@ -59,12 +59,23 @@ namespace GameServer
 			// notification
 			r["api/v1/notification/get"] = c => new Ok { { "Param", c.P.Notifications } };
 			r["api/v1/notification/set"] = LocalNotificationSet;
-			// campaign (Param/Campaign has no rows)
-			r["api/v1/campaign/get"] = c => new Ok { { "Param", new object[0] } };
+			// campaign: the home's banners, from the server's start for a week (IDs apart from campaign 0, the event quest's)
+			r["api/v1/campaign/get"] = c => new Ok { { "Param", new[] {
+				Banner(1, "HomeTraining", "banner_training.png"),
+				Banner(2, "CommonMovieMain?Movie=Movie/op&ReturnScene=HomeMain", "banner_movie.png") } } };
 			// debug
 			r["api/v1/debug/questunlock"] = DebugQuestUnlock;
 			r["api/v1/debug/simple"] = c => new Ok { { "helloWorld", "Hello World " + c.In.Int("num") } };
 			r["api/v1/debug/test"] = DebugTest;
+		}
+
+		static readonly DateTimeOffset s_CampaignStart = DateTimeOffset.Now;
+
+		/// <summary> A campaign banner in service now that links to the scene. </summary>
+		static J Banner(int id, string scene, string banner)
+		{
+			return new J { { "ID", id }, { "Priority", id }, { "Banner", banner }, { "Scene", scene },
+				{ "StartTime", Program.Time(s_CampaignStart) }, { "EndTime", Program.Time(s_CampaignStart.AddDays(7)) } };
 		}
 
 		static string Hex(int bytes)

@@ -11,8 +11,8 @@ namespace Samurai.Tests
 	/// <summary>
 	/// Shops and facilities as a player uses them: premium shop, general store, black market, medal store,
 	/// casino, pharmacy and training dojo. The casino and the pharmacy are reached through the home's debug button
-	/// and the debug menu; the others are entered the way the menus enter a scene (cSceneManager.NextScene) as the
-	/// title's download screen leaves for home (no screen leads to the dojo).
+	/// and the debug menu, the dojo through the home's banner; the others are entered the way the menus enter a scene
+	/// (cSceneManager.NextScene) as the title's download screen leaves for home.
 	/// </summary>
 	[Collection("game")]
 	public class ShopTests
@@ -172,7 +172,10 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Count == samurais + 1, 10), "samurai " + p.SamuraiList.Count);
 			GameFixture.RunUntil(() => false, 2);
 
-			Enter("HomeTraining");
+			GameFixture.Home();
+			GameFixture.TapWhenShown("UIBanner/Grid/0");	// the home's first banner (the server's campaign 1)
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeTraining"), "scene: " + GameFixture.Scene);
+			GameFixture.RunUntil(() => false, 2);	// the home's full-screen touch stays up until the dojo's top takes it over
 			long money = p.Money;
 			GameFixture.TapWhenShown("TouchFullscreen");
 			GameFixture.TapWhenShown("YesNoDialog/YesButton");	// the beginner course is empty: choose samurai
