@@ -62,9 +62,13 @@ namespace Samurai.Tests
 			Server p = Server.Current;
 			long money = p.Money;
 			GameFixture.TapWhenShown("UIFacilityStore/Grid/0");
+			uint weapon = cGameManager.GetInstance().ParamManager.Store.getStock(0).ID;	// slot 0 holds a weapon
 			GameFixture.TapWhenShown("UIFacilitySinglePurchaseDialog/BuyButton");
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == money - 500, 10));
 			Assert.Equal(money - 500, p.Money);
+			// The shelf's held count is the player's weapons of that ID.
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIFacilityStore/Grid/0/Held").GetComponent<UILabel>().text
+				== p.WeaponList.FindAll(w => w.ID == weapon).Count.ToString(), 10), "held " + GameObject.Find("UIFacilityStore/Grid/0/Held").GetComponent<UILabel>().text);
 		}
 
 		/// <summary> Each play is paid in money and ends in the prize dialog, whose close offers the next play; one play in three wins an item. </summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using Samurai.App;
 using Samurai.App.Common;
 using UnityEngine;
@@ -91,6 +92,9 @@ namespace Samurai.Tests
 			Resync();
 			OpenSamuraiDetail();
 			GameFixture.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			// Each samurai but the base is listed once.
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFusionMaterialSelect/BaseThumb/SamuraiThumb"), 10));
+			Assert.Equal(p.SamuraiList.Count - 1, GameObject.Find("UIFusionMaterialSelect/Grid").transform.Cast<Transform>().Count(t => t.name == "SamuraiThumb(Clone)"));
 			GameFixture.TapWhenShown("UIFusionMaterialSelect/Grid/SamuraiThumb(Clone)");
 			GameFixture.TapWhenShown("UIFusionMaterialSelect/FusionButton");
 			Assert.True(GameFixture.RunUntil(() => p.FindSamurai(material.Serial) == null, 10), "the material stays on the server");

@@ -91,7 +91,7 @@ namespace Samurai.App.Home
 				if( goods == null || thumb == null ) {
 					continue;
 				}
-				cItem held = player.ItemList.find( goods.Category, goods.ID );
+				int held = player.GetHaveCount( goods );
 				thumb.setCount( goods.Count );
 				int price = facility.GetPrice( i );
 				bool gem = facility.isGemItem( i );
@@ -103,7 +103,7 @@ namespace Samurai.App.Home
 						lbl.text = price.ToString();
 					} );
 					cUtility.searchIndexAndSetupComponent<UILabel>( indexer, "Held", delegate( UILabel lbl ) {
-						lbl.text = ( held != null ) ? held.Count.ToString() : "0";
+						lbl.text = held.ToString();
 					} );
 				}
 			}

@@ -125,7 +125,7 @@ namespace Samurai.App.Home
 				}
 			}
 			if( singleSamurais != null ) {
-				m_Candidates.AddRange( singleSamurais );
+				m_Candidates.AddRange( singleSamurais.Where( s => s.HasMatrial ) );
 			}
 			yield return cGameManager.StartCoroutine( CreateThumbs( m_Candidates ) );
 
