@@ -13,6 +13,8 @@ namespace GameServer
 		const uint KunoichiLife = 100;
 		/// <summary> Gems for a spa stay outside the free time. </summary>
 		const long SpaGem = 1;
+		/// <summary> Player exp for washing a friend's kunoichi (Param/Exp PlayerExp SpaExp by the friend's level: 10 at every level). </summary>
+		const uint SpaExp = 10;
 
 		/// <summary> The friends whose kunoichi the player washed. </summary>
 		static readonly HashSet<uint> s_Washed = new HashSet<uint>();
@@ -152,6 +154,7 @@ namespace GameServer
 			Other o = c.P.FindOther(friend);
 			if (o == null || o.State != FriendState.Normal) return new Ok { ["code"] = Code.FriendAlreadyRemoved };
 			if (s_Washed.Add(friend) == false) return new Ok { ["code"] = Code.SpaAlreadyWashed };
+			c.P.AddExp(SpaExp);
 			// Washing a friend's kunoichi is returned in kind: the friend washes the player's kunoichi at the spa.
 			foreach (Kunoichi k in c.P.KunoichiList) if (k.Spa != 0 && k.WashedBy == 0) k.WashedBy = friend;
 			return new Ok();

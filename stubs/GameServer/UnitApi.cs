@@ -16,6 +16,10 @@ namespace GameServer
 		const long RarityUpCost = 100;
 		/// <summary> Money a samurai grade-up costs (Constants EquipCompCost). </summary>
 		const long EquipCompCost = 100;
+		/// <summary> Equipment set 1 (Param/EquipComp, every samurai's and grade's): equipment 1 in all six slots, made for its
+		/// price 100 (Param/Item EquipItem row 1; Constants CreateCostExpression "EI_cost"). </summary>
+		const uint EquipItemId = 1;
+		const long EquipCreateCost = 100;
 		/// <summary> Samurai evolution (Param/Samurai): samurai 1 becomes samurai 2 (no materials). </summary>
 		const uint EvolveFrom = 1, EvolveTo = 2;
 		/// <summary> Money a sold samurai or weapon brings. </summary>
@@ -175,6 +179,10 @@ namespace GameServer
 		static object SamuraiEquipAll(Call c)
 		{
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
+			// As the client's canEquipAll: each empty slot's equipment that the item box (eItemCategory.Equip = 6) lacks is made.
+			Item held = c.P.Items.FirstOrDefault(x => x.Category == 6 && x.ID == EquipItemId);
+			long made = Math.Max(0, s.Equip.Count(e => e == false) - (held != null ? held.Count : 0));
+			Player.Require(c.P.PayMoney(EquipCreateCost * made), "money");
 			for (int i = 0; i < s.Equip.Length; i++) s.Equip[i] = true;
 			return new Ok { { "result_items", new object[0] } };
 		}

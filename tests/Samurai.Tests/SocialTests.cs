@@ -149,6 +149,22 @@ namespace Samurai.Tests
 			LeaveOption();
 		}
 
+		// At the spa a friend's kunoichi is washed (a tap on the friend's name): the player's exp grows as on the server.
+		[Fact]
+		public void WashingAFriendsKunoichiAtTheSpaGivesThePlayerTheServersExp()
+		{
+			GameFixture.Home();
+			GameFixture.GoTo("HomeSpa");
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long exp = player.Exp, serverExp = GameServer.Player.Current.Exp;
+			GameFixture.RunUntil(() => cSceneManager.GetInstance().CurrentSceneController.ExecWait, 30);
+			GameFixture.RunUntil(() => false, 3);
+			GameFixture.Tap("UISpaFriendName/Back");
+			Assert.True(GameFixture.RunUntil(() => player.Exp > exp, 20), "no exp");
+			Assert.Equal(GameServer.Player.Current.Exp - serverExp, player.Exp - exp);
+			GameFixture.Home();
+		}
+
 		[Theory]
 		[InlineData("abc", "SearchNotFound")]
 		[InlineData("4294967296", "SearchNotFound")]

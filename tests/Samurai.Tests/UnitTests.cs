@@ -126,6 +126,8 @@ namespace Samurai.Tests
 		{
 			OpenSamuraiDetail();
 			global::GameServer.Player p = global::GameServer.Player.Current;
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long money = p.Money, clientMoney = player.Money;
 			GameFixture.Tap("UIUnitGrowthDetailAccessory/EquipAll");
 			GameFixture.TapWhenShown("UIUnitEquipAllConfirmDialog/EquipAllButton");
 			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.Equip[5]), 10), "not equipped on the server");
@@ -135,6 +137,8 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.EquipComp == 1), 10), "not graded up on the server");
 			uint serial = p.SamuraiList.Find(s => s.EquipComp == 1).Serial;
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.findSamurai(serial).EquipCompCount == 1, 10));
+			// The making of the equipment and the grade-up cost the same on both sides.
+			Assert.Equal(money - p.Money, clientMoney - player.Money);
 		}
 
 		[Fact]
