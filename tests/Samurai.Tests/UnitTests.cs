@@ -104,7 +104,7 @@ namespace Samurai.Tests
 		}
 
 		// Evolution from the samurai detail: at its level limit (2) samurai 1 becomes its next form, samurai 2, on the server;
-		// the demo returns to the detail.
+		// the demo returns to the detail, which the player leaves for home.
 		[Fact]
 		public void TheSamuraiDetailEvolvesASamuraiAtItsLevelLimit()
 		{
@@ -118,6 +118,13 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.ID == 2), 10), "not evolved on the server");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Loaded[GameFixture.Loaded.Count - 2] == "CommonDemoMain" && Shown("UIUnitGrowthDetailAccessory/BtnEvolution"), 30));
 			Assert.Contains(cGameManager.GetInstance().ParamManager.Player.SamuraiList, s => s.Data.ID == (eSamurai)2);
+			// Home as a player leaves: back to the list, and the global menu's home button there.
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.Tap("UIUnitGrowthDetailBase/BtReturn");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIUnitList/ReturnButton"), 10), "not back in the list");
+			GameFixture.TapWhenShown("UIUnitGrowthDetailBase/BtMenu");
+			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
 			// Back to samurai 1 for the tests after (the list shows it first; the title's tutorial looks for it).
 			p.SamuraiList.Find(s => s.ID == 2).ID = 1;
 			GameFixture.Home();

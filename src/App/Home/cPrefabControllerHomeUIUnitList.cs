@@ -9,7 +9,7 @@ namespace Samurai.App.Home {
 	///////////////////////////////////////////////////////////////////////////////////
 	/// <summary>
 	/// ユニット一覧 UI : 所持サムライをサムネイルで並べ (並び替えボタンで並びを替える),
-	/// 押されたサムライ (Samurai) を返す。戻る / RequestExit では Samurai は null のまま終わる。
+	/// 押されたサムライ (Samurai) を返す。戻る / RequestExit / メニューの行き先 (シーンの CheckMenu) では Samurai は null のまま終わる。
 	/// 売却ボタンで売却モードに入り, 押したサムライを売却に選ぶ・外す。実行で確認ダイアログ,
 	/// はいならサーバーで売って結果を出す (ダイアログの間は IsDialogPhase)。
 	/// </summary>
@@ -69,6 +69,9 @@ namespace Samurai.App.Home {
 
 			while (!m_RequestExit) {
 				yield return null;
+				if (((cSceneControllerHomeUnitGrowthDetail)ParentScene).CheckMenu()) {
+					break;
+				}
 				if (PressReturn) {
 					if (m_SellMode) {
 						SetSellMode(false);
