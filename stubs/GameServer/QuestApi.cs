@@ -21,8 +21,8 @@ namespace GameServer
 		/// <summary> Bits of a quest's flag, 1 &lt;&lt; eQuestClearFlag (Unlock 1, Played 2, ClearLv1 3 + difficulty), as the client reads them. </summary>
 		public const uint FlagUnlock = 1u << 1, FlagPlayed = 1u << 2;
 		public static uint FlagClear(int difficulty) { return 1u << (3 + Math.Max(0, difficulty)); }
-		/// <summary> PvP battle points (Constants PvP: 5, one back each 600 s). </summary>
-		const int BpMax = 5;
+		/// <summary> PvP battle points (the client's MaxBP: 3, one back each 600 s). </summary>
+		const int BpMax = 3;
 		const int BpRecoverSec = 600;
 		/// <summary> Tower 1's floors (Tower/Tower0001) and the player exp of a floor. </summary>
 		const int TowerFloors = 2;

@@ -49,6 +49,31 @@ namespace Samurai.Tests
 			GameFixture.Tap("UIFriendListConfirmDlg/NoButton");
 		}
 
+		[Fact]
+		public void WithNoBattlePointsLeftTheBattleStartTakesNoTap()
+		{
+			GameFixture.Home();
+			Samurai.Network.cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
+			cPvPGenericInfo info = new cPvPGenericInfo();
+			Wait(server.bootPvP(info));
+			while (info.Bp > 0) Wait(server.battlePvP(info, "0", false, 100, ""));
+
+			// The VS screen with no points left: its battle start takes no tap, and the screen still takes its refind.
+			GameFixture.GoTo("PVPMain");
+			TapUntil("UIPvPTop/VSButton", () => Running<cMbPrefabControllerPVPUIPvPVS>() != null);
+			System.Func<string> opponent = () => GameObject.Find("UIPvPVS/LabelOpponentUserName").GetComponent<UILabel>().text;
+			Assert.True(GameFixture.RunUntil(() => opponent() != ""), "no opponent shown");
+			string first = opponent();
+			GameFixture.TapWhenShown("UIPvPVS/OnBattleStart");
+			GameFixture.RunUntil(() => false, 3);
+			TapUntil("UIPvPVS/OnRefind", () => opponent() != first);
+			Assert.Equal("PVPMain", GameFixture.Scene);
+
+			// The points back for the other PvP tests, and the PvP screens left so they show them.
+			Wait(server.BPRecovery(new cPvPBPRecoveryInfo()));
+			GameFixture.Home();
+		}
+
 		[Theory]
 		[InlineData(true, "turn 1\nP0 \"attack\" E0 \\ 120")]
 		[InlineData(false, "")]

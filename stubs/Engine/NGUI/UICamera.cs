@@ -2,7 +2,8 @@
 // caller names the object that was touched: UICamera.Press(go, pressed) and UICamera.Tap(go) send
 // OnPress(true), OnPress(false) and OnClick() to the object's components (SendMessage, as NGUI's
 // Notify does), with currentTouch, lastTouchPosition, current and selectedObject set as NGUI sets them.
-// A null object stands for a touch on nothing, which goes to fallThrough.
+// A null object stands for a touch on nothing, which goes to fallThrough; so does an object whose collider is
+// disabled, which a touch passes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -170,6 +171,7 @@ public class UICamera : MonoBehaviour
 
 	public static void Press(GameObject go, bool pressed, Vector2 screenPos)
 	{
+		go = Touched(go);
 		GameObject target = go != null ? go : fallThrough;
 		currentTouchID = 0;
 		currentTouch = GetTouch(0);
@@ -226,6 +228,7 @@ public class UICamera : MonoBehaviour
 
 	public static void Tap(GameObject go, Vector2 screenPos)
 	{
+		go = Touched(go);
 		GameObject target = go != null ? go : fallThrough;
 		Press(go, true, screenPos);
 		Press(go, false, screenPos);
@@ -237,6 +240,13 @@ public class UICamera : MonoBehaviour
 		}
 		currentTouch = null;
 		currentTouchID = -100;
+	}
+
+	// The object a touch on go reaches: none (null) if the game has disabled go's collider.
+	static GameObject Touched(GameObject go)
+	{
+		Collider col;
+		return go != null && go.TryGetComponent(out col) && !col.enabled ? null : go;
 	}
 
 	/// <summary>A drag on go by delta screen pixels while it is pressed: OnDrag(delta).</summary>

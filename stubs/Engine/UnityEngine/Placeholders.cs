@@ -3,7 +3,8 @@
 // of a concrete type adds T, and a game script added there gets its serialized object fields filled with blank
 // children (arrays of parts with PartArrayLength blank children, other arrays and lists empty, strings ""); a part
 // with a handler of the script named after it (m_Menu, OnMenuButton; m_VSButton, OnVS) is a button calling it, and
-// the prefab's own script's other handlers (OnRefind) get buttons named after them. Numbered parts are bounded.
+// the prefab's own script's other handlers (OnRefind) get buttons named after them; a collider m_<X>Collider beside a
+// handler On<X> is on that handler's button (the part On<X>). Numbered parts are bounded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -149,7 +150,7 @@ namespace UnityEngine
 							if (own != null && own != c) { f.SetValue(c, own); continue; }
 							// An abstract part (e.g. an in/out animation) is its first concrete kind, as GetComponent makes it.
 							if (ScriptFor(ft, FieldPartName(f.Name)) == null) continue;
-							GameObject child = FindOrMakeChild(c.transform, FieldPartName(f.Name)).m_GameObject;
+							GameObject child = FindOrMakeChild(c.transform, ColliderPartName(c, FieldPartName(f.Name))).m_GameObject;
 							f.SetValue(c, child.GetComponent(ft));
 							WireButton(c, child, wired);
 						}
@@ -246,6 +247,17 @@ namespace UnityEngine
 			while (digits > 0 && char.IsDigit(name[digits - 1])) digits--;
 			int n;
 			return !int.TryParse(name.Substring(digits), out n) || n < NumberedPartLimit;
+		}
+
+		/// <summary>
+		/// The part of a collider field named after a handler of the script (m_BattleStartCollider, OnBattleStart()): the
+		/// handler's button (OnBattleStart), as the prefab's collider is its button's; another part keeps its name.
+		/// </summary>
+		static string ColliderPartName(Component c, string name)
+		{
+			if (!name.EndsWith("Collider", StringComparison.Ordinal)) return name;
+			string handler = "On" + name.Substring(0, name.Length - "Collider".Length);
+			return c.GetType().GetMethod(handler, Type.EmptyTypes) != null ? handler : name;
 		}
 
 		static string FieldPartName(string fieldName)
