@@ -38,7 +38,7 @@ namespace GameServer
 		static readonly TimeSpan TrainingTime = TimeSpan.FromMinutes(1);
 		/// <summary> Weapon evolution (Param/Item): Sword001 becomes weapon 11 for one progress item 1. </summary>
 		const uint ProgressFrom = 1, ProgressTo = 11, ProgressItem = 1;
-		const int CatWeaponProgress = 3;
+		const int CatWeaponProgress = 3, CatEquip = 6;
 
 		static int s_PharmacyCount;
 
@@ -172,6 +172,8 @@ namespace GameServer
 		{
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
 			int slot = c.In.Int("slot");
+			// As the client's setSamuraiEquipItem: the slot's equipment is used up from the item box.
+			Player.Require(c.P.Take(new Item(CatEquip, EquipItemId, 1)), "equipment");
 			if (slot >= 0 && slot < s.Equip.Length) s.Equip[slot] = true;
 			return new Ok { { "param", s.ToJson() } };
 		}
@@ -179,12 +181,14 @@ namespace GameServer
 		static object SamuraiEquipAll(Call c)
 		{
 			Samurai s = GetSamurai(c, c.In.UInt("samurai"));
-			// As the client's canEquipAll: each empty slot's equipment that the item box (eItemCategory.Equip = 6) lacks is made.
-			Item held = c.P.Items.FirstOrDefault(x => x.Category == 6 && x.ID == EquipItemId);
-			long made = Math.Max(0, s.Equip.Count(e => e == false) - (held != null ? held.Count : 0));
-			Player.Require(c.P.PayMoney(EquipCreateCost * made), "money");
+			// As the client's canEquipAll: the empty slots use up the held equipment, and what the item box lacks is made;
+			// result_items tells the client the count left.
+			Item held = c.P.Items.FirstOrDefault(x => x.Category == CatEquip && x.ID == EquipItemId) ?? new Item(CatEquip, EquipItemId, 0);
+			uint empty = (uint)s.Equip.Count(e => e == false), used = Math.Min(empty, held.Count);
+			Player.Require(c.P.PayMoney(EquipCreateCost * (empty - used)), "money");
+			c.P.Take(new Item(CatEquip, EquipItemId, used));
 			for (int i = 0; i < s.Equip.Length; i++) s.Equip[i] = true;
-			return new Ok { { "result_items", new object[0] } };
+			return new Ok { { "result_items", new[] { held.ToJson() } } };
 		}
 
 		static object SamuraiPartsAdd(Call c)
@@ -380,8 +384,9 @@ namespace GameServer
 
 		static object EquipItemCreate(Call c)
 		{
-			// eItemCategory.Equip = 6
-			c.P.Give(new Item(6, c.In.UInt("id"), 1));
+			// As the client's createEquipItem: made for its price (equipment 1 needs no materials).
+			Player.Require(c.P.PayMoney(EquipCreateCost), "money");
+			c.P.Give(new Item(CatEquip, c.In.UInt("id"), 1));
 			return new Ok();
 		}
 

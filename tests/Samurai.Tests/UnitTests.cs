@@ -124,12 +124,36 @@ namespace Samurai.Tests
 			Resync();
 		}
 
-		// Grade-up from the samurai detail: its six pieces of equipment made and equipped at once, then the grade-up.
+		// A slot of the samurai detail: its piece of equipment made in the craft dialog, then equipped, on both sides alike.
 		[Fact]
-		public void TheSamuraiDetailGradesUpASamuraiWithAllItsEquipment()
+		public void TheSamuraiDetailMakesAPieceOfEquipmentAndEquipsIt()
 		{
 			OpenSamuraiDetail();
 			global::GameServer.Player p = global::GameServer.Player.Current;
+			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
+			long money = p.Money, clientMoney = player.Money;
+			GameFixture.Tap("UIUnitGrowthDetailAccessory/AccessorySlot/0/Button");
+			GameFixture.TapWhenShown("UIUnitCraftTreeDlg/ExecButton");
+			Assert.True(GameFixture.RunUntil(() => player.Money < clientMoney, 10), "not made");
+			Assert.Equal(money - p.Money, clientMoney - player.Money);
+			GameFixture.RunUntil(() => false, 1);	// the making's effect
+			GameFixture.Tap("UIUnitCraftTreeDlg/BtnAdd");
+			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.Equip[0]), 10), "not equipped on the server");
+			GameFixture.RunUntil(() => false, 1);
+			global::GameServer.Item held = p.Items.Find(i => i.Category == 6);
+			Assert.Equal(held != null ? (int)held.Count : 0, player.ItemList.find(eItemCategory.Equip, 1)?.Count ?? 0);
+		}
+
+		// Grade-up from the samurai detail: with one piece of equipment held, the empty slots equipped at once (the held
+		// piece used, the rest made), then the grade-up.
+		[Fact]
+		public void TheSamuraiDetailGradesUpASamuraiWithAllItsEquipment()
+		{
+			GameFixture.Home();
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			p.Give(new global::GameServer.Item(6, 1, 1));
+			Resync();
+			OpenSamuraiDetail();
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
 			long money = p.Money, clientMoney = player.Money;
 			GameFixture.Tap("UIUnitGrowthDetailAccessory/EquipAll");
@@ -141,8 +165,10 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => p.SamuraiList.Exists(s => s.EquipComp == 1), 10), "not graded up on the server");
 			uint serial = p.SamuraiList.Find(s => s.EquipComp == 1).Serial;
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.findSamurai(serial).EquipCompCount == 1, 10));
-			// The making of the equipment and the grade-up cost the same on both sides.
+			// The making of the equipment and the grade-up cost the same on both sides; the held piece is used up on both.
 			Assert.Equal(money - p.Money, clientMoney - player.Money);
+			Assert.Null(player.ItemList.find(eItemCategory.Equip, 1));
+			Assert.DoesNotContain(p.Items, i => i.Category == 6);
 		}
 
 		[Fact]
