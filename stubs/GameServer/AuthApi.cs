@@ -69,13 +69,11 @@ namespace GameServer
 			r["api/v1/debug/test"] = DebugTest;
 		}
 
-		static readonly DateTimeOffset s_CampaignStart = DateTimeOffset.Now;
-
 		/// <summary> A campaign banner in service now that links to the scene. </summary>
 		static J Banner(int id, string scene, string banner)
 		{
 			return new J { { "ID", id }, { "Priority", id }, { "Banner", banner }, { "Scene", scene },
-				{ "StartTime", Program.Time(s_CampaignStart) }, { "EndTime", Program.Time(s_CampaignStart.AddDays(7)) } };
+				{ "StartTime", Program.Time(QuestApi.CampaignStart) }, { "EndTime", Program.Time(QuestApi.CampaignStart.AddDays(7)) } };
 		}
 
 		static string Hex(int bytes)

@@ -29,7 +29,8 @@ namespace GameServer
 		const uint TowerPlayerExp = 10;
 		/// <summary> The campaign (Param/Campaign row) that holds the event quest, for a week from the server's start. </summary>
 		const int EventCampaign = 0;
-		static readonly DateTimeOffset s_EventStart = DateTimeOffset.Now;
+		/// <summary> The server's start, when its campaigns (the event quest's, the home's banners) begin. </summary>
+		internal static readonly DateTimeOffset CampaignStart = DateTimeOffset.Now;
 
 		class Session
 		{
@@ -63,7 +64,7 @@ namespace GameServer
 			// The event quest of Param/QuestTable (11) is held by campaign 0 of Param/Campaign, published here; no key quests.
 			r["api/v1/quest/event"] = c => new Ok { { "Param", new[] { new J {
 				{ "ID", EventCampaign }, { "Publish", true }, { "Priority", 0 },
-				{ "StartTime", Program.Time(s_EventStart) }, { "EndTime", Program.Time(s_EventStart.AddDays(7)) } } } } };
+				{ "StartTime", Program.Time(CampaignStart) }, { "EndTime", Program.Time(CampaignStart.AddDays(7)) } } } } };
 			r["api/v1/quest/key"] = c => new Ok { { "story", new int[0] }, { "endtime", new string[0] } };
 			r["api/v1/quest/keyopen"] = c => { throw new HttpError(404, "no key quest " + c.In.Int("story")); };
 

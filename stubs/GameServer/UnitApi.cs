@@ -436,8 +436,8 @@ namespace GameServer
 			Func<int, uint[]> items = cat => Flags(p.Items.Where(i => i.Category == cat).Select(i => i.ID));
 			return new Ok { { "book", new J {
 				{ "Samurai", Flags(p.BookSamurai) }, { "Weapon", Flags(p.BookWeapons) },
-				{ "Enemy", new uint[0] }, { "BoostItem", items(4) }, { "MobileItem", items(5) }, { "EquipItem", items(6) },
-				{ "MaterialItem", items(7) }, { "SamuraiParts", items(8) }, { "WeaponProgressItem", items(3) },
+				{ "Enemy", new uint[0] }, { "BoostItem", items(4) }, { "MobileItem", items(5) }, { "EquipItem", items(CatEquip) },
+				{ "MaterialItem", items(7) }, { "SamuraiParts", items(8) }, { "WeaponProgressItem", items(CatWeaponProgress) },
 			} } };
 		}
 
