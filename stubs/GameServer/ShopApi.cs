@@ -14,8 +14,12 @@ namespace GameServer
 		const int SlotStep = 10;
 		/// <summary> Money for one free gem (Constants MoneyExchangeRate). </summary>
 		const long MoneyExchangeRate = 100;
-		/// <summary> Money an item sold at the market brings, each. </summary>
-		const long ItemSellPrice = 10;
+		/// <summary> The share of an item's price that selling it brings, in percent (Constants: item SaleRate). </summary>
+		const long SaleRate = 50;
+		/// <summary> The prices of the salable items (Param/Item: carry item 1, equipment 1; no material has a price). </summary>
+		static readonly Dictionary<(int, uint), long> s_ItemPrice = new Dictionary<(int, uint), long> {
+			{ (5, 1), 100 }, { (6, 1), 100 },
+		};
 		/// <summary> Gems for a new market stock. </summary>
 		const long MarketUpdateGem = 5;
 		/// <summary> Gacha 1 (Param/GachaOperation): gems for one draw, for ten. </summary>
@@ -270,7 +274,10 @@ namespace GameServer
 			foreach (Fields f in c.In.Objs("item"))
 			{
 				Item it = Item.From(f);
-				if (p.Take(it)) p.Money += ItemSellPrice * it.Count;
+				long price;
+				s_ItemPrice.TryGetValue((it.Category, it.ID), out price);
+				// As the client's cItem.SellPrice: the rate's share of the price, rounded up.
+				if (p.Take(it)) p.Money += (SaleRate * price + 99) / 100 * it.Count;
 			}
 			return new Ok { { "kunoichi", new uint[0] }, { "money", p.Money } };
 		}

@@ -139,20 +139,19 @@ namespace Samurai.Tests
 			EngineLoop.RunFrames(5);
 		}
 
-		[Fact]
-		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuestWhoseStoryTheCatalogThenReplays()
+		/// <summary>The story quest walked forward to its boss, whom the samurai fight on their own (auto) until he falls; the
+		/// quest is won and the server clears it. Its result's screens, a tap each, then the link to the quest select.</summary>
+		static int WinStoryQuestAndLeaveBy(string link)
 		{
 			EnterStoryQuest();
 			Assert.True(GameFixture.RunUntil(() => FieldPlayer() != null && FieldPlayer().X == 5 && FieldPlayer().Y == 10, 30), "no field player at the start");
 			int quest = cGameManager.GetInstance().ParamManager.FieldID;
 			for (int i = 0; i < 10 && GameFixture.Scene == "FieldMain"; i++) Step();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "BattleMain", 30), "scene " + GameFixture.Scene);
-			// The samurai fight on their own (auto) until the boss falls; the quest is won and the server clears it.
 			Auto();
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "FieldResult", 60), "scene " + GameFixture.Scene);
 			Assert.NotEqual(0u, GameServer.Player.Current.QuestFlag(quest) & GameServer.QuestApi.FlagClear(0));
-			// The result's screens, a tap each, then on to the next quest.
-			string[] taps = { "UIResultLink/ButtonNext", "UIClearedReward/Button", "UIResult/CloseBtn", "UIResultReward" };
+			string[] taps = { link, "UIClearedReward/Button", "UIResult/CloseBtn", "UIResultReward" };
 			for (int i = 0; i < 20 && GameFixture.Scene == "FieldResult"; i++)
 			{
 				GameFixture.RunUntil(() => false, 1);
@@ -160,10 +159,22 @@ namespace Samurai.Tests
 				if (tap != null) GameFixture.Tap(tap);
 			}
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeQuestSelect", 20), "scene " + GameFixture.Scene);
+			return quest;
+		}
+
+		static int StageQuestID()
+		{
+			object local = typeof(Samurai.App.Home.cSceneControllerHomeQuestSelect).GetField("m_LocalData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			return (int)local.GetType().GetField("StageQuestID").GetValue(local);
+		}
+
+		[Fact]
+		public void WalkingTheFieldForwardMeetsTheBossWhoseDefeatClearsTheQuestWhoseStoryTheCatalogThenReplays()
+		{
+			int quest = WinStoryQuestAndLeaveBy("UIResultLink/ButtonNext");
 			// The next quest's stage list (the quest that follows in the story: part 2's).
 			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestStageItem/Back") != null, 20), "no stage list");
-			object local = typeof(Samurai.App.Home.cSceneControllerHomeQuestSelect).GetField("m_LocalData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			Assert.Equal(quest + 1, (int)local.GetType().GetField("StageQuestID").GetValue(local));
+			Assert.Equal(quest + 1, StageQuestID());
 			// The cleared quest's story, from the catalog (the options' fourth button): scenario, story quests, story 1, part 1, the quest.
 			GameFixture.Home();
 			GameFixture.TapWhenShown("OptionButton");
@@ -175,6 +186,16 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => (line = GameObject.Find("UIDemo2D/Text")) != null && line.GetComponent<UILabel>().text == "Story 1", 30), "no story's line in " + GameFixture.Scene);
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeCatalog", 30), "scene " + GameFixture.Scene);
 			Assert.Equal(new[] { "CommonDemo2DMain", "HomeCatalog" }, GameFixture.Loaded.Skip(before));
+			GameFixture.Home();
+		}
+
+		// The result's Retry: the quest select opens on the quest just played, straight to its entry.
+		[Fact]
+		public void TheResultsRetryOpensThePlayedQuestsEntry()
+		{
+			int quest = WinStoryQuestAndLeaveBy("UIResultLink/ButtonRetry");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestEntry/Entry") != null, 20), "no entry");
+			Assert.Equal(quest, StageQuestID());
 			GameFixture.Home();
 		}
 

@@ -293,9 +293,13 @@ namespace Samurai.Tests
 			long money = p.Money;
 			GameFixture.TapWhenShown("UIInventry/Filter2");
 			GameFixture.TapWhenShown("UIInventry/Grid/ItemThumb(Clone)");
+			long price = 0;
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIItemSell/Price") != null
+				&& long.TryParse(GameObject.Find("UIItemSell/Price").GetComponent<UILabel>().text, out price) && price > 0, 10), "no price");
 			GameFixture.TapWhenShown("UIItemSell/SellButton");
 			Assert.True(GameFixture.RunUntil(() => item.Count == count - 1, 10), "not sold on the server");
-			Assert.True(p.Money > money);
+			// The server pays the price that the dialog shows.
+			Assert.Equal(money + price, p.Money);
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.Money == p.Money, 10), "the client's money isn't the server's");
 		}
 

@@ -290,7 +290,8 @@ namespace Samurai.App.Field
 				m_NextScene = "HomeSpa";
 				break;
 			case cPrefabControllerFieldUIResultLink.eResult.Retry:
-				m_NextScene = isMultiplay ? "HomeMultiPlay" : "HomeQuestSelect?Retry=1";
+				// 遊んだクエストのステージからエントリーへ直接.
+				m_NextScene = isMultiplay ? "HomeMultiPlay" : QuestSelectScene( ParamManager.QuestTable.get( m_FieldData.ID ) ) + "&Retry=1";
 				break;
 			case cPrefabControllerFieldUIResultLink.eResult.Next:
 				if( isMultiplay ) {
@@ -298,16 +299,24 @@ namespace Samurai.App.Field
 				} else if( Samurai.App.Home.cSceneControllerHomeUnitGrowthDetail.CheckFromGrowthDetail() ) {
 					m_NextScene = "HomeUnitGrowthDetail";
 				} else {
-					// 続くクエスト (同じジャンルに無ければ今のクエスト) のステージ選択へ. クエスト選択は出発時に選択を消しているので全て引数で渡す.
-					// Argument はクエスト選択のジャンル: 0 ストーリー, 1 キャラ, 2 それ以外 (イベント).
+					// 続くクエスト (同じジャンルに無ければ今のクエスト) のステージ選択へ.
 					cQuestTable table = ParamManager.QuestTable;
 					cQuestInfomation quest = table.get( m_FieldData.ID ), next = table.get( quest.ID + 1 );
 					if( next == null || next.Genre != quest.Genre ) next = quest;
-					m_NextScene = string.Format( "HomeQuestSelect?Argument={0}&questID={1}&stageQuestID={2}&stageDifficulty={3}",
-						System.Math.Min( (int)next.Genre - 1, 2 ), table.getStage1( next.ID ).ID, next.ID, (int)m_FieldData.Difficulty );
+					m_NextScene = QuestSelectScene( next );
 				}
 				break;
 			}
+		}
+
+		/// <summary>
+		/// クエスト選択のそのクエストのステージへ. クエスト選択は出発時に選択を消しているので全て引数で渡す.
+		/// Argument はクエスト選択のジャンル: 0 ストーリー, 1 キャラ, 2 それ以外 (イベント).
+		/// </summary>
+		private string QuestSelectScene( cQuestInfomation quest )
+		{
+			return string.Format( "HomeQuestSelect?Argument={0}&questID={1}&stageQuestID={2}&stageDifficulty={3}",
+				System.Math.Min( (int)quest.Genre - 1, 2 ), ParamManager.QuestTable.getStage1( quest.ID ).ID, quest.ID, (int)m_FieldData.Difficulty );
 		}
 
 		private bool CheckRarity(List<cItem> rares, cItem item)
