@@ -402,6 +402,8 @@ namespace Samurai.App.Battle
 			if( enemy != null )
 			{ 
 				SetHP( enemy.HP, enemy.HPMax, false, false );
+				m_GaugeSprite.power = m_HPRatio;
+				m_HPAnimRatio = m_HPRatio;
 			}
 			else
 			{
