@@ -710,7 +710,7 @@ namespace Samurai.App.Battle
 				}
 
 				// An ally enemy immune to the element takes no base damage.
-				if (!invalidDamage && m_EnemyActionData.EnableResistElement && attacker.getInvalidElement(m_EnemyActionData.Element)) {
+				if (!invalidDamage && m_EnemyActionData.EnableResistElement && defender.getInvalidElement(m_EnemyActionData.Element)) {
 					invalidDamage = true;
 				}
 
