@@ -1310,7 +1310,7 @@ namespace Samurai.App.Battle
 
 			//更新
 			//一度後ろに下げてそこから、再び前に移動してinsertしていく
-			int loopEnd = orderDst;
+			int loopEnd = Mathf.Min(orderSrc, orderDst + 1);
 			// Walks back from the slot just before the mover toward the cursor. Anyone with equal
 			// or higher Agi stops the walk, so ties keep their current order. Down or missing
 			// fighters count as Agi -1 and are always passed. Example: mover Agi 50 at slot 6,
@@ -1341,7 +1341,7 @@ namespace Samurai.App.Battle
 				}
 				else
 				{
-					loopEnd = i;
+					loopEnd = i + 1;
 					break;
 				}
 			}
