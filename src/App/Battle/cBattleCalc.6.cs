@@ -301,11 +301,11 @@ namespace Samurai.App.Battle
                 cEnemy check = m_Enemy[viewIndex];
                 if (enemy == check)
                 {
-                    // Unlike the samurai version, the cap here is computed from the enemy's
-                    // current HP before HP is set to 1. For example, HP 40 with damage 50 leaves
-                    // stored damage at 39.
-                    lastmanStandingEnemyDamageOverride(viewIndex);
+                    // As in the samurai version, HP is set to 1 before the damage cap runs, so the
+                    // cap is computed against 1 HP. For example, HP 40 with damage 50 leaves
+                    // stored damage at 0.
                     enemy.HP = 1;
+                    lastmanStandingEnemyDamageOverride(viewIndex);
                     this.m_BattleDemo.Enemy[viewIndex].Resurrection();
                     break;
                 }
@@ -531,6 +531,10 @@ namespace Samurai.App.Battle
 
         public override bool isHitTarget()
         {
+            if (this.TargetIndex < 0 || this.TargetIndex >= m_Hit.Length)
+            {
+                return false;
+            }
             return this.m_Hit[ this.TargetIndex ];
         }
 
