@@ -211,6 +211,7 @@ namespace Samurai.App.Battle
 							queue.Stunned = true;
 							
 							CalcThinkAction_DisableAction( queue );
+							dstInfo.AddQueue( queue );
 							
 							playerDeck.clearAllOneShotBattleStatus();
 							rivalDeck.clearAllOneShotBattleStatus();
@@ -540,6 +541,7 @@ namespace Samurai.App.Battle
 		private static void ReCalcAction( cPvpDeck playerDeck , cPvpDeck rivalDeck , cPvpActionQueue queue )
 		{
 			Debug.LogInfo( eTTY.Battle , "ReCalc" );
+			queue.ActorCondition.rollbackBeforeRecalc();
 			CalcAction( playerDeck , rivalDeck , queue , true );
 		}
 
