@@ -116,9 +116,9 @@ namespace Samurai.App.Battle
                         }
 
                         // Reading the condition happens even when the target slot is empty. target
-                        // is then null, and reaching line 111 would fail on target.HP.
+                        // is then null, and no fresh condition is built from it.
                         var targetCondition = queue.PlayerCondition[queue.TargetIndex];
-                        if (targetCondition == null)
+                        if ((targetCondition == null) && (target != null))
                         {
                             targetCondition = new cSamuraiActionCondition(target.HP);
                         }
@@ -159,7 +159,7 @@ namespace Samurai.App.Battle
                         }
 
                         var targetCondition = queue.RivalCondition[queue.TargetIndex];
-                        if (targetCondition == null)
+                        if ((targetCondition == null) && (target != null))
                         {
                             targetCondition = new cSamuraiActionCondition(target.HP);
                         }
@@ -184,7 +184,7 @@ namespace Samurai.App.Battle
             {
                 if (CalcTarget(targetList[index], targetConditionList[index], targetDeck, queue, timing, turn))
                 {
-                    if (Feedback(targetList[index], targetDeck, targetConditionList[index], targetList, targetConditionList, queue))
+                    if (Feedback(targetList[index], targetDeck, targetConditionList[index], new List<cSamurai> { actor }, new List<cSamuraiActionCondition> { actorCondition }, queue))
                     {
                         result = true;
                     }
@@ -1821,11 +1821,10 @@ namespace Samurai.App.Battle
                             {
                                 // At start of battle and start of turn the list is null, so
                                 // enemy-range status skills have no effect at those timings.
-                                if (targetList != null)
+                                if ((targetList != null) && (targetList.Count > 0))
                                 {
-                                    // Only the first target is used. The list must be non-empty,
-                                    // because Calc may add a condition without a samurai when the
-                                    // single target slot is empty.
+                                    // Only the first target is used. An empty list, as in an
+                                    // action with no target, is skipped.
                                     targetList[0].AddBattleStatus(battleStatus);
                                 }
                             }
@@ -2367,7 +2366,7 @@ namespace Samurai.App.Battle
                 targetDeck = rivalDeck;
             }
 
-            if (queue.ForAll == false)
+            if (queue.ForAll == false && queue.TargetIndex != -1)
             {
                 if (queue.TargetSide == eActorSide.Player)
                 {
@@ -2388,7 +2387,7 @@ namespace Samurai.App.Battle
                     targetConditionList.Add(targetCondition);
                 }
             }
-            else
+            else if (queue.ForAll == true)
             {
                 for (int i = 0; i < 4; ++i)
                 {
@@ -2530,7 +2529,7 @@ namespace Samurai.App.Battle
                         break;
                     case eAttackRange.EnemySingle:
                         {
-                            if (targetList != null)
+                            if ((targetList != null) && (targetList.Count > 0))
                             {
                                 targetList[0].AddBattleStatus(battleStatus);
                             }
