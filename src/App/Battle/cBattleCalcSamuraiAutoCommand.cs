@@ -4084,7 +4084,7 @@ namespace Samurai.App.Battle
 				}
 				
 
-				else if( a.checkEnableDamage( eElement.None ) == true )
+				else if( a.checkEnableDamage( ParamManager.getCommandActionData( samurai.getCommandAction( 1, false ) ).Element ) == true )
 				{
 					float rate = cBattleCalcCommon.calcCriticalRate( samurai.Sp_Atk, a.Sp_Def, false, false );
 					// A crit rate of 0 or below rules the enemy out before any roll.
@@ -4147,7 +4147,7 @@ namespace Samurai.App.Battle
 				{
 					numDown ++;
 				}
-				else if( a.checkEnableDamage( eElement.None ) == true )
+				else if( a.checkEnableDamage( ParamManager.getCommandActionData( Player.Deck.getSamuraiOnReserve( Calc.ActorIndex ).getCommandAction( 1, false ) ).Element ) == true )
 				{
 					numTarget ++;
 					if( numTarget > 1 )
