@@ -567,7 +567,7 @@ namespace Samurai.App.Battle
 				case eAttackRange.PartySingle:
 				case eAttackRange.PartyAll:
 				case eAttackRange.Myself:
-					battleDemoDecisionSamurai();
+					battleDemoDecisionPvp(pvpMain);
 					break;
 				default:
 					break;
