@@ -1147,11 +1147,11 @@ namespace Samurai.App.Battle
 				}
 
 
-				if( targetCond == null )	return;
+				if( targetCond == null )	continue;
 				
 				foreach( eSamuraiSkill targetSkill in targetCond.SamuraiSkillList )
 				{
-					if( targetSkill == eSamuraiSkill.No_0000 )		return;
+					if( targetSkill == eSamuraiSkill.No_0000 )		continue;
 
 					cSamuraiSkillData targetSkillData = this.ParamManager.getSamuraiSkillData( targetSkill );
 
@@ -1262,7 +1262,7 @@ namespace Samurai.App.Battle
 						}
 
 
-						if( condition == null )	return;
+						if( condition == null )	continue;
 						target = targetDeck.getSamurai( i );
 #if DEBUG
 						Debug.LogInfo( eTTY.Battle,  "Index:" + i );
@@ -1775,7 +1775,12 @@ namespace Samurai.App.Battle
 			{
 				return false;
 			}
-			if( m_Queue.RivalCondition[m_Queue.TargetIndex].AfterHP <= 0 )
+			cSamuraiActionCondition targetCond = m_Queue.RivalCondition[m_Queue.TargetIndex];
+			if( m_Queue.TargetSide == eActorSide.Player )
+			{
+				targetCond = m_Queue.PlayerCondition[m_Queue.TargetIndex];
+			}
+			if( targetCond.AfterHP <= 0 )
 			{
 				return true;
 			}
