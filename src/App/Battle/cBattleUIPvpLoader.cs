@@ -125,6 +125,16 @@ namespace Samurai.App.Battle
 			{
 				m_UIPvp.Release ( );
 			}
+			// UIStart is destroyed by the battle UI main (as m_UIStart_Pvp) before this runs.
+			if ( CommandCutInPlayer != null ) CommandCutInPlayer.Destroy( true );
+			if ( CommandCutInEnemy != null ) CommandCutInEnemy.Destroy( true );
+			for( int i=0 ; i<4 ; i++ )
+			{
+				if ( SkillCutInPlayer[i] != null ) SkillCutInPlayer[i].Destroy( true );
+				if ( SkillCutInEnemy[i] != null ) SkillCutInEnemy[i].Destroy( true );
+				if ( m_SamuraiItemPlayer[i] != null ) m_SamuraiItemPlayer[i].Destroy( true );
+				if ( m_SamuraiItemEnemy[i] != null ) m_SamuraiItemEnemy[i].Destroy( true );
+			}
 			base.Destroy();
 		}
 
