@@ -667,6 +667,10 @@ namespace Samurai.App.Battle
 			//デッキ
 			for (int i = 0; i < 5; i++)
 			{
+				if (targetIndex >= ICON_NUM)
+				{
+					break;
+				}
 				//召喚中の侍
 				cSamurai samurai = ParamManager.Player.Deck.getSamuraiOnReserve(i);
 				if (samurai == null)
@@ -706,6 +710,10 @@ namespace Samurai.App.Battle
 			}
 			//Multi用予備
 			for(int i = 0;i < 5;i++){
+				if (targetIndex >= ICON_NUM)
+				{
+					break;
+				}
 				//召喚中の侍
 				cSamurai samurai = ParamManager.Player.Deck.getSamuraiOnReserve(i);
 				if(samurai == null){
