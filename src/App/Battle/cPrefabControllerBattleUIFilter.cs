@@ -99,8 +99,10 @@ namespace Samurai.App.Battle
 			// coroutine's own fade.
 			this.m_isInterrupt	= false;
 
-			// Reads m_sprite without a null check, so a fade must not be started before loading
-			// has finished.
+			// Until the sprite exists, the load code applies the requested colour once it finishes.
+			if ( !this.m_sprite ){
+				yield break;
+			}
 			Color	currentColor	= this.m_sprite.color;
 
 			// 更新時間が 0 より与えられていない場合は、直接色を決めて処理を終わる.
