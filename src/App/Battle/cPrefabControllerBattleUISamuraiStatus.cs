@@ -110,7 +110,7 @@ namespace Samurai.App.Battle
             {
                 yield return null;
 
-                // While m_OpenCommandDetail stays 0 or above, this branch runs every frame; a
+                // A tap sets m_OpenCommandDetail to 0 or above and this branch handles it once; a
                 // repeat equal to currentcommand closes the detail.
                 if (m_OpenCommandDetail >= 0)
                 {
