@@ -35,12 +35,11 @@ public class cPrefabControllerBattleUISkillCutIn : aPrefabController
 // Initializer
 	public cPrefabControllerBattleUISkillCutIn(aSceneController parentScene, Common.cSamurai samurai, string text, Transform parentTransform) : base(parentScene)
 	{
-		// The samurai may be null at this point, but Create dereferences it for the frame colour,
-		// so a null samurai fails there.
+		// The samurai may be null at this point; Create then leaves the frame colour as it is.
 		m_samurai = samurai;
 		m_text = text;
 		m_parentTransform = parentTransform;
-		// Nothing in this class clears this flag, so OnDestroy always logs the loading warning.
+		// Nothing in this class clears this flag, so OnDestroy logs the loading warning whenever a samurai is set.
 		m_NowLoading = true;
 	}
 
@@ -145,8 +144,9 @@ public class cPrefabControllerBattleUISkillCutIn : aPrefabController
 		UILabel labelPop = searchUILabel(texts, "Label");
 		labelPop.text = "サムライスキル";
 		
-		// This runs even when m_samurai is null, so a null samurai fails here.
-		searchUISprite(sprites, "Frame").color = cBattleUIUtility.GetElementColorBackground(m_samurai.Element);
+		// The frame colour is only set when a samurai is present.
+		if(m_samurai != null)
+			searchUISprite(sprites, "Frame").color = cBattleUIUtility.GetElementColorBackground(m_samurai.Element);
 		// Passing false unloads the bundle but keeps the objects already instantiated from it.
 		ab.Unload(false);
 
@@ -200,7 +200,7 @@ public class cPrefabControllerBattleUISkillCutIn : aPrefabController
 
 	public override void OnDestroy()
 	{
-		if(m_NowLoading)
+		if(m_NowLoading && m_samurai != null)
 		{
 			Debug.LogWarning(eTTY.Field, "Loading thumbnail or no thumbnail :" + m_samurai.ID);
 		}
