@@ -282,10 +282,10 @@ namespace Samurai.App.Battle
 				return;
 			}
 
-			bool bStatusConfuse = enemy.checkBattleStatusConfuse ();
-			bool bStatusBanPhysical = enemy.checkBattleStatusBanPhysical ();
-			bool bStatusBanMagic = enemy.checkBattleStatusBanMagic ();
-			bool bStatusIncapacitate = enemy.checkBattleStatusIncapacitate ();
+			bool bStatusConfuse = enemy != null && enemy.checkBattleStatusConfuse ();
+			bool bStatusBanPhysical = enemy != null && enemy.checkBattleStatusBanPhysical ();
+			bool bStatusBanMagic = enemy != null && enemy.checkBattleStatusBanMagic ();
+			bool bStatusIncapacitate = enemy != null && enemy.checkBattleStatusIncapacitate ();
 			if (bStatusConfuse && !bStatusBanPhysical && !bStatusBanMagic && !bStatusIncapacitate) {
 				// エフェクト表示だけ
 				m_BattleDemo.ConfusionEffectForEnemy (index);
@@ -567,7 +567,9 @@ namespace Samurai.App.Battle
 				if (m_MultiBattlePointStatus [i].m_UserID != command.m_Int2) {
 					continue;
 				}
-				GameObject.Destroy (m_BattleDemo.Samurai [i].gameObject);
+				if (m_BattleDemo.Samurai [i] != null) {
+					GameObject.Destroy (m_BattleDemo.Samurai [i].gameObject);
+				}
 				m_BattleDemo.Samurai [i] = null;
 				// The slot is marked unused before setAura, so the departing player's power no
 				// longer counts.
