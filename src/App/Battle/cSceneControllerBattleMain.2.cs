@@ -872,7 +872,7 @@ namespace Samurai.App.Battle
 						isActiveList = true;
 					}
 					
-					cutActiveEnemySkillData( skillIndex + 1);
+					cutActiveEnemySkillData( skillIndex );
 					
 					// When no enemy skill is active for this timing, this returns true at once.
 					if( !isActiveList ) return true;
