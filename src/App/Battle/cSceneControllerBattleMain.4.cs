@@ -778,7 +778,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
                 { 2.8f, 0.2f, 4.8f }
             };
 
-        for (int i = 0; i < 10; i++) {
+        for (int i = 0; i < targetPos.GetLength(0); i++) {
             cMbBattlePointNode node = null;
             if (i < 5) {
                 node = m_BattlePoint.GetTargetNode("Player/Samurai" + i);
