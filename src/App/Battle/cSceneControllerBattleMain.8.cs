@@ -187,9 +187,9 @@ namespace Samurai.App.Battle
                     m_Escapeable = ((!GameManager.ParamManager.TutorialTable.IsPlayingFirstTutorial) && (!m_BossFlag));
 
                     Common.eQuestDifficulty quest_difficulty = field_data.Difficulty;
-                    // info is dereferenced here without the null check used for the BGM names, so
-                    // a quest missing from the table fails at this point.
-                    m_WaveEnemyCount = info.getWaveEnemyCount(quest_difficulty);
+                    // A quest missing from the table falls back to the field's remaining wave
+                    // count.
+                    m_WaveEnemyCount = (info == null) ? field_data.WaveEnemyCount : info.getWaveEnemyCount(quest_difficulty);
                     // Converts remaining enemies into a one-based wave number. Example: 5 waves in
                     // the quest with 5 still remaining gives wave 1; with 2 remaining gives wave
                     // 4.
@@ -667,15 +667,15 @@ namespace Samurai.App.Battle
             // Example: 5 loads slots 0 and 2.
             if ((enemy & 1) > 0)
             {
-                yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(0, this.m_TargetABMulti));
+                yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(0, this.m_ShadowABMulti));
             }
             if ((enemy & 2) > 0)
             {
-                yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(1, this.m_TargetABMulti));
+                yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(1, this.m_ShadowABMulti));
             }
             if ((enemy & 4) > 0)
             {
-                yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(2, this.m_TargetABMulti));
+                yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(2, this.m_ShadowABMulti));
             }
             
             foreach (cBattleRemote.cCommand.cEnemyInfo info in enemy_info)
