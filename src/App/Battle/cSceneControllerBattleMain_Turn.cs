@@ -168,11 +168,12 @@ namespace Samurai.App.Battle
 					else if ( m_BattleCalc.ActorSide == eActorSide.Enemy )
 					{
 						var actor = m_BattleCalc.getActorEnemy();
-						if ( actor != null )
+						if ( actor != null && !stopSearchStatus )
 						{
 							if ( m_BattleCalcEnemySkill.calcActivateSkillCheckStatus( actor ) )
 							{
 								m_ActionState = eActionState.EnemySkill_CheckStatus;
+								break;
 							}
 						}
 						m_ActionState = ( ( actor != null ) ? eActionState.SelectCommand : eActionState.End );
