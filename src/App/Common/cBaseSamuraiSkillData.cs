@@ -62,8 +62,7 @@ namespace Samurai.App.Common
 		}
 		
 		/// <summary>
-		/// Copies every field except m_Icon, m_SamuraiElement and m_SamuraiWeaponType, so those
-		/// keep their default values in the copy.
+		/// Copies every field of the given skill data.
 		/// </summary>
 		public cBaseSamuraiSkillData(cBaseSamuraiSkillData data)
 		{
@@ -80,6 +79,7 @@ namespace Samurai.App.Common
 			m_Sex = data.Sex;
 			m_Turn = data.Turn;
 			m_Chain = data.Chain;
+			m_Icon = data.Icon;
 			m_EnableForAll = data.EnableForAll;
 			m_NegativeIncapacitate = data.NegativeIncapacitate;
 			m_NegativeConfuse = data.NegativeConfuse;
@@ -100,6 +100,12 @@ namespace Samurai.App.Common
 			}
 			for (int i = 0; i < ((int)eElement.Num); i++) {
 				m_ActionElement[i] = data.m_ActionElement[i];
+			}
+			for (int i = 0; i < SamuraiElementMax; i++) {
+				m_SamuraiElement[i] = data.m_SamuraiElement[i];
+			}
+			for (int i = 0; i < WeaponTypeMax; i++) {
+				m_SamuraiWeaponType[i] = data.m_SamuraiWeaponType[i];
 			}
 		}
 
