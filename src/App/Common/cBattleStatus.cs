@@ -61,8 +61,7 @@ namespace Samurai.App.Common
 		}
 
 		/// <summary>
-		/// Note that kunoichiSkillFlag is accepted but never stored, so KunoichiSkillFlag stays
-		/// false and WeaponType stays None for statuses built here.
+		/// Note that WeaponType stays None for statuses built here.
 		/// </summary>
 		public cBattleStatus( eBattleStatus id, int param, int activeTurn, string name,
 							  bool oneShot = false, eElement element = eElement.None, eSex sex = eSex.None, 
@@ -82,6 +81,7 @@ namespace Samurai.App.Common
 			this.m_Activated = false;
 
 			this.m_KunoichiCommandFlag = kunoichiCommandFlag;
+			this.m_KunoichiSkillFlag = kunoichiSkillFlag;
 			this.m_SkillFlag = skillFlag;
 
 			this.m_TimingSkillEffectEnd = timingSkillEffectEnd;
