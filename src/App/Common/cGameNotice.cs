@@ -54,7 +54,7 @@ namespace Samurai.App.Common
 			if( missions > 0 ) {
 				m_GenericUI.KickMissionClear();
 			}
-			foreach(sData e in m_List) {
+			foreach(sData e in m_List.ToArray()) {
 				if( !e.Mission ) {
 					m_GenericUI.ShowCommonDialog( e.Title, e.Text, 3 );
 					// Waits for each dialog to close before opening the next.
