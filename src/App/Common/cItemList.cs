@@ -54,8 +54,8 @@ public class cItemList
 		if( checkCategory( item.Category ) ){
 			cItem entried = getEntried( item.Category , item.ID );
 			if( entried != null ){
-				// The result can go below zero; cleanUp below removes only entries that are
-				// exactly zero.
+				// The result can go below zero; cleanUp below removes entries that are
+				// zero or below.
 				entried.Count -= item.Count;
 			}
 		}
@@ -66,9 +66,8 @@ public class cItemList
 	/// Values that have become zero in Count are deleted.
 	/// </summary>
 	public void cleanUp(){
-		// Only exactly-zero counts are removed; negative entries remain but are hidden from find
-		// and getCategoryList.
-		this.m_List.RemoveAll( x => x.Count == 0 );
+		// Counts of zero or below are removed, so no negative entry remains in the list.
+		this.m_List.RemoveAll( x => x.Count <= 0 );
 	}
 
 	/// <summary>
