@@ -971,8 +971,8 @@ namespace Samurai.App.Common
 			if ( (uint)m_Data.ID != param.ID ) { return false; }
 			
 			// LifeBase is set before Life on purpose: Life's setter caches LifeRate, and both
-			// clamp to LifeMax, which at this point still uses the old Grade because m_Grade is
-			// only assigned at the end of this method.
+			// clamp to LifeMax, which uses the record's Grade assigned just below.
+			this.m_Grade = param.Grade;
 			int tmpLife = (int)param.Life;
 			LifeBase = tmpLife;
 			Life = tmpLife;
@@ -1287,7 +1287,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		public cKunoichiCommandData( cKunoichiCommandData data = null )
 		{
-			// ExtraIcon and EffectLevel are not copied and stay 0 in the copy.
+			// ExtraIcon and EffectLevel are copied along with the other fields.
 			if ( data == null ) return;
 			m_ID             = data.ID;
 			m_Name           = data.Name;
@@ -1301,6 +1301,8 @@ namespace Samurai.App.Common
 			m_Flavor         = data.Flavor;
 			m_TargetElement  = data.TargetElement;
 			m_TargetSex      = data.TargetSex;
+			m_ExtraIcon      = data.ExtraIcon;
+			m_EffectLevel    = data.EffectLevel;
 		}
 		/// <summary>ID</summary>
 		public eKunoichiCommand ID { 
