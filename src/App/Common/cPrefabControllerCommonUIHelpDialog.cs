@@ -67,8 +67,8 @@ namespace Samurai.App.Common{
 	    	}
 
     		yield return cGameManager.StartCoroutine(downLoadWebText(urlname));
-    		// If the text download failed, m_Item may still be null here and instantiateItem reads
-    		// its Length.
+    		// If the text download failed, m_Item may still be null here and instantiateItem builds
+    		// no items.
     		yield return cGameManager.StartCoroutine(instantiateItem(true));
     		Show(0.0f);
     		m_ScrollView.ResetPosition();
@@ -149,7 +149,7 @@ namespace Samurai.App.Common{
 			float y = (p.height / 2) - 4;
 			Transform parent = m_ScrollView.gameObject.transform;
 			
-			for(int i = 0; i < m_Item.Length; i++ ) {
+			for(int i = 0; m_Item != null && i < m_Item.Length; i++ ) {
 				float height;
 				if( m_Item[i].Image ) {
 					m_Item[i].Object = UnityEngine.Object.Instantiate(m_ItemImage) as GameObject;
