@@ -179,7 +179,7 @@ namespace Samurai.App.Common
 		public override void OnDestroy()
 		{
 			// Frees the weapon thumbnail atlas before command buttons are destroyed.
-			releaseAtlas ();
+			cGameManager.StartCoroutine( releaseAtlas () );
 			for( int i = 0; i < m_CommandIcon.Length; i++ )
 			{
 				if( m_CommandIcon[i] != null )
