@@ -145,9 +145,9 @@ namespace Samurai.App.Common
 			int nowExp;
 			int maxExp;
 			GetNowlevelExp( weapon, out nowExp, out maxExp );
-			// At max level both values are 0, so this is 0/0 and gives NaN. Example: now 30 of max
+			// At max level both values are 0, so the gauge is shown empty. Example: now 30 of max
 			// 120 gives a gauge power of 0.25.
-			m_LevelGage.power = nowExp / (float)maxExp;
+			m_LevelGage.power = ( maxExp > 0 ) ? nowExp / (float)maxExp : 0f;
 			cUtility.searchIndexAndSetupComponent<UILabel>( m_Indexer, "LevelRemain", delegate( UILabel text ) {
 				text.text = string.Format( Text.Get( "CommonRankRemain" ), maxExp - nowExp );
 			});
