@@ -677,10 +677,6 @@ namespace Samurai.App.Common
             var elm = m_indexer.getComponent<UISprite>("Element");
 
             elm.spriteName = element;
-
-			ReleaseFigure();
-            m_Kunoichi = m_NextKunoichi;
-            m_NextKunoichi = null;
                 
             var coroutineList = new ArrayList();
             cCoroutine.Pool(kuno.loadAtlas(false), coroutineList);
