@@ -22,6 +22,7 @@ namespace Samurai.App.Common
 
 		private UIPlayTween m_TweenEffect;	// アニメーションをつける際は、このツイーンのプレハブを作る。
 		private cMbUIControlButton m_Button;		// 見えてないけどアイコンのボタン
+		private eBtnInputMode m_ButtonMode;
 
 		private GameObject m_BG_Equip;
 		private GameObject m_BG_UnEquip;
@@ -130,6 +131,7 @@ namespace Samurai.App.Common
 			// A slot that reaches here is treated as released, so the lock image is always
 			// cleared; SetUnLock is the only place that turns it on.
 			CSTransform.SetSafeActive(m_UnRelease, false);
+			m_Button.Mode = m_ButtonMode;
 			CSTransform.SetSafeActive(m_Filter, !bHasAccessory);
 			// Equip and Fusion never show together: Fusion shows only when equipping is not
 			// possible but synth-equip is, and neither shows once an accessory is equipped.
@@ -145,7 +147,7 @@ namespace Samurai.App.Common
 		public void SetUnLock()
 		{
 			CSTransform.SetSafeActive(m_UnRelease, true);
-			// A locked slot disables its own button, and nothing in this class enables it again.
+			// A locked slot disables its own button; SetIconState enables it again.
 			m_Button.Mode = eBtnInputMode.Disable;
 			CSTransform.SetSafeActive(m_Filter, false);
 			CSTransform.SetSafeActive(m_Equip, false);
@@ -196,6 +198,7 @@ namespace Samurai.App.Common
 			m_Equip = indexer.getGameObject("Equip");
 			m_TweenEffect = indexer.getComponent<UIPlayTween>("Effect");
 			m_Button = indexer.getComponent<cMbUIControlButton>("Button");
+			m_ButtonMode = m_Button.Mode;
 			m_Filter = indexer.getGameObject("Filter");
 			m_UnRelease = indexer.getGameObject("UnRelease");
 			m_BG_Equip = indexer.getGameObject("BG_Equip");
