@@ -452,7 +452,7 @@ namespace Samurai.App.Common {
 					}
 					else {
 						this.m_Thumb[i].setButtonMode(eBtnInputMode.Grayout);
-						if( !active ) {
+						if( !active && calc != null ) {
 							// A greyed item that cannot be used here shows which situation it is
 							// for, checking field before battle.
 							if( calc.getPermission( eItemPermission.UseField ) ) {
