@@ -1082,10 +1082,10 @@ namespace Samurai.App.Common
 			// The atom stores the unmasked level, so it can be read in another process whose mask
 			// is different.
 			atom.m_Level = this.Level;
-			// The effective values are saved here: the special effect and ratio when equipped, and
-			// ratio 0 when broken. Loading this atom keeps those values, not the base ones.
-			atom.m_Effect = this.Effect;
-			atom.m_EffectRatio = this.EffectRatio;
+			// The stored base effect and ratio are saved here, unmasked, without special data or
+			// the broken state.
+			atom.m_Effect = this.m_Effect;
+			atom.m_EffectRatio = this.Xor(this.m_EffectRatio);
 			atom.m_Break = this.Break;
 			atom.m_Team = this.m_Team;
 			atom.m_Equip = this.m_Equip;
