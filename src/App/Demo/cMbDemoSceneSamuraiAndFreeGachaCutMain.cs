@@ -666,7 +666,7 @@ namespace Samurai.App.Demo
 
 			// Load 処理の開始要求を発行
 			aMb.printf(GalnovoDemoStringExtensions.Yellow("idList:" + idList.Length));
-			for (int i = 0;i < idList.Length;i++)
+			for (int i = 0;i < idList.Length && i < samruaiDataList.Count;i++)
 			{
 				// samruaiDataList is indexed by the position in idList. A zero id that stopped
 				// collection early leaves fewer entries here than idList has.
