@@ -15,7 +15,7 @@ namespace Samurai.App.Field
 	{
 		/// <summary>
 		/// Command-action or samurai-skill button built by CreateAbilityIcon. It stays null when
-		/// the samurai has neither, and execute then calls Show on it.
+		/// the samurai has neither, and execute then does not show it.
 		/// </summary>
 		cPrefabControllerCommonUICommandSkillButton m_CommandButton		= null;		// 武将スキル/通信共通スキルボタン.
 		cSamurai	m_Samurai			= null;			
@@ -165,7 +165,9 @@ namespace Samurai.App.Field
 			yield return cGameManager.StartCoroutine( sam.loadAtlas() );
 
 			this.Setup();
-			this.m_CommandButton.Show();
+			if( this.m_CommandButton != null ) {
+				this.m_CommandButton.Show();
+			}
 
 			this.Show();
 			this.m_Anim.Play( "UILevelUp" );
