@@ -111,7 +111,7 @@ namespace Samurai.App.Field
 			//それぞれのデッキの情報をデッキ用サムライに設定
 			for(int i = 0; i < this.Unit.Length; ++i){
 				cSamurai deckSamurai = player.Deck.getSamuraiOnReserve( i );	//メインステータスのデッキ情報.
-				if(deckSamurai == null){
+				if(deckSamurai == null || this.Unit[i] == null){
 					continue;
 				}
 				this.Unit[i].SetSamurai(deckSamurai);
