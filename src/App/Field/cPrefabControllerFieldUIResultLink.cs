@@ -102,7 +102,9 @@ namespace Samurai.App.Field
 			m_Kunoichi.spriteName = string.Format ("fd_result_kunoichi_{0:000}", (int)player.ID);
 	
 			//AP設定
-			m_Ap.text = m_Quest.getAP(m_Difficulty).ToString();
+			if (m_Quest != null) {
+				m_Ap.text = m_Quest.getAP(m_Difficulty).ToString();
+			}
 
 			//次シーン選択フラグがたっていたら読み替え
 			if( Samurai.App.Home.cSceneControllerHomeUnitGrowthDetail.CheckFromGrowthDetail() )
