@@ -37,8 +37,8 @@ namespace Samurai.App.Field {
 		}
 
 		/// <summary>
-		/// Returns true only for a positive saved quest ID flagged for resumption. Otherwise it
-		/// wipes every local quest save.
+		/// Returns true only for a positive saved quest ID flagged for resumption. When no positive
+		/// quest ID is saved, it wipes every local quest save.
 		/// </summary>
 		private bool LoadFieldData(out bool isWave)
 		{
@@ -47,10 +47,7 @@ namespace Samurai.App.Field {
 			Param.FieldID = cFieldData.LoadQuestIDLocalStrage(out resumption, out isWave);
 			if(Param.FieldID > 0)
 			{
-				if(resumption)
-				{
-					return true;
-				}
+				return resumption;
 			}
             cFieldData.DeleteLocalStrage(true);
             cContinuousFieldData.DeleteLocalStrage();
@@ -202,6 +199,7 @@ namespace Samurai.App.Field {
 			
 			cFieldData.DeleteLocalStrageForMultiplay();
             cFieldData.DeleteLocalStrage(true);
+            cContinuousFieldData.DeleteLocalStrage();
 
 			// DL情報の更新
 			if(DlcUpdate) {
