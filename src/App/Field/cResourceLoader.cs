@@ -124,6 +124,7 @@ namespace Samurai.App.Field {
 			// This covers every pooled enemy, including those filled by earlier fields, and not
 			// only the parties of this field.
 			foreach(cEnemyData ed in ls){
+				if (ed == null) continue;
 				cpkLoadTargetPath.Add(ed.DeckCpk);
 				ResourceLoadTargetPath.Add(ed.ConverogisouLoadPath);
 			}
