@@ -78,6 +78,7 @@ namespace Samurai.App.Home
 
         public IEnumerator leave(cKunoichi kunoichi, bool force)
         {
+            this.update();
             if (kunoichi.Spa != eSpa.Non)
             {
                 eSpa id = kunoichi.Spa;
