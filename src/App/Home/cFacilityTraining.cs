@@ -139,7 +139,7 @@ namespace Samurai.App.Home
 			// Finds the first higher level whose capacity is bigger than the current one. For
 			// example, capacities 2, 2, 3 from Lv 1 give outLv 3 and Num 1. If none is found, the
 			// loop ends at 20 and gets the last checked capacity.
-			for ( i = Lv+1 ; i < 20 ; i++ )
+			for ( i = Lv+1 ; i <= 20 ; i++ )
 			{
 				Next = getCapacity(id, i);
 				if (Now < Next )
@@ -147,7 +147,7 @@ namespace Samurai.App.Home
 					break;
 				}
 			}
-			outLv = i;
+			outLv = i > 20 ? 20 : i;
 			Num = Next - Now;
 		}
 
