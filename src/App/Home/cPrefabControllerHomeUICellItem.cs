@@ -23,8 +23,8 @@ namespace Samurai.App.Home {
 		
 		public bool Selled {
 			get { return m_Selled; }
-			// Once set this stays true: the setter ignores the assigned value.
-			set { m_Selled = true; }
+			// The setter stores the assigned value.
+			set { m_Selled = value; }
 		}
 
 		public void setMode( eSamuraiSort sort_type ) {
