@@ -234,6 +234,7 @@ namespace Samurai.App.Home
 					// SetPossession reads m_Material[index], so it must run after the slot's item
 					// has been assigned just above.
 					this.SetPossession( i, enough[i] );
+					CSTransform.SetSafeActive( this.m_Possession[i], true );
 				}
 				else
 				{
