@@ -80,7 +80,7 @@ namespace Samurai.App.Home {
 		public IEnumerator CreateItem(eHomeFriendListPhase phase, List<cFriend> friend_list, List<cFriend> requested_list) {
 			ClearCellItem();
 			if (phase == eHomeFriendListPhase.RequestedList) {
-				this.m_FriendList = requested_list;
+				this.m_FriendList = requested_list ?? new List<cFriend>();
 				// Reject-all is disabled for a null or empty request list; SetUpButton disables it
 				// again, so call order decides its final state.
 				m_DenyAllButton.Mode = (this.m_FriendList == null || m_FriendList.Count <= 0) ? eBtnInputMode.Disable : eBtnInputMode.Hold;
