@@ -1130,7 +1130,7 @@ namespace Samurai.App.Home {
 			
 			if (m_ModeIndexOld >= 0)
 			{
-				ResetBannerCM(m_ModeIndex);
+				ResetBannerCM(modeindex);
 			}
 
 			m_Phase = ePhase.None;
