@@ -273,6 +273,7 @@ namespace Samurai.App.Home
                         
                 ho.EndTime = list[i].End;
             }
+            m_GachaCount = list.Count;
             UpdatePointGrid(m_GachaCount);
         }
         public IEnumerator Recreate(List<cGachaOperationData.cGachaListData> list)
@@ -298,8 +299,7 @@ namespace Samurai.App.Home
             // ones, which reuse the same index names, are created.
             yield return null;
 
-            // Create does not set m_GachaCount, so after Create alone the arrow logic sees
-            // whatever count was set earlier.
+            // The count is set before the rebuild so that the arrow logic sees the new list size.
             m_GachaCount = list.Count;
             cResourceManager rm = ParentScene.ResourceManager;
 
