@@ -21,6 +21,7 @@ namespace Samurai.App.Home
 		private bool m_PressCurrentKunoichi;
 
 		private cKunoichi m_Kunoichi;
+		private cKunoichi m_LoadingKunoichi;
 		private cMbUICommonKunoichiLife m_KunoichiLife;
 		private UnityEngine.GameObject m_StaminaParent;
 
@@ -260,11 +261,13 @@ namespace Samurai.App.Home
 		
 		public IEnumerator SetKunoichi(cKunoichi kuno)
 		{
-			if(kuno != m_Kunoichi)
+			if(kuno != m_Kunoichi && m_LoadingKunoichi == null)
 			{
 				// The new atlas is loaded before the old one is released, so a mark is available
 				// while the load runs.
+				m_LoadingKunoichi = kuno;
 				yield return cGameManager.StartCoroutine(kuno.loadMarkAtlas());
+				m_LoadingKunoichi = null;
 				
 				ReleaseMark();
 				m_Kunoichi = kuno;
