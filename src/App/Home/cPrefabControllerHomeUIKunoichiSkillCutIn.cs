@@ -159,7 +159,7 @@ public class cPrefabControllerHomeUIKunoichiSkillCutIn : aPrefabController
 		while(!m_ReserveForceEnd && !cPrefabControllerHomeUIKunoichiSkillCutInItem.isOver )
 			yield return null;
 		base.Hide();
-		while(!m_ReserveForceEnd && !this.IsShow)
+		while(!m_ReserveForceEnd && this.IsShow)
 			yield return null;
 
 		m_AnimationPlaying = false;
