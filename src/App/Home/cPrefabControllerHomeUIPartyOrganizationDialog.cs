@@ -1108,7 +1108,9 @@ namespace Samurai.App.Home {
 				// If another scene is requested, the dialog leaves at once and undoes any
 				// SamuraiAll edits.
 				if (m_NextScene != string.Empty) {
-					ResumeDeck();
+					if (m_CurrentMode == eMode.SamuraiAll) {
+						ResumeDeck();
+					}
 					break;
 				}
 				
