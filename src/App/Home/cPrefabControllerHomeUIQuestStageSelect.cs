@@ -345,6 +345,7 @@ namespace Samurai.App.Home {
 					}
 				} else {
 					if(this.m_Item[m_Current].Press) {
+						m_Quest = m_Item[m_Current].Quest;
 						m_Result = eQuestCommonResult.Next;
 						break;
 					} else if(this.m_Menu.BackPress) {
