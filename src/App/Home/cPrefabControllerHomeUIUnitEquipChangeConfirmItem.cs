@@ -199,7 +199,7 @@ namespace Samurai.App.Home
 				float rate = 0.0f;
 				GameManager.ParamManager.Smith.getNowlevelExp( wp, out nowExp, out maxExp );
 				if ( maxExp > 0 ){ remainExp = maxExp - nowExp; }
-				rate = (float)nowExp / (float)maxExp;
+				if ( maxExp > 0 ){ rate = (float)nowExp / (float)maxExp; }
 
 				//経験値（必要経験値）描画===
 				cUtility.searchIndexAndSetupComponent<UILabel>( m_Indexer, "Exp", 
