@@ -149,7 +149,9 @@ namespace Samurai.App.Home
 		{
 			// サムネイル.
 			for( int an=0; an < m_SamuraiThumb.Length; an++ ) {
-				m_SamuraiThumb[an].Destroy();
+				if( m_SamuraiThumb[an] != null ) {
+					m_SamuraiThumb[an].Destroy();
+				}
 				m_SamuraiThumb[an] = null;
 			}
 			
