@@ -1715,6 +1715,7 @@ namespace Samurai.App.Home
 			
 			loader.Release();
 
+			if( cancelLoad ) yield break;
 
             // ボイスキューシートの読み込み
             if (m_Samurai.Data.FeedType == eFeedType.Samurai)
@@ -1722,6 +1723,7 @@ namespace Samurai.App.Home
                 yield return cGameManager.StartCoroutine(SoundManager.LoadCueSheet(m_Samurai.Data.CueSheetName, false));
             }
 
+            this.StopVoice();
             this.PlayVoice();
         }
 
@@ -1751,7 +1753,6 @@ namespace Samurai.App.Home
                 this.m_SamuraiActor_GradeUp.setRimLightParam(this.m_Env.RimColor, this.m_Env.RimPower);
                 this.m_SamuraiActor_GradeUp.setOutlineParam(this.m_Env.OutlineColor, this.m_Env.OutlinePower);
                 this.m_SamuraiActor_GradeUp.changeAlpha(0, 0);
-                this.m_SamuraiActor_GradeUp.gameObject.transform.Rotate(new Vector3(0, samurai.Data.RotateY, 0));
             }
 			this.m_gradupActorLoading = false;
 
