@@ -422,7 +422,7 @@ namespace Samurai.App.Home
 			int maxExp = 0;
 			GetNowlevelExp(weapon, out nowExp, out maxExp);
 
-			m_ExpGauge.power = (float)nowExp / (float)maxExp;
+			m_ExpGauge.power = (maxExp > 0) ? (float)nowExp / (float)maxExp : 0f;
 
 			// 経験値.
 			cUtility.searchIndexAndSetupComponent<UILabel>(this.m_Indexer, "Exp", (text) =>
@@ -497,7 +497,7 @@ namespace Samurai.App.Home
 			if (weapon.CheckLevelMax())
 			{
 				// At max level both values are zero, so callers must treat max 0 as "no gauge".
-				// The demo loop stops on it, while UpdateExpGauge divides by it.
+				// The demo loop stops on it, and UpdateExpGauge shows an empty gauge for it.
 				now = max = 0;
 				return;
 			}
