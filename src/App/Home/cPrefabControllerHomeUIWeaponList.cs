@@ -964,9 +964,9 @@ namespace Samurai.App.Home
 						while( GenericUI.IsShowDialog == true ){ yield return null; }
 					}
 
-					// Set once the server call returns, whatever the response code, so the result
+					// Set only when the server reports success, so the result
 					// dialog and list cleanup follow.
-					sell_done = true;
+					sell_done = ( server.ResponseCode == eApiResponseCode.OK );
 					break;
 				}
 				else if( sell_dlg.PressNo == true || BackButton == true ) {
