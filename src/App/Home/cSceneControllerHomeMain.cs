@@ -394,6 +394,7 @@ namespace Samurai.App.Home {
 					// Once the character's life is back to full after a turn change, the spa
 					// result is set up and shown again.
 					if(m_Player.Kunoichi.Life == m_Player.Kunoichi.LifeMax) {
+						m_isWaitPlayCureVoice = false;
                         yield return cGameManager.StartCoroutine(m_SpaResult.setupSpaResult(this));
 						yield return cGameManager.StartCoroutine(m_SpaResult.showSpaResult());
 					}
