@@ -786,10 +786,14 @@ namespace Samurai.App.Home
 
             Transform lightTransform = detailRoot.transform.Find("light");
 
-            // The light is created only once per root; on later calls m_Env keeps its earlier
-            // value, which the actor setup relies on.
+            // The light is created only once per root; on later calls only m_Env is fetched,
+            // which the actor setup relies on.
             if (lightTransform != null)
             {
+                if (m_Env == null)
+                {
+                    m_Env = GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
+                }
                 return;
             }
 
@@ -933,6 +937,7 @@ namespace Samurai.App.Home
                     while (cCoroutine.Run(corList)) yield return null;
 
                     m_KunoichiLife.setKunoichi(player.Kunoichi);
+                    m_Entry.ActorKunoichi = m_KunoichiActor;
                     prev.releaseMarkAtlas();
                 }
 
@@ -1182,10 +1187,9 @@ namespace Samurai.App.Home
             public void SetRoom(ArrayList list)
             {
                 cGameParamManager pm = cGameManager.GetInstance().ParamManager;
-                // The lookup passes MultiID into the same getter that Load indexes by position, so
-                // rooms are only attached when that call returns data; otherwise m_RoomList stays
-                // null and RoomList reports null.
-                cMultiplayQuestData mlq = pm.getMultiplayQuestData(MultiID);
+                // Rooms are attached for the quest held in Multi; when Multi is null m_RoomList
+                // stays null and RoomList reports null.
+                cMultiplayQuestData mlq = Multi;
                 if (mlq != null)
                 {
                     m_RoomList = new List<cMultiRoom>();
