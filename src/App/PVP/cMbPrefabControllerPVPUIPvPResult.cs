@@ -145,7 +145,7 @@ namespace Samurai.App.PVP
             }
 
             // Titles with no reward items get no list, so m_rewardItems can be shorter than
-            // RankUpReward, while ShowDialog indexes it by the RankUpReward position.
+            // RankUpReward; ShowDialog skips those titles and keeps its own index.
             foreach (cPvpTitleReward ruReward in ApiInfo.RankUpReward)
             {
                 if (ruReward.Reward.Length <= 0)
@@ -458,13 +458,16 @@ namespace Samurai.App.PVP
         {
             if (m_rankUpDialog != null)
             {
-                // Indexed by RankUpReward position; see the note on the loop that builds
+                // Indexed separately from RankUpReward; see the note on the loop that builds
                 // m_rewardItems.
+                int itemIndex = 0;
                 for (int i = 0; i < ApiInfo.RankUpReward.Length; ++i)
                 {
+                    if (ApiInfo.RankUpReward[i].Reward.Length <= 0)
+                        continue;
                     int id = ApiInfo.RankUpReward[i].ID;
                     string title = GameManager.ParamManager.PvPData.GetTitle(id);
-                    yield return StartCoroutine(ShowRankUpDialog(title, m_rewardItems[i].ToArray()));
+                    yield return StartCoroutine(ShowRankUpDialog(title, m_rewardItems[itemIndex++].ToArray()));
                 }
             }
             if (m_rankPointRewardDialog != null)
