@@ -254,6 +254,7 @@ namespace Samurai.App.Tower
 				if( end ){
 					break;
 				}
+				yield return null;
 			}
 			
 			m_CommonMenu.setDifficultyDisplay( false );
@@ -372,7 +373,8 @@ namespace Samurai.App.Tower
 			// ライト.
 			// ライト初期化.
 			Transform trans = root.transform.Find( "light" );
-			// The light is created only once per root, and m_Env is assigned only in this branch.
+			m_Env = this.GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
+			// The light is created only once per root.
 			if( trans == null )
 			{
 				GameObject light = new GameObject("light");
@@ -384,7 +386,6 @@ namespace Samurai.App.Tower
 				lightCom.cullingMask = LayerMask.GetMask( new string[1]{ layer.ToString() } );
 				lightCom.transform.position = ActorLightPosition;
 				
-				m_Env = this.GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
 				m_Env.apply( lightCom );
 			}
 		}
