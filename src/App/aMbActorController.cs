@@ -231,8 +231,9 @@ namespace Samurai.App {
 		{
 			// Reserved particles not attached by rotation are moved to their anchor transform's
 			// position every frame, so they follow position only and keep their own rotation. A
-			// container whose controller has been destroyed without RemoveReservedParticle stays
-			// in this list.
+			// container whose controller has been destroyed without RemoveReservedParticle is
+			// dropped from this list here.
+			m_ReservedParticleInstances.RemoveAll( x => x.Controller == null );
 			foreach( var iter in m_ReservedParticleInstances )
 			{
 				var controller = iter.Controller;
