@@ -2482,9 +2482,11 @@ namespace Samurai.App
                 }
                 else
                 {
-                    // On a re-check the same notice may be added again, so duplicates can build up
-                    // in the list.
-                    this.m_MissionClearNoticeList.Add(n);
+                    // On a re-check the same notice is kept only once in the list.
+                    if (!this.m_MissionClearNoticeList.Contains(n))
+                    {
+                        this.m_MissionClearNoticeList.Add(n);
+                    }
                 }
             }
         }
@@ -2582,7 +2584,8 @@ namespace Samurai.App
             cResourceManager resourceManager = cResourceManager.GetInstance();
             Common.cPrefabControllerCommonUIKunoichiIntimacyLvUpDialog dialog = null;
 
-            foreach (var notice in m_IntimateNoticeList)
+            var pendingNotices = m_IntimateNoticeList.ToArray();
+            foreach (var notice in pendingNotices)
             {
                 int kunoichiID = notice.ValuesA[0];
                 int uniqueID = notice.ValuesA[1];
@@ -2635,8 +2638,8 @@ namespace Samurai.App
                 // stays correct for that display.
                 kuno.UpdateIntimacy((Common.eSamurai)uniqueID, intimate);
             }
-            // The queue is cleared whether or not each entry was shown.
-            m_IntimateNoticeList.Clear();
+            // The entries taken for this pass are removed whether or not each was shown.
+            m_IntimateNoticeList.RemoveAll(x => pendingNotices.Contains(x));
 
             if (dialog != null)
             {
