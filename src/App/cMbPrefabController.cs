@@ -432,7 +432,7 @@ public class cMbPrefabController : MonoBehaviour
 
 		//IOAnimationがない場合
 		if( this.m_inOutAnimeList.Count == 0 ) {
-			m_backupPosZ = this.gameObject.transform.position.z;
+			m_backupPosZ = this.gameObject.transform.localPosition.z;
 			// With no animation, the piece is hidden by moving it to local Z -10000, and its Z
 			// position is saved for Show.
 			CSTransform.SetLocalZ( this.gameObject.transform, -10000.0f );
