@@ -40,7 +40,7 @@ namespace Samurai.Network
 		{
 			string json = "";
 			json += "{";
-			json += "\"body\":\"" + m_body.ToString() + "\",";
+			json += "\"body\":" + MiniJSON.Json.Serialize(m_body.ToString()) + ",";
 			json += "\"body_img_url\":\"" + m_body_img_url.ToString() + "\",";
 			json += "\"img_width\":" + m_img_width.ToString() + ",";
 			json += "\"img_height\":" + m_img_height.ToString() + ",";
@@ -117,7 +117,7 @@ namespace Samurai.Network
 			json += "\"priority\":" + m_priority.ToString() + ",";
 			json += "\"published_at\":\"" + m_published_at.ToString() + "\",";
 			json += "\"last_updated_at\":\"" + m_last_updated_at.ToString() + "\",";
-			json += "\"title\":\"" + m_title.ToString() + "\",";
+			json += "\"title\":" + MiniJSON.Json.Serialize(m_title.ToString()) + ",";
 			json += "\"title_img_url\":\"" + m_title_img_url.ToString() + "\",";
 			// Each body is written through its own Serialize as a nested object inside the array.
 			json += "\"bodies\":" + Serialize_ObjectArr(m_bodies) + ",";
