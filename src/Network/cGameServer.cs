@@ -1553,8 +1553,8 @@ namespace Samurai.Network
 				{
 					// The money path charges the market's own update cost rather than a
 					// server-returned balance. Note that subMoney takes an amount spent, so this
-					// value is Money minus that cost.
-					int submoney = m_GameParamManager.Player.Money - mkt.GetUpdateCost ();
+					// value is that cost.
+					int submoney = mkt.GetUpdateCost ();
 					subMoney(submoney);
 				}
 				else if (res.param.Currency == (uint)eShopCurrency.Gem)
@@ -1565,7 +1565,7 @@ namespace Samurai.Network
 				else if (res.param.Currency == (uint)eShopCurrency.Medal)
 				{
 					// The medal path uses the same local cost rule as the money path above.
-					int medal = m_GameParamManager.Player.Medal - mkt.GetUpdateCost ();
+					int medal = mkt.GetUpdateCost ();
 					subMedal(medal);
 				}
 				mkt.setStock(res.item,res.param);
