@@ -187,6 +187,7 @@ namespace Samurai.Network
             GameObject obj2 = GameObject.Find(this.MonitorName);
             if (obj2 != null)
             {
+                obj2.SetActive(false);
                 UnityEngine.Object.Destroy(obj2);
             }
             return;
