@@ -55,15 +55,19 @@ namespace Samurai.SDebug
 				{
 					if (m_Stream.DataAvailable)
 					{
-						// ReadLine blocks the main thread until a whole line arrives, even when
-						// DataAvailable has reported only part of it.
-						string resMsg = m_Reader.ReadLine();
-						m_Log.Add(resMsg);
-						int over_line = m_Log.Count - MAX_LINE;
-						if (over_line > 0)
+						do
 						{
-							m_Log.RemoveRange(0, over_line);
+							// ReadLine blocks the main thread until a whole line arrives, even when
+							// DataAvailable has reported only part of it.
+							string resMsg = m_Reader.ReadLine();
+							m_Log.Add(resMsg);
+							int over_line = m_Log.Count - MAX_LINE;
+							if (over_line > 0)
+							{
+								m_Log.RemoveRange(0, over_line);
+							}
 						}
+						while (m_Reader.Peek() >= 0);
 					}
 					yield return new WaitForSeconds(0.5f);
 				}
