@@ -377,9 +377,7 @@ namespace Samurai.Sound
 		/// <param name="DLCDownloadMode">DLCコンテンツのダウンロードだけを行うフラグ。falseの場合は通常のACBロードを行います。</param>
         IEnumerator LoadCueSheetPrivateProcess(string name, bool DLCDownloadMode = false)
         {
-            // Every exit below must undo this increment. The bind-error exit returns without
-            // decrementing, so one failed bind leaves the counter above zero for the rest of the
-            // run.
+            // Every exit below must undo this increment.
             m_QueSheetIsLoadingCounter++;
 
             // 管理クラスにつめる
@@ -409,9 +407,10 @@ namespace Samurai.Sound
                 {
                     string url = string.Empty;
                     // In download-only mode, a file that is already cached needs nothing further,
-                    // so the entry stays in m_CueSheets with no binder and no CriAtom cue sheet.
+                    // so the entry is taken out of m_CueSheets again.
                     if( DLCDownloadMode == true && rmng.IsExistsCPKFromPathCache(data_name) == true )
                     {
+                        m_CueSheets.Remove(myCueSheet);
                         m_QueSheetIsLoadingCounter--;
                         yield break;
                     }
@@ -440,9 +439,10 @@ namespace Samurai.Sound
 					}
 
                     // Download-only mode stops once the file is fetched. The sheet is never bound
-                    // or added to CriAtom, but it stays in m_CueSheets with one reference.
+                    // or added to CriAtom, so it is taken out of m_CueSheets again.
                     if( DLCDownloadMode == true )
                     {
+                        m_CueSheets.Remove(myCueSheet);
                         m_QueSheetIsLoadingCounter--;
                         yield break;
                     }
@@ -461,6 +461,7 @@ namespace Samurai.Sound
                     if (bindRequest.error != null)
                     {
                         Debug.LogError("sound cue sheet load error! : " + bindRequest.error);
+                        m_QueSheetIsLoadingCounter--;
                         yield break;
                     }
 
@@ -1486,10 +1487,9 @@ namespace Samurai.Sound
         {
             get
             {
-                // Reports loading only while both counters are above zero at once, so a load that
-                // is still binding but has not yet reached preload makes this false, and
-                // LoadCueSheetProcess then returns without waiting for it.
-                return m_QueSheetIsLoadingCounter > 0 && m_CueSheetPreloadCounter > 0;
+                // Reports loading while either counter is above zero, so a load that is still
+                // binding or preloading keeps LoadCueSheetProcess waiting.
+                return m_QueSheetIsLoadingCounter > 0 || m_CueSheetPreloadCounter > 0;
             }
         }
 
