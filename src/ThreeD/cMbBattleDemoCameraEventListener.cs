@@ -1855,6 +1855,8 @@ namespace Samurai.ThreeD
         /// </summary>
         private void OnCreateReservedParticlePoint_imp(string label)
         {
+            if (m_ParticleNode == null) return;
+
             GameObject node = m_ParticleNode.gameObject;
 
             foreach (cReservedParticle p in this.ReservedParticleList)
