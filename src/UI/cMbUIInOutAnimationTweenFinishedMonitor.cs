@@ -42,9 +42,8 @@ namespace Samurai.UI
         {
           if (com != null)
           {
-            // Every existing onFinished delegate is cleared, including on disabled tweens, and
-            // those delegates will no longer fire.
-            com.onFinished.Clear();
+            // Only this monitor's own callback is removed; other onFinished delegates are kept.
+            EventDelegate.Remove(com.onFinished, this.TweenCallback);
             if (com.enabled)
             { // アクティブがついているもののみを対象にします。
               com.AddOnFinished(this.TweenCallback);
@@ -54,13 +53,16 @@ namespace Samurai.UI
         }
       });
       m_play = true;
+      if (m_TweenCounter <= 0)
+      {
+        this.TweenCallback();
+      }
     }
     protected override void TweenCallback()
     {
       m_TweenCounter--;
 
-      // With zero counted tweens no callback ever arrives, so m_play stays true and FinishAnim
-      // never runs.
+      // With zero counted tweens Play calls this directly, so FinishAnim still runs.
       if (m_TweenCounter <= 0)
       {
         m_play = false;
