@@ -707,7 +707,7 @@ namespace Samurai
 			ResourceManager.InitExistsFromPathCache();
 
 			List<cDlcManifest> crcs = ResourceManager.getDlcManifestList();
-			if (crcs == null) { yield break; }
+			if (crcs == null) { Release(); yield break; }
 
 			ArrayList downloadCrcs = new ArrayList();
 			foreach ( var crc in crcs )
