@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Samurai
@@ -251,8 +252,16 @@ namespace Samurai
 					foreach (string pArg in pArgs)
 					{
 						var elem = pArg.Trim().ToCharArray();
+						if (elem.Length == 0)
+						{
+							return 0;
+						}
 						if (isOperator(elem[0]))
 						{
+							if (pStackPos < 2)
+							{
+								return 0;
+							}
 							// The right operand is popped first, so operate receives (left,
 							// right); for "6/3" that is 6/3=2, not 3/6.
 							--pStackPos;
@@ -265,7 +274,7 @@ namespace Samurai
 						}
 						else
 						{
-							pStack[pStackPos] = decimal.Parse(pArg.Trim());
+							pStack[pStackPos] = decimal.Parse(pArg.Trim(), CultureInfo.InvariantCulture);
 							++pStackPos;
 						}
 					}
@@ -290,8 +299,16 @@ namespace Samurai
 					foreach (string pArg in pArgs)
 					{
 						var elem = pArg.Trim().ToCharArray();
+						if (elem.Length == 0)
+						{
+							return 0;
+						}
 						if (isOperator(elem[0]))
 						{
+							if (pStackPos < 2)
+							{
+								return 0;
+							}
 							--pStackPos;
 							var res1 = decimal.Floor((decimal)pStack[pStackPos]);
 							--pStackPos;
@@ -302,7 +319,7 @@ namespace Samurai
 						}
 						else
 						{
-							pStack[pStackPos] = decimal.Floor(decimal.Parse(pArg.Trim()));
+							pStack[pStackPos] = decimal.Floor(decimal.Parse(pArg.Trim(), CultureInfo.InvariantCulture));
 							++pStackPos;
 						}
 					}
