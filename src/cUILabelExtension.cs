@@ -154,6 +154,7 @@ public static class cUILabelExtension
 				}
 
 				xs.Add( x1 );
+				sb.Append( text.Substring( i, symbol.length ) );
 				x += NGUIText.finalSpacingX + symbol.advance * NGUIText.fontScale;
 				i += symbol.length - 1;
 				prev = 0;
@@ -311,6 +312,10 @@ public static class cUILabelExtension
 		if ( text[index] == ']' )
 		{
 			index = SkipSymbol( text, index );
+			if ( index < 0 )
+			{
+				return false;
+			}
 		}
 
 		foreach ( var item in interdictionText )
@@ -331,7 +336,7 @@ public static class cUILabelExtension
 	static int SkipSymbol( string text, int index )
 	{
 		bool exist = true;
-		while ( true == exist )
+		while ( true == exist && index >= 0 )
 		{
 			if ( ']' == text[index] )
 			{
@@ -339,6 +344,11 @@ public static class cUILabelExtension
 				for ( int i = 1 ; i < SYMBOL_PARAM_MAX ; i++ )
 				{
 					var id = index - i;
+					if ( id < 0 )
+					{
+						exist = false;
+						break;
+					}
 					if ( NGUIText.ParseSymbol( text, ref id ) )
 					{
 						index -= i;
