@@ -735,7 +735,7 @@ namespace Samurai.App.Battle
 			{
 				return;
 			}
-			int removeCount = this.m_ActiveSamuraiSkillDataList.Count - 1 - index;
+			int removeCount = this.m_ActiveSamuraiSkillDataList.Count - index;
 			if (removeCount <= 0)
 			{
 				return;
@@ -781,7 +781,7 @@ namespace Samurai.App.Battle
 			{
 				return;
 			}
-			int removeCount = this.m_ActiveEnemySkillDataList.Count - 1 - index;
+			int removeCount = this.m_ActiveEnemySkillDataList.Count - index;
 			if (removeCount <= 0)
 			{
 				return;
