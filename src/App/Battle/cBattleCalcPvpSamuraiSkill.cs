@@ -2453,7 +2453,7 @@ namespace Samurai.App.Battle
                     // 対象が自陣の武将
                     for (int i = 0; i < targetSamuraiList.Count; ++i)
                     {
-                        if (FeedbackSupport(targetSamuraiList[i], targetDeck, targetConditionList[i], targetSamuraiList, targetConditionList, queue, support.SamuraiSkill))
+                        if (FeedbackSupport(targetSamuraiList[i], targetDeck, targetConditionList[i], new List<cSamurai> { actorSamurai }, new List<cSamuraiActionCondition> { actorCondition }, queue, support.SamuraiSkill))
                         {
                             result = true;
                         }
