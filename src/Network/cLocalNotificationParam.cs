@@ -32,8 +32,8 @@ namespace Samurai.Network {
 			// ToString() called on it.
 			string json = "";
 			json += "{";
-			json += "\"title\":\"" + m_title.ToString() + "\",";
-			json += "\"content\":\"" + m_content.ToString() + "\",";
+			json += "\"title\":" + MiniJSON.Json.Serialize(m_title.ToString()) + ",";
+			json += "\"content\":" + MiniJSON.Json.Serialize(m_content.ToString()) + ",";
 			json += "\"time\":\"" + m_time.ToString() + "\",";
 			// tag is written without quotes, so it goes back through Cast<int>.
 			json += "\"tag\":" + m_tag.ToString() + ",";
