@@ -147,7 +147,7 @@ namespace Samurai
 				public override void OnDestroy()
 				{
 					//あればアトラスのアンロード
-					m_Thumb.releaseAtlas();
+					cGameManager.StartCoroutine(m_Thumb.releaseAtlas());
 				}
 				
 
