@@ -440,7 +440,7 @@ namespace Samurai.App.Demo
             // displayPrizeID starts at -1, so the first call moves to prize 0. Once it reaches the
             // last index it stays there, but the state list and detail display are still
             // refreshed.
-            if (GalnovoDemoDataPool.ItemGacha_ItemId.Length - 1 > displayPrizeID)
+            if (samruaiDataList.Count - 1 > displayPrizeID)
             {
                 displayPrizeID++;
                 updataMirrorColorId = 0;
