@@ -386,7 +386,7 @@ namespace Samurai.App.Home
             }
 
             // Worked number: 150 of 600 gives a gauge power of 0.25.
-            rate = nowExp / (float)maxLvExp;
+            rate = (maxLvExp > 0) ? nowExp / (float)maxLvExp : 0f;
 
             cUtility.searchIndexAndSetupComponent<cMbUIParallelogramSprite>(m_Indexer, "Gauge", (spr)=> {
                 spr.power = rate;
