@@ -1047,7 +1047,7 @@ namespace Samurai.App.Home
 
 			// The bundle is unloaded with false, so the instantiated actor keeps its assets.
 			ab.Unload(false);
-			// Relies on m_Env, which InitializeLayer assigns when it creates the light.
+			// Relies on m_Env, which InitializeLayer assigns.
 			actor.setRimLightParam(m_Env.RimColor , m_Env.RimPower);
 			actor.setOutlineParam(m_Env.OutlineColor , m_Env.OutlinePower);
 
@@ -1096,6 +1096,7 @@ namespace Samurai.App.Home
 
 			// ライト生成
 			Transform obj_light = work.transform.Find("light");
+			m_Env = GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
 			// The light is created only once per Detail3D root, and a later call reuses it.
 			if (obj_light == null)
 			{
@@ -1107,7 +1108,6 @@ namespace Samurai.App.Home
 				// The light affects only objects on the Detail3D layer.
 				light.cullingMask = LayerMask.GetMask(workLayer.ToString());
 				light.transform.position = ActorLightPosition;
-				m_Env = GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
 				m_Env.apply(light);
 			}
 		}
