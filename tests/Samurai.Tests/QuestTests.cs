@@ -55,6 +55,19 @@ namespace Samurai.Tests
 			TapUntil("UIQuestEntry/Entry", () => GameFixture.Scene != "HomeQuestSelect");
 		}
 
+		// The stage list opens centred on the part's stage: one tap on it, with no swipe first, opens its entry.
+		[Fact]
+		public void OneTapOnTheCentredStageWithNoSwipeFirstOpensTheQuestsEntry()
+		{
+			Reach("HomeQuestSelect?Argument=0");
+			TapUntil("UIScenarioPartSelect/Grid/0", () => GameObject.Find("UIQuestStageItem/Back") != null);
+			// The list settles on its stage, as a player waits for it, and the stage is tapped once.
+			GameFixture.RunUntil(() => false, 3);
+			GameFixture.Tap("UIQuestStageItem/Back");
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find("UIQuestEntry/Entry") != null, 10), "no entry after the tap in " + GameFixture.Scene);
+			GameFixture.Home();
+		}
+
 		static System.Collections.IEnumerator Sync(System.Collections.IEnumerator sync, System.Action done)
 		{
 			yield return cGameManager.StartCoroutine(sync);
