@@ -195,6 +195,24 @@ namespace Samurai.Tests
 			Assert.Equal(new uint[] { leader, 0, 0, 0 }, deck);
 		}
 
+		// An all-members edit taken with Ok, then one slot opened and left by the global menu's home: the party keeps its
+		// leader (the all-members backup, emptied after the Ok, is not put back). The server keeps it either way: an empty
+		// party is not sent (cGameServer.setDeck).
+		[Fact]
+		public void ASlotLeftForHomeAfterAnAllMembersEditKeepsThePartysLeader()
+		{
+			Open("HomePartyOrganization");
+			uint leader = global::GameServer.Player.Current.Decks[0][0];
+			GameFixture.RunUntil(() => false, 2);
+			GameFixture.TapWhenShown("UIPartyOrganization/Btn_BatchSelect");
+			GameFixture.TapWhenShown("UIPartyOrganizationDialog/Btn_Ok");
+			GameFixture.TapWhenShown("UIPartyOrganization/Btn_Samurai02");
+			GameFixture.TapWhenShown("UIPartyOrganization/Btn_Menu");
+			GameFixture.TapWhenShown("UIGenericMenu/Btn_Home");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 10), "scene " + GameFixture.Scene);
+			Assert.Equal(leader, cGameManager.GetInstance().ParamManager.Player.getDeck(0).getSamurai(0)?.Serial ?? 0);
+		}
+
 		[Fact]
 		public void TheWeaponListListsTheSamuraiWeaponsButNotTheKunoichiOnes()
 		{
