@@ -57,8 +57,15 @@ namespace Samurai.Tests
 			GameFixture.RunUntil(() => false, 3);	// the accessories' grade-up animation, then a tap closes the grade-up display
 			Input.InjectTap(10, 10);
 			GameFixture.RunUntil(() => false, 2);
+			// Home takes the player from the server again when its sync is reset (as the title's sign-in does): the
+			// kunoichi made from the server's record at grade 1 has its life against the grade-1 maximum.
+			Samurai.Network.cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
+			server.initialize();
 			GameFixture.Tap("UIKunoichiDetailCommon/ReturnButton");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Scene == "HomeMain", 20), "scene: " + GameFixture.Scene);
+			Assert.True(GameFixture.RunUntil(server.checkSyncPlayer, 20), "home took no player from the server");
+			cKunoichi synced = cGameManager.GetInstance().ParamManager.Player.KunoichiList.Find(k => (uint)k.ID == kunoichi.ID);
+			Assert.Equal((float)kunoichi.Life / synced.LifeMax, synced.LifeRate, 3);
 		}
 
 		[Fact]
