@@ -308,8 +308,8 @@ namespace Samurai.App.Home
 			}
 
 			// スロット拡張じゃなかったら、表示しない.
-			if ( (data.ID != (int)eIXTEVIK_ShopProductIDBeforeV1_8.SlotIncrementForOnlySamurai) &&
-			     (data.ID != (int)eIXTEVIK_ShopProductIDBeforeV1_8.SlotIncrementUpper) ) {
+			if ( (data.ID != (int)eShopProductIDBeforeV1_8.SlotIncrementForOnlySamurai) &&
+			     (data.ID != (int)eShopProductIDBeforeV1_8.SlotIncrementUpper) ) {
 				return;
 			}
 

@@ -2,7 +2,7 @@ namespace Samurai.App.Home.MyPageStore {
 	/// <summary>
 	/// v1.8より前のショップ商品ID (compared with cShopItemData.ID). The slot increments change the confirm dialog's caption.
 	/// </summary>
-	public enum eIXTEVIK_ShopProductIDBeforeV1_8 {
+	public enum eShopProductIDBeforeV1_8 {
 		None = 0,
 		SlotIncrementForOnlySamurai,
 		SlotIncrementUpper,
