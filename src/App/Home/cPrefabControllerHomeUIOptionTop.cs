@@ -17,7 +17,7 @@ namespace Samurai.App.Home
 			PurchaseLogDlg,
 			TermsOfUseDlg,
 			PrivacyPolicyDlg,
-			BRIVOVIALegalNoticeDlg,
+			SCTLegalNoticeDlg,
 			SOFLegalNoticeDlg,
 			Copyright,
 			Credits,

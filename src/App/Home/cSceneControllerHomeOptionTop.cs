@@ -158,7 +158,7 @@ namespace Samurai.App.Home
 							yield return cGameManager.StartCoroutine( executePrivacyPolicy() );
 							isBreak = false;
 							break;	
-						case cPrefabControllerHomeUIOptionTop.Button.BRIVOVIALegalNoticeDlg:
+						case cPrefabControllerHomeUIOptionTop.Button.SCTLegalNoticeDlg:
 							yield return cGameManager.StartCoroutine( executeLegalSCT() );
 							isBreak = false;
 							break;	
