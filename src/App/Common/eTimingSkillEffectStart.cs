@@ -1,6 +1,6 @@
 namespace Samurai.App.Common {
 	/// <summary>
-	/// Named by the extern-enum using aliases of cSceneControllerBattleMain.11.cs; no member is used.
+	/// Named by the extern-enum using aliases of cSceneControllerBattleMain.MultiInputAndPvp.cs; no member is used.
 	/// </summary>
 	public enum eTimingSkillEffectStart {
 		None = 0,
