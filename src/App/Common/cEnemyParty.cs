@@ -27,7 +27,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		public enum eStat {
 			NORMAL,
-			LOTUSWORTH,
+			TRAVERSED,
 			HELP,
 			HELP2,
 		}

@@ -104,8 +104,8 @@ namespace Samurai.App.Field {
 						em.converogisoupath = tmp + "_1";
 					}
 					// On a field that has already been traversed, every main enemy gets the
-					// LOTUSWORTH state in place of the party's own state.
-					ed.stat = fd.Traversed ? cEnemyParty.eStat.LOTUSWORTH : party.Stat;
+					// TRAVERSED state in place of the party's own state.
+					ed.stat = fd.Traversed ? cEnemyParty.eStat.TRAVERSED : party.Stat;
 				}
 				foreach (cEnemyParty.cEnemyMember em in party.EHELP1) {
 					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
