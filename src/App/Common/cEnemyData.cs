@@ -774,7 +774,7 @@ namespace Samurai.App.Common
 		}
 
 		// 2Dのアクター (アトラス) のパス
-		public string ConverogisouLoadPath {
+		public string Actor2DLoadPath {
 			get {
 				return "Actor2D/" + PrefabNameActor2DPath;
 			}

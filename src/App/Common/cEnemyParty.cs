@@ -35,7 +35,7 @@ namespace Samurai.App.Common
 		/// <summary>
 		/// パーティの1体 (フィールドの読み込み cResourceLoader が使う). nations はアイコンの id
 		/// (先頭が本人), nationLv1 はレベル, fortressCpk / deckResourcePath は読み込むパス.
-		/// converogisoupath は cResourceLoader が決める2Dのパス.
+		/// actor2DPath は cResourceLoader が決める2Dのパス.
 		/// </summary>
 		public class cEnemyMember {
 			public eEnemy	id;
@@ -43,7 +43,7 @@ namespace Samurai.App.Common
 			public int		nationLv1;
 			public string	fortressCpk;
 			public string	deckResourcePath;
-			public string	converogisoupath;
+			public string	actor2DPath;
 		}
 
 		private bool			m_BossFlag;

@@ -95,13 +95,13 @@ namespace Samurai.App.Field {
 					// when no slot is empty.
 					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
 					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.Nations[0]));
-					em.converogisoupath = ed.ConverogisouLoadPath;
+					em.actor2DPath = ed.Actor2DLoadPath;
 					// A second enemy with the same path gets "_1" appended so the two entries stay
 					// distinct. Only one suffix is ever added, so a third copy gets the same "_1"
 					// name.
-					if(!ResourceLoadTargetPath.Add(em.converogisoupath)){
-						string tmp = em.converogisoupath;
-						em.converogisoupath = tmp + "_1";
+					if(!ResourceLoadTargetPath.Add(em.actor2DPath)){
+						string tmp = em.actor2DPath;
+						em.actor2DPath = tmp + "_1";
 					}
 					// On a field that has already been traversed, every main enemy gets the
 					// TRAVERSED state in place of the party's own state.
@@ -110,13 +110,13 @@ namespace Samurai.App.Field {
 				foreach (cEnemyParty.cEnemyMember em in party.EHELP1) {
 					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
 					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.Nations[0]));
-					em.converogisoupath = ed.ConverogisouLoadPath;
+					em.actor2DPath = ed.Actor2DLoadPath;
 					ed.stat = cEnemyParty.eStat.HELP;
 				}
 				foreach (cEnemyParty.cEnemyMember em in party.EHELP2) {
 					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
 					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.Nations[0]));
-					em.converogisoupath = ed.ConverogisouLoadPath;
+					em.actor2DPath = ed.Actor2DLoadPath;
 					ed.stat = cEnemyParty.eStat.HELP2;
 				}
 			}
@@ -126,7 +126,7 @@ namespace Samurai.App.Field {
 			foreach(cEnemyData ed in ls){
 				if (ed == null) continue;
 				cpkLoadTargetPath.Add(ed.DeckCpk);
-				ResourceLoadTargetPath.Add(ed.ConverogisouLoadPath);
+				ResourceLoadTargetPath.Add(ed.Actor2DLoadPath);
 			}
 
 			foreach(cWeaponData wd in pm.Player.Deck.AllWeaponData){
