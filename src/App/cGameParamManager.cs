@@ -451,10 +451,10 @@ namespace Samurai.App
         /// (cGameManager.CacheLoadingPool) に無ければ slot の位置 (プールに無い slot なら末尾) に入れて返す.
         /// slot に null を渡すとプールの空き (null) に入る.
         /// </summary>
-        public Common.cEnemyData initEnemyData( Common.eEnemy id, int[] nations, int level, Common.cEnemyData slot )
+        public Common.cEnemyData initEnemyData( Common.eEnemy id, int[] iconIds, int level, Common.cEnemyData slot )
         {
             Common.cEnemyData data = getEnemyData( id );
-            data.Nations = nations;
+            data.IconIds = iconIds;
             List<Common.cEnemyData> pool = cGameManager.GetInstance().CacheLoadingPool;
             if ( !pool.Contains( data ) )
             {

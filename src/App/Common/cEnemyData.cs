@@ -730,17 +730,17 @@ namespace Samurai.App.Common
 		// フィールドの読み込み (Field.cResourceLoader)
 		//
 		//===
-		private int[] m_Nations = new int[] { 0 };
+		private int[] m_IconIds = new int[] { 0 };
 		private Texture m_ThumbTexture;
 		private cEnemyParty.eStat m_Stat = cEnemyParty.eStat.NORMAL;
 
 		// アイコンの id (先頭が本人). cGameParamManager.initEnemyData が入れる
-		public int[] Nations {
+		public int[] IconIds {
 			get {
-				return m_Nations;
+				return m_IconIds;
 			}
 			set {
-				m_Nations = value;
+				m_IconIds = value;
 			}
 		}
 

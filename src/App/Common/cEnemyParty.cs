@@ -33,15 +33,15 @@ namespace Samurai.App.Common
 		}
 
 		/// <summary>
-		/// パーティの1体 (フィールドの読み込み cResourceLoader が使う). nations はアイコンの id
-		/// (先頭が本人), nationLv1 はレベル, fortressCpk / deckResourcePath は読み込むパス.
+		/// パーティの1体 (フィールドの読み込み cResourceLoader が使う). iconIds はアイコンの id
+		/// (先頭が本人), level はレベル, deckCpk / deckResourcePath は読み込むパス.
 		/// actor2DPath は cResourceLoader が決める2Dのパス.
 		/// </summary>
 		public class cEnemyMember {
 			public eEnemy	id;
-			public int[]	nations;
-			public int		nationLv1;
-			public string	fortressCpk;
+			public int[]	iconIds;
+			public int		level;
+			public string	deckCpk;
 			public string	deckResourcePath;
 			public string	actor2DPath;
 		}
@@ -139,9 +139,9 @@ namespace Samurai.App.Common
 						if ( data == null ) continue;
 						cEnemyMember em = new cEnemyMember();
 						em.id				= m_Enemy[i];
-						em.nations			= new int[] { (int)m_Enemy[i] };
-						em.nationLv1		= m_Level[i];
-						em.fortressCpk		= data.DeckCpk;
+						em.iconIds			= new int[] { (int)m_Enemy[i] };
+						em.level		= m_Level[i];
+						em.deckCpk		= data.DeckCpk;
 						em.deckResourcePath	= "Actor2D/" + data.PrefabNameActor2DThumbPath;
 						list.Add( em );
 					}

@@ -88,13 +88,13 @@ namespace Samurai.App.Field {
                 for(int i = 0; i < members.Length; i++){
 					cEnemyParty.cEnemyMember em = members[i];
 
-					cpkLoadTargetPath.Add(em.fortressCpk);
+					cpkLoadTargetPath.Add(em.deckCpk);
 					ResourceLoadTargetPath.Add(em.deckResourcePath);
 
 					// ls.Find(x => x == null) passes the first empty slot of the pool, or null
 					// when no slot is empty.
-					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
-					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.Nations[0]));
+					cEnemyData ed = pm.initEnemyData(em.id, em.iconIds, em.level, ls.Find(x => x == null));
+					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.IconIds[0]));
 					em.actor2DPath = ed.Actor2DLoadPath;
 					// A second enemy with the same path gets "_1" appended so the two entries stay
 					// distinct. Only one suffix is ever added, so a third copy gets the same "_1"
@@ -108,14 +108,14 @@ namespace Samurai.App.Field {
 					ed.stat = fd.Traversed ? cEnemyParty.eStat.TRAVERSED : party.Stat;
 				}
 				foreach (cEnemyParty.cEnemyMember em in party.EHELP1) {
-					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
-					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.Nations[0]));
+					cEnemyData ed = pm.initEnemyData(em.id, em.iconIds, em.level, ls.Find(x => x == null));
+					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.IconIds[0]));
 					em.actor2DPath = ed.Actor2DLoadPath;
 					ed.stat = cEnemyParty.eStat.HELP;
 				}
 				foreach (cEnemyParty.cEnemyMember em in party.EHELP2) {
-					cEnemyData ed = pm.initEnemyData(em.id, em.nations, em.nationLv1, ls.Find(x => x == null));
-					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.Nations[0]));
+					cEnemyData ed = pm.initEnemyData(em.id, em.iconIds, em.level, ls.Find(x => x == null));
+					ed.setThumbTexture(cGameManager.GetInstance().CharacterIconManager.getTex(ed.IconIds[0]));
 					em.actor2DPath = ed.Actor2DLoadPath;
 					ed.stat = cEnemyParty.eStat.HELP2;
 				}
