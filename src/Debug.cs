@@ -107,7 +107,7 @@ public class Debug
 	/// </summary>
 	public static uint getUsedMemorySize()
 	{
-		return (uint)Math.Min( (long)uint.MaxValue, GC.GetTotalMemory( false ) );
+		return (uint)Math.Min( uint.MaxValue, GC.GetTotalMemory( false ) );
 	}
 
 	//----------------------------------------------------------------------------

@@ -350,7 +350,7 @@ public abstract class aPrefabController
 	public void RemoveChildPrefabController( aPrefabController child )
 	{
 		for( int i = 0; i < m_childList.Count; ++i ) {
-			if( (object)m_childList[i] == (object)child ) {
+			if( m_childList[i] == child ) {
 				m_childList.RemoveAt( i );
 				return;
 			}

@@ -629,7 +629,7 @@ namespace Samurai.App.Battle
 			// 付加状態
 			if (m_EnemyActionData.AddStatus != eBattleStatus.None)
 			{
-				m_BattleStatus.Add(new cBattleStatus(m_EnemyActionData.AddStatus, (int)m_EnemyActionData.AddStatusParam, (int)m_EnemyActionData.AddStatusTurn, m_EnemyActionData.Name));
+				m_BattleStatus.Add(new cBattleStatus(m_EnemyActionData.AddStatus, m_EnemyActionData.AddStatusParam, m_EnemyActionData.AddStatusTurn, m_EnemyActionData.Name));
 				m_SupportHitArray.Add(new cSupportHit(m_StatusAction));
 			}
 
@@ -854,7 +854,7 @@ namespace Samurai.App.Battle
 				}
 
 				if (!invalidDamage){
-					totalDamage = cBattleCalcCommon.calcBaseDamage((int)Atk,(int)Def);
+					totalDamage = cBattleCalcCommon.calcBaseDamage(Atk,Def);
 				}
 
 				float Rate = m_CommandActionData.getParam(getCommandLevel(attacker)) / 100f;	// 技発動率

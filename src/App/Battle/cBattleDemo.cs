@@ -3358,7 +3358,7 @@ namespace Samurai.App.Battle
                 return 0;
             }
 
-            if ((int)m_Parent.Mode == (int)cSceneControllerBattleMain.eMode.Solo)
+            if (m_Parent.Mode == cSceneControllerBattleMain.eMode.Solo)
             {
                 switch (samurai_no)
                 {

@@ -224,7 +224,7 @@ namespace Samurai.App.Field {
 				cFriend friend = player.QuestFriend;
 				fd.EnemyAppear = 0.0f;
 				if(player.GamePhase == ePlayerGamePhase.None) {
-					yield return cGameManager.StartCoroutine(server.startQuest(fd, (uint)(friend != null ? friend.ID : 0)));
+					yield return cGameManager.StartCoroutine(server.startQuest(fd, friend != null ? friend.ID : 0));
 				}
 				// Wave の敵数
 				fd.WaveEnemyCount = pm.QuestTable.get(fd.ID).getWaveEnemyCount(fd.Difficulty);

@@ -74,7 +74,7 @@ namespace Samurai.App.Test
 
 			yield return cGameManager.StartCoroutine( cGameManager.GetInstance().initializeRegister() );
 
-			cAssetBundle ab = ResourceManager.Load( "BattlePoint/BattlePoint" + (int)0 );
+			cAssetBundle ab = ResourceManager.Load( "BattlePoint/BattlePoint" + 0 );
 			while( ab.IsLoading ) yield return null;
 
 			m_BattlePointInstance = ResourceManager.InstantiateBattlePoint( ab.Object, Vector3.zero, Quaternion.identity, eLayer.Action3D, string.Empty );
