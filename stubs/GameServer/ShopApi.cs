@@ -33,7 +33,7 @@ namespace GameServer
 		static readonly Dictionary<int, int> s_StockUpdates = new Dictionary<int, int>();
 		/// <summary> The medal store's goods. </summary>
 		static readonly List<MedalGoods> s_Medal = new List<MedalGoods> {
-			new MedalGoods { ID = 1, Item = new Item(2, 5, 1), Count = 5, Price = 10 },
+			new MedalGoods { ID = 1, Item = new Item(Cat.Weapon, 5, 1), Count = 5, Price = 10 },
 			new MedalGoods { ID = 2, Item = new Item(Cat.MultiContinue, 1, 1), Count = 10, Price = 5 },
 		};
 

@@ -186,7 +186,7 @@ namespace Samurai.App.Demo
 		/// </summary>
 		private string GetSamuraiVoiceCueSheet(eSamurai id)
 		{
-			if ((int)id == 0)
+			if (id == eSamurai.None)
 			{
 				return null;
 			}
