@@ -21,7 +21,7 @@ namespace Samurai.Tests
 		[InlineData("((5))", 5)]
 		public void AFormulaEvaluatesWithPrecedenceAndLeftToRight(string formula, int expected)
 		{
-			Assert.Equal((decimal)expected, cMath.Evaluate(formula));
+			Assert.Equal(expected, cMath.Evaluate(formula));
 			Assert.Equal(expected, cMath.EvaluateInteger(formula));
 		}
 
@@ -226,7 +226,7 @@ namespace Samurai.Tests
 			int calls = 0;
 			// 500: a server error; 200 with a JSON string instead of an object: an answer the client can't read.
 			// The server fails until the dialog is up, and answers as usual after.
-			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => status == 200 ? (object)"maintenance" : Fail(status),
+			cNetworkRequest req = Send(new cApiPlayerParamGetRequest(), c => status == 200 ? "maintenance" : Fail(status),
 				ref calls, false, r => r.isDone || GameObject.Find("RetryButton") != null);
 			Assert.False(req.isDone);
 			Assert.Equal(1, calls);

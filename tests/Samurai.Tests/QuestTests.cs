@@ -296,7 +296,7 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => k.Spa == 1, 10), "not in the bath on the server");
 			Assert.True(GameFixture.RunUntil(() => k.Spa == 0 && GameFixture.Scene == "HomeSpa", 30), "not out of the bath");
 			Assert.Equal(100u, k.Life);
-			Assert.Equal(GameServer.Player.Current.Gem, (long)pm.Player.Gem);
+			Assert.Equal(GameServer.Player.Current.Gem, pm.Player.Gem);
 			GameFixture.Home();
 		}
 

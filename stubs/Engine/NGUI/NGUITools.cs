@@ -60,7 +60,7 @@ public static class NGUITools
 	/// <summary>A copy of prefab as a child of parent, reset to the parent's origin.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		if (go != null && parent != null)
 		{
 			Transform t = go.transform;
