@@ -51,15 +51,15 @@ namespace Samurai.Network
 		}
 
 		// デシリアライズ
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// Each value is looked up by its own key, so the order of these reads does not matter.
-			m_body = GetString( familyList, "body");
-			m_body_img_url = GetString( familyList, "body_img_url");
-			m_img_width = Cast<int>(familyList, "img_width");
-			m_img_height = Cast<int>(familyList, "img_height");
-			m_scene_name = GetString( familyList, "scene_name");
-			m_param_name = GetString( familyList, "param_name");
+			m_body = GetString( dict, "body");
+			m_body_img_url = GetString( dict, "body_img_url");
+			m_img_width = Cast<int>(dict, "img_width");
+			m_img_height = Cast<int>(dict, "img_height");
+			m_scene_name = GetString( dict, "scene_name");
+			m_param_name = GetString( dict, "param_name");
 		}
 	}
 
@@ -129,21 +129,21 @@ namespace Samurai.Network
 		}
 
 		// デシリアライズ
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
-			m_id = Cast<int>(familyList, "id");
-			m_category_id = Cast<int>(familyList, "category_id");
-			m_sub_category_id = Cast<int>(familyList, "sub_category_id");
-			m_priority = Cast<int>(familyList, "priority");
-			m_published_at = GetString( familyList, "published_at");
-			m_last_updated_at = GetString( familyList, "last_updated_at");
-			m_title = GetString( familyList, "title");
-			m_title_img_url = GetString( familyList, "title_img_url");
+			m_id = Cast<int>(dict, "id");
+			m_category_id = Cast<int>(dict, "category_id");
+			m_sub_category_id = Cast<int>(dict, "sub_category_id");
+			m_priority = Cast<int>(dict, "priority");
+			m_published_at = GetString( dict, "published_at");
+			m_last_updated_at = GetString( dict, "last_updated_at");
+			m_title = GetString( dict, "title");
+			m_title_img_url = GetString( dict, "title_img_url");
 			// The bodies are rebuilt as new objects, each one read through its own Deserialize.
-			m_bodies = Deserialize_ObjectArr<cOfficialInfoBodyParam>( GetList( familyList, "bodies", false ), false );
-			m_badge_display = GetString( familyList, "badge_display");
-			m_official_update_type = Cast<int>(familyList, "official_update_type");
-			m_header_img_url = GetString( familyList, "header_img_url");
+			m_bodies = Deserialize_ObjectArr<cOfficialInfoBodyParam>( GetList( dict, "bodies", false ), false );
+			m_badge_display = GetString( dict, "badge_display");
+			m_official_update_type = Cast<int>(dict, "official_update_type");
+			m_header_img_url = GetString( dict, "header_img_url");
 		}
 	}
 }

@@ -22,6 +22,6 @@ namespace Samurai.Network
 		public int exOperationType { get { return m_exOperationType; } set { m_exOperationType = value; } }
 
 		/// <summary> デシリアライズ. </summary>
-		public abstract void Deserialize(Dictionary<string, object> familyList);
+		public abstract void Deserialize(Dictionary<string, object> dict);
 	}
 }

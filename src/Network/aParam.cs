@@ -17,21 +17,21 @@ namespace Samurai.Network
 		public abstract string Serialize();
 
 		/// <summary> Dictionary から値を読む. </summary>
-		public abstract void Deserialize(Dictionary<string, object> familyList);
+		public abstract void Deserialize(Dictionary<string, object> dict);
 
 		/// <summary>
 		/// キーの値を T にして返す. 無い場合, null の場合, 変換できない場合は default(T).
 		/// 数値は long/double で届くので Convert で変換する. 文字列の数値 ("3600") も読む.
 		/// </summary>
-		public static T Cast<T>(Dictionary<string, object> familyList, string key)
+		public static T Cast<T>(Dictionary<string, object> dict, string key)
 		{
-			if (familyList == null || key == null)
+			if (dict == null || key == null)
 			{
 				return default(T);
 			}
 
 			object value;
-			if (familyList.TryGetValue(key, out value) == false)
+			if (dict.TryGetValue(key, out value) == false)
 			{
 				return default(T);
 			}
@@ -42,15 +42,15 @@ namespace Samurai.Network
 		/// <summary>
 		/// キーの値を文字列で返す. 無い場合は null.
 		/// </summary>
-		public static string GetString(Dictionary<string, object> familyList, string key)
+		public static string GetString(Dictionary<string, object> dict, string key)
 		{
-			if (familyList == null || key == null)
+			if (dict == null || key == null)
 			{
 				return null;
 			}
 
 			object value;
-			if (familyList.TryGetValue(key, out value) == false || value == null)
+			if (dict.TryGetValue(key, out value) == false || value == null)
 			{
 				return null;
 			}
@@ -71,15 +71,15 @@ namespace Samurai.Network
 		/// <summary>
 		/// キーの値をハッシュ(JSON オブジェクト)で返す. 無い場合は null.
 		/// </summary>
-		public static Dictionary<string, object> GetHash(Dictionary<string, object> familyList, string key)
+		public static Dictionary<string, object> GetHash(Dictionary<string, object> dict, string key)
 		{
-			if (familyList == null || key == null)
+			if (dict == null || key == null)
 			{
 				return null;
 			}
 
 			object value;
-			if (familyList.TryGetValue(key, out value) == false)
+			if (dict.TryGetValue(key, out value) == false)
 			{
 				return null;
 			}
@@ -91,16 +91,16 @@ namespace Samurai.Network
 		/// キーの値をリスト(JSON 配列)で返す. 無い場合は null.
 		/// </summary>
 		/// <param name="optional">true: キーが無くてもよい. false: キーが無ければ警告を出す.</param>
-		public static IList GetList(Dictionary<string, object> familyList, string key, bool optional = false)
+		public static IList GetList(Dictionary<string, object> dict, string key, bool optional = false)
 		{
 			object value = null;
-			if (familyList != null && key != null)
+			if (dict != null && key != null)
 			{
-				familyList.TryGetValue(key, out value);
+				dict.TryGetValue(key, out value);
 			}
 
 			IList list = value as IList;
-			if (list == null && optional == false && familyList != null)
+			if (list == null && optional == false && dict != null)
 			{
 				UnityEngine.Debug.LogWarning("aParam.GetList: \"" + key + "\" is missing");
 			}

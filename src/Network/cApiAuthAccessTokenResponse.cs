@@ -13,11 +13,11 @@ namespace Samurai.Network
 		public long expires_in { get { return m_expires_in; } set { m_expires_in = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_access_token = aParam.GetString(familyList, "access_token");
-			m_expires_in = aParam.Cast<long>(familyList, "expires_in");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_access_token = aParam.GetString(dict, "access_token");
+			m_expires_in = aParam.Cast<long>(dict, "expires_in");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

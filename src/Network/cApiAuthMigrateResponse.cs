@@ -11,10 +11,10 @@ namespace Samurai.Network
 		public string old_device_id { get { return m_old_device_id; } set { m_old_device_id = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_old_device_id = aParam.GetString(familyList, "old_device_id");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_old_device_id = aParam.GetString(dict, "old_device_id");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -11,10 +11,10 @@ namespace Samurai.Network
 		public string device_id { get { return m_device_id; } set { m_device_id = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_device_id = aParam.GetString(familyList, "device_id");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_device_id = aParam.GetString(dict, "device_id");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

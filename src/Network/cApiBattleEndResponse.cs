@@ -22,12 +22,12 @@ namespace Samurai.Network
 		public cItemParam[] bonus { get { return m_bonus; } set { m_bonus = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_reward = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "reward", false), false);
-			m_bonus = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "bonus", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_reward = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "reward", false), false);
+			m_bonus = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "bonus", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public uint uid { get { return m_uid; } set { m_uid = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_uid = aParam.Cast<uint>(familyList, "uid");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_uid = aParam.Cast<uint>(dict, "uid");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

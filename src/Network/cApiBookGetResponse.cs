@@ -20,12 +20,12 @@ namespace Samurai.Network
 		public cBookParam book { get { return m_book; } set { m_book = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 			m_book = new cBookParam();
-			m_book.Deserialize(aParam.GetHash(familyList, "book"));
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_book.Deserialize(aParam.GetHash(dict, "book"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

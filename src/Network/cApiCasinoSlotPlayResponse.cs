@@ -20,12 +20,12 @@ namespace Samurai.Network
 		public cItemParam item { get { return m_item; } set { m_item = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 			m_item = new cItemParam();
-			m_item.Deserialize(aParam.GetHash(familyList, "item"));
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_item.Deserialize(aParam.GetHash(dict, "item"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -34,18 +34,18 @@ namespace Samurai.Network
 		public int PresentCount { get { return m_PresentCount; } set { m_PresentCount = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "Items", false), false);
-			m_Kunoichi = aParam.Deserialize_Arr<uint>(aParam.GetList(familyList, "Kunoichi", false));
-			m_Money = aParam.Cast<uint>(familyList, "Money");
-			m_Gem = aParam.Cast<uint>(familyList, "Gem");
-			m_Gem_free = aParam.Cast<uint>(familyList, "Gem_free");
-			m_Medal = aParam.Cast<uint>(familyList, "Medal");
-			m_ItemList = aParam.Deserialize_ObjectArr<cFacilityShopItemParam>(aParam.GetList(familyList, "ItemList", false), false);
-			m_PresentCount = aParam.Cast<int>(familyList, "PresentCount");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "Items", false), false);
+			m_Kunoichi = aParam.Deserialize_Arr<uint>(aParam.GetList(dict, "Kunoichi", false));
+			m_Money = aParam.Cast<uint>(dict, "Money");
+			m_Gem = aParam.Cast<uint>(dict, "Gem");
+			m_Gem_free = aParam.Cast<uint>(dict, "Gem_free");
+			m_Medal = aParam.Cast<uint>(dict, "Medal");
+			m_ItemList = aParam.Deserialize_ObjectArr<cFacilityShopItemParam>(aParam.GetList(dict, "ItemList", false), false);
+			m_PresentCount = aParam.Cast<int>(dict, "PresentCount");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cFacilityShopItemParam[] ItemList { get { return m_ItemList; } set { m_ItemList = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_ItemList = aParam.Deserialize_ObjectArr<cFacilityShopItemParam>(aParam.GetList(familyList, "ItemList", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_ItemList = aParam.Deserialize_ObjectArr<cFacilityShopItemParam>(aParam.GetList(dict, "ItemList", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cFacilityShopParam[] ShopList { get { return m_ShopList; } set { m_ShopList = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_ShopList = aParam.Deserialize_ObjectArr<cFacilityShopParam>(aParam.GetList(familyList, "ShopList", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_ShopList = aParam.Deserialize_ObjectArr<cFacilityShopParam>(aParam.GetList(dict, "ShopList", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

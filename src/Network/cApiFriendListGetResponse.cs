@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cFriendParam[] friends { get { return m_friends; } set { m_friends = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_friends = aParam.Deserialize_ObjectArr<cFriendParam>(aParam.GetList(familyList, "friends", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_friends = aParam.Deserialize_ObjectArr<cFriendParam>(aParam.GetList(dict, "friends", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

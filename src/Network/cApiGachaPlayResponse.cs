@@ -28,15 +28,15 @@ namespace Samurai.Network
 		public cWeaponParam[] weapons { get { return m_weapons; } set { m_weapons = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "Items", false), false);
-			m_AddItems = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "AddItems", false), false);
-			m_SetItems = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "SetItems", false), false);
-			m_samurais = aParam.Deserialize_ObjectArr<cSamuraiParam>(aParam.GetList(familyList, "samurais", false), false);
-			m_weapons = aParam.Deserialize_ObjectArr<cWeaponParam>(aParam.GetList(familyList, "weapons", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "Items", false), false);
+			m_AddItems = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "AddItems", false), false);
+			m_SetItems = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "SetItems", false), false);
+			m_samurais = aParam.Deserialize_ObjectArr<cSamuraiParam>(aParam.GetList(dict, "samurais", false), false);
+			m_weapons = aParam.Deserialize_ObjectArr<cWeaponParam>(aParam.GetList(dict, "weapons", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

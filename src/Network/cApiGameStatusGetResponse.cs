@@ -45,27 +45,27 @@ namespace Samurai.Network
 		public uint QuestId { get { return m_QuestId; } set { m_QuestId = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<Errors.APIErrorCode>(aParam.GetString(familyList, "code"));
-			m_Game = aParam.GetString(familyList, "Game");
-			m_CDN = aParam.GetString(familyList, "CDN");
-			m_Banner = aParam.GetString(familyList, "Banner");
-			m_Chat = aParam.GetString(familyList, "Chat");
-			m_Exist = aParam.Cast<bool>(familyList, "Exist");
-			m_Terms = aParam.Cast<bool>(familyList, "Terms");
-			m_DlcVersion = aParam.GetString(familyList, "DlcVersion");
-			m_Banned = aParam.Cast<bool>(familyList, "Banned");
-			m_Closed = aParam.Cast<bool>(familyList, "Closed");
-			m_CloseUntil = aParam.GetString(familyList, "CloseUntil");
-			m_ShortId = aParam.GetString(familyList, "ShortId");
-			m_FgGstatus = aParam.Deserialize_Enum<FgGIDStatus>(aParam.GetString(familyList, "FgGstatus"));
-			m_FgGurl = aParam.GetString(familyList, "FgGurl");
-			m_Host = aParam.GetString(familyList, "Host");
-			m_Port = aParam.Cast<uint>(familyList, "Port");
-			m_RoomId = aParam.Cast<uint>(familyList, "RoomId");
-			m_QuestId = aParam.Cast<uint>(familyList, "QuestId");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<Errors.APIErrorCode>(aParam.GetString(dict, "code"));
+			m_Game = aParam.GetString(dict, "Game");
+			m_CDN = aParam.GetString(dict, "CDN");
+			m_Banner = aParam.GetString(dict, "Banner");
+			m_Chat = aParam.GetString(dict, "Chat");
+			m_Exist = aParam.Cast<bool>(dict, "Exist");
+			m_Terms = aParam.Cast<bool>(dict, "Terms");
+			m_DlcVersion = aParam.GetString(dict, "DlcVersion");
+			m_Banned = aParam.Cast<bool>(dict, "Banned");
+			m_Closed = aParam.Cast<bool>(dict, "Closed");
+			m_CloseUntil = aParam.GetString(dict, "CloseUntil");
+			m_ShortId = aParam.GetString(dict, "ShortId");
+			m_FgGstatus = aParam.Deserialize_Enum<FgGIDStatus>(aParam.GetString(dict, "FgGstatus"));
+			m_FgGurl = aParam.GetString(dict, "FgGurl");
+			m_Host = aParam.GetString(dict, "Host");
+			m_Port = aParam.Cast<uint>(dict, "Port");
+			m_RoomId = aParam.Cast<uint>(dict, "RoomId");
+			m_QuestId = aParam.Cast<uint>(dict, "QuestId");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -15,12 +15,12 @@ namespace Samurai.Network
 		public string Banner { get { return m_Banner; } set { m_Banner = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_Game = aParam.GetString(familyList, "Game");
-			m_CDN = aParam.GetString(familyList, "CDN");
-			m_Banner = aParam.GetString(familyList, "Banner");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_Game = aParam.GetString(dict, "Game");
+			m_CDN = aParam.GetString(dict, "CDN");
+			m_Banner = aParam.GetString(dict, "Banner");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -28,15 +28,15 @@ namespace Samurai.Network
 		public uint gem_free { get { return m_gem_free; } set { m_gem_free = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "Items", false), false);
-			m_kunoichi = aParam.Deserialize_Arr<uint>(aParam.GetList(familyList, "kunoichi", false));
-			m_money = aParam.Cast<uint>(familyList, "money");
-			m_gem = aParam.Cast<uint>(familyList, "gem");
-			m_gem_free = aParam.Cast<uint>(familyList, "gem_free");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "Items", false), false);
+			m_kunoichi = aParam.Deserialize_Arr<uint>(aParam.GetList(dict, "kunoichi", false));
+			m_money = aParam.Cast<uint>(dict, "money");
+			m_gem = aParam.Cast<uint>(dict, "gem");
+			m_gem_free = aParam.Cast<uint>(dict, "gem_free");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

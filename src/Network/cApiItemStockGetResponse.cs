@@ -24,14 +24,14 @@ namespace Samurai.Network
 		public cMarketItemsUpdateParam param { get { return m_param; } set { m_param = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_item = aParam.Deserialize_ObjectArr<cItemStockParam>(aParam.GetList(familyList, "item", false), false);
-			m_time = aParam.GetString(familyList, "time");
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_item = aParam.Deserialize_ObjectArr<cItemStockParam>(aParam.GetList(dict, "item", false), false);
+			m_time = aParam.GetString(dict, "time");
 			m_param = new cMarketItemsUpdateParam();
-			m_param.Deserialize(aParam.GetHash(familyList, "param"));
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_param.Deserialize(aParam.GetHash(dict, "param"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

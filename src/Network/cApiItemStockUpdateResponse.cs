@@ -26,15 +26,15 @@ namespace Samurai.Network
 		public cItemStockParam[] item { get { return m_item; } set { m_item = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 			m_param = new cMarketItemsUpdateParam();
-			m_param.Deserialize(aParam.GetHash(familyList, "param"));
-			m_gem = aParam.Cast<uint>(familyList, "gem");
-			m_gem_free = aParam.Cast<uint>(familyList, "gem_free");
-			m_item = aParam.Deserialize_ObjectArr<cItemStockParam>(aParam.GetList(familyList, "item", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_param.Deserialize(aParam.GetHash(dict, "param"));
+			m_gem = aParam.Cast<uint>(dict, "gem");
+			m_gem_free = aParam.Cast<uint>(dict, "gem_free");
+			m_item = aParam.Deserialize_ObjectArr<cItemStockParam>(aParam.GetList(dict, "item", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -22,12 +22,12 @@ namespace Samurai.Network
 		public string[] endtime { get { return m_endtime; } set { m_endtime = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_story = aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "story", false));
-			m_endtime = aParam.Deserialize_Arr<string>(aParam.GetList(familyList, "endtime", false));
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_story = aParam.Deserialize_Arr<int>(aParam.GetList(dict, "story", false));
+			m_endtime = aParam.Deserialize_Arr<string>(aParam.GetList(dict, "endtime", false));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

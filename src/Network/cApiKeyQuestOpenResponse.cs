@@ -24,13 +24,13 @@ namespace Samurai.Network
 		public string endtime { get { return m_endtime; } set { m_endtime = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_key = aParam.Cast<uint>(familyList, "key");
-			m_count = aParam.Cast<int>(familyList, "count");
-			m_endtime = aParam.GetString(familyList, "endtime");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_key = aParam.Cast<uint>(dict, "key");
+			m_count = aParam.Cast<int>(dict, "count");
+			m_endtime = aParam.GetString(dict, "endtime");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

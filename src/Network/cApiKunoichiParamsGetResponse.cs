@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cKunoichiParam[] param { get { return m_param; } set { m_param = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_param = aParam.Deserialize_ObjectArr<cKunoichiParam>(aParam.GetList(familyList, "param", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_param = aParam.Deserialize_ObjectArr<cKunoichiParam>(aParam.GetList(dict, "param", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

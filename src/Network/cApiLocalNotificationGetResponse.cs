@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cLocalNotificationParam[] Param { get { return m_Param; } set { m_Param = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Param = aParam.Deserialize_ObjectArr<cLocalNotificationParam>(aParam.GetList(familyList, "Param", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Param = aParam.Deserialize_ObjectArr<cLocalNotificationParam>(aParam.GetList(dict, "Param", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cMissionParam[] MissionList { get { return m_MissionList; } set { m_MissionList = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_MissionList = aParam.Deserialize_ObjectArr<cMissionParam>(aParam.GetList(familyList, "MissionList", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_MissionList = aParam.Deserialize_ObjectArr<cMissionParam>(aParam.GetList(dict, "MissionList", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -28,15 +28,15 @@ namespace Samurai.Network
 		public int PresentCount { get { return m_PresentCount; } set { m_PresentCount = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_rewardItems = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "rewardItems", false), false);
-			m_Ap = aParam.Cast<uint>(familyList, "Ap");
-			m_ApAt = aParam.GetString(familyList, "ApAt");
-			m_MissionList = aParam.Deserialize_ObjectArr<cMissionParam>(aParam.GetList(familyList, "MissionList", false), false);
-			m_PresentCount = aParam.Cast<int>(familyList, "PresentCount");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_rewardItems = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "rewardItems", false), false);
+			m_Ap = aParam.Cast<uint>(dict, "Ap");
+			m_ApAt = aParam.GetString(dict, "ApAt");
+			m_MissionList = aParam.Deserialize_ObjectArr<cMissionParam>(aParam.GetList(dict, "MissionList", false), false);
+			m_PresentCount = aParam.Cast<int>(dict, "PresentCount");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

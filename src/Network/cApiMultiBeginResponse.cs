@@ -32,18 +32,18 @@ namespace Samurai.Network
 		public cMultiPlayerParam param { get { return m_param; } set { m_param = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_uid = aParam.Cast<uint>(familyList, "uid");
-			m_itemlist = aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "itemlist", false));
-			m_moneylist = aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "moneylist", false));
-			m_token = aParam.GetString(familyList, "token");
-			m_host = aParam.GetString(familyList, "host");
-			m_port = aParam.Cast<int>(familyList, "port");
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_uid = aParam.Cast<uint>(dict, "uid");
+			m_itemlist = aParam.Deserialize_Arr<int>(aParam.GetList(dict, "itemlist", false));
+			m_moneylist = aParam.Deserialize_Arr<int>(aParam.GetList(dict, "moneylist", false));
+			m_token = aParam.GetString(dict, "token");
+			m_host = aParam.GetString(dict, "host");
+			m_port = aParam.Cast<int>(dict, "port");
 			m_param = new cMultiPlayerParam();
-			m_param.Deserialize(aParam.GetHash(familyList, "param"));
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_param.Deserialize(aParam.GetHash(dict, "param"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -32,18 +32,18 @@ namespace Samurai.Network
 		public uint Flag { get { return m_Flag; } set { m_Flag = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_PlayerExp = aParam.Cast<int>(familyList, "PlayerExp");
-			m_SamuraiExp = aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "SamuraiExp", false));
-			m_Money = aParam.Cast<int>(familyList, "Money");
-			m_Item = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "Item", false), false);
-			m_BattleReward = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "BattleReward", false), false);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_PlayerExp = aParam.Cast<int>(dict, "PlayerExp");
+			m_SamuraiExp = aParam.Deserialize_Arr<int>(aParam.GetList(dict, "SamuraiExp", false));
+			m_Money = aParam.Cast<int>(dict, "Money");
+			m_Item = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "Item", false), false);
+			m_BattleReward = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "BattleReward", false), false);
 			m_QuestReward = new cItemParam();
-			m_QuestReward.Deserialize(aParam.GetHash(familyList, "QuestReward"));
-			m_Flag = aParam.Cast<uint>(familyList, "Flag");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_QuestReward.Deserialize(aParam.GetHash(dict, "QuestReward"));
+			m_Flag = aParam.Cast<uint>(dict, "Flag");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cMultiRoom[] Rooms { get { return m_Rooms; } set { m_Rooms = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Rooms = aParam.Deserialize_ObjectArr<cMultiRoom>(aParam.GetList(familyList, "Rooms", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Rooms = aParam.Deserialize_ObjectArr<cMultiRoom>(aParam.GetList(dict, "Rooms", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

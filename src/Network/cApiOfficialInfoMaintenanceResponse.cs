@@ -19,14 +19,14 @@ namespace Samurai.Network
 		public string message_body { get { return m_message_body; } set { m_message_body = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<Errors.APIErrorCode>(aParam.GetString(familyList, "code"));
-			m_is_maintenance = aParam.Cast<bool>(familyList, "is_maintenance");
-			m_hardware_maintenance = aParam.Cast<bool>(familyList, "hardware_maintenance");
-			m_message_schedule = aParam.GetString(familyList, "message_schedule");
-			m_message_body = aParam.GetString(familyList, "message_body");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<Errors.APIErrorCode>(aParam.GetString(dict, "code"));
+			m_is_maintenance = aParam.Cast<bool>(dict, "is_maintenance");
+			m_hardware_maintenance = aParam.Cast<bool>(dict, "hardware_maintenance");
+			m_message_schedule = aParam.GetString(dict, "message_schedule");
+			m_message_body = aParam.GetString(dict, "message_body");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -40,15 +40,15 @@ namespace Samurai.Network
         /// <summary>
         /// デシリアライズ
         /// </summary>
-        public override void Deserialize (Dictionary<string, System.Object> familyList)
+        public override void Deserialize (Dictionary<string, System.Object> dict)
 		{
             // The code string is mapped onto eCode, which defines only OK. Any other code text
             // relies on how Deserialize_Enum treats unknown names.
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-            this.m_newestID = aParam.Cast<int>(familyList, "newestID");
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+            this.m_newestID = aParam.Cast<int>(dict, "newestID");
             // Notices is read with the optional flag set in both calls, so a reply without it is
             // still accepted.
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

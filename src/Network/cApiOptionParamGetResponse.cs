@@ -33,16 +33,16 @@ namespace Samurai.Network
         public eCode code { get { return this.m_code; } set { this.m_code = value; } }
         public cOptionParam Param { get { return this.m_Param; } set { this.m_Param = value; } }
 
-        public override void Deserialize(Dictionary<string, object> familyList)
+        public override void Deserialize(Dictionary<string, object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // A new cOptionParam is created on every call, so an earlier Param reference held
             // elsewhere is not updated in place.
             this.m_Param = new cOptionParam();
             // Param is read as a nested object under the key "Param". cOptionParam parses its own
             // fields.
-            this.m_Param.Deserialize(aParam.GetHash(familyList, "Param"));
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_Param.Deserialize(aParam.GetHash(dict, "Param"));
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

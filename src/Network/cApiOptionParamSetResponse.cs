@@ -32,12 +32,12 @@ namespace Samurai.Network
         /// <summary>
         /// デシリアライズ
         /// </summary>
-        public override void Deserialize (Dictionary<string, System.Object> familyList)
+        public override void Deserialize (Dictionary<string, System.Object> dict)
 		{
             // Only OK is defined, so the reply carries no result data beyond the code and notices.
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // The optional flag lets a reply without Notices still deserialize.
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

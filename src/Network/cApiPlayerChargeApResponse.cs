@@ -66,15 +66,15 @@ namespace Samurai.Network
         /// Every field is read from the top level of the reply. The [OPT] fields are read the same
         /// way as required ones, so handling of absent keys rests on aParam.
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
             // The code is parsed first, before any of the balances.
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-            this.m_Ap = aParam.Cast<uint>(familyList, "Ap");
-            this.m_ApAt = aParam.GetString(familyList, "ApAt");
-            this.m_GemFree = aParam.Cast<uint>(familyList, "GemFree");
-            this.m_GemPaid = aParam.Cast<uint>(familyList, "GemPaid");
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+            this.m_Ap = aParam.Cast<uint>(dict, "Ap");
+            this.m_ApAt = aParam.GetString(dict, "ApAt");
+            this.m_GemFree = aParam.Cast<uint>(dict, "GemFree");
+            this.m_GemPaid = aParam.Cast<uint>(dict, "GemPaid");
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

@@ -41,15 +41,15 @@ namespace Samurai.Network
         /// <summary>
         /// Reads the player data nested under "param".
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // A new cPlayerParam replaces the previous one on every call.
             this.m_param = new cPlayerParam();
             // The key is lowercase "param", unlike "Param" in the option response. The case must
             // match the server exactly.
-            this.m_param.Deserialize(aParam.GetHash(familyList, "param"));
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_param.Deserialize(aParam.GetHash(dict, "param"));
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

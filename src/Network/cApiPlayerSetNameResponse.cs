@@ -43,13 +43,13 @@ namespace Samurai.Network
         /// <summary>
         /// The reply echoes the name back from the server.
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // The name the server returns may be stored instead of the one that was sent, so the
             // two can differ.
-            this.m_name = aParam.GetString(familyList, "name");
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_name = aParam.GetString(dict, "name");
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

@@ -42,12 +42,12 @@ namespace Samurai.Network
         /// <summary>
         /// The reply echoes the profile text back from the server.
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // The comment the server returns may be kept in place of the one that was sent.
-            this.m_comment = aParam.GetString(familyList, "comment");
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_comment = aParam.GetString(dict, "comment");
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

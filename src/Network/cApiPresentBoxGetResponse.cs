@@ -42,14 +42,14 @@ namespace Samurai.Network
         /// <summary>
         /// デシリアライズ
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 
             // present is read with the optional flag false, unlike Notices, so the server is
             // expected to always include the gift list.
-            this.m_present = aParam.Deserialize_ObjectArr<cPresentParam>(aParam.GetList(familyList, "present", false), false);
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_present = aParam.Deserialize_ObjectArr<cPresentParam>(aParam.GetList(dict, "present", false), false);
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

@@ -95,21 +95,21 @@ namespace Samurai.Network
         /// The reply carries the claimed items together with the gem, money and AP values, so one
         /// call can refresh every balance a gift could change.
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // present is read with the optional flag false, so the item list is expected in every
             // reply.
-            this.m_present = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "present", false), false);
+            this.m_present = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "present", false), false);
             // The gem, money and AP values are read on every reply, whatever kind of gifts were
             // claimed.
-            this.m_GemFree = aParam.Cast<uint>(familyList, "GemFree");
-            this.m_GemPaid = aParam.Cast<uint>(familyList, "GemPaid");
-            this.m_money = aParam.Cast<uint>(familyList, "money");
-            this.m_Ap = aParam.Cast<uint>(familyList, "Ap");
+            this.m_GemFree = aParam.Cast<uint>(dict, "GemFree");
+            this.m_GemPaid = aParam.Cast<uint>(dict, "GemPaid");
+            this.m_money = aParam.Cast<uint>(dict, "money");
+            this.m_Ap = aParam.Cast<uint>(dict, "Ap");
             // ApAt is kept as a string, as in the AP refill response.
-            this.m_ApAt = aParam.GetString(familyList, "ApAt");
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_ApAt = aParam.GetString(dict, "ApAt");
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

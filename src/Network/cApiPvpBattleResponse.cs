@@ -213,55 +213,55 @@ namespace Samurai.Network
         /// <summary>
         /// デシリアライズ
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
             // Fields are read from a keyed dictionary, so the order of the reads below does not
             // depend on the order of the keys in the reply.
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // Bp is cast to byte, so the server value must lie between 0 and 255.
-            this.m_Bp = aParam.Cast<byte>(familyList, "Bp");
+            this.m_Bp = aParam.Cast<byte>(dict, "Bp");
             // BpAt stays a raw string. No time parsing happens here.
-            this.m_BpAt = aParam.GetString(familyList, "BpAt");
+            this.m_BpAt = aParam.GetString(dict, "BpAt");
             // DeckIndex is also a byte, limited to 0 to 255.
-            this.m_DeckIndex = aParam.Cast<byte>(familyList, "DeckIndex");
+            this.m_DeckIndex = aParam.Cast<byte>(dict, "DeckIndex");
 
             // Rankings and opponents are read with the optional flag false, so the reply is
             // expected to always carry both lists.
-            this.m_StandardRankings = aParam.Deserialize_ObjectArr<cPvpRankingParam>(aParam.GetList(familyList, "StandardRankings", false), false);
-            this.m_OpponentPlayers = aParam.Deserialize_ObjectArr<cPvpPlayerListParam>(aParam.GetList(familyList, "OpponentPlayers", false), false);
+            this.m_StandardRankings = aParam.Deserialize_ObjectArr<cPvpRankingParam>(aParam.GetList(dict, "StandardRankings", false), false);
+            this.m_OpponentPlayers = aParam.Deserialize_ObjectArr<cPvpPlayerListParam>(aParam.GetList(dict, "OpponentPlayers", false), false);
 
             // Rate is a string, not a number, so no arithmetic is done on it here.
-            this.m_Rate = aParam.GetString(familyList, "Rate");
+            this.m_Rate = aParam.GetString(dict, "Rate");
             // The point and count totals are uint, so they must be non-negative on the wire.
-            this.m_StandardPoint = aParam.Cast<uint>(familyList, "StandardPoint");
-            this.m_StandardPointMax = aParam.Cast<uint>(familyList, "StandardPointMax");
-            this.m_StandardWinCount = aParam.Cast<uint>(familyList, "StandardWinCount");
-            this.m_StandardMaxWinningStreakCount = aParam.Cast<uint>(familyList, "StandardMaxWinningStreakCount");
-            this.m_StandardLoseCount = aParam.Cast<uint>(familyList, "StandardLoseCount");
-            this.m_StandardRanking = aParam.Cast<uint>(familyList, "StandardRanking");
+            this.m_StandardPoint = aParam.Cast<uint>(dict, "StandardPoint");
+            this.m_StandardPointMax = aParam.Cast<uint>(dict, "StandardPointMax");
+            this.m_StandardWinCount = aParam.Cast<uint>(dict, "StandardWinCount");
+            this.m_StandardMaxWinningStreakCount = aParam.Cast<uint>(dict, "StandardMaxWinningStreakCount");
+            this.m_StandardLoseCount = aParam.Cast<uint>(dict, "StandardLoseCount");
+            this.m_StandardRanking = aParam.Cast<uint>(dict, "StandardRanking");
             // IsWin is cast directly to bool, so the server must send a JSON boolean.
-            this.m_IsWin = aParam.Cast<bool>(familyList, "IsWin");
+            this.m_IsWin = aParam.Cast<bool>(dict, "IsWin");
             // AddPoint is int while StandardPoint is uint, so the type allows a negative change
             // after a loss, for example -15, while the total stays non-negative.
-            this.m_AddPoint = aParam.Cast<int>(familyList, "AddPoint");
+            this.m_AddPoint = aParam.Cast<int>(dict, "AddPoint");
 
             // SamuraiExp holds plain ints, so it uses Deserialize_Arr rather than the object-array
             // reader.
-            this.m_SamuraiExp = aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "SamuraiExp", false));
+            this.m_SamuraiExp = aParam.Deserialize_Arr<int>(aParam.GetList(dict, "SamuraiExp", false));
             // Title rewards and cumulative point rewards are required lists, and are often empty.
-            this.m_RankUpReward = aParam.Deserialize_ObjectArr<cPvpTitleReward>(aParam.GetList(familyList, "RankUpReward", false), false);
-            this.m_PointReward = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "PointReward", false), false);
+            this.m_RankUpReward = aParam.Deserialize_ObjectArr<cPvpTitleReward>(aParam.GetList(dict, "RankUpReward", false), false);
+            this.m_PointReward = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "PointReward", false), false);
 
             // A new cFriendParam replaces the previous one on every call.
             this.m_FriendParam = new cFriendParam();
             // The opponent's friend data is read as a nested object under "FriendParam".
-            this.m_FriendParam.Deserialize(aParam.GetHash(familyList, "FriendParam"));
+            this.m_FriendParam.Deserialize(aParam.GetHash(dict, "FriendParam"));
 
             // Samurais is also read with the optional flag false.
-            this.m_Samurais = aParam.Deserialize_ObjectArr<cSamuraiParam>(aParam.GetList(familyList, "Samurais", false), false);
+            this.m_Samurais = aParam.Deserialize_ObjectArr<cSamuraiParam>(aParam.GetList(dict, "Samurais", false), false);
 
             // Notices is the only optional list in this reply.
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

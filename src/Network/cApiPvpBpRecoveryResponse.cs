@@ -62,18 +62,18 @@ namespace Samurai.Network
         /// <summary>
         /// A refusal is reported through Error, not through code, because eCode defines only OK.
         /// </summary>
-        public override void Deserialize(Dictionary<string, System.Object> familyList)
+        public override void Deserialize(Dictionary<string, System.Object> dict)
         {
-            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            this.m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // Bp is a byte, limited to 0 to 255.
-            this.m_Bp = aParam.Cast<byte>(familyList, "Bp");
+            this.m_Bp = aParam.Cast<byte>(dict, "Bp");
             // BpAt stays a raw string.
-            this.m_BpAt = aParam.GetString(familyList, "BpAt");
+            this.m_BpAt = aParam.GetString(dict, "BpAt");
             // Only 0 means BP was recovered. 1 means BP is already at its maximum, 2 means the
             // purchase limit was exceeded, and 3 means there are not enough gems. code can still
             // be OK in all these cases.
-            this.m_Error = aParam.Cast<int>(familyList, "Error");
-            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+            this.m_Error = aParam.Cast<int>(dict, "Error");
+            this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
         }
 	}
 }

@@ -70,37 +70,37 @@ namespace Samurai.Network
         /// <summary>
         /// デシリアライズ処理.
         /// </summary>
-        /// <param name="familyList">デシリアライズオブジェクト.</param>
-        public override void Deserialize(Dictionary<string, object> familyList)
+        /// <param name="dict">デシリアライズオブジェクト.</param>
+        public override void Deserialize(Dictionary<string, object> dict)
         {
             // Only OK is declared in eCode, so the code string is parsed against that single name.
-            m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+            m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
             // Bp and DeckIndex are read as byte, so the value must fit in 0 to 255.
-            m_Bp = aParam.Cast<byte>(familyList, "Bp");
+            m_Bp = aParam.Cast<byte>(dict, "Bp");
             // BpAt is kept as the string it arrives as and is not parsed into a time here.
-            m_BpAt = aParam.GetString(familyList, "BpAt");
-            m_DeckIndex = aParam.Cast<byte>(familyList, "DeckIndex");
+            m_BpAt = aParam.GetString(dict, "BpAt");
+            m_DeckIndex = aParam.Cast<byte>(dict, "DeckIndex");
             // The ranking and opponent lists pass the test 0 == exOperationType, while Notices
             // below passes 1 == exOperationType. Keep each list's test as it is when adding
             // fields.
             m_StandardRankings = aParam.Deserialize_ObjectArr<cPvpRankingParam>(
-                aParam.GetList(familyList, "StandardRankings", 0 == exOperationType), 0 == exOperationType);
+                aParam.GetList(dict, "StandardRankings", 0 == exOperationType), 0 == exOperationType);
             m_OpponentPlayers = aParam.Deserialize_ObjectArr<cPvpPlayerListParam>(
-                aParam.GetList(familyList, "OpponentPlayers", 0 == exOperationType), 0 == exOperationType);
+                aParam.GetList(dict, "OpponentPlayers", 0 == exOperationType), 0 == exOperationType);
             // Rate is kept as a string, unlike the uint point and count fields that follow.
-            m_Rate = aParam.GetString(familyList, "Rate");
+            m_Rate = aParam.GetString(dict, "Rate");
             // The point, win, streak, loss and ranking fields are read as uint, so they cannot
             // hold negative values.
-            m_StandardPoint = aParam.Cast<uint>(familyList, "StandardPoint");
-            m_StandardPointMax = aParam.Cast<uint>(familyList, "StandardPointMax");
-            m_StandardWinCount = aParam.Cast<uint>(familyList, "StandardWinCount");
-            m_StandardMaxWinningStreakCount = aParam.Cast<uint>(familyList, "StandardMaxWinningStreakCount");
-            m_StandardLoseCount = aParam.Cast<uint>(familyList, "StandardLoseCount");
-            m_StandardRanking = aParam.Cast<uint>(familyList, "StandardRanking");
+            m_StandardPoint = aParam.Cast<uint>(dict, "StandardPoint");
+            m_StandardPointMax = aParam.Cast<uint>(dict, "StandardPointMax");
+            m_StandardWinCount = aParam.Cast<uint>(dict, "StandardWinCount");
+            m_StandardMaxWinningStreakCount = aParam.Cast<uint>(dict, "StandardMaxWinningStreakCount");
+            m_StandardLoseCount = aParam.Cast<uint>(dict, "StandardLoseCount");
+            m_StandardRanking = aParam.Cast<uint>(dict, "StandardRanking");
             // m_Notices is declared outside this class. It uses the 1 == exOperationType test, the
             // reverse of the lists above.
             m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(
-                aParam.GetList(familyList, "Notices", 1 == exOperationType), 1 == exOperationType);
+                aParam.GetList(dict, "Notices", 1 == exOperationType), 1 == exOperationType);
         }
     }
 }

@@ -30,17 +30,17 @@ namespace Samurai.Network
 		/// <summary>
 		/// デシリアライズ処理.
 		/// </summary>
-		/// <param name="familyList">デシリアライズオブジェクト.</param>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		/// <param name="dict">デシリアライズオブジェクト.</param>
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
 			// Only OK is declared in eCode.
-			m_code		= aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_code		= aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 			// The free and paid gem counts are read separately as uint, so neither can be
 			// negative.
-			m_GemFree	= aParam.Cast<uint>(familyList, "GemFree");
-			m_GemPaid	= aParam.Cast<uint>(familyList, "GemPaid");
+			m_GemFree	= aParam.Cast<uint>(dict, "GemFree");
+			m_GemPaid	= aParam.Cast<uint>(dict, "GemPaid");
 			// Notices uses the 1 == exOperationType test, the same as in the other responses.
-			m_Notices		= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", 1 == exOperationType), 1 == exOperationType);
+			m_Notices		= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", 1 == exOperationType), 1 == exOperationType);
 		}
     }
 }

@@ -66,29 +66,29 @@ namespace Samurai.Network
 		/// <summary>
 		/// デシリアライズ処理.
 		/// </summary>
-		/// <param name="familyList">デシリアライズオブジェクト.</param>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		/// <param name="dict">デシリアライズオブジェクト.</param>
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
 			// Parsing is the same as in cApiQuestEndResponse. Only OK is declared in eCode.
-			m_code									= aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_playerExp								= aParam.Cast<int>(familyList, "playerExp");
+			m_code									= aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_playerExp								= aParam.Cast<int>(dict, "playerExp");
 			// samuraiExp passes the exOperationType test only to GetList, not to Deserialize_Arr.
-			m_samuraiExp							= aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "samuraiExp", 0 == exOperationType));
-			m_total_money							= aParam.Cast<int>(familyList, "total_money");
-			m_item									= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "item", 0 == exOperationType), 0 == exOperationType);
-			m_battleReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "battleReward", 0 == exOperationType), 0 == exOperationType);
-			m_missionReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "missionReward", 0 == exOperationType), 0 == exOperationType);
+			m_samuraiExp							= aParam.Deserialize_Arr<int>(aParam.GetList(dict, "samuraiExp", 0 == exOperationType));
+			m_total_money							= aParam.Cast<int>(dict, "total_money");
+			m_item									= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "item", 0 == exOperationType), 0 == exOperationType);
+			m_battleReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "battleReward", 0 == exOperationType), 0 == exOperationType);
+			m_missionReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "missionReward", 0 == exOperationType), 0 == exOperationType);
 			// questReward is read as a single hash, not a list.
-			Dictionary<string, object> dic_questReward	= aParam.GetHash( familyList, "questReward" );
+			Dictionary<string, object> dic_questReward	= aParam.GetHash( dict, "questReward" );
 			// m_questReward is always replaced by a new cItemParam, even when the hash is absent.
 			m_questReward							= new cItemParam();
 			m_questReward.Deserialize( dic_questReward );
-			m_flag									= aParam.Cast<uint>(familyList, "flag");
-			m_money									= aParam.Cast<uint>(familyList, "money");
-			m_dlc_update							= aParam.Cast<bool>(familyList, "dlc_update");
-			m_friends								= aParam.Cast<uint>(familyList, "friends");
+			m_flag									= aParam.Cast<uint>(dict, "flag");
+			m_money									= aParam.Cast<uint>(dict, "money");
+			m_dlc_update							= aParam.Cast<bool>(dict, "dlc_update");
+			m_friends								= aParam.Cast<uint>(dict, "friends");
 			// Notices uses the 1 == exOperationType test, the reverse of the reward lists.
-			m_Notices									= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", 1 == exOperationType), 1 == exOperationType);
+			m_Notices									= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", 1 == exOperationType), 1 == exOperationType);
 		}
     }
 }

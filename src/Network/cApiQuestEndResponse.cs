@@ -66,34 +66,34 @@ namespace Samurai.Network
 		/// <summary>
 		/// デシリアライズ処理.
 		/// </summary>
-		/// <param name="familyList">デシリアライズオブジェクト.</param>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		/// <param name="dict">デシリアライズオブジェクト.</param>
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
 			// Only OK is declared in eCode.
-			m_code									= aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_playerExp								= aParam.Cast<int>(familyList, "playerExp");
+			m_code									= aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_playerExp								= aParam.Cast<int>(dict, "playerExp");
 			// samuraiExp is read as a plain int array through Deserialize_Arr, so the
 			// exOperationType test is passed only to GetList.
-			m_samuraiExp							= aParam.Deserialize_Arr<int>(aParam.GetList(familyList, "samuraiExp", 0 == exOperationType));
-			m_total_money							= aParam.Cast<int>(familyList, "total_money");
+			m_samuraiExp							= aParam.Deserialize_Arr<int>(aParam.GetList(dict, "samuraiExp", 0 == exOperationType));
+			m_total_money							= aParam.Cast<int>(dict, "total_money");
 			// The three reward lists pass the test 0 == exOperationType.
-			m_item									= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "item", 0 == exOperationType), 0 == exOperationType);
-			m_battleReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "battleReward", 0 == exOperationType), 0 == exOperationType);
-			m_missionReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "missionReward", 0 == exOperationType), 0 == exOperationType);
+			m_item									= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "item", 0 == exOperationType), 0 == exOperationType);
+			m_battleReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "battleReward", 0 == exOperationType), 0 == exOperationType);
+			m_missionReward							= aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "missionReward", 0 == exOperationType), 0 == exOperationType);
 			// questReward is a single object rather than a list, so it is read as a hash.
-			Dictionary<string, object> dic_questReward	= aParam.GetHash( familyList, "questReward" );
+			Dictionary<string, object> dic_questReward	= aParam.GetHash( dict, "questReward" );
 			// m_questReward is always replaced by a new cItemParam, even when the questReward hash
 			// is absent.
 			m_questReward							= new cItemParam();
 			m_questReward.Deserialize( dic_questReward );
 			// flag is a single uint here, while the flag endpoints return uint arrays.
-			m_flag									= aParam.Cast<uint>(familyList, "flag");
-			m_money									= aParam.Cast<uint>(familyList, "money");
+			m_flag									= aParam.Cast<uint>(dict, "flag");
+			m_money									= aParam.Cast<uint>(dict, "money");
 			// dlc_update is cast straight to bool.
-			m_dlc_update							= aParam.Cast<bool>(familyList, "dlc_update");
-			m_friends								= aParam.Cast<uint>(familyList, "friends");
+			m_dlc_update							= aParam.Cast<bool>(dict, "dlc_update");
+			m_friends								= aParam.Cast<uint>(dict, "friends");
 			// Notices uses the reverse test, 1 == exOperationType.
-			m_Notices									= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", 1 == exOperationType), 1 == exOperationType);
+			m_Notices									= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", 1 == exOperationType), 1 == exOperationType);
 		}
     }
 }

@@ -26,15 +26,15 @@ namespace Samurai.Network
 		/// <summary>
 		/// デシリアライズ処理.
 		/// </summary>
-		/// <param name="familyList">デシリアライズオブジェクト.</param>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		/// <param name="dict">デシリアライズオブジェクト.</param>
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
 			// Only OK is declared in eCode.
-			m_code							= aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_code							= aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 			// flag is read as a uint array. The list lookup passes 0 == exOperationType.
-			m_flag							= aParam.Deserialize_Arr<uint>(aParam.GetList(familyList, "flag", 0 == exOperationType));
+			m_flag							= aParam.Deserialize_Arr<uint>(aParam.GetList(dict, "flag", 0 == exOperationType));
 			// Notices uses the reverse test, 1 == exOperationType.
-			m_Notices							= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", 1 == exOperationType), 1 == exOperationType);
+			m_Notices							= aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", 1 == exOperationType), 1 == exOperationType);
 		}
     }
 }

@@ -103,23 +103,23 @@ namespace Samurai.Network
 		/// Fields are read by exact key name, so a renamed key on the server leaves that field at
 		/// whatever aParam returns for a missing key.
 		/// </summary>
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
 			// The code string is mapped onto eCode, which lists only OK here.
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
 			// The false argument differs from the Notices call below, which passes true.
-			m_missionReward = aParam.Deserialize_ObjectArr <cItemParam> (aParam.GetList(familyList, "missionReward"), false);
-			m_flag = aParam.Cast<uint>(familyList, "flag");
-			m_dlc_update = aParam.Cast<bool>(familyList, "dlc_update");
-			m_itemlist = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "itemlist") );
-			m_itemlist2 = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "itemlist2") );
-			m_moneylist = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "moneylist") );
-			m_map = aParam.Deserialize_Arr <uint> ( aParam.GetList(familyList, "map") );
-			m_gateflag = aParam.Cast<int>(familyList, "gateflag");
-			m_chestflag = aParam.Cast<int>(familyList, "chestflag");
+			m_missionReward = aParam.Deserialize_ObjectArr <cItemParam> (aParam.GetList(dict, "missionReward"), false);
+			m_flag = aParam.Cast<uint>(dict, "flag");
+			m_dlc_update = aParam.Cast<bool>(dict, "dlc_update");
+			m_itemlist = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "itemlist") );
+			m_itemlist2 = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "itemlist2") );
+			m_moneylist = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "moneylist") );
+			m_map = aParam.Deserialize_Arr <uint> ( aParam.GetList(dict, "map") );
+			m_gateflag = aParam.Cast<int>(dict, "gateflag");
+			m_chestflag = aParam.Cast<int>(dict, "chestflag");
 			// Notices is the only key read with the extra true argument to GetList, and the same
 			// call appears in every response in this set.
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

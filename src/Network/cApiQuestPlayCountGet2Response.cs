@@ -29,13 +29,13 @@ namespace Samurai.Network
 			get { return m_count; }
 		}
 
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
 			// The false argument matches how the other non-notice object arrays are read in this
 			// set.
-			m_count = aParam.Deserialize_ObjectArr<cPlayCountParam>( aParam.GetList(familyList, "count"), false );
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_count = aParam.Deserialize_ObjectArr<cPlayCountParam>( aParam.GetList(dict, "count"), false );
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

@@ -29,13 +29,13 @@ namespace Samurai.Network
 			get { return m_count; }
 		}
 
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
 			// Stays an empty array only until Deserialize replaces it with whatever
 			// Deserialize_Arr returns.
-			m_count = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "count") );
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_count = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "count") );
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

@@ -75,16 +75,16 @@ namespace Samurai.Network
 		/// These keys are lower case ("ap", "life"), while the QuestStart replies read "Ap" and
 		/// "Life". Keep the casing as written.
 		/// </summary>
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
-			m_results = aParam.Deserialize_ObjectArr <cQuestResultParam> ( aParam.GetList(familyList, "results"), false );
-			m_money = aParam.Cast <uint> (familyList, "money");
-			m_ap = aParam.Cast <uint> (familyList, "ap");
-			m_ap_at = aParam.GetString(familyList, "ap_at");
-			m_life = aParam.Cast <uint> (familyList, "life");
-			m_life_at = aParam.GetString(familyList, "life_at");
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
+			m_results = aParam.Deserialize_ObjectArr <cQuestResultParam> ( aParam.GetList(dict, "results"), false );
+			m_money = aParam.Cast <uint> (dict, "money");
+			m_ap = aParam.Cast <uint> (dict, "ap");
+			m_ap_at = aParam.GetString(dict, "ap_at");
+			m_life = aParam.Cast <uint> (dict, "life");
+			m_life_at = aParam.GetString(dict, "life_at");
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

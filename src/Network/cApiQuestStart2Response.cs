@@ -116,23 +116,23 @@ namespace Samurai.Network
 		/// The order of reads does not matter: each field comes from its own key and no read
 		/// depends on another.
 		/// </summary>
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
-			m_uid = aParam.Cast <uint> (familyList, "uid");
-			m_itemlist = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "itemlist") );
-			m_itemlist2 = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "itemlist2") );
-			m_moneylist = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "moneylist") );
-			m_map = aParam.Deserialize_Arr <uint> ( aParam.GetList(familyList, "map") );
-			m_Ap = aParam.Cast <uint> (familyList, "Ap");
-			m_ApAt = aParam.GetString(familyList, "ApAt");
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
+			m_uid = aParam.Cast <uint> (dict, "uid");
+			m_itemlist = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "itemlist") );
+			m_itemlist2 = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "itemlist2") );
+			m_moneylist = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "moneylist") );
+			m_map = aParam.Deserialize_Arr <uint> ( aParam.GetList(dict, "map") );
+			m_Ap = aParam.Cast <uint> (dict, "Ap");
+			m_ApAt = aParam.GetString(dict, "ApAt");
 			// Read as int, not bool, even though the comment above the field frames it as a
 			// yes/no.
-			m_gateflag = aParam.Cast<int>(familyList, "gateflag");
-			m_chestflag = aParam.Cast<int>(familyList, "chestflag");
-			m_Life = aParam.Cast <uint> (familyList, "Life");
-			m_LifeAt = aParam.GetString(familyList, "LifeAt");
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_gateflag = aParam.Cast<int>(dict, "gateflag");
+			m_chestflag = aParam.Cast<int>(dict, "chestflag");
+			m_Life = aParam.Cast <uint> (dict, "Life");
+			m_LifeAt = aParam.GetString(dict, "LifeAt");
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

@@ -82,17 +82,17 @@ namespace Samurai.Network
 		/// Key lookups depend on case, so "Ap" here must not be changed to "ap" to match
 		/// QuestSkipResponse.
 		/// </summary>
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
-			m_uid = aParam.Cast <uint> (familyList, "uid");
-			m_itemlist = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "itemlist") );
-			m_moneylist = aParam.Deserialize_Arr <int> ( aParam.GetList(familyList, "moneylist") );
-			m_Ap = aParam.Cast <uint> (familyList, "Ap");
-			m_ApAt = aParam.GetString(familyList, "ApAt");
-			m_Life = aParam.Cast <uint> (familyList, "Life");
-			m_LifeAt = aParam.GetString(familyList, "LifeAt");
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
+			m_uid = aParam.Cast <uint> (dict, "uid");
+			m_itemlist = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "itemlist") );
+			m_moneylist = aParam.Deserialize_Arr <int> ( aParam.GetList(dict, "moneylist") );
+			m_Ap = aParam.Cast <uint> (dict, "Ap");
+			m_ApAt = aParam.GetString(dict, "ApAt");
+			m_Life = aParam.Cast <uint> (dict, "Life");
+			m_LifeAt = aParam.GetString(dict, "LifeAt");
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

@@ -50,16 +50,16 @@ namespace Samurai.Network
 			get { return m_money; }
 		}
 
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
 			// A new cSamuraiParam is always created before reading, so param is non-null after
 			// Deserialize even if the "param" key is absent.
 			m_param = new cSamuraiParam();
-			m_param.Deserialize( aParam.GetHash(familyList, "param") );
-			m_kunoichi = aParam.Deserialize_Arr <uint> ( aParam.GetList(familyList, "kunoichi") );
-			m_money = aParam.Cast<uint>(familyList, "money");
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_param.Deserialize( aParam.GetHash(dict, "param") );
+			m_kunoichi = aParam.Deserialize_Arr <uint> ( aParam.GetList(dict, "kunoichi") );
+			m_money = aParam.Cast<uint>(dict, "money");
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cItemParam[] result_items { get { return m_result_items; } set { m_result_items = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_result_items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "result_items", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_result_items = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "result_items", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -29,13 +29,13 @@ namespace Samurai.Network
 			get { return m_param; }
 		}
 		
-		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> familyList )
+		public override void Deserialize( System.Collections.Generic.Dictionary<string, object> dict )
 		{
-			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum <eCode> (aParam.GetString(dict, "code"));
 			// Always given a fresh instance, so param is non-null after Deserialize.
 			m_param = new cSamuraiParam();
-			m_param.Deserialize( aParam.GetHash(familyList, "param") );
-			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(familyList, "Notices", true), true );
+			m_param.Deserialize( aParam.GetHash(dict, "param") );
+			m_Notices = aParam.Deserialize_ObjectArr <cNoticeParam> ( aParam.GetList(dict, "Notices", true), true );
 		}
 	}
 }

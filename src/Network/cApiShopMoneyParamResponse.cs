@@ -17,11 +17,11 @@ namespace Samurai.Network
         public cShopItemParam[] ItemList { get { return m_ItemList; } set { m_ItemList = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
-m_ItemList     = aParam.Deserialize_ObjectArr<cShopItemParam>( aParam.GetList( familyList,	"ItemList" ,false ), false );
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( dict,	"code" ) );
+m_ItemList     = aParam.Deserialize_ObjectArr<cShopItemParam>( aParam.GetList( dict,	"ItemList" ,false ), false );
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
 		
     }

@@ -22,15 +22,15 @@ namespace Samurai.Network
         public cLoginBonusParam[] bonus { get { return m_bonus; } set { m_bonus = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_last_signed_in_at = aParam.GetString( familyList,	"last_signed_in_at" );
+			m_last_signed_in_at = aParam.GetString( dict,	"last_signed_in_at" );
 			m_bonus_normal = new cLoginBonusParam();
-			m_bonus_normal.Deserialize( aParam.GetHash( familyList,"bonus_normal" ) );
+			m_bonus_normal.Deserialize( aParam.GetHash( dict,"bonus_normal" ) );
 			m_bonus_campaign = new cLoginBonusParam();
-			m_bonus_campaign.Deserialize( aParam.GetHash( familyList,"bonus_campaign" ) );
-m_bonus     = aParam.Deserialize_ObjectArr<cLoginBonusParam>( aParam.GetList( familyList,	"bonus" ,false ), false );
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_bonus_campaign.Deserialize( aParam.GetHash( dict,"bonus_campaign" ) );
+m_bonus     = aParam.Deserialize_ObjectArr<cLoginBonusParam>( aParam.GetList( dict,	"bonus" ,false ), false );
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
    }
 }

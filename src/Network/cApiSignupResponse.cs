@@ -13,10 +13,10 @@ namespace Samurai.Network
         public bool is_created { get { return m_is_created; } set { m_is_created = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_is_created = aParam.Cast<bool>(familyList, "is_created");
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_is_created = aParam.Cast<bool>(dict, "is_created");
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
 		
     }

@@ -17,11 +17,11 @@ namespace Samurai.Network
         public string helloWorld { get { return m_helloWorld; } set { m_helloWorld = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
-m_helloWorld = aParam.GetString(familyList, "helloWorld");
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( dict,	"code" ) );
+m_helloWorld = aParam.GetString(dict, "helloWorld");
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
         
     }

@@ -17,11 +17,11 @@ namespace Samurai.Network
         public cSpaFriendParam[] FriendKunoichi { get { return m_FriendKunoichi; } set { m_FriendKunoichi = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
-m_FriendKunoichi     = aParam.Deserialize_ObjectArr<cSpaFriendParam>( aParam.GetList( familyList,	"FriendKunoichi" ,false ), false );
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( dict,	"code" ) );
+m_FriendKunoichi     = aParam.Deserialize_ObjectArr<cSpaFriendParam>( aParam.GetList( dict,	"FriendKunoichi" ,false ), false );
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
 		
     }

@@ -26,15 +26,15 @@ namespace Samurai.Network
         public uint money { get { return m_money; } set { m_money = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
-			m_gem_free = aParam.Cast<uint>(familyList, "gem_free");
-			m_gem_paid = aParam.Cast<uint>(familyList, "gem_paid");
-			m_life = aParam.Cast<uint>(familyList, "life");
-			m_life_at = aParam.GetString( familyList,	"life_at" );
-			m_money = aParam.Cast<uint>(familyList, "money");
-			m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( dict,	"code" ) );
+			m_gem_free = aParam.Cast<uint>(dict, "gem_free");
+			m_gem_paid = aParam.Cast<uint>(dict, "gem_paid");
+			m_life = aParam.Cast<uint>(dict, "life");
+			m_life_at = aParam.GetString( dict,	"life_at" );
+			m_money = aParam.Cast<uint>(dict, "money");
+			m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
     }
 }

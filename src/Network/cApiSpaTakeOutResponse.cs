@@ -20,13 +20,13 @@ namespace Samurai.Network
         public string friend_name { get { return m_friend_name; } set { m_friend_name = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( dict,	"code" ) );
 			m_param = new cKunoichiParam();
-			m_param.Deserialize( aParam.GetHash( familyList,"param" ) );
-m_friend_name = aParam.GetString(familyList, "friend_name");
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_param.Deserialize( aParam.GetHash( dict,"param" ) );
+m_friend_name = aParam.GetString(dict, "friend_name");
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
 		
     }

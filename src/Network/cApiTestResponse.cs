@@ -41,19 +41,19 @@ namespace Samurai.Network
         public ulong typeUlong { get { return m_typeUlong; } set { m_typeUlong = value; } }
 
         /// <summary>デシリアライズ</summary>
-        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> familyList)
+        public override void Deserialize(System.Collections.Generic.Dictionary<string, object> dict)
         {
-			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList,	"code" ) );
-m_typeBool = aParam.Cast<bool>(familyList, "typeBool");
-m_typeSbyte = aParam.Cast<sbyte>(familyList, "typeSbyte");
-m_typeByte = aParam.Cast<byte>(familyList, "typeByte");
-m_typeShort = aParam.Cast<short>(familyList, "typeShort");
-m_typeUshort = aParam.Cast<ushort>(familyList, "typeUshort");
-m_typeInt = aParam.Cast<int>(familyList, "typeInt");
-m_typeUint = aParam.Cast<uint>(familyList, "typeUint");
-m_typeLong = aParam.Cast<long>(familyList, "typeLong");
-m_typeUlong = aParam.Cast<ulong>(familyList, "typeUlong");
-m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList,	"Notices" ,true ), true );
+			m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( dict,	"code" ) );
+m_typeBool = aParam.Cast<bool>(dict, "typeBool");
+m_typeSbyte = aParam.Cast<sbyte>(dict, "typeSbyte");
+m_typeByte = aParam.Cast<byte>(dict, "typeByte");
+m_typeShort = aParam.Cast<short>(dict, "typeShort");
+m_typeUshort = aParam.Cast<ushort>(dict, "typeUshort");
+m_typeInt = aParam.Cast<int>(dict, "typeInt");
+m_typeUint = aParam.Cast<uint>(dict, "typeUint");
+m_typeLong = aParam.Cast<long>(dict, "typeLong");
+m_typeUlong = aParam.Cast<ulong>(dict, "typeUlong");
+m_Notices     = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( dict,	"Notices" ,true ), true );
 		}
         
     }

@@ -22,12 +22,12 @@ namespace Samurai.Network
 		public uint PlayerExp { get { return m_PlayerExp; } set { m_PlayerExp = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Rewards = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(familyList, "Rewards", false), false);
-			m_PlayerExp = aParam.Cast<uint>(familyList, "PlayerExp");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Rewards = aParam.Deserialize_ObjectArr<cItemParam>(aParam.GetList(dict, "Rewards", false), false);
+			m_PlayerExp = aParam.Cast<uint>(dict, "PlayerExp");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

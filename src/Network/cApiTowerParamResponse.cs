@@ -20,11 +20,11 @@ namespace Samurai.Network
 		public cTowerParam[] Params { get { return m_Params; } set { m_Params = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Params = aParam.Deserialize_ObjectArr<cTowerParam>(aParam.GetList(familyList, "Params", false), false);
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Params = aParam.Deserialize_ObjectArr<cTowerParam>(aParam.GetList(dict, "Params", false), false);
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -24,13 +24,13 @@ namespace Samurai.Network
 		public string ApAt { get { return m_ApAt; } set { m_ApAt = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_Uid = aParam.Cast<uint>(familyList, "Uid");
-			m_Ap = aParam.Cast<uint>(familyList, "Ap");
-			m_ApAt = aParam.GetString(familyList, "ApAt");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_Uid = aParam.Cast<uint>(dict, "Uid");
+			m_Ap = aParam.Cast<uint>(dict, "Ap");
+			m_ApAt = aParam.GetString(dict, "ApAt");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -22,12 +22,12 @@ namespace Samurai.Network
 		public string updated_at { get { return m_updated_at; } set { m_updated_at = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
-			m_process = aParam.Cast<int>(familyList, "process");
-			m_updated_at = aParam.GetString(familyList, "updated_at");
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
+			m_process = aParam.Cast<int>(dict, "process");
+			m_updated_at = aParam.GetString(dict, "updated_at");
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -20,12 +20,12 @@ namespace Samurai.Network
 		public cWeaponParam param { get { return m_param; } set { m_param = value; } }
 
 		/// <summary> デシリアライズ </summary>
-		public override void Deserialize(Dictionary<string, object> familyList)
+		public override void Deserialize(Dictionary<string, object> dict)
 		{
-			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList, "code"));
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(dict, "code"));
 			m_param = new cWeaponParam();
-			m_param.Deserialize(aParam.GetHash(familyList, "param"));
-			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList, "Notices", true), true);
+			m_param.Deserialize(aParam.GetHash(dict, "param"));
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(dict, "Notices", true), true);
 		}
 	}
 }

@@ -31,16 +31,16 @@ namespace Samurai.Network {
 			return "{\"Samurai\":" + Serialize_Arr( m_Samurai, false, false ) + ",\"Weapon\":" + Serialize_Arr( m_Weapon, false, false ) + ",\"Enemy\":" + Serialize_Arr( m_Enemy, false, false ) + ",\"BoostItem\":" + Serialize_Arr( m_BoostItem, false, false ) + ",\"MobileItem\":" + Serialize_Arr( m_MobileItem, false, false ) + ",\"EquipItem\":" + Serialize_Arr( m_EquipItem, false, false ) + ",\"MaterialItem\":" + Serialize_Arr( m_MaterialItem, false, false ) + ",\"SamuraiParts\":" + Serialize_Arr( m_SamuraiParts, false, false ) + ",\"WeaponProgressItem\":" + Serialize_Arr( m_WeaponProgressItem, false, false ) + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Samurai = Deserialize_Arr<uint>( GetList( familyList, "Samurai", false ) );
-			m_Weapon = Deserialize_Arr<uint>( GetList( familyList, "Weapon", false ) );
-			m_Enemy = Deserialize_Arr<uint>( GetList( familyList, "Enemy", false ) );
-			m_BoostItem = Deserialize_Arr<uint>( GetList( familyList, "BoostItem", false ) );
-			m_MobileItem = Deserialize_Arr<uint>( GetList( familyList, "MobileItem", false ) );
-			m_EquipItem = Deserialize_Arr<uint>( GetList( familyList, "EquipItem", false ) );
-			m_MaterialItem = Deserialize_Arr<uint>( GetList( familyList, "MaterialItem", false ) );
-			m_SamuraiParts = Deserialize_Arr<uint>( GetList( familyList, "SamuraiParts", false ) );
-			m_WeaponProgressItem = Deserialize_Arr<uint>( GetList( familyList, "WeaponProgressItem", false ) );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Samurai = Deserialize_Arr<uint>( GetList( dict, "Samurai", false ) );
+			m_Weapon = Deserialize_Arr<uint>( GetList( dict, "Weapon", false ) );
+			m_Enemy = Deserialize_Arr<uint>( GetList( dict, "Enemy", false ) );
+			m_BoostItem = Deserialize_Arr<uint>( GetList( dict, "BoostItem", false ) );
+			m_MobileItem = Deserialize_Arr<uint>( GetList( dict, "MobileItem", false ) );
+			m_EquipItem = Deserialize_Arr<uint>( GetList( dict, "EquipItem", false ) );
+			m_MaterialItem = Deserialize_Arr<uint>( GetList( dict, "MaterialItem", false ) );
+			m_SamuraiParts = Deserialize_Arr<uint>( GetList( dict, "SamuraiParts", false ) );
+			m_WeaponProgressItem = Deserialize_Arr<uint>( GetList( dict, "WeaponProgressItem", false ) );
 		}
 	}
 }

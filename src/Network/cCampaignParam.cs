@@ -33,13 +33,13 @@ namespace Samurai.Network {
 		/// Each field is read by the same key that Serialize writes, so the two methods must be
 		/// renamed together.
 		/// </summary>
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<int>( familyList, "ID" );
-			m_Priority = Cast<int>( familyList, "Priority" );
-			m_Banner = GetString( familyList, "Banner" );
-			m_Scene = GetString( familyList, "Scene" );
-			m_StartTime = GetString( familyList, "StartTime" );
-			m_EndTime = GetString( familyList, "EndTime" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<int>( dict, "ID" );
+			m_Priority = Cast<int>( dict, "Priority" );
+			m_Banner = GetString( dict, "Banner" );
+			m_Scene = GetString( dict, "Scene" );
+			m_StartTime = GetString( dict, "StartTime" );
+			m_EndTime = GetString( dict, "EndTime" );
 		}
 	}
 }

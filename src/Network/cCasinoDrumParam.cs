@@ -16,9 +16,9 @@ namespace Samurai.Network {
 			return "{\"slots\":" + Serialize_ObjectArr( m_slots ) + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
+		public override void Deserialize( Dictionary<string,object> dict ) {
 			// Replaces the whole array. Existing slot objects are not reused.
-			m_slots = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "slots", false ), false );
+			m_slots = Deserialize_ObjectArr<cItemParam>( GetList( dict, "slots", false ), false );
 		}
 	}
 }

@@ -63,24 +63,24 @@ namespace Samurai.Network {
 		/// Keys are read in the same order Serialize writes them. A drum or flag list missing from
 		/// the map goes through GetList with false, the same way every list here is fetched.
 		/// </summary>
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_DrumCount = Cast<int>( familyList, "DrumCount" );
-			m_Drum1 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum1", false ), false );
-			m_Drum2 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum2", false ), false );
-			m_Drum3 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum3", false ), false );
-			m_Drum4 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum4", false ), false );
-			m_Drum5 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum5", false ), false );
-			m_Drum6 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum6", false ), false );
-			m_Drum7 = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "Drum7", false ), false );
-			m_Up1 = Deserialize_Arr<bool>( GetList( familyList, "Up1", false ) );
-			m_Up2 = Deserialize_Arr<bool>( GetList( familyList, "Up2", false ) );
-			m_Up3 = Deserialize_Arr<bool>( GetList( familyList, "Up3", false ) );
-			m_Up4 = Deserialize_Arr<bool>( GetList( familyList, "Up4", false ) );
-			m_Up5 = Deserialize_Arr<bool>( GetList( familyList, "Up5", false ) );
-			m_Up6 = Deserialize_Arr<bool>( GetList( familyList, "Up6", false ) );
-			m_Up7 = Deserialize_Arr<bool>( GetList( familyList, "Up7", false ) );
-			m_DrumUpCount = Cast<int>( familyList, "DrumUpCount" );
-			m_PlayCost = Cast<int>( familyList, "PlayCost" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_DrumCount = Cast<int>( dict, "DrumCount" );
+			m_Drum1 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum1", false ), false );
+			m_Drum2 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum2", false ), false );
+			m_Drum3 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum3", false ), false );
+			m_Drum4 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum4", false ), false );
+			m_Drum5 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum5", false ), false );
+			m_Drum6 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum6", false ), false );
+			m_Drum7 = Deserialize_ObjectArr<cItemParam>( GetList( dict, "Drum7", false ), false );
+			m_Up1 = Deserialize_Arr<bool>( GetList( dict, "Up1", false ) );
+			m_Up2 = Deserialize_Arr<bool>( GetList( dict, "Up2", false ) );
+			m_Up3 = Deserialize_Arr<bool>( GetList( dict, "Up3", false ) );
+			m_Up4 = Deserialize_Arr<bool>( GetList( dict, "Up4", false ) );
+			m_Up5 = Deserialize_Arr<bool>( GetList( dict, "Up5", false ) );
+			m_Up6 = Deserialize_Arr<bool>( GetList( dict, "Up6", false ) );
+			m_Up7 = Deserialize_Arr<bool>( GetList( dict, "Up7", false ) );
+			m_DrumUpCount = Cast<int>( dict, "DrumUpCount" );
+			m_PlayCost = Cast<int>( dict, "PlayCost" );
 		}
 	}
 }

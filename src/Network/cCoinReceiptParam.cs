@@ -23,10 +23,10 @@ namespace Samurai.Network {
 			return "{\"transaction_id\":\"" + m_transaction_id + "\",\"currency\":\"" + m_currency + "\",\"price\":" + m_price + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_transaction_id = GetString( familyList, "transaction_id" );
-			m_currency = GetString( familyList, "currency" );
-			m_price = Cast<long>( familyList, "price" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_transaction_id = GetString( dict, "transaction_id" );
+			m_currency = GetString( dict, "currency" );
+			m_price = Cast<long>( dict, "price" );
 		}
 	}
 }

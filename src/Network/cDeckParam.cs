@@ -18,8 +18,8 @@ namespace Samurai.Network {
 			return "{\"Samurai\":" + Serialize_Arr( m_Samurai, false, false ) + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Samurai = Deserialize_Arr<uint>( GetList( familyList, "Samurai", false ) );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Samurai = Deserialize_Arr<uint>( GetList( dict, "Samurai", false ) );
 		}
 	}
 }

@@ -24,12 +24,12 @@ namespace Samurai.Network {
 			return "{\"ID\":" + m_ID + ",\"Publish\":" + ( m_Publish ? "true" : "false" ) + ",\"Priority\":" + m_Priority + ",\"StartTime\":\"" + m_StartTime + "\",\"EndTime\":\"" + m_EndTime + "\",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<int>( familyList, "ID" );
-			m_Publish = Cast<bool>( familyList, "Publish" );
-			m_Priority = Cast<int>( familyList, "Priority" );
-			m_StartTime = GetString( familyList, "StartTime" );
-			m_EndTime = GetString( familyList, "EndTime" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<int>( dict, "ID" );
+			m_Publish = Cast<bool>( dict, "Publish" );
+			m_Priority = Cast<int>( dict, "Priority" );
+			m_StartTime = GetString( dict, "StartTime" );
+			m_EndTime = GetString( dict, "EndTime" );
 		}
 	}
 }

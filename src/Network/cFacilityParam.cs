@@ -19,11 +19,11 @@ namespace Samurai.Network {
 			return "{\"ID\":" + m_ID + ",\"Level\":" + m_Level + ",\"Amount\":" + m_Amount + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<int>( familyList, "ID" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<int>( dict, "ID" );
 			// Cast<byte> must stay in line with the byte field type.
-			m_Level = Cast<byte>( familyList, "Level" );
-			m_Amount = Cast<uint>( familyList, "Amount" );
+			m_Level = Cast<byte>( dict, "Level" );
+			m_Amount = Cast<uint>( dict, "Amount" );
 		}
 	}
 }

@@ -39,16 +39,16 @@ namespace Samurai.Network {
 		/// Unsigned fields are read with Cast&lt;uint&gt; and signed ones with Cast&lt;int&gt;.
 		/// Each cast must match its field's type.
 		/// </summary>
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_ItemCategory = Cast<uint>( familyList, "ItemCategory" );
-			m_ItemID = Cast<uint>( familyList, "ItemID" );
-			m_ItemCount = Cast<uint>( familyList, "ItemCount" );
-			m_Count = Cast<int>( familyList, "Count" );
-			m_Price = Cast<int>( familyList, "Price" );
-			m_EndAt = GetString( familyList, "EndAt" );
-			m_DetailItems = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "DetailItems", false ), false );
-			m_Currency = Cast<int>( familyList, "Currency" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<uint>( dict, "ID" );
+			m_ItemCategory = Cast<uint>( dict, "ItemCategory" );
+			m_ItemID = Cast<uint>( dict, "ItemID" );
+			m_ItemCount = Cast<uint>( dict, "ItemCount" );
+			m_Count = Cast<int>( dict, "Count" );
+			m_Price = Cast<int>( dict, "Price" );
+			m_EndAt = GetString( dict, "EndAt" );
+			m_DetailItems = Deserialize_ObjectArr<cItemParam>( GetList( dict, "DetailItems", false ), false );
+			m_Currency = Cast<int>( dict, "Currency" );
 		}
 	}
 }

@@ -20,10 +20,10 @@ namespace Samurai.Network {
 			return "{\"ShopID\":" + m_ShopID + ",\"BannerName\":\"" + m_BannerName + "\",\"EndAt\":\"" + m_EndAt + "\",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ShopID = Cast<uint>( familyList, "ShopID" );
-			m_BannerName = GetString( familyList, "BannerName" );
-			m_EndAt = GetString( familyList, "EndAt" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ShopID = Cast<uint>( dict, "ShopID" );
+			m_BannerName = GetString( dict, "BannerName" );
+			m_EndAt = GetString( dict, "EndAt" );
 		}
 	}
 }

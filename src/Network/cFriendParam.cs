@@ -31,19 +31,19 @@ namespace Samurai.Network {
 			return "{\"ID\":" + m_ID + ",\"Level\":" + m_Level + ",\"Name\":\"" + m_Name + "\",\"Comment\":\"" + m_Comment + "\",\"Samurai\":" + ( m_Samurai == null ? "null" : m_Samurai.Serialize() ) + ",\"Weapon\":" + ( m_Weapon == null ? "null" : m_Weapon.Serialize() ) + ",\"Time\":\"" + m_Time + "\",\"Status\":" + ( m_Status ? "true" : "false" ) + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_Level = Cast<byte>( familyList, "Level" );
-			m_Name = GetString( familyList, "Name" );
-			m_Comment = GetString( familyList, "Comment" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<uint>( dict, "ID" );
+			m_Level = Cast<byte>( dict, "Level" );
+			m_Name = GetString( dict, "Name" );
+			m_Comment = GetString( dict, "Comment" );
 			// New nested objects are always created, even when the key is absent, so readers after
 			// Deserialize never see null here.
 			m_Samurai = new cSamuraiParam();
-			m_Samurai.Deserialize( GetHash( familyList, "Samurai" ) );
+			m_Samurai.Deserialize( GetHash( dict, "Samurai" ) );
 			m_Weapon = new cWeaponParam();
-			m_Weapon.Deserialize( GetHash( familyList, "Weapon" ) );
-			m_Time = GetString( familyList, "Time" );
-			m_Status = Cast<bool>( familyList, "Status" );
+			m_Weapon.Deserialize( GetHash( dict, "Weapon" ) );
+			m_Time = GetString( dict, "Time" );
+			m_Status = Cast<bool>( dict, "Status" );
 		}
 	}
 }

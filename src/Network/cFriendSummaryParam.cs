@@ -33,15 +33,15 @@ namespace Samurai.Network {
 		/// <summary>
 		/// Every field is a plain value, so there are no nested objects to create.
 		/// </summary>
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_Level = Cast<uint>( familyList, "Level" );
-			m_Name = GetString( familyList, "Name" );
-			m_Comment = GetString( familyList, "Comment" );
-			m_Time = GetString( familyList, "Time" );
-			m_SamuraiId = Cast<uint>( familyList, "SamuraiId" );
-			m_SamuraiLevel = Cast<uint>( familyList, "SamuraiLevel" );
-			m_Status = Cast<bool>( familyList, "Status" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<uint>( dict, "ID" );
+			m_Level = Cast<uint>( dict, "Level" );
+			m_Name = GetString( dict, "Name" );
+			m_Comment = GetString( dict, "Comment" );
+			m_Time = GetString( dict, "Time" );
+			m_SamuraiId = Cast<uint>( dict, "SamuraiId" );
+			m_SamuraiLevel = Cast<uint>( dict, "SamuraiLevel" );
+			m_Status = Cast<bool>( dict, "Status" );
 		}
 	}
 }

@@ -19,9 +19,9 @@ namespace Samurai.Network {
 			return "{\"Type\":" + m_Type + ",\"Value\":\"" + m_Value + "\",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Type = Cast<int>( familyList, "Type" );
-			m_Value = GetString( familyList, "Value" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Type = Cast<int>( dict, "Type" );
+			m_Value = GetString( dict, "Value" );
 		}
 	}
 }

@@ -36,19 +36,19 @@ namespace Samurai.Network {
 			return "{\"Id\":" + m_Id + ",\"Bet\":\"" + m_Bet + "\",\"Ticket\":\"" + m_Ticket + "\",\"SingleBetNum\":" + m_SingleBetNum + ",\"SingleGetNum\":" + m_SingleGetNum + ",\"SerialBetNum\":" + m_SerialBetNum + ",\"SerialGetNum\":" + m_SerialGetNum + ",\"StepNum\":" + m_StepNum + ",\"MaxStepNum\":" + m_MaxStepNum + ",\"DetailList\":" + Serialize_ObjectArr( m_DetailList ) + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Id = Cast<uint>( familyList, "Id" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Id = Cast<uint>( dict, "Id" );
 			// The name is read back through Deserialize_Enum, which must accept the same text that
 			// Serialize writes.
-			m_Bet = Deserialize_Enum<eGachaBet>( GetString( familyList, "Bet" ) );
-			m_Ticket = Deserialize_Enum<eGachaTicket>( GetString( familyList, "Ticket" ) );
-			m_SingleBetNum = Cast<uint>( familyList, "SingleBetNum" );
-			m_SingleGetNum = Cast<uint>( familyList, "SingleGetNum" );
-			m_SerialBetNum = Cast<uint>( familyList, "SerialBetNum" );
-			m_SerialGetNum = Cast<uint>( familyList, "SerialGetNum" );
-			m_StepNum = Cast<uint>( familyList, "StepNum" );
-			m_MaxStepNum = Cast<uint>( familyList, "MaxStepNum" );
-			m_DetailList = Deserialize_ObjectArr<cGachaDetailParam>( GetList( familyList, "DetailList", false ), false );
+			m_Bet = Deserialize_Enum<eGachaBet>( GetString( dict, "Bet" ) );
+			m_Ticket = Deserialize_Enum<eGachaTicket>( GetString( dict, "Ticket" ) );
+			m_SingleBetNum = Cast<uint>( dict, "SingleBetNum" );
+			m_SingleGetNum = Cast<uint>( dict, "SingleGetNum" );
+			m_SerialBetNum = Cast<uint>( dict, "SerialBetNum" );
+			m_SerialGetNum = Cast<uint>( dict, "SerialGetNum" );
+			m_StepNum = Cast<uint>( dict, "StepNum" );
+			m_MaxStepNum = Cast<uint>( dict, "MaxStepNum" );
+			m_DetailList = Deserialize_ObjectArr<cGachaDetailParam>( GetList( dict, "DetailList", false ), false );
 		}
 	}
 }

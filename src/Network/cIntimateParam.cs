@@ -23,10 +23,10 @@ namespace Samurai.Network {
 			return "{\"KunoichiID\":" + m_KunoichiID + ",\"SamuraiUniqueID\":" + Serialize_Arr( m_SamuraiUniqueID, false, false ) + ",\"Intimate\":" + Serialize_Arr( m_Intimate, false, false ) + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_KunoichiID = Cast<int>( familyList, "KunoichiID" );
-			m_SamuraiUniqueID = Deserialize_Arr<int>( GetList( familyList, "SamuraiUniqueID", false ) );
-			m_Intimate = Deserialize_Arr<uint>( GetList( familyList, "Intimate", false ) );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_KunoichiID = Cast<int>( dict, "KunoichiID" );
+			m_SamuraiUniqueID = Deserialize_Arr<int>( GetList( dict, "SamuraiUniqueID", false ) );
+			m_Intimate = Deserialize_Arr<uint>( GetList( dict, "Intimate", false ) );
 		}
 	}
 }

@@ -28,10 +28,10 @@ namespace Samurai.Network {
 			return "{\"Category\":" + m_Category + ",\"ID\":" + m_ID + ",\"Count\":" + m_Count + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Category = Cast<int>( familyList, "Category" );
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_Count = Cast<uint>( familyList, "Count" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Category = Cast<int>( dict, "Category" );
+			m_ID = Cast<uint>( dict, "ID" );
+			m_Count = Cast<uint>( dict, "Count" );
 		}
 
 		/// <summary>

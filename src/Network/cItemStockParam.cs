@@ -32,14 +32,14 @@ namespace Samurai.Network {
 		/// The casts follow each field's signedness: Category and Currency use int, and the rest
 		/// use uint.
 		/// </summary>
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Category = Cast<int>( familyList, "Category" );
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_Count = Cast<uint>( familyList, "Count" );
-			m_Currency = Cast<int>( familyList, "Currency" );
-			m_Price = Cast<uint>( familyList, "Price" );
-			m_Soldout = Cast<bool>( familyList, "Soldout" );
-			m_Slot = Cast<uint>( familyList, "Slot" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Category = Cast<int>( dict, "Category" );
+			m_ID = Cast<uint>( dict, "ID" );
+			m_Count = Cast<uint>( dict, "Count" );
+			m_Currency = Cast<int>( dict, "Currency" );
+			m_Price = Cast<uint>( dict, "Price" );
+			m_Soldout = Cast<bool>( dict, "Soldout" );
+			m_Slot = Cast<uint>( dict, "Slot" );
 		}
 	}
 }

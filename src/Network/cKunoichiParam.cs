@@ -63,17 +63,17 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
-			m_ID = Cast<uint>(familyList, "ID");
-			m_Life = Cast<uint>(familyList, "Life");
+			m_ID = Cast<uint>(dict, "ID");
+			m_Life = Cast<uint>(dict, "Life");
 			// Spa is read as a byte, so the server value has to fit in 0 to 255.
-			m_Spa = Cast<byte>(familyList, "Spa");
-			m_LifeAt = GetString( familyList, "LifeAt" );
-			m_Grade = Cast<int>(familyList, "Grade");
-			m_Weapon = Cast<uint>(familyList, "Weapon");
+			m_Spa = Cast<byte>(dict, "Spa");
+			m_LifeAt = GetString( dict, "LifeAt" );
+			m_Grade = Cast<int>(dict, "Grade");
+			m_Weapon = Cast<uint>(dict, "Weapon");
 			// Equip is read as a list of bool, matching the bool array that Serialize writes.
-			m_Equip = Deserialize_Arr<bool>( GetList( familyList, "Equip", false ) );
+			m_Equip = Deserialize_Arr<bool>( GetList( dict, "Equip", false ) );
 		}
 	}
 }

@@ -42,12 +42,12 @@ namespace Samurai.Network {
 		}
 	
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList ) {
-			m_title = GetString( familyList, "title" );
-			m_content = GetString( familyList, "content" );
+		public override void Deserialize( Dictionary<string, object> dict ) {
+			m_title = GetString( dict, "title" );
+			m_content = GetString( dict, "content" );
 			// time is kept as a raw string here and is not parsed into a date.
-			m_time = GetString( familyList, "time" );
-			m_tag = Cast<int>(familyList, "tag");
+			m_time = GetString( dict, "time" );
+			m_tag = Cast<int>(dict, "tag");
 		}
 	}
 }

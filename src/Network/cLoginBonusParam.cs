@@ -39,14 +39,14 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// Item
 			m_Item = new cItemParam();
 			// Whatever GetHash returns for "Item" is handed straight to the nested Deserialize.
-			m_Item.Deserialize( GetHash( familyList, "Item" ) );
-			m_Number = Cast<uint>(familyList, "Number");
-			m_Campaign = Cast<uint>(familyList, "Campaign");
+			m_Item.Deserialize( GetHash( dict, "Item" ) );
+			m_Number = Cast<uint>(dict, "Number");
+			m_Campaign = Cast<uint>(dict, "Campaign");
 		}
 	}
 }

@@ -38,13 +38,13 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// UpdateCount and Cost are read as uint, so the server values must be non-negative.
-			m_UpdateCount = Cast<uint>(familyList, "UpdateCount");
-			m_Cost = Cast<uint>(familyList, "Cost");
+			m_UpdateCount = Cast<uint>(dict, "UpdateCount");
+			m_Cost = Cast<uint>(dict, "Cost");
 			// Currency is read back as int, matching the Int32 entry in the table above.
-			m_Currency = Cast<int>(familyList, "Currency");
+			m_Currency = Cast<int>(dict, "Currency");
 		}
 	}
 }

@@ -49,14 +49,14 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
-			m_ID = Cast<uint>(familyList, "ID");
+			m_ID = Cast<uint>(dict, "ID");
 			// Count is signed, unlike ID, so it goes through Cast<int>.
-			m_Count = Cast<int>(familyList, "Count");
-			m_Clear = Cast<bool>(familyList, "Clear");
-			m_Acquisition = Cast<bool>(familyList, "Acquisition");
-			m_Category = Cast<int>(familyList, "Category");
+			m_Count = Cast<int>(dict, "Count");
+			m_Clear = Cast<bool>(dict, "Clear");
+			m_Acquisition = Cast<bool>(dict, "Acquisition");
+			m_Category = Cast<int>(dict, "Category");
 		}
 	}
 }

@@ -38,13 +38,13 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// data
-			m_data = Deserialize_Arr<byte>( GetList( familyList, "data", false ) );
+			m_data = Deserialize_Arr<byte>( GetList( dict, "data", false ) );
 			// data is read before hmac, although each value is looked up by its own key, so order
 			// does not affect the result.
-			m_hmac = GetString( familyList, "hmac" );
+			m_hmac = GetString( dict, "hmac" );
 		}
 	}
 }

@@ -34,11 +34,11 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// Cast<byte> takes a number that must fit in a byte.
-			m_Id = Cast<byte>(familyList, "Id");
-			m_Index = Cast<byte>(familyList, "Index");
+			m_Id = Cast<byte>(dict, "Id");
+			m_Index = Cast<byte>(dict, "Index");
 		}
 	}
 }

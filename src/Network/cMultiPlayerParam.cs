@@ -74,21 +74,21 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
-			m_Id = Cast<uint>(familyList, "Id");
-			m_Name = GetString( familyList, "Name" );
-			m_Level = Cast<byte>(familyList, "Level");
+			m_Id = Cast<uint>(dict, "Id");
+			m_Name = GetString( dict, "Name" );
+			m_Level = Cast<byte>(dict, "Level");
 			// A fresh companion object is always created here, whatever the source contained under
 			// "Kunoichi".
 			m_Kunoichi = new cKunoichiParam();
-			m_Kunoichi.Deserialize( GetHash( familyList, "Kunoichi" ) );
+			m_Kunoichi.Deserialize( GetHash( dict, "Kunoichi" ) );
 			// The Samurai, Weapon and MobileItem arrays are all read with false for both flags.
-			m_Samurai = Deserialize_ObjectArr<cSamuraiParam>( GetList( familyList, "Samurai", false ), false );
-			m_Weapon = Deserialize_ObjectArr<cWeaponParam>( GetList( familyList, "Weapon", false ), false );
-			m_ContinueItem = Cast<uint>(familyList, "ContinueItem");
-			m_MobileItem = Deserialize_ObjectArr<cItemParam>( GetList( familyList, "MobileItem", false ), false );
-			m_PlayerId = GetString( familyList, "PlayerId" );
+			m_Samurai = Deserialize_ObjectArr<cSamuraiParam>( GetList( dict, "Samurai", false ), false );
+			m_Weapon = Deserialize_ObjectArr<cWeaponParam>( GetList( dict, "Weapon", false ), false );
+			m_ContinueItem = Cast<uint>(dict, "ContinueItem");
+			m_MobileItem = Deserialize_ObjectArr<cItemParam>( GetList( dict, "MobileItem", false ), false );
+			m_PlayerId = GetString( dict, "PlayerId" );
 		}
 	}
 }

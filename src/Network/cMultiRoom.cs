@@ -52,15 +52,15 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// All the ids and counts are unsigned, so negative values from the server cannot be
 			// represented.
-			m_quest_id = Cast<uint>(familyList, "quest_id");
-			m_room_id = Cast<uint>(familyList, "room_id");
-			m_players = Cast<uint>(familyList, "players");
-			m_capacity = Cast<uint>(familyList, "capacity");
-			m_friend = Cast<bool>(familyList, "friend");
+			m_quest_id = Cast<uint>(dict, "quest_id");
+			m_room_id = Cast<uint>(dict, "room_id");
+			m_players = Cast<uint>(dict, "players");
+			m_capacity = Cast<uint>(dict, "capacity");
+			m_friend = Cast<bool>(dict, "friend");
 		}
 	}
 }

@@ -52,13 +52,13 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
-			m_NoticeType = Cast<uint>(familyList, "NoticeType");
+			m_NoticeType = Cast<uint>(dict, "NoticeType");
 			// ValuesA and ValuesB are read by key, so each one is filled independently of the
 			// other.
-			m_ValuesA = Deserialize_Arr<int>( GetList( familyList, "ValuesA", false ) );
-			m_ValuesB = Deserialize_Arr<int>( GetList( familyList, "ValuesB", false ) );
+			m_ValuesA = Deserialize_Arr<int>( GetList( dict, "ValuesA", false ) );
+			m_ValuesB = Deserialize_Arr<int>( GetList( dict, "ValuesB", false ) );
 		}
 	}
 }

@@ -45,13 +45,13 @@ namespace Samurai.Network
 		}
 
 		// デシリアライズ
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// Cast<byte> needs each server value to fit in 0 to 255.
-			m_BgmVol = Cast<byte>(familyList, "BgmVol");
-			m_SeVol = Cast<byte>(familyList, "SeVol");
-			m_VoiceVol = Cast<byte>(familyList, "VoiceVol");
-			m_PushFlag = Cast<byte>(familyList, "PushFlag");
+			m_BgmVol = Cast<byte>(dict, "BgmVol");
+			m_SeVol = Cast<byte>(dict, "SeVol");
+			m_VoiceVol = Cast<byte>(dict, "VoiceVol");
+			m_PushFlag = Cast<byte>(dict, "PushFlag");
 		}
 	}
 }

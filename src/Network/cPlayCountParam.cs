@@ -31,11 +31,11 @@ namespace Samurai.Network
 		}
 
 		// Deserialization
-		public override void Deserialize( Dictionary<string, object> familyList )
+		public override void Deserialize( Dictionary<string, object> dict )
 		{
 			// The whole array is replaced by what the server sends; it is not merged with the old
 			// values.
-			m_PlayCount = Deserialize_Arr<int>( GetList( familyList, "PlayCount", false ) );
+			m_PlayCount = Deserialize_Arr<int>( GetList( dict, "PlayCount", false ) );
 		}
 	}
 }

@@ -125,45 +125,45 @@ namespace Samurai.Network
 		/// Fills every field from one parsed server object; the key names here must match the ones
 		/// Serialize writes, or a round trip loses that field.
 		/// </summary>
-		public override void Deserialize(Dictionary<string, object> familyList){
-			m_ID = Cast<uint>(familyList, "ID");
-			m_InviteCode = Cast<uint>(familyList, "InviteCode");
-			m_Name = GetString(familyList, "Name");
-			m_Comment = GetString(familyList, "Comment");
+		public override void Deserialize(Dictionary<string, object> dict){
+			m_ID = Cast<uint>(dict, "ID");
+			m_InviteCode = Cast<uint>(dict, "InviteCode");
+			m_Name = GetString(dict, "Name");
+			m_Comment = GetString(dict, "Comment");
 			// Level is narrowed to byte, so the server value has to fit 0-255; the same holds for
 			// the ushort slot counts up to 65535.
-			m_Level = Cast<byte>(familyList, "Level");
-			m_Exp = Cast<uint>(familyList, "Exp");
-			m_Money = Cast<uint>(familyList, "Money");
-			m_GemFree = Cast<uint>(familyList, "GemFree");
-			m_GemPaid = Cast<uint>(familyList, "GemPaid");
-			m_MultiContinueItem = Cast<uint>(familyList, "MultiContinueItem");
-			m_SamuraiSlots = Cast<ushort>(familyList, "SamuraiSlots");
-			m_WeaponSlots = Cast<ushort>(familyList, "WeaponSlots");
-			m_AppealSamurai = Cast<uint>(familyList, "AppealSamurai");
-		m_GachaPoint = Cast<uint>(familyList, "GachaPoint");
+			m_Level = Cast<byte>(dict, "Level");
+			m_Exp = Cast<uint>(dict, "Exp");
+			m_Money = Cast<uint>(dict, "Money");
+			m_GemFree = Cast<uint>(dict, "GemFree");
+			m_GemPaid = Cast<uint>(dict, "GemPaid");
+			m_MultiContinueItem = Cast<uint>(dict, "MultiContinueItem");
+			m_SamuraiSlots = Cast<ushort>(dict, "SamuraiSlots");
+			m_WeaponSlots = Cast<ushort>(dict, "WeaponSlots");
+			m_AppealSamurai = Cast<uint>(dict, "AppealSamurai");
+		m_GachaPoint = Cast<uint>(dict, "GachaPoint");
 
 			// The false argument to GetList is passed the same way for every list in these
 			// records; what it controls lives in aParam.
-			m_KunoichiList = Deserialize_ObjectArr<cKunoichiParam>(GetList(familyList, "KunoichiList", false));
-			m_SamuraiList = Deserialize_ObjectArr<cSamuraiParam>(GetList(familyList, "SamuraiList", false));
-			m_WeaponList = Deserialize_ObjectArr<cWeaponParam>(GetList(familyList, "WeaponList", false));
-			m_ItemList = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "ItemList", false));
-			m_FacilityList = Deserialize_ObjectArr<cFacilityParam>(GetList(familyList, "FacilityList", false));
-			m_Deck = Deserialize_ObjectArr<cDeckParam>(GetList(familyList, "Deck", false));
-			m_MobileItemList = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "MobileItemList", false));
+			m_KunoichiList = Deserialize_ObjectArr<cKunoichiParam>(GetList(dict, "KunoichiList", false));
+			m_SamuraiList = Deserialize_ObjectArr<cSamuraiParam>(GetList(dict, "SamuraiList", false));
+			m_WeaponList = Deserialize_ObjectArr<cWeaponParam>(GetList(dict, "WeaponList", false));
+			m_ItemList = Deserialize_ObjectArr<cItemParam>(GetList(dict, "ItemList", false));
+			m_FacilityList = Deserialize_ObjectArr<cFacilityParam>(GetList(dict, "FacilityList", false));
+			m_Deck = Deserialize_ObjectArr<cDeckParam>(GetList(dict, "Deck", false));
+			m_MobileItemList = Deserialize_ObjectArr<cItemParam>(GetList(dict, "MobileItemList", false));
 			// PresentCount is read as a signed int while the other counters are uint.
-			m_PresentCount = Cast<int>(familyList, "PresentCount");
-			m_Kunoichi = Cast<uint>(familyList, "Kunoichi");
-			m_EventItemList = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "EventItemList", false));
-			m_MissionList = Deserialize_ObjectArr<cMissionParam>(GetList(familyList, "MissionList", false));
-			m_UsedCount = Cast<uint>(familyList, "UsedCount");
-			m_Ap = Cast<uint>(familyList, "Ap");
+			m_PresentCount = Cast<int>(dict, "PresentCount");
+			m_Kunoichi = Cast<uint>(dict, "Kunoichi");
+			m_EventItemList = Deserialize_ObjectArr<cItemParam>(GetList(dict, "EventItemList", false));
+			m_MissionList = Deserialize_ObjectArr<cMissionParam>(GetList(dict, "MissionList", false));
+			m_UsedCount = Cast<uint>(dict, "UsedCount");
+			m_Ap = Cast<uint>(dict, "Ap");
 			// ApAt is kept as the raw string from the server and is not parsed into a time here.
-			m_ApAt = GetString(familyList, "ApAt");
-			m_Medal = Cast<uint>(familyList, "Medal");
-			m_Friends = Cast<uint>(familyList, "Friends");
-			m_IntimateList = Deserialize_ObjectArr<cIntimateParam>(GetList(familyList, "IntimateList", false));
+			m_ApAt = GetString(dict, "ApAt");
+			m_Medal = Cast<uint>(dict, "Medal");
+			m_Friends = Cast<uint>(dict, "Friends");
+			m_IntimateList = Deserialize_ObjectArr<cIntimateParam>(GetList(dict, "IntimateList", false));
 		}
 	}
 }

@@ -34,16 +34,16 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
+		public override void Deserialize(Dictionary<string, object> dict){
 			// Item is always replaced with a new object on Deserialize, so any earlier reference
 			// held elsewhere no longer tracks this record.
 			m_Item = new cItemParam();
-			m_Item.Deserialize(GetHash(familyList, "Item"));
+			m_Item.Deserialize(GetHash(dict, "Item"));
 
-			m_Time = GetString(familyList, "Time");
-			m_Rid = GetString(familyList, "Rid");
-			m_Comment = GetString(familyList, "Comment");
-			m_Received = Cast<bool>(familyList, "Received");
+			m_Time = GetString(dict, "Time");
+			m_Rid = GetString(dict, "Rid");
+			m_Comment = GetString(dict, "Comment");
+			m_Received = Cast<bool>(dict, "Received");
 		}
 	}
 }

@@ -107,36 +107,36 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
+		public override void Deserialize(Dictionary<string, object> dict){
 			// Byte fields here (level, type, rank, luck, slot, weapon level, ratio) come through
 			// Cast<byte>, so their server values must fit 0-255.
-			m_SamuraiID = Cast<uint>(familyList, "SamuraiID");
-			m_SamuraiLevel = Cast<byte>(familyList, "SamuraiLevel");
-			m_Type = Cast<byte>(familyList, "Type");
-			m_Rank = Cast<byte>(familyList, "Rank");
-			m_EquipComp = Cast<byte>(familyList, "EquipComp");
-			m_Luck = Cast<byte>(familyList, "Luck");
-			m_EquipHP = Cast<int>(familyList, "EquipHP");
-			m_EquipAtk = Cast<int>(familyList, "EquipAtk");
-			m_EquipDef = Cast<int>(familyList, "EquipDef");
-			m_EquipMAtk = Cast<int>(familyList, "EquipMAtk");
-			m_EquipMDef = Cast<int>(familyList, "EquipMDef");
-			m_EquipAgi = Cast<int>(familyList, "EquipAgi");
-			m_EquipLuck = Cast<int>(familyList, "EquipLuck");
-			m_EquipFaith = Cast<int>(familyList, "EquipFaith");
-			m_EquipCare = Cast<int>(familyList, "EquipCare");
-			m_EquipSp_Atk = Cast<int>(familyList, "EquipSp_Atk");
-			m_EquipSp_Def = Cast<int>(familyList, "EquipSp_Def");
-			m_EquipSp_MAtk = Cast<int>(familyList, "EquipSp_MAtk");
-			m_EquipSp_MDef = Cast<int>(familyList, "EquipSp_MDef");
+			m_SamuraiID = Cast<uint>(dict, "SamuraiID");
+			m_SamuraiLevel = Cast<byte>(dict, "SamuraiLevel");
+			m_Type = Cast<byte>(dict, "Type");
+			m_Rank = Cast<byte>(dict, "Rank");
+			m_EquipComp = Cast<byte>(dict, "EquipComp");
+			m_Luck = Cast<byte>(dict, "Luck");
+			m_EquipHP = Cast<int>(dict, "EquipHP");
+			m_EquipAtk = Cast<int>(dict, "EquipAtk");
+			m_EquipDef = Cast<int>(dict, "EquipDef");
+			m_EquipMAtk = Cast<int>(dict, "EquipMAtk");
+			m_EquipMDef = Cast<int>(dict, "EquipMDef");
+			m_EquipAgi = Cast<int>(dict, "EquipAgi");
+			m_EquipLuck = Cast<int>(dict, "EquipLuck");
+			m_EquipFaith = Cast<int>(dict, "EquipFaith");
+			m_EquipCare = Cast<int>(dict, "EquipCare");
+			m_EquipSp_Atk = Cast<int>(dict, "EquipSp_Atk");
+			m_EquipSp_Def = Cast<int>(dict, "EquipSp_Def");
+			m_EquipSp_MAtk = Cast<int>(dict, "EquipSp_MAtk");
+			m_EquipSp_MDef = Cast<int>(dict, "EquipSp_MDef");
 			// A missing or empty CommandLevel list yields the array Deserialize_Arr gives back.
-			m_CommandLevel = Deserialize_Arr<byte>(GetList(familyList, "CommandLevel", false));
-			m_Star5Action = Cast<bool>(familyList, "Star5Action");
-			m_Slot = Cast<byte>(familyList, "Slot");
-			m_WeaponID = Cast<uint>(familyList, "WeaponID");
-			m_WeaponLevel = Cast<byte>(familyList, "WeaponLevel");
-			m_Effect = Cast<uint>(familyList, "Effect");
-			m_EffectRatio = Cast<byte>(familyList, "EffectRatio");
+			m_CommandLevel = Deserialize_Arr<byte>(GetList(dict, "CommandLevel", false));
+			m_Star5Action = Cast<bool>(dict, "Star5Action");
+			m_Slot = Cast<byte>(dict, "Slot");
+			m_WeaponID = Cast<uint>(dict, "WeaponID");
+			m_WeaponLevel = Cast<byte>(dict, "WeaponLevel");
+			m_Effect = Cast<uint>(dict, "Effect");
+			m_EffectRatio = Cast<byte>(dict, "EffectRatio");
 		}
 	}
 }

@@ -48,16 +48,16 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
-			m_ID = GetString(familyList, "ID");
-			m_Name = GetString(familyList, "Name");
-			m_Level = Cast<byte>(familyList, "Level");
-			m_Rank = Cast<uint>(familyList, "Rank");
-			m_Point = Cast<uint>(familyList, "Point");
+		public override void Deserialize(Dictionary<string, object> dict){
+			m_ID = GetString(dict, "ID");
+			m_Name = GetString(dict, "Name");
+			m_Level = Cast<byte>(dict, "Level");
+			m_Rank = Cast<uint>(dict, "Rank");
+			m_Point = Cast<uint>(dict, "Point");
 			// The Samurai and Weapon arrays are read separately, so nothing here keeps their
 			// lengths equal.
-			m_Samurai = Deserialize_ObjectArr<cSamuraiParam>(GetList(familyList, "Samurai", false));
-			m_Weapon = Deserialize_ObjectArr<cWeaponParam>(GetList(familyList, "Weapon", false));
+			m_Samurai = Deserialize_ObjectArr<cSamuraiParam>(GetList(dict, "Samurai", false));
+			m_Weapon = Deserialize_ObjectArr<cWeaponParam>(GetList(dict, "Weapon", false));
 		}
 	}
 }

@@ -37,16 +37,16 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
+		public override void Deserialize(Dictionary<string, object> dict){
 			// SamuraiData is always rebuilt as a new object before the other fields are read.
 			m_SamuraiData = new cSamuraiParam();
-			m_SamuraiData.Deserialize(GetHash(familyList, "SamuraiData"));
+			m_SamuraiData.Deserialize(GetHash(dict, "SamuraiData"));
 
-			m_Rank = Cast<uint>(familyList, "Rank");
-			m_Name = GetString(familyList, "Name");
-			m_Level = Cast<byte>(familyList, "Level");
-			m_CombatPower = Cast<uint>(familyList, "CombatPower");
-			m_StandardRankPoint = Cast<uint>(familyList, "StandardRankPoint");
+			m_Rank = Cast<uint>(dict, "Rank");
+			m_Name = GetString(dict, "Name");
+			m_Level = Cast<byte>(dict, "Level");
+			m_CombatPower = Cast<uint>(dict, "CombatPower");
+			m_StandardRankPoint = Cast<uint>(dict, "StandardRankPoint");
 		}
 	}
 }

@@ -29,9 +29,9 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
-			m_ID = Cast<int>(familyList, "ID");
-			m_Reward = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "Reward", false));
+		public override void Deserialize(Dictionary<string, object> dict){
+			m_ID = Cast<int>(dict, "ID");
+			m_Reward = Deserialize_ObjectArr<cItemParam>(GetList(dict, "Reward", false));
 		}
 	}
 }

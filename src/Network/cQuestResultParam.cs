@@ -48,16 +48,16 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
-			m_PlayerExp = Cast<uint>(familyList, "PlayerExp");
+		public override void Deserialize(Dictionary<string, object> dict){
+			m_PlayerExp = Cast<uint>(dict, "PlayerExp");
 			// SamuraiExp goes through Deserialize_Arr, not Deserialize_ObjectArr, because its
 			// entries are numbers.
-			m_SamuraiExp = Deserialize_Arr<uint>(GetList(familyList, "SamuraiExp", false));
-			m_QuestReward = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "QuestReward", false));
-			m_MissionReward = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "MissionReward", false));
-			m_BattleReward = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "BattleReward", false));
-			m_ItemBox = Deserialize_ObjectArr<cItemParam>(GetList(familyList, "ItemBox", false));
-			m_Money = Cast<uint>(familyList, "Money");
+			m_SamuraiExp = Deserialize_Arr<uint>(GetList(dict, "SamuraiExp", false));
+			m_QuestReward = Deserialize_ObjectArr<cItemParam>(GetList(dict, "QuestReward", false));
+			m_MissionReward = Deserialize_ObjectArr<cItemParam>(GetList(dict, "MissionReward", false));
+			m_BattleReward = Deserialize_ObjectArr<cItemParam>(GetList(dict, "BattleReward", false));
+			m_ItemBox = Deserialize_ObjectArr<cItemParam>(GetList(dict, "ItemBox", false));
+			m_Money = Cast<uint>(dict, "Money");
 		}
 	}
 }

@@ -43,9 +43,9 @@ namespace Samurai.Network
 			return str;
 		}
 
-		public override void Deserialize(Dictionary<string, object> familyList){
-			m_subject = GetString(familyList, "subject");
-			m_body = GetString(familyList, "body");
+		public override void Deserialize(Dictionary<string, object> dict){
+			m_subject = GetString(dict, "subject");
+			m_body = GetString(dict, "body");
 		}
 	}
 }

@@ -73,38 +73,38 @@ namespace Samurai.Network {
 			return "{\"Serial\":" + m_Serial + ",\"ID\":" + m_ID + ",\"Weapon\":" + m_Weapon + ",\"Type\":" + m_Type + ",\"Level\":" + m_Level + ",\"Exp\":" + m_Exp + ",\"Rank\":" + m_Rank + ",\"Parts\":" + m_Parts + ",\"Team\":" + m_Team + ",\"Luck\":" + m_Luck + ",\"Training\":" + m_Training + ",\"TrainingFinish\":\"" + m_TrainingFinish + "\",\"EquipComp\":" + m_EquipComp + ",\"CommandLevel\":" + Serialize_Arr( m_CommandLevel, false, false ) + ",\"CommandExp\":" + Serialize_Arr( m_CommandExp, false, false ) + ",\"Equip\":" + Serialize_Arr( m_Equip, true, false ) + ",\"Star5Action\":" + ( m_Star5Action ? "true" : "false" ) + ",\"CustomCommand\":" + m_CustomCommand + ",\"aHP\":" + m_aHP + ",\"aMP\":" + m_aMP + ",\"aAtk\":" + m_aAtk + ",\"aDef\":" + m_aDef + ",\"aMAtk\":" + m_aMAtk + ",\"aMDef\":" + m_aMDef + ",\"aAgi\":" + m_aAgi + ",\"aLuck\":" + m_aLuck + ",\"aFaith\":" + m_aFaith + ",\"aCare\":" + m_aCare + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Serial = Cast<uint>( familyList, "Serial" );
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_Weapon = Cast<uint>( familyList, "Weapon" );
-			m_Type = Cast<byte>( familyList, "Type" );
-			m_Level = Cast<byte>( familyList, "Level" );
-			m_Exp = Cast<uint>( familyList, "Exp" );
-			m_Rank = Cast<byte>( familyList, "Rank" );
-			m_Parts = Cast<uint>( familyList, "Parts" );
-			m_Team = Cast<int>( familyList, "Team" );
-			m_Luck = Cast<byte>( familyList, "Luck" );
-			m_Training = Cast<uint>( familyList, "Training" );
-			m_TrainingFinish = GetString( familyList, "TrainingFinish" );
-			m_EquipComp = Cast<byte>( familyList, "EquipComp" );
-			m_CommandLevel = Deserialize_Arr<byte>( GetList( familyList, "CommandLevel", false ) );
-			m_CommandExp = Deserialize_Arr<uint>( GetList( familyList, "CommandExp", false ) );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Serial = Cast<uint>( dict, "Serial" );
+			m_ID = Cast<uint>( dict, "ID" );
+			m_Weapon = Cast<uint>( dict, "Weapon" );
+			m_Type = Cast<byte>( dict, "Type" );
+			m_Level = Cast<byte>( dict, "Level" );
+			m_Exp = Cast<uint>( dict, "Exp" );
+			m_Rank = Cast<byte>( dict, "Rank" );
+			m_Parts = Cast<uint>( dict, "Parts" );
+			m_Team = Cast<int>( dict, "Team" );
+			m_Luck = Cast<byte>( dict, "Luck" );
+			m_Training = Cast<uint>( dict, "Training" );
+			m_TrainingFinish = GetString( dict, "TrainingFinish" );
+			m_EquipComp = Cast<byte>( dict, "EquipComp" );
+			m_CommandLevel = Deserialize_Arr<byte>( GetList( dict, "CommandLevel", false ) );
+			m_CommandExp = Deserialize_Arr<uint>( GetList( dict, "CommandExp", false ) );
 			// Readers index all six equip slots, so a shorter list is padded with false.
-			bool[] equip = Deserialize_Arr<bool>( GetList( familyList, "Equip", false ) );
+			bool[] equip = Deserialize_Arr<bool>( GetList( dict, "Equip", false ) );
 			m_Equip = new bool[ System.Math.Max( EQUIP_SLOT_COUNT, equip.Length ) ];
 			equip.CopyTo( m_Equip, 0 );
-			m_Star5Action = Cast<bool>( familyList, "Star5Action" );
-			m_CustomCommand = Cast<int>( familyList, "CustomCommand" );
-			m_aHP = Cast<int>( familyList, "aHP" );
-			m_aMP = Cast<int>( familyList, "aMP" );
-			m_aAtk = Cast<int>( familyList, "aAtk" );
-			m_aDef = Cast<int>( familyList, "aDef" );
-			m_aMAtk = Cast<int>( familyList, "aMAtk" );
-			m_aMDef = Cast<int>( familyList, "aMDef" );
-			m_aAgi = Cast<int>( familyList, "aAgi" );
-			m_aLuck = Cast<int>( familyList, "aLuck" );
-			m_aFaith = Cast<int>( familyList, "aFaith" );
-			m_aCare = Cast<int>( familyList, "aCare" );
+			m_Star5Action = Cast<bool>( dict, "Star5Action" );
+			m_CustomCommand = Cast<int>( dict, "CustomCommand" );
+			m_aHP = Cast<int>( dict, "aHP" );
+			m_aMP = Cast<int>( dict, "aMP" );
+			m_aAtk = Cast<int>( dict, "aAtk" );
+			m_aDef = Cast<int>( dict, "aDef" );
+			m_aMAtk = Cast<int>( dict, "aMAtk" );
+			m_aMDef = Cast<int>( dict, "aMDef" );
+			m_aAgi = Cast<int>( dict, "aAgi" );
+			m_aLuck = Cast<int>( dict, "aLuck" );
+			m_aFaith = Cast<int>( dict, "aFaith" );
+			m_aCare = Cast<int>( dict, "aCare" );
 		}
 	}
 }

@@ -25,13 +25,13 @@ namespace Samurai.Network {
 			return "{\"ID\":" + m_ID + ",\"ItemCategory\":" + m_ItemCategory + ",\"ItemID\":" + m_ItemID + ",\"Unit\":" + m_Unit + ",\"Count\":" + m_Count + ",\"Price\":" + m_Price + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_ItemCategory = Cast<uint>( familyList, "ItemCategory" );
-			m_ItemID = Cast<uint>( familyList, "ItemID" );
-			m_Unit = Cast<uint>( familyList, "Unit" );
-			m_Count = Cast<int>( familyList, "Count" );
-			m_Price = Cast<int>( familyList, "Price" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<uint>( dict, "ID" );
+			m_ItemCategory = Cast<uint>( dict, "ItemCategory" );
+			m_ItemID = Cast<uint>( dict, "ItemID" );
+			m_Unit = Cast<uint>( dict, "Unit" );
+			m_Count = Cast<int>( dict, "Count" );
+			m_Price = Cast<int>( dict, "Price" );
 		}
 	}
 }

@@ -25,13 +25,13 @@ namespace Samurai.Network {
 			return "{\"ID\":" + m_ID + ",\"Category\":" + m_Category + ",\"Number\":" + m_Number + ",\"Addition\":" + m_Addition + ",\"Price\":" + m_Price + ",\"Bonus\":" + m_Bonus + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_Category = Cast<uint>( familyList, "Category" );
-			m_Number = Cast<uint>( familyList, "Number" );
-			m_Addition = Cast<uint>( familyList, "Addition" );
-			m_Price = Cast<uint>( familyList, "Price" );
-			m_Bonus = Cast<uint>( familyList, "Bonus" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_ID = Cast<uint>( dict, "ID" );
+			m_Category = Cast<uint>( dict, "Category" );
+			m_Number = Cast<uint>( dict, "Number" );
+			m_Addition = Cast<uint>( dict, "Addition" );
+			m_Price = Cast<uint>( dict, "Price" );
+			m_Bonus = Cast<uint>( dict, "Bonus" );
 		}
 	}
 }

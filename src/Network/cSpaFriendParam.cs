@@ -17,9 +17,9 @@ namespace Samurai.Network {
 			return "{\"KunoichiId\":" + m_KunoichiId + ",\"FriendId\":" + m_FriendId + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_KunoichiId = Cast<uint>( familyList, "KunoichiId" );
-			m_FriendId = Cast<uint>( familyList, "FriendId" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_KunoichiId = Cast<uint>( dict, "KunoichiId" );
+			m_FriendId = Cast<uint>( dict, "FriendId" );
 		}
 	}
 }

@@ -17,9 +17,9 @@ namespace Samurai.Network {
 			return "{\"typeInt\":" + m_typeInt + ",\"typeString\":\"" + m_typeString + "\",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_typeInt = Cast<int>( familyList, "typeInt" );
-			m_typeString = GetString( familyList, "typeString" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_typeInt = Cast<int>( dict, "typeInt" );
+			m_typeString = GetString( dict, "typeString" );
 		}
 	}
 }

@@ -19,10 +19,10 @@ namespace Samurai.Network {
 			return "{\"TowerId\":" + m_TowerId + ",\"Floor\":" + m_Floor + ",\"Count\":" + m_Count + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_TowerId = Cast<int>( familyList, "TowerId" );
-			m_Floor = Cast<int>( familyList, "Floor" );
-			m_Count = Cast<int>( familyList, "Count" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_TowerId = Cast<int>( dict, "TowerId" );
+			m_Floor = Cast<int>( dict, "Floor" );
+			m_Count = Cast<int>( dict, "Count" );
 		}
 	}
 }

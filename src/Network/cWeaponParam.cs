@@ -29,15 +29,15 @@ namespace Samurai.Network {
 			return "{\"Serial\":" + m_Serial + ",\"ID\":" + m_ID + ",\"DrillSet\":" + m_DrillSet + ",\"Level\":" + m_Level + ",\"Effect\":" + m_Effect + ",\"EffectRatio\":" + m_EffectRatio + ",\"Team\":" + m_Team + ",\"Exp\":" + m_Exp + ",}";
 		}
 
-		public override void Deserialize( Dictionary<string,object> familyList ) {
-			m_Serial = Cast<uint>( familyList, "Serial" );
-			m_ID = Cast<uint>( familyList, "ID" );
-			m_DrillSet = Cast<uint>( familyList, "DrillSet" );
-			m_Level = Cast<byte>( familyList, "Level" );
-			m_Effect = Cast<uint>( familyList, "Effect" );
-			m_EffectRatio = Cast<byte>( familyList, "EffectRatio" );
-			m_Team = Cast<int>( familyList, "Team" );
-			m_Exp = Cast<uint>( familyList, "Exp" );
+		public override void Deserialize( Dictionary<string,object> dict ) {
+			m_Serial = Cast<uint>( dict, "Serial" );
+			m_ID = Cast<uint>( dict, "ID" );
+			m_DrillSet = Cast<uint>( dict, "DrillSet" );
+			m_Level = Cast<byte>( dict, "Level" );
+			m_Effect = Cast<uint>( dict, "Effect" );
+			m_EffectRatio = Cast<byte>( dict, "EffectRatio" );
+			m_Team = Cast<int>( dict, "Team" );
+			m_Exp = Cast<uint>( dict, "Exp" );
 		}
 	}
 }
