@@ -1016,8 +1016,6 @@ namespace Samurai.App.Common
 			else {
 				this.m_Weapon = null;
 			}
-			
-			this.m_Grade = param.Grade;
 
 			return true;
 		}
