@@ -786,14 +786,11 @@ namespace Samurai.App.Home
 
             Transform lightTransform = detailRoot.transform.Find("light");
 
-            // The light is created only once per root; on later calls only m_Env is fetched,
-            // which the actor setup relies on.
+            m_Env = GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
+            // The light is created only once per root; m_Env, which the actor setup relies on, is
+            // fetched on every call.
             if (lightTransform != null)
             {
-                if (m_Env == null)
-                {
-                    m_Env = GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
-                }
                 return;
             }
 
@@ -809,7 +806,6 @@ namespace Samurai.App.Home
             light.cullingMask = LayerMask.GetMask(layer.ToString());
 
             light.transform.position = ActorLightPosition;
-            m_Env = GameManager.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_StoryMode);
 
             m_Env.apply(light);
         }
