@@ -16,29 +16,10 @@ namespace Samurai.Network
 		private string m_subject;
 		private string m_body;
 
-		private static string Escape(string s){
-			if (s == null) return s;
-			var sb = new System.Text.StringBuilder();
-			foreach (char c in s){
-				switch (c){
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					default:
-						if (c < 0x20) sb.Append("\\u").Append(((int)c).ToString("x4"));
-						else sb.Append(c);
-						break;
-				}
-			}
-			return sb.ToString();
-		}
-
 		public override string Serialize(){
 			var str =
-				"{\"subject\":\"" + Escape(m_subject) + "\"" +
-				",\"body\":\"" + Escape(m_body) + "\"" +
+				"{\"subject\":" + MiniJSON.Json.Serialize(m_subject ?? "") +
+				",\"body\":" + MiniJSON.Json.Serialize(m_body ?? "") +
 				",}";
 			return str;
 		}
