@@ -140,8 +140,8 @@ namespace Samurai.App.Common
 		}
 
 		/// <summary>
-		/// Order matters: the state is synced first, then the callback runs, and only after both
-		/// does the state go back to Idle, so IsProcessing stays true during the callback.
+		/// Order matters: the state is synced first, then it goes back to Idle, and only then does
+		/// the callback run, so a request that the callback orders is kept.
 		/// </summary>
 		private IEnumerator finishedConnection(eApiResponseCode responseCode, bool sync = true)
         {
@@ -150,12 +150,12 @@ namespace Samurai.App.Common
                 yield return cGameManager.StartCoroutine(m_SyncSamuraiParam(m_Samurai));
             }
             
+			m_Process = eProcess.Idle;
+
             if (m_finishedCallback != null)
             {
                 m_finishedCallback(responseCode);
             }
-
-			m_Process = eProcess.Idle;
 		}
 
 		/// <summary>
