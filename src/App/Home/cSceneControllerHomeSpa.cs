@@ -99,9 +99,6 @@ namespace Samurai.App.Home
 
 				m_Action3DCamera.transform.position = camObject.transform.position;
 				m_Action3DCamera.transform.rotation = camObject.transform.rotation;
-				// After the field camera's rotation is assigned, Rotate applies its Euler angles a
-				// second time.
-				m_Action3DCamera.transform.Rotate(camObject.transform.eulerAngles);
 				
 				m_Action3DCamera.fieldOfView = fieldCam.fieldOfView;
 				
