@@ -1175,8 +1175,8 @@ namespace Samurai.App.Common {
 		public int						FavoValue	{ get { return m_Team; } set { m_Team = value; } }
 		
 		//---------------------------------------.
-		public void						addDeck() { m_DeckRefer++; }
-		public void						removeDeck() { m_DeckRefer--; }
+		public void						addDeck() { System.Threading.Interlocked.Increment( ref m_DeckRefer ); }
+		public void						removeDeck() { System.Threading.Interlocked.Decrement( ref m_DeckRefer ); }
 		public void						clearDeck() { m_DeckRefer = 0; }
 		public bool						InDeck { get { return m_DeckRefer > 0; } }
 		
