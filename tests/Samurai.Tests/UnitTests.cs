@@ -289,6 +289,23 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.WeaponList.Exists(x => x.Serial == w.Serial && (int)x.ID == 11), 10));
 		}
 
+		[Fact]
+		public void TheSmithInvestmentPaysTheRestOfTheLevelAndRaisesIt()
+		{
+			Open("HomeSmith");
+			global::GameServer.Player p = global::GameServer.Player.Current;
+			var smith = cGameManager.GetInstance().ParamManager.Smith;
+			int level = smith.Level;
+			int rest = smith.getNextLevelAmount();
+			long money = p.Money;
+			Assert.True(rest > 0);
+			GameFixture.TapWhenShown("UIFacilitySmithTop/InvestButton");
+			GameFixture.TapWhenShown("UITownInvestDlg/YesButton");
+			Assert.True(GameFixture.RunUntil(() => smith.Level == level + 1, 10), "level " + smith.Level);
+			Assert.Equal(money - rest, p.Money);
+			Assert.Equal(level + 1, p.FacilityLevel[(int)eFacility.Smith]);
+		}
+
 		[Theory]
 		[InlineData("UIInventry/Filter1")]
 		[InlineData("UIInventry/Filter5")]

@@ -151,12 +151,11 @@ namespace Samurai.App.Home
         /// </summary>
         public override void Awake()
         {
-            // Only the strengthen, evolve and drilling buttons are looked up here; Update reads
-            // exactly these three.
             m_Indexer = Object.GetComponent<cMbUIControlIndexer>();
             m_GouseiButton   = m_Indexer.getUIController<cMbUIControlButton>("CompositeButton");
             m_EvolButton   =  m_Indexer.getUIController<cMbUIControlButton>("EvolButton");
             m_DrillingButton = m_Indexer.getUIController<cMbUIControlButton>("DrillingButton");
+            m_InvestButton = m_Indexer.getUIController<cMbUIControlButton>("InvestButton");
             m_ButtonRoot = m_Indexer.getGameObject("ButtonRoot");
 
             ShowInit();
@@ -194,6 +193,9 @@ namespace Samurai.App.Home
 
 			// 錬成ボタン
 			m_pressDrilling  = ( m_DrillingButton.State == eBtnState.Release ) ? true : false;
+
+            // 投資ボタン
+            m_pressInvest    = ( m_InvestButton.State   == eBtnState.Release ) ? true : false;
         }
     }
 }
