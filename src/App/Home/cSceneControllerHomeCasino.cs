@@ -222,9 +222,17 @@ namespace Samurai.App.Home{
 					break;
 				}
 				if(m_UIBoostResultDlg.PressOneMore()){
-					// Unlike ExecBoost, Result is not checked here before ApplyDrumUp runs.
 					yield return cGameManager.StartCoroutine(m_Casino.executeDrumUp());
 					m_Success = m_Casino.Result;
+					if(!m_Success){
+						GenericUI.ShowCommonDialog(Text.Get("HomeInfo"),
+						                           Text.Get("HomeCasinoResetDlgText"));
+						while(GenericUI.IsShowDialog){
+							yield return null;
+						}
+						m_Phase = eHomeCasinoPhase.ReEntry;
+						break;
+					}
 					m_UIBoost.ApplyDrumUp();
 					m_UICommon.UpdateShowMoney();
 					m_Phase = eHomeCasinoPhase.BoostResult;
