@@ -1244,7 +1244,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            return false;
+            return true;
         }
 
         private bool checkActivateSkillTermUnderPhysicalAndMagicAttack(cEnemy enemy)
