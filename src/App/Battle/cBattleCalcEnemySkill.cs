@@ -1335,7 +1335,7 @@ namespace Samurai.App.Battle
 
             if (skill.checkActionElement(data.Element) == false)
             {
-                return true;
+                return false;
             }
 
             return true;
