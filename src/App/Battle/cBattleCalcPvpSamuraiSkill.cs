@@ -1484,10 +1484,8 @@ namespace Samurai.App.Battle
             }
 
             // 属性付与を保護
-            if (skill.checkActionElement(actionData.Element) == true)
+            if (skill.checkActionElement(actionData.Element) == false)
             {
-                // Elements that the skill data reports through checkActionElement are excluded, so
-                // the term fires for the remaining elements.
                 return false;
             }
 
