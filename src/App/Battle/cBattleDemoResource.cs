@@ -296,10 +296,8 @@ namespace Samurai.App.Battle
 
                             // 技取得演出の最後に来る演出があれば
                             const string prefix = "";
-                            // The finish demo is added only when the action demo is first added,
-                            // so it is never listed twice through this path.
                             string afterActionDemoName = getBattleAttackFinishDemoKey(prefix + name);
-                            if (Text.Exists(afterActionDemoName))
+                            if (Text.Exists(afterActionDemoName) && !demoNameListFullPath.Contains(Text.Get(afterActionDemoName)))
                             {
                                 demoNameListFullPath.Add(Text.Get(afterActionDemoName));
                             }
@@ -398,9 +396,7 @@ namespace Samurai.App.Battle
                         // key matches the name that was split in getList. Names in the root
                         // directory are stored bare.
                         string demoResourceKey = dic_key == COMMON_BATTLEDEMO_KEY ? demoName : dic_key.Replace(COMMON_BATTLEDEMO_KEY + "/", string.Empty) + "/" + demoName;
-                        // Add throws on a duplicate key. The name lists are deduplicated only
-                        // partly, so a name that reaches one directory twice ends the coroutine
-                        // here.
+                        // Add throws on a duplicate key.
                         m_DemoResource.Add(demoResourceKey, obj);
                     }
                     else
