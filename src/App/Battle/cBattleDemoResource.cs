@@ -613,7 +613,7 @@ namespace Samurai.App.Battle
                 }
 
                 afterActionDemoName += suffix;
-                if (Text.Exists(afterActionDemoName))
+                if (Text.Exists(afterActionDemoName) && !demoNameListFullPath.Contains(Text.Get(afterActionDemoName)))
                 {
                     demoNameListFullPath.Add(Text.Get(afterActionDemoName));
                 }
