@@ -895,7 +895,7 @@ namespace Samurai.App.Battle
 					// 空振り時の吸収
 					else if( condition.AbsorptionRate > 0 )
 					{
-						addDamageEffect( demo, buffer, index, condition.Absorption, eDamageType.Absorption, playerSide );
+						FeedbackAbsorption( demo, buffer, index, samurai, condition, playerSide );
 						addDamageEffect( demo, buffer, index, condition.Absorption, eDamageType.Cure, playerSide );
 					}else
 					{
