@@ -1244,7 +1244,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            return false;
+            return true;
         }
 
         private bool checkActivateSkillTermUnderPhysicalAndMagicAttack(cEnemy enemy)
@@ -1335,7 +1335,7 @@ namespace Samurai.App.Battle
 
             if (skill.checkActionElement(data.Element) == false)
             {
-                return true;
+                return false;
             }
 
             return true;
