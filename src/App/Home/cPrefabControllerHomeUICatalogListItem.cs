@@ -455,10 +455,15 @@ namespace Samurai.App.Home {
 			ab.Unload( false );
 
 			if( type == eType.Chara ){
+				int idx = 0;
 				foreach( cPrefabControllerHomeUICatalogListItem item in list ) {
 					while( !item.IsInitialize ) {
 						yield return null;
 					}
+					// A row's quest names its character by TermSamurai, as the catalog's thumb
+					// list and character sub list read it.
+					item.SetSamurai( new cSamurai( parent.ParamManager.getSamuraiData( item.GetQuest().TermSamurai ), 0 ) );
+					item.SetThumb( idx++ );
 				}
 			}
 
