@@ -37,7 +37,7 @@ namespace Samurai.App.Home
 				StartLoadBinder( rm, "UI/Common", "UISortDialog", "UISortDialogItem" );
 			}
 		}
-		cPreloaderList m_PreloaderList = new cPreloaderList();
+		cPreloaderList m_PreloaderList;
 
         private cPrefabControllerHomeUIFusionBase	m_Base;
 
@@ -152,9 +152,7 @@ namespace Samurai.App.Home
 
             bool doFusion = false;      // 合成へ
 
-			// m_PreloaderList is built when the field is initialised, so this branch only runs if
-			// it was released earlier. If it is never started here, IsLoading reflects whatever
-			// state it was left in.
+			// m_PreloaderList starts null, so this branch builds and starts it on the first run.
 			if( m_PreloaderList == null )
 			{
 				m_PreloaderList = new cPreloaderList();
