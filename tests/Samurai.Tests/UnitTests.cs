@@ -269,6 +269,26 @@ namespace Samurai.Tests
 			Assert.True(GameFixture.RunUntil(() => cGameManager.GetInstance().ParamManager.Player.WeaponList.Find(w => w.Serial == material.Serial) == null, 10));
 		}
 
+		// The smith's weapon info popup (a finger held on the base weapon), opened and closed: the atlases it loaded are let go.
+		[Fact]
+		public void TheSmithsWeaponInfoPopupLetsGoOfItsAtlasesWhenClosed()
+		{
+			Open("HomeSmith");
+			GameFixture.TapWhenShown("UIFacilitySmithTop/CompositeButton");
+			Assert.True(GameFixture.RunUntil(() => Shown("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)"), 10));
+			GameFixture.RunUntil(() => false, 2);
+			int refs = cResourceManager.GetInstance().UIAtlasList.Sum(a => a.ReferenceCount);
+			GameObject thumb = GameObject.Find("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
+			UICamera.Press(thumb, true);
+			Assert.True(GameFixture.RunUntil(() => Shown("UIItemInfoPopup/CloseBtn"), 10), "no weapon info");
+			UICamera.Press(thumb, false);
+			GameFixture.RunUntil(() => false, 1);
+			GameFixture.TapWhenShown("UIItemInfoPopup/CloseBtn");
+			Assert.True(GameFixture.RunUntil(() => !Shown("UIItemInfoPopup/CloseBtn"), 10), "the weapon info stays");
+			GameFixture.RunUntil(() => false, 2);
+			Assert.Equal(refs, cResourceManager.GetInstance().UIAtlasList.Sum(a => a.ReferenceCount));
+		}
+
 		// Evolution at the smith: the samurai's sword at its highest level (2) and the progress item that a new player holds
 		// become the sword it evolves into.
 		[Fact]

@@ -187,7 +187,14 @@ namespace Samurai.App.Common
 
 		public IEnumerator ReleaseAtlas()
 		{
-			yield break;
+			if (m_WindowPrefab is cPrefabControllerCommonUIItemInfoPopupMaterialWeapon)
+			{
+				yield return cGameManager.StartCoroutine(((cPrefabControllerCommonUIItemInfoPopupMaterialWeapon)m_WindowPrefab).ReleaseAtlas());
+			}
+			else if (m_WindowPrefab is cPrefabControllerCommonUIItemInfoPopupWeapon)
+			{
+				yield return cGameManager.StartCoroutine(((cPrefabControllerCommonUIItemInfoPopupWeapon)m_WindowPrefab).ReleaseAtlas());
+			}
 		}
 
 		/// <summary>
@@ -212,7 +219,9 @@ namespace Samurai.App.Common
 
 			// 実行して、終了後に削除( 強制削除 )
 			yield return cGameManager.StartCoroutine(prefab.Execute());
-			// Force-destroyed right after closing; OnDestroy also releases the child window.
+			// The child window's thumbnail atlas is released after closing, then the popup is
+			// force-destroyed; OnDestroy also releases the child window.
+			yield return cGameManager.StartCoroutine(prefab.ReleaseAtlas());
 			prefab.Destroy(true);
 			prefab = null;
 		}
